@@ -1,0 +1,17 @@
+namespace TorteRex.DeviceCenter.Objects.Enums
+{
+    /// <summary>
+    /// Unknown is 0 and is the default.
+    /// </summary>
+    public enum SoftwareEdition
+    {
+        Unknown = 0,
+        RC = 1,
+        FPV = 2,
+        MX = 3,
+        KART = 4,
+        MS = 5,
+        SCALEDRAG = 6,
+        DRAG = 7
+    }
+}

@@ -1,0 +1,16 @@
+namespace TorteRex.DeviceCenter.Objects.Enums
+{
+    /// <summary>
+    /// Starts at 1, so 0 matches no member.
+    /// </summary>
+    public enum VehicleType
+    {
+        Car = 1,
+        Drone = 2,
+        Kart = 3,
+        Bike = 4,
+        Boat = 5,
+        Quad = 6,
+        Wing = 7
+    }
+}

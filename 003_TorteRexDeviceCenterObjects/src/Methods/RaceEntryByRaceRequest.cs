@@ -1,0 +1,9 @@
+namespace TorteRex.DeviceCenter.Objects.Methods;
+
+/// <summary>
+/// Entries for one race.
+/// </summary>
+public class RaceEntryByRaceRequest
+{
+    public long RaceLID { get; set; }
+}

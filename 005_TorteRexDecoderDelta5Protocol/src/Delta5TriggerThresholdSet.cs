@@ -1,0 +1,12 @@
+using System.Text;
+
+namespace TorteRex.Decoder.Delta5.Protocol
+{
+    /// <summary>
+    /// Payload for a receiver-wide trigger threshold; lowercase name matches the wire field name.
+    /// </summary>
+    public class Delta5TriggerThresholdSet
+    {
+        public long trigger_threshold { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace TorteRex.Reporting.Objects.Enums
+{
+    /// <summary>
+    /// Sort key for registration and verification lists.
+    /// </summary>
+    public enum EventRegistrationSortType
+    {
+        FirstName,
+        LastName,
+        NickName,
+        PermanentNumber
+    }
+}

@@ -1,0 +1,11 @@
+namespace TorteRex.Reporting.Objects.Enums
+{
+    /// <summary>
+    /// Chooses which records the records report includes.
+    /// </summary>
+    public enum RecordFilterType
+    {
+        AllResults,
+        OnlyStaggeredStartResults
+    }
+}

@@ -1,0 +1,11 @@
+namespace TorteRex.Reporting.Objects.Enums
+{
+    /// <summary>
+    /// Starts at 1, so 0 is unset.
+    /// </summary>
+    public enum RoundResultOrderType
+    {
+        RoundRaceOrder = 1,
+        EventClassOrder = 2
+    }
+}

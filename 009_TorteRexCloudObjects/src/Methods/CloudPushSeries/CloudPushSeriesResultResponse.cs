@@ -1,0 +1,7 @@
+namespace TorteRex.Cloud.Objects.Methods.CloudPushSeries
+{
+    public class CloudPushSeriesResultResponse
+    {
+        
+    }
+}

@@ -1,0 +1,10 @@
+namespace TorteRex.Cloud.Objects.Methods.GetSMSCredits
+{
+    /// <summary>
+    /// Empty body; the call takes no parameters.
+    /// </summary>
+    public class NotificationGetSMSCreditsRequest
+    {
+        
+    }
+}

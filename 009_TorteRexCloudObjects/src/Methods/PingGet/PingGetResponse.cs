@@ -1,0 +1,10 @@
+namespace TorteRex.Cloud.Objects.Methods.PingGet
+{
+    /// <summary>
+    /// Empty; success is shown by the envelope state.
+    /// </summary>
+    public class PingGetResponse
+    {
+        
+    }
+}

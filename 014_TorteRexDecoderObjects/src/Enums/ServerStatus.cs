@@ -1,0 +1,14 @@
+using System.Text;
+
+namespace TorteRex.Decoder.Objects.Enums
+{
+    /// <summary>
+    /// Same numbering as DecoderStatus, but a separate type.
+    /// </summary>
+    public enum ServerStatus
+    {
+        Off = 1,
+        Error = 2,
+        Connected = 3,
+    }
+}

@@ -1,0 +1,9 @@
+namespace TorteRex.Decoder.MYLAPSX2LinkServer.Protocol;
+
+/// <summary>
+/// Reply listing the message names the client is now subscribed to.
+/// </summary>
+public class MessageResponseSubscribe : MessageRepsonseHeader
+{
+	public string[]? subscribe { get; set; }
+}

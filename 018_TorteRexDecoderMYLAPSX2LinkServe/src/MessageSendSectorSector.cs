@@ -1,0 +1,9 @@
+namespace TorteRex.Decoder.MYLAPSX2LinkServer.Protocol;
+
+public class MessageSendSectorSector
+{
+	/// <summary>
+	/// For example "sendallsectors", which asks for every assigned sector.
+	/// </summary>
+	public string action { get; set; }
+}

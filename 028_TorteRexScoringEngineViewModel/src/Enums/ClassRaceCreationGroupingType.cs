@@ -1,0 +1,11 @@
+namespace TorteRex.ScoringEngine.ViewModel.Enums
+{
+    /// <summary>
+    /// A long-backed choice of how classes are grouped when races are created.
+    /// </summary>
+    public enum ClassRaceCreationGroupingType : long
+    {
+        GroupByEventClassOrder = 1,
+        MixingTogether = 2
+    }
+}

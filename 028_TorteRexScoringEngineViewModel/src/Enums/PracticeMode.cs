@@ -1,0 +1,11 @@
+namespace TorteRex.ScoringEngine.ViewModel.Enums
+{
+    /// <summary>
+    /// Practice run modes.
+    /// </summary>
+    public enum PracticeMode
+    {
+        RoundMode = 0,
+        SwitchMode = 1
+    }
+}

@@ -1,0 +1,17 @@
+namespace TorteRex.ScoringEngine.ViewModel.Enums
+{
+    /// <summary>
+    /// Race progress in the order a race moves through, from no race loaded to finished.
+    /// </summary>
+    public enum RaceState
+    {
+        NoRaceLoaded = 0,
+        WaitingForDriversToCheckIn = 1,
+        DriversReady = 2,
+        StaggeredStartAwaitingAllToPassLoop = 3,
+        Racing = 4,
+        RaceTimerFinishedWaitingForDrivers = 5,
+        BumpUpSelection = 6,
+        RaceFinished = 7
+    }
+}

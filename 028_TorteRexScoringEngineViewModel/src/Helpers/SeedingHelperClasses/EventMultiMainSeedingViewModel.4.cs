@@ -1,0 +1,6 @@
+namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
+{
+	public partial class EventMultiMainSeedingViewModel : ViewModelBase
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace TorteRex.Alvedor.Broadcasting.Enums;
+/// <summary>
+/// Numeric values are explicit so stored or serialised numbers keep their meaning if members are
+/// reordered.
+/// </summary>
+public enum AlvedorBroadcastStatus { Off = 0, Error = 1, On = 2 }

@@ -1,0 +1,13 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum DecoderConnectionType : long
+    {
+        USBSerial = 1,
+        Ethernet = 2,
+        BluetoothSmart = 3,
+        USBDirect = 4
+    }
+}

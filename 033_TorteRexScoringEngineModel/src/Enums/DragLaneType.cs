@@ -1,0 +1,11 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum DragLaneType : long
+    {
+        LeftRight = 1,
+        InsideOutside = 2,
+    }
+}

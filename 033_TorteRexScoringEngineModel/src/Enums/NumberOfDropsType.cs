@@ -1,0 +1,11 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum NumberOfDropsType : long
+    {
+        FromAllEvents = 1,
+        FromEachTrack = 2
+    }
+}

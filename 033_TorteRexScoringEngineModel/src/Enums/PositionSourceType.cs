@@ -1,0 +1,11 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum PositionSourceType : long
+    {
+        Event = 1,
+        Series = 2,
+    }
+}

@@ -1,0 +1,11 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum SeriesType : long
+    {
+        Driver = 1,
+        Manufacturer = 2,
+    }
+}

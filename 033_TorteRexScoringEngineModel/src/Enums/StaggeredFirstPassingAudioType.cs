@@ -1,0 +1,12 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum StaggeredFirstPassingAudioType : long
+    {
+        SoundEffectLapCrossed = 1,
+        AnnouncementPhoneticName = 2,
+        AnnouncementCarNumber = 3
+    }
+}

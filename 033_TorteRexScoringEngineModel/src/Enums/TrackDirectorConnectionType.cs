@@ -1,0 +1,12 @@
+namespace TorteRex.ScoringEngine.Model.Enums
+{
+    /// <summary>
+    /// Persisted values; keep numbers fixed.
+    /// </summary>
+    public enum TrackDirectorConnectionType : long
+    {
+        USBSerial = 1,
+        Ethernet = 2,
+        URL = 3
+    }
+}

@@ -1,0 +1,15 @@
+namespace TorteRex.CalneVo.Objects.Enums
+{
+    /// <summary>
+    /// Sync state shown for the worker; numeric values are fixed.
+    /// </summary>
+    public enum CalneVoStatus
+    {
+        Off = 0,
+        LoggedOut = 1,
+        Waiting = 2,
+        Syncing = 3,
+        Completed = 4,
+        Error = 5
+    }
+}
