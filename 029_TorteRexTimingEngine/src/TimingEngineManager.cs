@@ -638,6 +638,84 @@ namespace TorteRex.TimingEngine
         }
 
         /// <summary>
+        /// Advances the entry's current segment and records where and when it began, by the same
+        /// rules as the sector switch: edited passings need a valid segment, unedited ones must not
+        /// be held back.
+        /// </summary>
+        private static void UpdateSegmentSwitchInformation(RaceEntryViewModel raceEntryViewModel, PassingRecordViewModel passingRecordViewModel, bool isPreventingSegmentAdvancement, StartType startType, long raceStartMicrosecondsUTC)
+        {
+            if (raceEntryViewModel == null)
+            {
+                return;
+            }
+
+            if (passingRecordViewModel == null)
+            {
+                return;
+            }
+
+            if (passingRecordViewModel.SegmentOrderNumberBefore == passingRecordViewModel.SegmentOrderNumberAfter)
+            {
+                return;
+            }
+
+            if (passingRecordViewModel.IsEdited == true)
+            {
+                if (passingRecordViewModel.IsValidSegment == false)
+                {
+                    return;
+                }
+            }
+
+            if (passingRecordViewModel.IsEdited == false)
+            {
+                if (isPreventingSegmentAdvancement == true)
+                {
+                    return;
+                }
+            }
+
+            raceEntryViewModel.CurrentSegmentNumber = passingRecordViewModel.SegmentOrderNumberAfter;
+            raceEntryViewModel.SegmentStartMicrosecondsUTC = passingRecordViewModel.MicrosecondsUTC;
+            raceEntryViewModel.SegmentStartLapNumber = raceEntryViewModel.CompletedLapsBeforeAdjustments + 1;
+        }
+
+        /// <summary>
+        /// Whether a passing counts under the flag in force at that moment: the latest flag record
+        /// at or before microsecondsUTC decides. A yellow flag allows it only when passings are
+        /// allowed during yellow, a red flag only when they are allowed during red; any other flag,
+        /// or no flag yet, allows it.
+        /// </summary>
+        public static bool IsPassingAllowedAtGivenMicrosecondsUTC(long microsecondsUTC, List<RaceTimelineRecordViewModel> raceTimelineRecordViewModels, bool isPassingAllowedDuringYellowFlag, bool isPassingAllowedDuringRedFlag)
+        {
+            if (raceTimelineRecordViewModels == null)
+            {
+                return true;
+            }
+
+            var flagRaceTimelineRecordViewModel = raceTimelineRecordViewModels.Where(x => x.FlagType != null && x.MicrosecondsUTC <= microsecondsUTC).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+
+            if (flagRaceTimelineRecordViewModel == null)
+            {
+                return true;
+            }
+
+            switch (flagRaceTimelineRecordViewModel.FlagType.Value)
+            {
+                case FlagType.Yellow:
+                case FlagType.GreenToYellow:
+                    return isPassingAllowedDuringYellowFlag;
+
+                case FlagType.Red:
+                case FlagType.RedLights:
+                    return isPassingAllowedDuringRedFlag;
+
+                default:
+                    return true;
+            }
+        }
+
+        /// <summary>
         /// Seconds from the last valid lap, or from the start when there is none, to
         /// microsecondsUTC; as a side effect it zeroes the entry's stored value first.
         /// </summary>

@@ -1,6 +1,6 @@
 using TorteRex.TimingEngine.Enums;
 
-namespace TorteRex.RaceVision.ViewModel.Helpers;
+namespace TorteRex.TimingEngine.Helpers;
 
 public static class SpeedHelper
 {
@@ -154,6 +154,30 @@ public static class SpeedHelper
                 return kilometersPerHour;
             case MeasurementUnitType.ImperialUnitedStates:
                 return kilometersPerHour * 0.621371M;
+        }
+
+        return 0M;
+    }
+
+    /// <summary>
+    /// The mph twin of ConvertKilometersPerHourToMeasurementUnitsPerHour: metric multiplies by
+    /// 1.609344, so 60 mph gives 96.56064 kph; imperial passes through unchanged.
+    /// </summary>
+    public static decimal ConvertMilesPerHourToMeasurementUnitsPerHour(
+        decimal milesPerHour,
+        MeasurementUnitType measurementUnitType)
+    {
+        if (milesPerHour == 0M)
+        {
+            return 0M;
+        }
+
+        switch (measurementUnitType)
+        {
+            case MeasurementUnitType.MetricInternational:
+                return milesPerHour * 1.609344M;
+            case MeasurementUnitType.ImperialUnitedStates:
+                return milesPerHour;
         }
 
         return 0M;

@@ -1,0 +1,11 @@
+namespace TorteRex.TimingEngine.Enums
+{
+    public enum HeadsUpFirstLapType
+    {
+        HoleShot,
+        InvalidBreakout,
+        InvalidLap,
+        MedianFastestLap,
+        TwentyFivePercentOfFirstLap
+    }
+}

@@ -1,0 +1,9 @@
+namespace TorteRex.TimingEngine.Enums
+{
+    public enum LapMode
+    {
+        Historical,
+        LapCounterTime,
+        SafeLap
+    }
+}

@@ -1,0 +1,15 @@
+namespace TorteRex.TimingEngine.Enums
+{
+    public enum LightType
+    {
+        GreenLight,
+        LaneLED,
+        PreStage,
+        StartSystemReady,
+        SystemLED,
+        DragCode,
+        Ignore,
+        Yellow,
+        Green = GreenLight
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorteRex.TimingEngine.Enums
+{
+    public enum SplitEnforcementType
+    {
+        NumberOfUniqueLoops,
+        GreaterUnlessLap
+    }
+}

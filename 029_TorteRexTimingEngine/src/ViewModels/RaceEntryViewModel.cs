@@ -1,0 +1,467 @@
+using TorteRex.TimingEngine.Enums;
+using System.Collections.ObjectModel;
+
+namespace TorteRex.TimingEngine.ViewModels
+{
+    /// <summary>
+    /// Timing state of one entry in a race: start times, drag-race times, the current sector, split and segment, statistics and the recorded lists.
+    /// </summary>
+    public class RaceEntryViewModel : ViewModelBase
+    {
+        private long? _manualNumber;
+        private long? _videoFrequency;
+        private bool _isVideoFrequencyChanged;
+        private TransponderRentalColor? _transponderRentalColor;
+        private long? _transponderRentalNumber;
+        private TransponderRentalColor? _gPSTransponderRentalColor;
+        private long? _gPSTransponderRentalNumber;
+        private bool _isComplete;
+        private bool _isBroken;
+        private bool _isDisqualified;
+        private string _disqualifiedReason;
+        private bool _isDidNotStart;
+        private bool _isFalseStart;
+        private bool _isDidNotFinish;
+        private bool _isStaggeredStartForced;
+        private PassingRecordType? _staggeredStartLapType;
+        private long? _staggeredStartMicrosecondsUTC;
+        private long? _dragRaceStartMicrosecondsUTC;
+        private long? _finalPositionOverall;
+        private long? _finalPositionInClass;
+        private decimal? _dialInTime;
+        private decimal? _reactionTime;
+        private decimal? _sixtyFootTime;
+        private decimal? _midElapsedTime;
+        private decimal? _finalElapsedTime;
+        private decimal? _holeShotTime;
+        private long _completedLaps;
+        private long _completedLapsBeforeAdjustments;
+        private decimal _completedTime;
+        private long _currentSectorNumber;
+        private long _currentSectorNumberBeforeAdjustments;
+        private long? _sectorStartMicrosecondsUTC;
+        private long _sectorStartLapNumber;
+        private decimal _sectorTimeSinceLastLap;
+        private decimal _sectorTimeSinceLastLapBeforeAdjustments;
+        private long _currentSplitNumber;
+        private long _currentSplitNumberBeforeAdjustments;
+        private long? _splitStartMicrosecondsUTC;
+        private long _splitStartLapNumber;
+        private decimal _splitTimeSinceLastLap;
+        private long? _currentSegmentNumber;
+        private long? _segmentStartMicrosecondsUTC;
+        private long _segmentStartLapNumber;
+        private decimal? _fastestLap;
+        private long? _fastestLapNumber;
+        private decimal? _secondFastestLap;
+        private decimal? _thirdFastestLap;
+        private decimal? _averageLap;
+        private decimal? _top5Average;
+        private decimal? _top10Average;
+        private decimal? _top15Average;
+        private decimal? _top2Consecutive;
+        private decimal? _top3Consecutive;
+        private decimal? _standardDeviation;
+        private decimal? _consistencyPercent;
+        private long _jokerLanePassedCount;
+        private long? _pitLaneOrderNumberActive;
+        private long _pitLaneCount;
+        private decimal? _pitLaneTime;
+        private long? _speedTrapOrderNumberActive;
+        private decimal? _fastestSpeedTrapKPH;
+        private decimal? _fastestRaceLineKPH;
+        private decimal? _lastVoltage;
+        private long? _lastTemperatureCelcius;
+        private long _lapsAheadOfNext;
+        private decimal _timeAheadOfNext;
+        private ObservableCollection<RaceAdjustmentViewModel> _raceAdjustmentViewModels;
+        private ObservableCollection<RaceJokerLaneViewModel> _raceJokerLaneViewModels;
+        private ObservableCollection<RaceLapViewModel> _raceLapViewModels;
+        private ObservableCollection<RacePitStopViewModel> _racePitStopViewModels;
+        private ObservableCollection<RaceSectorViewModel> _raceSectorViewModels;
+        private ObservableCollection<RaceSegmentViewModel> _raceSegmentViewModels;
+        private ObservableCollection<RaceSpeedTrapViewModel> _raceSpeedTrapViewModels;
+
+        public long? ManualNumber
+        {
+            get { return _manualNumber; }
+            set { if (_manualNumber != value) { _manualNumber = value; NotifyPropertyChanged("ManualNumber"); } }
+        }
+        public long? VideoFrequency
+        {
+            get { return _videoFrequency; }
+            set { if (_videoFrequency != value) { _videoFrequency = value; NotifyPropertyChanged("VideoFrequency"); } }
+        }
+        public bool IsVideoFrequencyChanged
+        {
+            get { return _isVideoFrequencyChanged; }
+            set { if (_isVideoFrequencyChanged != value) { _isVideoFrequencyChanged = value; NotifyPropertyChanged("IsVideoFrequencyChanged"); } }
+        }
+        public TransponderRentalColor? TransponderRentalColor
+        {
+            get { return _transponderRentalColor; }
+            set { if (_transponderRentalColor != value) { _transponderRentalColor = value; NotifyPropertyChanged("TransponderRentalColor"); } }
+        }
+        public long? TransponderRentalNumber
+        {
+            get { return _transponderRentalNumber; }
+            set { if (_transponderRentalNumber != value) { _transponderRentalNumber = value; NotifyPropertyChanged("TransponderRentalNumber"); } }
+        }
+        public TransponderRentalColor? GPSTransponderRentalColor
+        {
+            get { return _gPSTransponderRentalColor; }
+            set { if (_gPSTransponderRentalColor != value) { _gPSTransponderRentalColor = value; NotifyPropertyChanged("GPSTransponderRentalColor"); } }
+        }
+        public long? GPSTransponderRentalNumber
+        {
+            get { return _gPSTransponderRentalNumber; }
+            set { if (_gPSTransponderRentalNumber != value) { _gPSTransponderRentalNumber = value; NotifyPropertyChanged("GPSTransponderRentalNumber"); } }
+        }
+        public bool IsComplete
+        {
+            get { return _isComplete; }
+            set { if (_isComplete != value) { _isComplete = value; NotifyPropertyChanged("IsComplete"); } }
+        }
+        public bool IsBroken
+        {
+            get { return _isBroken; }
+            set { if (_isBroken != value) { _isBroken = value; NotifyPropertyChanged("IsBroken"); } }
+        }
+        public bool IsDisqualified
+        {
+            get { return _isDisqualified; }
+            set { if (_isDisqualified != value) { _isDisqualified = value; NotifyPropertyChanged("IsDisqualified"); } }
+        }
+        public string DisqualifiedReason
+        {
+            get { return _disqualifiedReason; }
+            set { if (_disqualifiedReason != value) { _disqualifiedReason = value; NotifyPropertyChanged("DisqualifiedReason"); } }
+        }
+        public bool IsDidNotStart
+        {
+            get { return _isDidNotStart; }
+            set { if (_isDidNotStart != value) { _isDidNotStart = value; NotifyPropertyChanged("IsDidNotStart"); } }
+        }
+        public bool IsFalseStart
+        {
+            get { return _isFalseStart; }
+            set { if (_isFalseStart != value) { _isFalseStart = value; NotifyPropertyChanged("IsFalseStart"); } }
+        }
+        public bool IsDidNotFinish
+        {
+            get { return _isDidNotFinish; }
+            set { if (_isDidNotFinish != value) { _isDidNotFinish = value; NotifyPropertyChanged("IsDidNotFinish"); } }
+        }
+        public bool IsStaggeredStartForced
+        {
+            get { return _isStaggeredStartForced; }
+            set { if (_isStaggeredStartForced != value) { _isStaggeredStartForced = value; NotifyPropertyChanged("IsStaggeredStartForced"); } }
+        }
+        public PassingRecordType? StaggeredStartLapType
+        {
+            get { return _staggeredStartLapType; }
+            set { if (_staggeredStartLapType != value) { _staggeredStartLapType = value; NotifyPropertyChanged("StaggeredStartLapType"); } }
+        }
+        public long? StaggeredStartMicrosecondsUTC
+        {
+            get { return _staggeredStartMicrosecondsUTC; }
+            set { if (_staggeredStartMicrosecondsUTC != value) { _staggeredStartMicrosecondsUTC = value; NotifyPropertyChanged("StaggeredStartMicrosecondsUTC"); } }
+        }
+        public long? DragRaceStartMicrosecondsUTC
+        {
+            get { return _dragRaceStartMicrosecondsUTC; }
+            set { if (_dragRaceStartMicrosecondsUTC != value) { _dragRaceStartMicrosecondsUTC = value; NotifyPropertyChanged("DragRaceStartMicrosecondsUTC"); } }
+        }
+        public long? FinalPositionOverall
+        {
+            get { return _finalPositionOverall; }
+            set { if (_finalPositionOverall != value) { _finalPositionOverall = value; NotifyPropertyChanged("FinalPositionOverall"); } }
+        }
+        public long? FinalPositionInClass
+        {
+            get { return _finalPositionInClass; }
+            set { if (_finalPositionInClass != value) { _finalPositionInClass = value; NotifyPropertyChanged("FinalPositionInClass"); } }
+        }
+        public decimal? DialInTime
+        {
+            get { return _dialInTime; }
+            set { if (_dialInTime != value) { _dialInTime = value; NotifyPropertyChanged("DialInTime"); } }
+        }
+        public decimal? ReactionTime
+        {
+            get { return _reactionTime; }
+            set { if (_reactionTime != value) { _reactionTime = value; NotifyPropertyChanged("ReactionTime"); } }
+        }
+        public decimal? SixtyFootTime
+        {
+            get { return _sixtyFootTime; }
+            set { if (_sixtyFootTime != value) { _sixtyFootTime = value; NotifyPropertyChanged("SixtyFootTime"); } }
+        }
+        public decimal? MidElapsedTime
+        {
+            get { return _midElapsedTime; }
+            set { if (_midElapsedTime != value) { _midElapsedTime = value; NotifyPropertyChanged("MidElapsedTime"); } }
+        }
+        public decimal? FinalElapsedTime
+        {
+            get { return _finalElapsedTime; }
+            set { if (_finalElapsedTime != value) { _finalElapsedTime = value; NotifyPropertyChanged("FinalElapsedTime"); } }
+        }
+        public decimal? HoleShotTime
+        {
+            get { return _holeShotTime; }
+            set { if (_holeShotTime != value) { _holeShotTime = value; NotifyPropertyChanged("HoleShotTime"); } }
+        }
+        public long CompletedLaps
+        {
+            get { return _completedLaps; }
+            set { if (_completedLaps != value) { _completedLaps = value; NotifyPropertyChanged("CompletedLaps"); } }
+        }
+        public long CompletedLapsBeforeAdjustments
+        {
+            get { return _completedLapsBeforeAdjustments; }
+            set { if (_completedLapsBeforeAdjustments != value) { _completedLapsBeforeAdjustments = value; NotifyPropertyChanged("CompletedLapsBeforeAdjustments"); } }
+        }
+        public decimal CompletedTime
+        {
+            get { return _completedTime; }
+            set { if (_completedTime != value) { _completedTime = value; NotifyPropertyChanged("CompletedTime"); } }
+        }
+        public long CurrentSectorNumber
+        {
+            get { return _currentSectorNumber; }
+            set { if (_currentSectorNumber != value) { _currentSectorNumber = value; NotifyPropertyChanged("CurrentSectorNumber"); } }
+        }
+        public long CurrentSectorNumberBeforeAdjustments
+        {
+            get { return _currentSectorNumberBeforeAdjustments; }
+            set { if (_currentSectorNumberBeforeAdjustments != value) { _currentSectorNumberBeforeAdjustments = value; NotifyPropertyChanged("CurrentSectorNumberBeforeAdjustments"); } }
+        }
+        public long? SectorStartMicrosecondsUTC
+        {
+            get { return _sectorStartMicrosecondsUTC; }
+            set { if (_sectorStartMicrosecondsUTC != value) { _sectorStartMicrosecondsUTC = value; NotifyPropertyChanged("SectorStartMicrosecondsUTC"); } }
+        }
+        public long SectorStartLapNumber
+        {
+            get { return _sectorStartLapNumber; }
+            set { if (_sectorStartLapNumber != value) { _sectorStartLapNumber = value; NotifyPropertyChanged("SectorStartLapNumber"); } }
+        }
+        public decimal SectorTimeSinceLastLap
+        {
+            get { return _sectorTimeSinceLastLap; }
+            set { if (_sectorTimeSinceLastLap != value) { _sectorTimeSinceLastLap = value; NotifyPropertyChanged("SectorTimeSinceLastLap"); } }
+        }
+        public decimal SectorTimeSinceLastLapBeforeAdjustments
+        {
+            get { return _sectorTimeSinceLastLapBeforeAdjustments; }
+            set { if (_sectorTimeSinceLastLapBeforeAdjustments != value) { _sectorTimeSinceLastLapBeforeAdjustments = value; NotifyPropertyChanged("SectorTimeSinceLastLapBeforeAdjustments"); } }
+        }
+        public long CurrentSplitNumber
+        {
+            get { return _currentSplitNumber; }
+            set { if (_currentSplitNumber != value) { _currentSplitNumber = value; NotifyPropertyChanged("CurrentSplitNumber"); } }
+        }
+        public long CurrentSplitNumberBeforeAdjustments
+        {
+            get { return _currentSplitNumberBeforeAdjustments; }
+            set { if (_currentSplitNumberBeforeAdjustments != value) { _currentSplitNumberBeforeAdjustments = value; NotifyPropertyChanged("CurrentSplitNumberBeforeAdjustments"); } }
+        }
+        public long? SplitStartMicrosecondsUTC
+        {
+            get { return _splitStartMicrosecondsUTC; }
+            set { if (_splitStartMicrosecondsUTC != value) { _splitStartMicrosecondsUTC = value; NotifyPropertyChanged("SplitStartMicrosecondsUTC"); } }
+        }
+        public long SplitStartLapNumber
+        {
+            get { return _splitStartLapNumber; }
+            set { if (_splitStartLapNumber != value) { _splitStartLapNumber = value; NotifyPropertyChanged("SplitStartLapNumber"); } }
+        }
+        public decimal SplitTimeSinceLastLap
+        {
+            get { return _splitTimeSinceLastLap; }
+            set { if (_splitTimeSinceLastLap != value) { _splitTimeSinceLastLap = value; NotifyPropertyChanged("SplitTimeSinceLastLap"); } }
+        }
+        public long? CurrentSegmentNumber
+        {
+            get { return _currentSegmentNumber; }
+            set { if (_currentSegmentNumber != value) { _currentSegmentNumber = value; NotifyPropertyChanged("CurrentSegmentNumber"); } }
+        }
+        public long? SegmentStartMicrosecondsUTC
+        {
+            get { return _segmentStartMicrosecondsUTC; }
+            set { if (_segmentStartMicrosecondsUTC != value) { _segmentStartMicrosecondsUTC = value; NotifyPropertyChanged("SegmentStartMicrosecondsUTC"); } }
+        }
+        public long SegmentStartLapNumber
+        {
+            get { return _segmentStartLapNumber; }
+            set { if (_segmentStartLapNumber != value) { _segmentStartLapNumber = value; NotifyPropertyChanged("SegmentStartLapNumber"); } }
+        }
+        public decimal? FastestLap
+        {
+            get { return _fastestLap; }
+            set { if (_fastestLap != value) { _fastestLap = value; NotifyPropertyChanged("FastestLap"); } }
+        }
+        public long? FastestLapNumber
+        {
+            get { return _fastestLapNumber; }
+            set { if (_fastestLapNumber != value) { _fastestLapNumber = value; NotifyPropertyChanged("FastestLapNumber"); } }
+        }
+        public decimal? SecondFastestLap
+        {
+            get { return _secondFastestLap; }
+            set { if (_secondFastestLap != value) { _secondFastestLap = value; NotifyPropertyChanged("SecondFastestLap"); } }
+        }
+        public decimal? ThirdFastestLap
+        {
+            get { return _thirdFastestLap; }
+            set { if (_thirdFastestLap != value) { _thirdFastestLap = value; NotifyPropertyChanged("ThirdFastestLap"); } }
+        }
+        public decimal? AverageLap
+        {
+            get { return _averageLap; }
+            set { if (_averageLap != value) { _averageLap = value; NotifyPropertyChanged("AverageLap"); } }
+        }
+        public decimal? Top5Average
+        {
+            get { return _top5Average; }
+            set { if (_top5Average != value) { _top5Average = value; NotifyPropertyChanged("Top5Average"); } }
+        }
+        public decimal? Top10Average
+        {
+            get { return _top10Average; }
+            set { if (_top10Average != value) { _top10Average = value; NotifyPropertyChanged("Top10Average"); } }
+        }
+        public decimal? Top15Average
+        {
+            get { return _top15Average; }
+            set { if (_top15Average != value) { _top15Average = value; NotifyPropertyChanged("Top15Average"); } }
+        }
+        public decimal? Top2Consecutive
+        {
+            get { return _top2Consecutive; }
+            set { if (_top2Consecutive != value) { _top2Consecutive = value; NotifyPropertyChanged("Top2Consecutive"); } }
+        }
+        public decimal? Top3Consecutive
+        {
+            get { return _top3Consecutive; }
+            set { if (_top3Consecutive != value) { _top3Consecutive = value; NotifyPropertyChanged("Top3Consecutive"); } }
+        }
+        public decimal? StandardDeviation
+        {
+            get { return _standardDeviation; }
+            set { if (_standardDeviation != value) { _standardDeviation = value; NotifyPropertyChanged("StandardDeviation"); } }
+        }
+        public decimal? ConsistencyPercent
+        {
+            get { return _consistencyPercent; }
+            set { if (_consistencyPercent != value) { _consistencyPercent = value; NotifyPropertyChanged("ConsistencyPercent"); } }
+        }
+        public long JokerLanePassedCount
+        {
+            get { return _jokerLanePassedCount; }
+            set { if (_jokerLanePassedCount != value) { _jokerLanePassedCount = value; NotifyPropertyChanged("JokerLanePassedCount"); } }
+        }
+        public long? PitLaneOrderNumberActive
+        {
+            get { return _pitLaneOrderNumberActive; }
+            set { if (_pitLaneOrderNumberActive != value) { _pitLaneOrderNumberActive = value; NotifyPropertyChanged("PitLaneOrderNumberActive"); } }
+        }
+        public long PitLaneCount
+        {
+            get { return _pitLaneCount; }
+            set { if (_pitLaneCount != value) { _pitLaneCount = value; NotifyPropertyChanged("PitLaneCount"); } }
+        }
+        public decimal? PitLaneTime
+        {
+            get { return _pitLaneTime; }
+            set { if (_pitLaneTime != value) { _pitLaneTime = value; NotifyPropertyChanged("PitLaneTime"); } }
+        }
+        public long? SpeedTrapOrderNumberActive
+        {
+            get { return _speedTrapOrderNumberActive; }
+            set { if (_speedTrapOrderNumberActive != value) { _speedTrapOrderNumberActive = value; NotifyPropertyChanged("SpeedTrapOrderNumberActive"); } }
+        }
+        public decimal? FastestSpeedTrapKPH
+        {
+            get { return _fastestSpeedTrapKPH; }
+            set { if (_fastestSpeedTrapKPH != value) { _fastestSpeedTrapKPH = value; NotifyPropertyChanged("FastestSpeedTrapKPH"); } }
+        }
+        public decimal? FastestRaceLineKPH
+        {
+            get { return _fastestRaceLineKPH; }
+            set { if (_fastestRaceLineKPH != value) { _fastestRaceLineKPH = value; NotifyPropertyChanged("FastestRaceLineKPH"); } }
+        }
+        public decimal? LastVoltage
+        {
+            get { return _lastVoltage; }
+            set { if (_lastVoltage != value) { _lastVoltage = value; NotifyPropertyChanged("LastVoltage"); } }
+        }
+        public long? LastTemperatureCelcius
+        {
+            get { return _lastTemperatureCelcius; }
+            set { if (_lastTemperatureCelcius != value) { _lastTemperatureCelcius = value; NotifyPropertyChanged("LastTemperatureCelcius"); } }
+        }
+        public long LapsAheadOfNext
+        {
+            get { return _lapsAheadOfNext; }
+            set { if (_lapsAheadOfNext != value) { _lapsAheadOfNext = value; NotifyPropertyChanged("LapsAheadOfNext"); } }
+        }
+        public decimal TimeAheadOfNext
+        {
+            get { return _timeAheadOfNext; }
+            set { if (_timeAheadOfNext != value) { _timeAheadOfNext = value; NotifyPropertyChanged("TimeAheadOfNext"); } }
+        }
+        public ObservableCollection<RaceAdjustmentViewModel> RaceAdjustmentViewModels
+        {
+            get { return _raceAdjustmentViewModels; }
+            set { if (_raceAdjustmentViewModels != value) { _raceAdjustmentViewModels = value; NotifyPropertyChanged("RaceAdjustmentViewModels"); } }
+        }
+        public ObservableCollection<RaceJokerLaneViewModel> RaceJokerLaneViewModels
+        {
+            get { return _raceJokerLaneViewModels; }
+            set { if (_raceJokerLaneViewModels != value) { _raceJokerLaneViewModels = value; NotifyPropertyChanged("RaceJokerLaneViewModels"); } }
+        }
+        public ObservableCollection<RaceLapViewModel> RaceLapViewModels
+        {
+            get { return _raceLapViewModels; }
+            set { if (_raceLapViewModels != value) { _raceLapViewModels = value; NotifyPropertyChanged("RaceLapViewModels"); } }
+        }
+        public ObservableCollection<RacePitStopViewModel> RacePitStopViewModels
+        {
+            get { return _racePitStopViewModels; }
+            set { if (_racePitStopViewModels != value) { _racePitStopViewModels = value; NotifyPropertyChanged("RacePitStopViewModels"); } }
+        }
+        public ObservableCollection<RaceSectorViewModel> RaceSectorViewModels
+        {
+            get { return _raceSectorViewModels; }
+            set { if (_raceSectorViewModels != value) { _raceSectorViewModels = value; NotifyPropertyChanged("RaceSectorViewModels"); } }
+        }
+        public ObservableCollection<RaceSegmentViewModel> RaceSegmentViewModels
+        {
+            get { return _raceSegmentViewModels; }
+            set { if (_raceSegmentViewModels != value) { _raceSegmentViewModels = value; NotifyPropertyChanged("RaceSegmentViewModels"); } }
+        }
+        public ObservableCollection<RaceSpeedTrapViewModel> RaceSpeedTrapViewModels
+        {
+            get { return _raceSpeedTrapViewModels; }
+            set { if (_raceSpeedTrapViewModels != value) { _raceSpeedTrapViewModels = value; NotifyPropertyChanged("RaceSpeedTrapViewModels"); } }
+        }
+
+        public RaceEntryViewModel()
+        {
+            // Start lap numbers begin at 1 and the recorded lists start empty, as in a cleared
+            // practice session.
+            _sectorStartLapNumber = 1;
+            _splitStartLapNumber = 1;
+            _segmentStartLapNumber = 1;
+            _raceAdjustmentViewModels = new ObservableCollection<RaceAdjustmentViewModel>();
+            _raceJokerLaneViewModels = new ObservableCollection<RaceJokerLaneViewModel>();
+            _raceLapViewModels = new ObservableCollection<RaceLapViewModel>();
+            _racePitStopViewModels = new ObservableCollection<RacePitStopViewModel>();
+            _raceSectorViewModels = new ObservableCollection<RaceSectorViewModel>();
+            _raceSegmentViewModels = new ObservableCollection<RaceSegmentViewModel>();
+            _raceSpeedTrapViewModels = new ObservableCollection<RaceSpeedTrapViewModel>();
+        }
+    }
+}
