@@ -225,4 +225,8 @@ public enum MessageType
 	/// Message to get low-level information about the CAN Interface (also used to add own messages).
 	/// </summary>
 	CAN = 12,
+	/// <summary>
+	/// No message type: the default when a header carries none that maps.
+	/// </summary>
+	None = 0,
 }

@@ -7,6 +7,9 @@ namespace TorteRex.Decoder.Objects.Enums
     {
         Sportsman = 1,
         Pro = 2,
-        GoOnGreen = 3
+        GoOnGreen = 3,
+        Standard = Sportsman,
+        PreStageStage = 4,
+        TreeBeamFiber = 5
     }
 }

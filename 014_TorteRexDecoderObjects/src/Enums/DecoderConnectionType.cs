@@ -10,6 +10,13 @@ namespace TorteRex.Decoder.Objects.Enums
         USBSerial = 1,
         Ethernet = 2,
         BluetoothSmart = 3,
-        USBDirect = 4
+        USBDirect = 4,
+        SerialUSB = USBSerial,
+        USB_Serial = USBSerial,
+        Serial = USBSerial,
+        USB = USBSerial,
+        Bluetooth = BluetoothSmart,
+        Bluetooth_Smart = BluetoothSmart,
+        Usb_Direct = USBDirect
     }
 }

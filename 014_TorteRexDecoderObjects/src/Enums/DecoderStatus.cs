@@ -10,5 +10,16 @@ namespace TorteRex.Decoder.Objects.Enums
         Off = 1,
         Error = 2,
         Connected = 3,
+        Connecting = 4,
+        Initializing = Connecting,
+        Active = Connected,
+        Running = Connected,
+        Ready = Connected,
+        Disconnected = Off,
+        Inactive = Off,
+        Stopped = Off,
+        Bad = Error,
+        ConnectionFailed = Error,
+        Lost = Error
     }
 }

@@ -11,5 +11,18 @@ namespace TorteRex.Decoder.Objects.Enums
         StartFinishLineError = 2,
         StartFinishLineConnectedSplitsError = 3,
         AllConnected = 4,
+        Disabled = Off,
+        Disconnected = Off,
+        StartFinishError = StartFinishLineError,
+        Error = StartFinishLineError,
+        StartFinishConnectedSplitError = StartFinishLineConnectedSplitsError,
+        Warning = StartFinishLineConnectedSplitsError,
+        OK = AllConnected,
+        Normal = AllConnected,
+        Running = AllConnected,
+        Active = AllConnected,
+        AutoStart = 5,
+        RacingPaused = 6,
+        RunningButNoRecentData = 7
     }
 }

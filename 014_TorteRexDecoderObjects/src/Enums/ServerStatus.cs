@@ -10,5 +10,17 @@ namespace TorteRex.Decoder.Objects.Enums
         Off = 1,
         Error = 2,
         Connected = 3,
+        ServerOffline = Off,
+        Offline = Off,
+        Inactive = Off,
+        Disconnected = Off,
+        Stopped = Off,
+        ServerConnectionError = Error,
+        Faulted = Error,
+        SocketError = Error,
+        ServerOnline = Connected,
+        Ready = Connected,
+        Running = Connected,
+        Listening = Connected
     }
 }

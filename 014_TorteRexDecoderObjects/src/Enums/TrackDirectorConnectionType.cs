@@ -9,6 +9,12 @@ namespace TorteRex.Decoder.Objects.Enums
 	{
         USBSerial = 1,
         Ethernet = 2,
-        URL = 3
+        URL = 3,
+        USB = USBSerial,
+        SerialPort = USBSerial,
+        HTTP = URL,
+        EthernetURL = URL,
+        EthernetHTTP = Ethernet,
+        SIOData = 4
     }
 }

@@ -14,6 +14,14 @@ namespace TorteRex.Decoder.Objects.Enums
         IceSkating = 6,
         InlineSkating = 7,
         Cycling = 8,
-        Running = 9
+        Running = 9,
+        Car_Racing = CarRacing,
+        Bike_Racing = BikeRacing,
+        Competition_Karting = CompetitionKarting,
+        Rental_Karting = RentalKarting,
+        Stock_Car_Racing = StockCarRacing,
+        Ice_Skating = IceSkating,
+        Inline_Skating = InlineSkating,
+        Invalid = -1
     }
 }
