@@ -8,7 +8,7 @@ namespace TorteRex.Decoder.Shared.Helpers
 		/// Any value not listed, including casts from unlisted integers, falls to "Unknown" rather
 		/// than throwing.
 		/// </summary>
-		public static string TypeDisplay(DecoderType decoderType) => decoderType switch
+		public static string TypeDisplay(this DecoderType decoderType) => decoderType switch
 		{
 			DecoderType.Mock => "Mock Decoder",
 			DecoderType.Mylaps_P3_Protocol => "MYLAPS (P3 Protocol)",
@@ -37,7 +37,7 @@ namespace TorteRex.Decoder.Shared.Helpers
 		/// Gives a readable label for a connection kind; anything outside the four listed kinds
 		/// shows as "Unknown", so a newly added kind needs its own case here.
 		/// </summary>
-		public static string ConnectionTypeDisplay(DecoderConnectionType decoderConnectionType)
+		public static string ConnectionTypeDisplay(this DecoderConnectionType decoderConnectionType)
 		{
 			switch (decoderConnectionType)
 			{
