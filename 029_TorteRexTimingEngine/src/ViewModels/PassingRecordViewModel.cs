@@ -20,8 +20,8 @@ namespace TorteRex.TimingEngine.ViewModels
         private bool? _isValidSegment;
         private bool? _isBreakout;
         private bool _isForced;
-        private long _decoderMicroseconds;
-        private long _decoderMicrosecondsUTCAdjustment;
+        private long? _decoderMicroseconds;
+        private long? _decoderMicrosecondsUTCAdjustment;
         private long _microsecondsUTC;
         private long _decoderOrderNumber;
         private DateTime _receivedDateTimeUTC;
@@ -121,12 +121,12 @@ namespace TorteRex.TimingEngine.ViewModels
             get { return _isForced; }
             set { if (_isForced != value) { _isForced = value; NotifyPropertyChanged("IsForced"); } }
         }
-        public long DecoderMicroseconds
+        public long? DecoderMicroseconds
         {
             get { return _decoderMicroseconds; }
             set { if (_decoderMicroseconds != value) { _decoderMicroseconds = value; NotifyPropertyChanged("DecoderMicroseconds"); } }
         }
-        public long DecoderMicrosecondsUTCAdjustment
+        public long? DecoderMicrosecondsUTCAdjustment
         {
             get { return _decoderMicrosecondsUTCAdjustment; }
             set { if (_decoderMicrosecondsUTCAdjustment != value) { _decoderMicrosecondsUTCAdjustment = value; NotifyPropertyChanged("DecoderMicrosecondsUTCAdjustment"); } }
