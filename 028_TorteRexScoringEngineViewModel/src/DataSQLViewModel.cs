@@ -1,4 +1,3 @@
-using TorteRex.ScoringEngine;
 using System;
 using System.ComponentModel;
 using System.Data;

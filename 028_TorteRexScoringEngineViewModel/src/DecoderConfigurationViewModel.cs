@@ -8,7 +8,6 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Windows.Devices.Bluetooth.Advertisement;
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.Enums;
 using TorteRex.Decoder.Objects.EventArguments;
 using TorteRex.Decoder.Objects.Interfaces;

@@ -2,7 +2,6 @@ using TorteRex.Decoder.Objects.Interfaces;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.SharedResources.Controls;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -7,7 +7,6 @@ using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.Decoder.FlagtronicsTrackDirector;
-using TorteRex.Reporting.Objects;
 using Windows.Graphics.Printing;
 using Win = System.Windows;
 

@@ -1,17 +1,8 @@
-using TorteRex.Cloud.Helpers;
-using TorteRex.Cloud.Objects;
 using TorteRex.Decoder.Manager;
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.EventArguments;
-using TorteRex.DeviceCenter.Objects.Events;
-using TorteRex.CalneVo.Helpers;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Objects;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.ViewModels;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.CheckIn;
 using TorteRex.ScoringEngine.ViewModel.ViewModels.Editor;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.Helpers;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;

@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.DataManager;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.TimingEngine.Enums;
 using System;

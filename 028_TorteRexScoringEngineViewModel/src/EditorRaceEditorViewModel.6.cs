@@ -1,8 +1,5 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Enums.Common;
-using TorteRex.ScoringEngine.ViewModel.Enums.Editor;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.Common;
 using TorteRex.ScoringEngine.ViewModel.ViewModels.Editor;
 using TorteRex.TimingEngine.Enums;
 using System;

@@ -1,15 +1,12 @@
 using System;
-using TorteRex.TimingEngine.Controls;
 using System.Windows;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Model;
 using System.Windows.Controls;
 using System.Linq;
 using TorteRex.TimingEngine.ViewModels;
 using System.Runtime.CompilerServices;
 using TorteRex.TimingEngine;
 using System.Windows.Threading;
-using TorteRex.TimingEngine.Enums.TransponderPad;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;

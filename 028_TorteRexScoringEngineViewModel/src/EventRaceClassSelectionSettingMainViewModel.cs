@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.Validation;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;

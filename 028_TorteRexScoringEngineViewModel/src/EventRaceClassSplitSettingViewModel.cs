@@ -1,4 +1,3 @@
-using TorteRex.ScoringEngine.ViewModel.Validation;
 using TorteRex.ScoringEngine.Model;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel;

@@ -11,13 +11,11 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// When true, CopyEventAllClassesWithSettings creates class settings for the new event.
         /// When false, that copy returns without changes.
         /// </summary>
-        public bool IsCopyEventAllClassesWithSettings { get; set; }
 
         /// <summary>
         /// When true, CopyEventSelectedClassSettings overwrites matching classes in the new event.
         /// When false, that copy returns without changes.
         /// </summary>
-        public bool IsCopyEventSelectedClassSettings { get; set; }
 
         /// <summary>
         /// Creates a fresh EventRaceClassSetting on the new event for every active race class of

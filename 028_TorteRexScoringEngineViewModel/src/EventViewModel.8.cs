@@ -1,6 +1,3 @@
-using TorteRex.Cloud.Objects.Cloud;
-using TorteRex.Decoder.Objects.CoreEvent;
-using TorteRex.CalneVo.Objects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;

@@ -6,25 +6,15 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using TorteRex.Broadcasting;
-using TorteRex.Broadcasting.Objects;
 using TorteRex.Cloud.Objects.Methods.RegistrationGetAvailableEvents;
 using TorteRex.Cloud.Objects.Methods.RegistrationGetEvent;
 using TorteRex.DeviceCenter.RaceBoardWeb.Module;
-using TorteRex.CalneVo.Objects;
-using TorteRex.CalneVo.Objects.Method.CalneVoEvents;
-using TorteRex.CalneVo.Objects.Model;
-using TorteRex.Reporting.Objects.Helpers;
-using TorteRex.Reporting.Objects.Model.ResultsReport;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Extensions;
-using TorteRex.ScoringEngine.Model.Interfaces;
-using TorteRex.ScoringEngine.Model.ResultsReport;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.ReportProperties.ExportReport.PointsReport;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
@@ -140,7 +130,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// This property has no change notification, unlike the rest of this class. The UI is not
         /// told when it is set from code.
         /// </summary>
-        public PointsRuleSet SelectedPointsRuleSet { get; set; }
 
         public long EventSelectedIndex
         {

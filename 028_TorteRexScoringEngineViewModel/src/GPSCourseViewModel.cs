@@ -1,7 +1,6 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.SharedResources.Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,18 +1,13 @@
-using TorteRex.Helpers;
-using TorteRex.Cloud.Service.Client;
-using TorteRex.Cloud.Service.Objects.Helpers;
 using TorteRex.Decoder.Manager;
 using TorteRex.DeviceCenter.Service.Client;
 using TorteRex.Alvedor.Broadcasting;
 using TorteRex.Reporting.Objects.Enums;
 using TorteRex.Reporting.Rdlc;
-using TorteRex.Reporting.Rdlc.Spreadsheets;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.SharedResources;
-using TorteRex.Speech;
 using TorteRex.TimingEngine;
 using System;
 using System.Collections.Generic;
@@ -30,8 +25,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using TorteRex.Reporting.Objects;
-using TorteRex.ScoringEngine.ViewModel.Exceptions;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

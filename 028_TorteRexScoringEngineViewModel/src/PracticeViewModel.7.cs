@@ -2,12 +2,10 @@ namespace TorteRex.ScoringEngine.ViewModel
 {
     using TorteRex.Broadcasting.Objects.Methods;
     using TorteRex.Decoder.Objects.EventArguments;
-    using TorteRex.Decoder.Passing.Objects;
     using TorteRex.ScoringEngine.Model;
     using TorteRex.ScoringEngine.Model.Enums;
     using TorteRex.ScoringEngine.ViewModel.Enums;
     using TorteRex.ScoringEngine.ViewModel.EventArguments;
-    using TorteRex.ScoringEngine.ViewModel.Events;
     using TorteRex.ScoringEngine.ViewModel.Helpers;
     using TorteRex.ScoringEngine.ViewModel.Interfaces;
     using TorteRex.ScoringEngine.ViewModel.TextToSpeech;

@@ -1,13 +1,9 @@
 using GalaSoft.MvvmLight.CommandWpf;
-using TorteRex.Broadcasting.Objects.Messages;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Messages;
-using TorteRex.SharedResources.Globals;
-using TorteRex.SharedResources.Helpers.MessageBox;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;

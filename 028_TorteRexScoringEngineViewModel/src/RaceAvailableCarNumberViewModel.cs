@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using TorteRex.ScoringEngine.ViewModel.EventArguments;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.Logic;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 

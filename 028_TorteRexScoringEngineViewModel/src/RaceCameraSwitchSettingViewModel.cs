@@ -1,7 +1,6 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using System.Windows.Threading;
-using static TorteRex.SharedResources.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

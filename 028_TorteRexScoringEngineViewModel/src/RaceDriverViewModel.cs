@@ -1,5 +1,3 @@
-using TorteRex.Broadcasting.Objects;
-using TorteRex.CalneVo.Objects;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 
 namespace TorteRex.ScoringEngine.ViewModel

@@ -1,4 +1,3 @@
-using TorteRex.CalneVo.Objects;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using System.Linq;

@@ -1,4 +1,3 @@
-using TorteRex.Decoder.Manager.Objects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
@@ -14,7 +13,6 @@ namespace TorteRex.ScoringEngine.ViewModel
 {
     public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo, IEventFPVFrequencyChangable
     {
-        public TorteRex.TimingEngine.Enums.TransponderType? TransponderType { get; }
 
         #region Announcements
 

@@ -8,18 +8,14 @@ using System.Windows.Threading;
 
 using Microsoft.Win32;
 
-using TorteRex.Reporting.Objects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.ViewModels.Timing;
 using TorteRex.SharedResources;
-using TorteRex.SharedResources.Converters;
-using TorteRex.SharedResources.Interfaces;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
-using TorteRex.TimingEngine.Timing.Classes;
 using TorteRex.TimingEngine.ViewModels;
 
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Pages;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using System;

@@ -10,11 +10,7 @@ using TorteRex.ScoringEngine.ViewModel.Interfaces;
 
 using TorteRex.TimingEngine.ViewModels;
 using TorteRex.TimingEngine;
-using TorteRex.TimingEngine.Model;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.SupportClasses;
-using TorteRex.Structures;
-using TorteRex.Structures.TimingDevice;
 
 
 namespace TorteRex.ScoringEngine.ViewModel

@@ -1,13 +1,5 @@
-using TorteRex.ScoringEngine.Functions;
-using TorteRex.ScoringEngine.GlobalResources;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.Collections.Generic;
-using TorteRex.ScoringEngine.Model.Extensions;
-using TorteRex.ScoringEngine.Model.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Collections.Generic;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.SharedResources.Functions;
-using TorteRex.SharedResources.Static;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using System;

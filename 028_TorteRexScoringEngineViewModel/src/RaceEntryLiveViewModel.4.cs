@@ -10,8 +10,6 @@ using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Managers;
-using TorteRex.ScoringEngine.ViewModel.ViewModels;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;

@@ -4,8 +4,6 @@ using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.SoundPlayer;
-using TorteRex.SharedResources.Helpers;
-using TorteRex.Decoder.Objects.Helpers;
 using global::TorteRex.TimingEngine;
 using global::TorteRex.TimingEngine.Helpers;
 using global::TorteRex.TimingEngine.ViewModels;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 
-using TorteRex.ScoringEngine.Model.Constants;
 using TorteRex.ScoringEngine.Model.Enums;
 
 using TorteRex.ScoringEngine.Model;
@@ -10,8 +9,6 @@ using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.Constants;
-using TorteRex.TimingEngine.Constants;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 
-using TorteRex.Structures.TimingDevice;
-using TorteRex.TimingEngine.SupportClasses;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using TorteRex.TimingEngine;

@@ -3,9 +3,7 @@ using System.Windows.Input;
 
 using TorteRex.ScoringEngine.ViewModel.Enums;
 
-using TorteRex.Structures.TimingDevice;
 using TorteRex.TimingEngine.ViewModels;
-using TorteRex.TimingEngine.SupportClasses;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

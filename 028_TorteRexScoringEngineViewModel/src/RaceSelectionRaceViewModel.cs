@@ -4,7 +4,6 @@ using TorteRex.ScoringEngine.ViewModel.ViewModels.Timing;
 using TorteRex.TimingEngine.Enums;
 using System;
 using System.Collections.ObjectModel;
-using TorteRex.SharedResources.Helpers;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

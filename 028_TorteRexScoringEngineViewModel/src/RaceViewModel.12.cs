@@ -1,6 +1,4 @@
-using TorteRex.Broadcasting.Objects.Models;
 using TorteRex.Decoder.Manager;
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.Enums;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;

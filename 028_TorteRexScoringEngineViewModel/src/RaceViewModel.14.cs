@@ -1,17 +1,11 @@
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.Enums;
-using TorteRex.Decoder.Objects.EventArgs;
 using TorteRex.Logging;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.EventArgs;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.SharedResources.Helpers;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.EventArgs;
 using TorteRex.TimingEngine.Helpers;
-using TorteRex.TimingEngine.Objects;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -5,7 +5,6 @@ using TorteRex.TimingEngine.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.CalneVo.Objects;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.Reporting.Objects.Enums;
 using TorteRex.Reporting.Rdlc;

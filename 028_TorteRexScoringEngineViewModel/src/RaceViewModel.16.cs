@@ -7,7 +7,6 @@ using System.Windows.Input;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Messages;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;

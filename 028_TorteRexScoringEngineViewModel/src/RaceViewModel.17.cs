@@ -10,17 +10,13 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.ObjectModel;
 using TorteRex.ScoringEngine.ViewModel.SoundPlayer;
-using TorteRex.ScoringEngine.ViewModel.SoundPlayer.Enums;
-using TorteRex.ScoringEngine.ViewModel.TouchGesture.Enums;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
 using TorteRex.Decoder.Manager;
 using TorteRex.Reporting.Rdlc;
-using TorteRex.TimingEngine.Enumerations;
 
 using DisplayHelper = TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper;
 

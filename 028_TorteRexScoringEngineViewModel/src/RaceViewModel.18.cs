@@ -7,8 +7,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 
 using TorteRex.Logging;
-using TorteRex.SharedResources.Helpers;
-using TorteRex.TimingEngine.Models;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;

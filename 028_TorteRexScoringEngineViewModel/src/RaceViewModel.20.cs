@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.ViewModel.Factories;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.ViewModels.Timing;
 using TorteRex.ScoringEngine.Model.Enums;
@@ -15,8 +14,6 @@ using System.Linq;
 using System.Windows;
 using Round = TorteRex.ScoringEngine.Model.Round;
 using ModelEvent = TorteRex.ScoringEngine.Model.Event;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.Reporting;
-using TorteRex.ScoringEngine.ViewModel.Helper;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.Logging;
 

@@ -12,12 +12,8 @@ using System.Windows.Threading;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.Enums;
-using TorteRex.Decoder.Objects.EventArgsClasses;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.DeviceCenter.Objects;
-using TorteRex.DeviceCenter.Objects.EventArgsClasses;
 using TorteRex.TimingEngine;
 using TorteRex.DeviceCenter.Objects.Enums;
 

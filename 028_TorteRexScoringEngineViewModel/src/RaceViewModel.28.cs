@@ -8,7 +8,6 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using System.Windows;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Helpers.RaceOrganizerHelperClasses.Presentation;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TorteRex.TimingEngine.Models.EventArgsClasses;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.Model;
@@ -12,23 +11,8 @@ using System.Collections.Concurrent;
 using TorteRex.TimingEngine;
 using System.Threading;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.ObjectModel;
 using TorteRex.Logging;
-using TorteRex.Cloud.Objects;
-using TorteRex.ScoringEngine.ViewModel.TimingEngineModels;
-using TorteRex.CalneVo.Objects;
-using TorteRex.Decoder.Objects;
-using TorteRex.ScoringEngine.ViewModel.GridFilter;
-using TorteRex.DeviceCenter.Objects;
 using System.Windows.Threading;
-using TorteRex.ScoringEngine.ViewModel.Analysis;
-using TorteRex.DeviceCenter.Objects.DeviceCenterObjects;
-using TorteRex.ScoringEngine.ViewModel.ObjectModel.DeviceCenterObjects;
-using TorteRex.DeviceCenter.Objects.Common;
-using TorteRex.Broadcasting.Objects;
-using TorteRex.ScoringEngine.ViewModel.ObjectModel.BroadcastingObjects;
-using TorteRex.SharedResources.Language;
-using TorteRex.ScoringEngine.ViewModel.Extensions;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

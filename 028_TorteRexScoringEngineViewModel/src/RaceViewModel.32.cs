@@ -3,25 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using TorteRex.ScoringEngine.ViewModel.Common.Settings;
-using TorteRex.SharedResources.Common.Enums;
 using System.Xml.Serialization;
-using TorteRex.DeviceCenter.Objects.LIDs;
-using TorteRex.Cloud.Objects.LTMCStatics;
-using TorteRex.Broadcasting.Objects.GlobalStatics;
-using TorteRex.Decoder.Managers;
 using TorteRex.DeviceCenter.MultiLoopTiming.Module;
-using TorteRex.ScoringEngine.Objects.General.Results;
-using TorteRex.ScoringEngine.ViewModel.Events;
-using TorteRex.ScoringEngine.ViewModel.Input;
-using static TorteRex.TimingEngine.Objects.BestResultObject;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Objects.General;
-using TorteRex.ScoringEngine.Model.QueryResponses;
-using TorteRex.ScoringEngine.ViewModel.Service;
 using super = TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.GlobalStatics;
-using TorteRex.SharedResources.Common.Helpers;
 using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel

@@ -1,4 +1,3 @@
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;

@@ -5,13 +5,11 @@ using System.Linq;
 using TorteRex.Broadcasting.Objects.Methods;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
-using TorteRex.TimingEngine.Interfaces;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 
@@ -20,10 +18,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 {
     private TimeSpan _raceTimeRemaining;
     private RaceSelectionRaceViewModel _currentRaceSelectionRaceViewModel;
-    private ObservableCollection<RaceEntryLiveViewModel> _raceEntryLiveViewModels;
-    private EstimatedPositionDataHeader _lastEstimatedPositionDataHeader;
-    private Dictionary<string, string> _lastEstimatedPositionDataDrivers;
-    private Dictionary<string, string> _lastSeriesPointsData;
     private bool _isRecalculatingRace;
     private ObservableCollection<SeriesEstimatedPositionViewModel> _firstSeriesEstimatedPositionViewModels;
     private Series _secondSeriesEstimatedPositionSeries;
@@ -32,18 +26,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private Series _thirdSeriesEstimatedPositionSeries;
     private ObservableCollection<SeriesManufacturerEstimatedPositionViewModel> _thirdSeriesManufacturerEstimatedPositionViewModels;
 
-    public bool IsVisible { get; set; }
-    public long LapsLeft { get; }
-    public string Name { get; }
-    public long RaceClassLID { get; }
-    public bool IsPracticeRunning { get; }
-    public FlagType FlagType { get; }
-    public long TotalCautionMicroseconds { get; }
-    public LengthType LengthType { get; set; }
-    public long LengthSeconds { get; set; }
-    public bool IsPermanentNumberVisible { get; }
-    public bool IsEstimatedPositionFlyoutEnabled { get; set; }
-    public string EstimatedPositionSortText { get; }
 
     #region BROADCASTS
 

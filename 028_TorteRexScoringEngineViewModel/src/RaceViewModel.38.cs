@@ -1,7 +1,6 @@
 using TorteRex.DeviceCenter.MultiLoopTiming.Module.Data;
 using TorteRex.DeviceCenter.Objects.Data;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Factories;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.TimeTable;

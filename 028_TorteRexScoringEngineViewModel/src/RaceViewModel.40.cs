@@ -16,22 +16,12 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Messages;
-using TorteRex.ScoringEngine.ViewModel.Messages.Interfaces;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using System.Linq.Expressions;
-using TorteRex.CalneVo.Objects.Methods.RacePackage.RacePackageDownload;
 using TorteRex.Reporting.Objects.Enums;
 using TorteRex.ScoringEngine.Model.Helpers;
 using TorteRex.ScoringEngine.ViewModel.SoundPlayer;
-using TorteRex.ScoringEngine.ViewModel.Windows.Lineup;
-using TorteRex.ScoringEngine.ViewModel.Windows.Record;
-using TorteRex.ScoringEngine.ViewModel.Decoders.Configuration;
-using TorteRex.ScoringEngine.ViewModel.Decoders.Configuration.Enums;
-using TorteRex.ScoringEngine.ViewModel.Helpers.TimingControl;
-using TorteRex.ScoringEngine.ViewModel.Helpers.TimingControl.FlagSignal;
-using TorteRex.ScoringEngine.ViewModel.Helpers.TimingControl.FlagSignal.Objects;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

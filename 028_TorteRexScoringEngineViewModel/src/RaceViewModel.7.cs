@@ -3,22 +3,8 @@ using System.ComponentModel;
 using System.IO.Ports;
 using System.Timers;
 
-using TorteRex.Broadcasting.Objects;
-using TorteRex.Broadcasting.Objects.Common;
 using TorteRex.Decoder.MYLAPSX2;
-using TorteRex.Decoder.MYLAPSX2Link;
-using TorteRex.Decoder.Objects;
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.Events.Action;
-using TorteRex.ScoringEngine.Model.Events.Class;
-using TorteRex.ScoringEngine.Model.Events.CrossingPoint;
-using TorteRex.ScoringEngine.Model.Events.Location;
-using TorteRex.ScoringEngine.Model.Events.Notification;
-using TorteRex.ScoringEngine.Model.Model;
-using TorteRex.ScoringEngine.Model.Model.Scoring;
-using TorteRex.ScoringEngine.Model.Model.Timing;
-using TorteRex.ScoringEngine.ViewModel.Annotations;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.SharedResources;
 using TorteRex.SharedResources.Objects;
@@ -1652,21 +1638,4 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     /// Segment 20 order number, the last of the segment pairs. It is accepted only when greater
     /// than 9 and different from the stored value.
     /// </summary>
-    public long Segment20OrderNumber
-    {
-        get { return ScoringEngineGlobal.Segment20OrderNumber; }
-
-        set
-        {
-            if (ScoringEngineGlobal.Segment20OrderNumber != value)
-            {
-                if (value > 9)
-                {
-                    ScoringEngineGlobal.Segment20OrderNumber = value;
-
-                    NotifyPropertyChanged();
-                }
-            }
-        }
-    }    
 }

@@ -1,11 +1,7 @@
-using TorteRex.DeviceCenter.Objects.JSON;
 using TorteRex.DeviceCenter.Objects.Enums;
-using TorteRex.DeviceCenter.Objects.Objects;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.ViewModels;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.TrackDecoders;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;

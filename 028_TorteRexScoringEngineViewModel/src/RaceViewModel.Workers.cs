@@ -1,5 +1,4 @@
 using TorteRex.Broadcasting;
-using TorteRex.Broadcasting.Objects;
 using TorteRex.Broadcasting.Objects.Methods;
 using TorteRex.Logging;
 using TorteRex.Reporting.Objects.Enums;
@@ -7,8 +6,6 @@ using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.SharedResources.Models.Enums;
-using TorteRex.SharedResources.Models.Settings;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
@@ -212,124 +209,6 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
         }
 
-        public void BroadcastAllRaceData()
-        {
-            if (!ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
-            {
-                return;
-            }
-
-            if (ScoringEngineGlobal.IsPracticeRunning)
-            {
-                return;
-            }
-
-            // No broadcast is made while the race is being recalculated, so partial results are
-            // never sent.
-            if (_isRecalculatingRace)
-            {
-                return;
-            }
-
-            string sectorNames = string.Empty;
-            // Sectors are sent in number order as "number~name~color" joined by "/". For example,
-            // "1~Start~#FF0000/2~Back~#00FF00". The trailing "/" is removed, and an empty list
-            // gives an empty string.
-            foreach (TrackDecoderSector trackDecoderSector in ScoringEngineGlobal.TrackDecoderSectors.OrderBy(x => x.Number))
-            {
-                sectorNames += trackDecoderSector.Number + "~" + trackDecoderSector.Name + "~" + ColorHelper.ConvertFromXAMLToWeb(trackDecoderSector.Color) + "/";
-            }
-            if (!string.IsNullOrWhiteSpace(sectorNames) && sectorNames.Last() == '/')
-            {
-                sectorNames = sectorNames.Substring(0, sectorNames.Length - 1);
-            }
-
-            string segmentNames = string.Empty;
-            foreach (TrackDecoderSegment trackDecoderSegment in ScoringEngineGlobal.TrackDecoderSegments.OrderBy(x => x.Number))
-            {
-                segmentNames += trackDecoderSegment.Number + "~" + trackDecoderSegment.Name + "~" + ColorHelper.ConvertFromXAMLToWeb(trackDecoderSegment.Color) + "/";
-            }
-            if (!string.IsNullOrWhiteSpace(segmentNames) && segmentNames.Last() == '/')
-            {
-                segmentNames = segmentNames.Substring(0, segmentNames.Length - 1);
-            }
-
-            string seriesNames = string.Empty;
-            // Series names keep the order of the selected event's series.
-            foreach (Series series in ScoringEngineGlobal.SelectedEventSeries)
-            {
-                seriesNames += series.Name + "/";
-            }
-            if (!string.IsNullOrWhiteSpace(seriesNames) && seriesNames.Last() == '/')
-            {
-                seriesNames = seriesNames.Substring(0, seriesNames.Length - 1);
-            }
-
-            _ = Task.Run(() =>
-            {
-                string timePeriodNames = string.Empty;
-                Sessions sessions = GetSessions();
-                // Session types that are not matched here leave the time period names empty.
-                if ((sessions == Sessions.Timed) || (sessions == Sessions.Qualifiers) || (sessions == Sessions.Exhibition) || (sessions == Sessions.Practice))
-                {
-                    timePeriodNames = "TP1~Session 1";
-                }
-                else if (sessions == Sessions.Prelims)
-                {
-                    timePeriodNames = "TP1~Prelims 1/TP2~Prelims 2/TP3~Prelims 3";
-                }
-                else if (sessions == Sessions.Mains)
-                {
-                    timePeriodNames = "TP1~Mains 1/TP2~Mains 2/TP3~Mains 3";
-                }
-
-                try
-                {
-                    string? qualifierRoundLIDCSVString = GetTopQualifierRndLIDString();
-
-                    long laps = -1;
-                    if (_currentRaceSelectionRaceViewModel!.RaceTimingType == RaceTimingType.Laps)
-                    {
-                        laps = _currentRaceSelectionRaceViewModel.LapsOrSecondsValue;
-                    }
-
-                    long seconds = -1;
-                    if (_currentRaceSelectionRaceViewModel!.RaceTimingType == RaceTimingType.Seconds)
-                    {
-                        // LapsOrSecondsValue is multiplied by 60 for a timed race, so it holds
-                        // minutes. For example, 5 becomes 300 seconds. A value of -1 for laps or
-                        // seconds means that timing type does not apply.
-                        seconds = _currentRaceSelectionRaceViewModel.LapsOrSecondsValue * 60;
-                    }
-
-                    long thirdTiming = -1;
-                    if (_currentRaceSelectionRaceViewModel!.ThirdTimingType == ThirdTimingType.Laps)
-                    {
-                        thirdTiming = _currentRaceSelectionRaceViewModel.ThirdTimingValue;
-                    }
-                    else if (_currentRaceSelectionRaceViewModel!.ThirdTimingType == ThirdTimingType.Seconds)
-                    {
-                        // The third timing value is scaled the same way: 3 becomes 180 seconds. It
-                        // stays -1 when the third timing type is neither laps nor seconds.
-                        thirdTiming = _currentRaceSelectionRaceViewModel.ThirdTimingValue * 60;
-                    }
-
-                    // The TQ text is "text (Rnd n)". For example, "X" in round 2 gives "X (Rnd
-                    // 2)". Blank text gives an empty string. A null qualifier round list sends
-                    // state "-1" with an empty list, otherwise state "0".
-                    RaceData raceData = new RaceData() { DocumentTitle = ScoringEngineGlobal.DocumentTitleShownOnCloud, TrackName = ScoringEngineGlobal.TrackName, Sessions = StringConversionHelper.ConvertSessionsToString(sessions), Round = ScoringEngineGlobal.SelectedRound!.Name, Class = _currentRaceSelectionRaceViewModel!.ClassName, Heat = _currentRaceSelectionRaceViewModel!.HeatNumber, Laps = laps, Seconds = seconds, StartType = StringConversionHelper.ConvertStartTypeToString(_currentRaceSelectionRaceViewModel!.StartType), Sectors = sectorNames, Segments = segmentNames, Series = seriesNames, TimePeriods = timePeriodNames, TQ = string.IsNullOrWhiteSpace(_topQualifierText?.Trim()) ? string.Empty : string.Format("{0} (Rnd {1})", _topQualifierText.Trim(), _topQualifierTextRoundTypeOrderNumber), Format = string.Empty, StartDateTime = string.Empty, EventPlayersRoundQualifierRoundLIDCSVState = qualifierRoundLIDCSVString == null ? "-1" : "0", EventPlayersRoundQualifierRoundLIDCSV = qualifierRoundLIDCSVString ?? string.Empty, EventRoundRaceLineupState = "-1", EventRoundRaceLineupName = string.Empty, EventRoundRaceTransponder = string.Empty, TXOverrides = string.Empty, ThirdTiming = thirdTiming };
-                    // The sent race data is kept so that TQ changes can be resent later without
-                    // rebuilding everything.
-                    _lastRaceData = raceData;
-                    ScoringEngineGlobal.BroadcastWorker.SendRaceData(raceData);
-                }
-                catch (Exception error)
-                {
-                    Logger.Log("BroadcastAllRaceData Error", error.ToString(), "ServiceError.txt");
-                }
-            });
-        }
-
         private void BroadcastRaceDataTQChanges()
         {
             if (!ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
@@ -369,53 +248,6 @@ namespace TorteRex.ScoringEngine.ViewModel
                 catch (Exception error)
                 {
                     Logger.Log("BroadcastRaceDataTQChanges Error", error.ToString(), "ServiceError.txt");
-                }
-            });
-        }
-
-        private void BroadcastClockData()
-        {
-            if (!ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
-            {
-                return;
-            }
-
-            if (ScoringEngineGlobal.IsPracticeRunning)
-            {
-                return;
-            }
-
-            if (_isRecalculatingRace)
-            {
-                return;
-            }
-
-            _ = Task.Run(() =>
-            {
-                try
-                {
-                    long delta = 0;
-                    if (ScoringEngineGlobal.RaceViewModel!.StartMicrosecondsUTC != null)
-                    {
-                        if (ScoringEngineGlobal.RaceViewModel!.StopMicrosecondsUTC != null)
-                        {
-                            delta = ScoringEngineGlobal.RaceViewModel!.StopMicrosecondsUTC!.Value - ScoringEngineGlobal.RaceViewModel!.StartMicrosecondsUTC!.Value;
-                        }
-                        else
-                        {
-                            delta = TimeHelper.MicrosecondsUTCNow - ScoringEngineGlobal.RaceViewModel!.StartMicrosecondsUTC!.Value;
-                        }
-                    }
-
-                    // Race times are in microseconds, and the clock is sent in milliseconds. For
-                    // example, 90,500,000 µs becomes 90,500 ms. With no start time the elapsed
-                    // value is 0. Until the race stops, it counts up from the start time to now.
-                    ClockData clockData = new ClockData() { raceLID = _currentRaceSelectionRaceViewModel!.RaceLID.ToString(), elapsedMilliseconds = delta / 1000 };
-                    ScoringEngineGlobal.BroadcastWorker.SendClockData(clockData);
-                }
-                catch (Exception error)
-                {
-                    Logger.Log("BroadcastClockData Error", error.ToString(), "ServiceError.txt");
                 }
             });
         }

@@ -4,18 +4,13 @@ using System.ComponentModel;
 using System.Windows.Data;
 using TorteRex.Broadcasting.Objects.Enums;
 using TorteRex.Broadcasting.Objects.Methods;
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.Enums;
 using TorteRex.Logging;
-using TorteRex.CalneVo.Objects;
 using TorteRex.Reporting.Objects.Enums;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.Model.Helpers;
-using TorteRex.ScoringEngine.Model.WrapperObjects;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Events;
-using TorteRex.ScoringEngine.ViewModel.EventTimelines;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
@@ -23,7 +18,6 @@ using TorteRex.ScoringEngine.ViewModel.TimeTable;
 using TorteRex.ScoringEngine.ViewModel.ViewModels.Timing;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.ReplayManager;
 using TorteRex.TimingEngine.ViewModels;
 
 namespace TorteRex.ScoringEngine.ViewModel;
@@ -71,7 +65,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
     private bool _isUnknownTranspondersVisible;
 
-    private TimeSpan _raceTimeRemaining;
     private TimeTableWorker? _timeTableWorker;
     private bool _isTimeUntilStartVisible;
     private long? _topQualifierLong;
@@ -87,7 +80,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private Round? _currentRound;
 
     private ObservableCollection<RaceSelectionRaceViewModel> _raceSelectionRaceViewModels;
-    private RaceSelectionRaceViewModel _currentRaceSelectionRaceViewModel;
 
     private RaceSelectionRaceViewModel _nextRaceSelectedRaceViewModel;
     //End
@@ -110,7 +102,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     
     private bool _isManualPassingClickingEnabled;
 
-    private ObservableCollection<RaceEntryLiveViewModel> _raceEntryLiveViewModels;
     private ObservableCollection<UnknownDecoderPassingRecordViewModel> _unknownDecoderPassingRecordViewModels;
     private List<RaceTimelineRecordLiveViewModel> _raceTimelineRecordLiveViewModels;
     //End
@@ -164,8 +155,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private bool _isSettingsFlyoutTabsEnabled;
     private bool _refreshRoundsRacesOnceFinished;
     private bool _isFirstTwoLapsBrokenCheckDone;
-    private bool _liveEQPAvailable;
-    private bool _startEQPAvailable;
     private RaceData? _lastRaceData;
     private Dictionary<String, String>? _lastDriverData;
     private EstimatedPositionDataHeader? _lastEstimatedPositionDataHeader;
@@ -222,7 +211,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private bool _isLiveRacePassingNumberOutOfOrderTriggered;
     private bool _isRecalculateRaceTriggered;
     private DateTime? _lastLiveRaceOutOfOrderRecalculateRaceDateTime;
-    private bool _isRecalculatingRace;
     private long _lastTopDriversAnnouncedMicrosecondsUTC;
     private bool _isAllDriversFinishedAnnounced;
 
@@ -241,7 +229,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private bool _isSettingsFlyoutVisible;
     private bool _isNotesFlyoutVisible;
     private bool _isColumnsFlyoutVisible;
-    private bool _isColorsFlyoutVisible;
     private bool _isCamerasFlyoutVisible;
     private bool _isDriversFlyoutVisible;
     private bool _isReportsFlyoutVisible;
@@ -325,25 +312,19 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private SeriesEvent _firstSeriesEvent;
     private List<SeriesPointTypePositionPointViewModel> _qualifyingFirstSeriesPositionPointViewModels;
     private List<SeriesPointTypePositionPointViewModel> _finalResultFirstSeriesPositionPointViewModels;
-    private ObservableCollection<SeriesEstimatedPositionViewModel> _firstSeriesEstimatedPositionViewModels;
     private bool _isEstimatedPositionSecondSeriesTabVisible;
-    private Series _secondSeriesEstimatedPositionSeries;
     private List<SeriesEventViewModel> _secondSeriesEventViewModels;
     private SeriesEvent _secondSeriesEvent;
     private List<SeriesPointTypePositionPointViewModel> _qualifyingSecondSeriesPositionPointViewModels;
     private List<SeriesPointTypePositionPointViewModel> _finalResultSecondSeriesPositionPointViewModels;
-    private ObservableCollection<SeriesEstimatedPositionViewModel> _secondSeriesEstimatedPositionViewModels;
     private List<RaceClass> _secondSeriesManufacturerRaceClassesToUse;
-    private ObservableCollection<SeriesManufacturerEstimatedPositionViewModel> _secondSeriesManufacturerEstimatedPositionViewModels;
     private bool _isEstimatedPositionThirdSeriesTabVisible;
-    private Series _thirdSeriesEstimatedPositionSeries;
     private List<SeriesEventViewModel> _thirdSeriesEventViewModels;
     private SeriesEvent _thirdSeriesEvent;
     private List<SeriesPointTypePositionPointViewModel> _qualifyingThirdSeriesPositionPointViewModels;
     private List<SeriesPointTypePositionPointViewModel> _finalResultThirdSeriesPositionPointViewModels;
     private ObservableCollection<SeriesEstimatedPositionViewModel> _thirdSeriesEstimatedPositionViewModels;
     private List<RaceClass> _thirdSeriesManufacturerRaceClassesToUse;
-    private ObservableCollection<SeriesManufacturerEstimatedPositionViewModel> _thirdSeriesManufacturerEstimatedPositionViewModels;
     private bool _isAnalysisFlyoutVisible;
     private RaceEntryLiveViewModel _selectedAnalysisRaceEntryLiveViewModel;
     private ObservableCollection<AnalysisRaceEntryViewModel> _analysisRaceEntryViewModels;
@@ -352,25 +333,6 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     private ObservableCollection<RaceAnnouncementViewModel> _raceAnnouncementViewModels;
 
     //Commands
-    private CommandStub _roundUpArrowCommand;
-    private CommandStub _roundDownArrowCommand;
-    private CommandStub _raceUpArrowCommand;
-    private CommandStub _raceDownArrowCommand;
-    private CommandStub _settingsFlyoutToggleCommand;
-    private CommandStub _notesFlyoutToggleCommand;
-    private CommandStub _columnsFlyoutToggleCommand;
-    private CommandStub _colorsFlyoutToggleCommand;
-    private CommandStub _camerasFlyoutToggleCommand;
-    private CommandStub _driversFlyoutToggleCommand;
-    private CommandStub _reportsFlyoutToggleCommand;
-    private CommandStub _removeFocusCommand;
-    private CommandStub _recalculateRaceCommand;
-    private CommandStub _addSectorCommand;
-    private CommandStub _removeHighestSectorCommand;
-    private CommandStub _clearNotesCommand;
-    private CommandStub _resetColumnOrderCommand;
-    private CommandStub _resetColorsBackToDefaultCommand;
-    private CommandStub _camerasTriggerFolderCommand;
     private CommandStub _addRaceCameraSwitchCommand;
     private CommandStub _deleteRaceCameraSwitchCommand;
     private CommandStub _selectDriverCommand;

@@ -1,5 +1,3 @@
-using TorteRex.DeviceCenter.Objects.Adapter;
-using TorteRex.DeviceCenter.Objects.Adapter.Interfaces;
 using TorteRex.Logging;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
@@ -8,8 +6,6 @@ using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.SharedResources;
-using TorteRex.SharedResources.Enums;
-using TorteRex.SharedResources.GeneralHelpers;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using System;

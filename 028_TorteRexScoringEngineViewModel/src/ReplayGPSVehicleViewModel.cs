@@ -1,10 +1,7 @@
-using TorteRex.ScoringEngine.Events;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Events;
-using TorteRex.TimingEngine.EventsArgs;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
 using System.Collections.ObjectModel;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.UI._CommonClasses;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 

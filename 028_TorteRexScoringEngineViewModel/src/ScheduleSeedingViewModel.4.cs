@@ -1,15 +1,12 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.ObjectModelExtensions;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Handlers;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using static TorteRex.ScoringEngine.Model.Enums.SystemEnums;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

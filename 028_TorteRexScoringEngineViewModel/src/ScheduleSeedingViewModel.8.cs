@@ -12,7 +12,6 @@ using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Code;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

@@ -8,7 +8,6 @@ using TorteRex.Decoder.MYLAPSX2Server;
 using TorteRex.Decoder.MYLAPSX2LinkServer;
 using TorteRex.Decoder.FlagtronicsTrackDirector;
 using TorteRex.DeviceCenter.Service.Client;
-using TorteRex.DeviceCenter.Service.Client.Clients;
 using TorteRex.DeviceCenter.Service.Module;
 using TorteRex.DeviceCenter.RIDE.Module;
 using TorteRex.DeviceCenter.RMonitor.Module;
@@ -17,10 +16,7 @@ using TorteRex.DeviceCenter.LorreFen.Module;
 using TorteRex.DeviceCenter.RaceLight.Module;
 using TorteRex.DeviceCenter.Web.Module;
 using TorteRex.DeviceCenter.RaceBoardWeb.Module;
-using TorteRex.CalneVo;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.SharedResources.Common;
-using TorteRex.SharedResources.Extension;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using System.Collections.Concurrent;
 

@@ -9,22 +9,10 @@ using System.Windows.Threading;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.Cloud;
-using TorteRex.CalneVo;
 using TorteRex.Broadcasting;
 using TorteRex.ScoringEngine.ViewModel.EventArguments;
-using TorteRex.ScoringEngine.ViewModel.Employees.Vocalizers;
-using TorteRex.ScoringEngine.ViewModel.Employees.Vocalizers.Models;
-using TorteRex.ScoringEngine.ViewModel.Employees.Vocalizers.Implementations.WindowsTTSVocalizers;
-using TorteRex.ScoringEngine.ViewModel.Employees.Vocalizers.Implementations.PiperVocalizers;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Extensions;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.Workers;
-using TorteRex.ScoringEngine.ViewModel.Models;
-using TorteRex.ScoringEngine.ViewModel.Workers.Timing;
-using TorteRex.ScoringEngine.ViewModel.Workers.Operations;
-using TorteRex.ScoringEngine.ViewModel.Workers.Display;
-using TorteRex.ScoringEngine.ViewModel.Workers.Solo;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

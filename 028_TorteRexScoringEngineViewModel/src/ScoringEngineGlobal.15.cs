@@ -8,13 +8,11 @@ using System.Security.AccessControl;
 using System.Threading.Tasks;
 using System.Windows;
 
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 
 using TorteRex.DeviceCenter.Objects.Interfaces;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.ScoringEngine.ViewModel.Methods;
 using TorteRex.TimingEngine;
 
 namespace TorteRex.ScoringEngine.ViewModel

@@ -1,10 +1,6 @@
 using TorteRex.DeviceCenter.LorreFen.Objects.Enums;
-using TorteRex.DeviceCenter.Objects.Argument;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.Interfaces;
-using TorteRex.Logging.Objects.Argument;
-using TorteRex.Logging.Objects.Enums;
-using TorteRex.Logging.Objects.Interfaces;
 using TorteRex.SharedResources;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.CalneVo.Objects.Interfaces;

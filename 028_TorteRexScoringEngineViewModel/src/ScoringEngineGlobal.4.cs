@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Resources;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.SharedResources.Model.Common;
-using TorteRex.SharedResources.ViewModel.Helpers;
 using MathNet.Spatial.Euclidean;
 using Reporting.Objects.Helpers;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Timers;
 using System.Windows;
 using System;
-using TorteRex.ScoringEngine.Model.Objects;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

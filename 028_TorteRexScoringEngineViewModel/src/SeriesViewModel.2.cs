@@ -1,14 +1,9 @@
 using TorteRex.Broadcasting.Objects.Interfaces;
-using TorteRex.Cloud.Objects.Classes;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Classes;
-using TorteRex.ScoringEngine.ViewModel.Classes.JSOF;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Events;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.TimingEngine.Classes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

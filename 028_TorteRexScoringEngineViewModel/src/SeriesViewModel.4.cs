@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.ExtensionMethods;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
-using TorteRex.SharedResources.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Dialogs;
 
 using TorteRex.TimingEngine.Enums;
 

@@ -1,6 +1,5 @@
 using TorteRex.Cloud.Objects.Methods.GetSMSCredits;
 using TorteRex.Cloud.Objects.Methods.NotificationSendSMS;
-using TorteRex.Decoder.Objects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.SoundPlayer;

@@ -1,9 +1,6 @@
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.Structures;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.SharedResources;
-using TorteRex.DeviceCenter.Objects.Extensions;
-using TorteRex.Reporting.Objects;
 
 using System;
 using System.Windows;

@@ -49,30 +49,17 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         #region Commands
 
-        private CommandStub _manageAccountCommand;
-        private CommandStub _sendSMSCommand;
-        private CommandStub _devicesPrintersCommand;
 
         //
         // Printers
         //
-        private CommandStub _printersSaveCopyToPDFFolderCommand;
-        private CommandStub _printersSaveCopyToPNGFolderCommand;
-        private CommandStub _printersSaveCopyToExcelFolderCommand;
-        private CommandStub _printersSaveCopyToWordFolderCommand;
 
         // 
         // Practice Sounds & Announcements
         // 
-        private CommandStub _practiceSoundsControlledPracticeStartOpenDialog;
 
-        private CommandStub _practiceSoundsControlledPracticeStartPreviewSound;
-        private CommandStub _practiceSoundsControlledPracticeFinishOpenDialog;
-        private CommandStub _practiceSoundsControlledPracticeFinishPreviewSound;
 
-        private CommandStub _practiceSoundsLapCrossedOpenDialog;
 
-        private CommandStub _practiceSoundsLapCrossedPreviewSound;
 
         private CommandStub _practiceSoundsInvalidLapOpenDialog;
 

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Input;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Operator;
 using TorteRex.ScoringEngine.ViewModel.SoundPlayer;
-using TorteRex.ScoringEngine.ViewModel.Support;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

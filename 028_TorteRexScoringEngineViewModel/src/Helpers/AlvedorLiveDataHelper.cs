@@ -1,4 +1,3 @@
-using TorteRex.Broadcasting.Alvedor;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using System.ServiceModel.Syndication;
@@ -6,7 +5,6 @@ using System.ServiceModel;
 using TorteRex.Broadcasting;
 using System.Windows;
 using TorteRex.ScoringEngine.ViewModel;
-using TorteRex.ScoringEngine.Resources.Properties;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -5,7 +5,7 @@ using TorteRex.ScoringEngine.Model.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 
-public static class BracketHelper
+public static partial class BracketHelper
 {
     /// <summary>
     /// Builds the running order for a ChickenHeart bracket by picking each race by round type,

@@ -8,27 +8,13 @@ using model = TorteRex.ScoringEngine.Model;
 
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
-using TorteRex.SharedResources.Contents.Text;
 
 using TorteRex.ScoringEngine.Model.Enums;
 
 using TorteRex.CalneVo.Objects.Interfaces;
-using TorteRex.CalneVo.Objects.Methods.Account.Login;
-using TorteRex.CalneVo.Objects.Methods.Account.Logout;
-using TorteRex.CalneVo.Objects.Methods.Chapter.ChapterAdmins;
-using TorteRex.CalneVo.Objects.Methods.Chapter.ChapterDrivers;
-using TorteRex.CalneVo.Objects.Methods.Chapter.ChapterEvents;
-using TorteRex.CalneVo.Objects.Methods.Chapter.ChapterTypeOptions;
-using TorteRex.CalneVo.Objects.Methods.Chapter.RaceResults;
-using TorteRex.CalneVo.Objects.Methods.Chapter.RaceSchedule;
-using TorteRex.CalneVo.Objects.Methods.Chapter.TrackDirectorLogin;
-using TorteRex.CalneVo.Objects.Methods.Chapter.TrackListEvents;
-using TorteRex.CalneVo.Objects.Methods.Race.DeclareSoloWinner;
-using TorteRex.CalneVo.Objects.Methods.Race.CreateRegionalRace;
 using TorteRex.CalneVo.Objects.Methods.Race.GetAdditionalRounds;
 using TorteRex.CalneVo.Objects.Methods.Race.RaceList;
 using TorteRex.CalneVo.Objects.Methods.Race.RaceView;
-using TorteRex.CalneVo.Objects.Methods.Race.ResultList;
 using TorteRex.CalneVo.Objects.Methods.Race.CaptureRegionalRaceResult;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

@@ -1,6 +1,5 @@
 using TorteRex.CalneVo.Objects.Methods.Race.GetAdditionalRounds;
 using TorteRex.CalneVo.Objects.Methods.Race.RaceView;
-using TorteRex.CalneVo.Objects.Methods.Race.Sync;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.CalneVoHelperClasses;

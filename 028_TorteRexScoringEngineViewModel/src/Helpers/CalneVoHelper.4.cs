@@ -1,11 +1,5 @@
-using TorteRex.CalneVo.Objects.Methods.ClientCompetition.GetManagedClientCompetitions;
-using TorteRex.CalneVo.Objects.Methods.ClientCompetition.GetManagedClientCompetitionsList;
-using TorteRex.CalneVo.Objects.Methods.ClientCompetition.GetManagedClientCompetitionsOverview;
-using TorteRex.CalneVo.Objects.Methods.ClientCompetition.Race.GetRaceView;
 using TorteRex.CalneVo.Objects.Methods.Race.GetAdditionalRounds;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.EventArguments;
-using TorteRex.ScoringEngine.Model.CalneVo;
 using TorteRex.ScoringEngine.ViewModel.Helpers.CalneVoHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.TimingEngine;

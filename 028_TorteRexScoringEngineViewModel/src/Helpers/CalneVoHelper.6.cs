@@ -1,8 +1,6 @@
 using TorteRex.Cloud;
-using TorteRex.Cloud.Objects.CalneVoEvent;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Forms.Info;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine.Enums;
 using System;

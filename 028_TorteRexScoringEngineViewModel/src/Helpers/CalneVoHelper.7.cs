@@ -7,7 +7,7 @@ using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
-    public static class CalneVoHelper
+    public static partial class CalneVoHelper
     {
         /// <summary>
         /// Imports the pilots into one event and race class; raceClass must not be null, since its

@@ -12,7 +12,6 @@ using TorteRex.Broadcasting;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.Reporting.Objects;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine;
 using Color = System.Drawing.Color;

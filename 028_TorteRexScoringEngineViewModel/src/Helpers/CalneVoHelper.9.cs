@@ -1,26 +1,9 @@
-using TorteRex.CalneVo.Objects.BinaryFiles;
-using TorteRex.CalneVo.Objects.Constants;
-using TorteRex.CalneVo.Objects.Methods.Authorization;
-using TorteRex.CalneVo.Objects.Methods.Authorization.ClaimDeviceKey;
-using TorteRex.CalneVo.Objects.Methods.Authorization.GetDeviceKey;
-using TorteRex.CalneVo.Objects.Methods.ChapterAnnouncement;
-using TorteRex.CalneVo.Objects.Methods.Chapters;
-using TorteRex.CalneVo.Objects.Methods.Evnt.Get;
-using TorteRex.CalneVo.Objects.Methods.Evnt.GetRounds;
-using TorteRex.CalneVo.Objects.Methods.Evnt.GetRounds.Races;
-using TorteRex.CalneVo.Objects.Methods.GPS;
 using TorteRex.CalneVo.Objects.Methods.CalneVoBatch;
-using TorteRex.CalneVo.Objects.Methods.CalneVoSync;
-using TorteRex.CalneVo.Objects.Methods.Pilot;
 using TorteRex.CalneVo.Objects.Methods.Race.AssignSlot;
-using TorteRex.CalneVo.Objects.Methods.Race.Get;
-using TorteRex.CalneVo.Objects.Models;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.Constants;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.CalneVoHelperClasses;
 using System.Windows;
-using static TorteRex.CalneVo.Objects.Methods.Race.AssignSlot.AssignSlotRequestData;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 

@@ -1,9 +1,7 @@
-using TorteRex.Cloud.Objects.Methods.CloudBatch;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EventHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Objects;
 
 using static TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 

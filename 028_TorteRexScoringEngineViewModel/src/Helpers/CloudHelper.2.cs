@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using TorteRex.Cloud.Objects.Methods;
-using TorteRex.Cloud.Objects.Methods.CloudBatch;
 using CloudBatchObjects = TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Helpers.CloudBatchHelper;
-using TorteRex.ScoringEngine.ViewModel.Helpers.CloudBatchHelper.EntityFilterHelper;
-using TorteRex.ScoringEngine.ViewModel.Helpers.CloudBatchHelper.EntityGenerationHelper;
 using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

@@ -3,12 +3,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using TorteRex.Cloud.Objects.Methods.CloudBatch;
     using TorteRex.ScoringEngine.Model;
     using TorteRex.ScoringEngine.Model.Enums;
     using TorteRex.ScoringEngine.Model.Helpers;
     using TorteRex.ScoringEngine.ViewModel.Helpers.CloudHelperClasses;
-    using TorteRex.SharedResources.Logging;
 
     public static partial class CloudHelper
     {

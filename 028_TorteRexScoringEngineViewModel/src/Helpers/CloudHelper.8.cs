@@ -2,14 +2,10 @@ using System.Collections.ObjectModel;
 using TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Extensions;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Model;
-using TorteRex.ScoringEngine.ViewModel.ViewModel;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Model;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -5,7 +5,7 @@ using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers {
-    public static class CloudHelper {
+    public static partial class CloudHelper {
 
         #region Resync
 

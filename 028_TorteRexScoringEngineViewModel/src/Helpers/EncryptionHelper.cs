@@ -1,11 +1,6 @@
-using TorteRex.DeviceCenter.Objects;
-using TorteRex.DeviceCenter.Objects.API;
-using TorteRex.DeviceCenter.Objects.Helpers;
 using TorteRex.DeviceCenter.Objects.Interfaces;
 using TorteRex.Logging;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.Interfaces;
-using TorteRex.ScoringEngine.ViewModel.Helpers.Extensions;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
     /// Rule checks that tie event formats to the round types they may contain. Every method reads
     /// its data through ScoringEngineGlobal.DataManager.
     /// </summary>
-    public static class EventHelper
+    public static partial class EventHelper
     {
         #region Methods
         /// <summary>

@@ -1,7 +1,5 @@
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Interfaces;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
-using TorteRex.SharedResources.Enums.SeedingFilter;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 

@@ -12,7 +12,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 /// Static entry point for importing competitor rows. It has no state of its own and works only
 /// through ScoringEngineGlobal.DataManager and the helper classes it calls.
 /// </summary>
-public static class ImportHelper
+public static partial class ImportHelper
 {
     /// <summary>
     /// Runs the import in fixed passes: drivers, car information, transponders, profiles, event

@@ -1,4 +1,3 @@
-using TorteRex.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.TimingEngine.Enums;
 using CsvHelper;

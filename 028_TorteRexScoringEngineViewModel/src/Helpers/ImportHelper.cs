@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
-    public static class ImportHelper
+    public static partial class ImportHelper
     {
         /// <summary>
         /// Builds view models for every racer in the file, or none at all. Every failure shows one

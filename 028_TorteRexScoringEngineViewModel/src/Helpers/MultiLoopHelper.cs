@@ -1,8 +1,4 @@
-using TorteRex.DeviceCenter.MultiLoopTiming.Module.Methods.Race.GetLiveRaceTimingData;
-using TorteRex.DeviceCenter.MultiLoopTiming.Module.Methods.Race.GetLiveRaceTimingData.Enums;
-using TorteRex.ScoringEngine.ViewModel.Helpers.DataConvertHelperClasses;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Objects;
 using TrackDirectorTagFile = TorteRex.TimingEngine.SessionFiles.TrackDirectorTagFile;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;

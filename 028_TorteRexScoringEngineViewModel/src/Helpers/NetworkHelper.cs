@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.ViewModel.Helpers.TimerHelperClasses;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;

@@ -7,7 +7,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 /// IsSameDriverInSameRaceAllowed and GetDefaultMainOrderSplitting switch on
 /// ScoringEngineGlobal.SoftwareEdition instead, so a plan change does not affect those two.
 /// </summary>
-public static class PlanTypeHelper
+public static partial class PlanTypeHelper
 {
     /// <summary>
     /// Only RCPremium, SCALEDRAGPremium and DRAGPremium return true; every other listed plan and

@@ -11,7 +11,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
     /// on the next call. Unlisted enum values fall to the default branch, which returns false for
     /// every feature check.
     /// </summary>
-    public static class PlanTypeHelper
+    public static partial class PlanTypeHelper
     {
         /// <summary>
         /// Hole shot is offered on every RC, FPV, MX, KART and MS plan, Expired included, and never

@@ -8,7 +8,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 	/// results change as soon as the plan changes; any PlanType value not listed falls to a default
 	/// that denies or returns false/null.
 	/// </summary>
-	public static class PlanTypeHelper
+	public static partial class PlanTypeHelper
 	{
 		/// <summary>
 		/// Expired plans of every discipline still allow MYLAPSX2 and nothing else, so an expired

@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Classes;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;

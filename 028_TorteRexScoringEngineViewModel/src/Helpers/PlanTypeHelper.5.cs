@@ -9,7 +9,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
   /// without caching. Any plan value not listed in a switch gets false, so a newly added plan has
   /// every feature locked until it is added to each method.
   /// </summary>
-  public static class PlanTypeHelper
+  public static partial class PlanTypeHelper
   {
     /// <summary>
     /// The lap count report is open to every non-drag discipline, and drag and scale drag never get

@@ -9,7 +9,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
     /// by edition, so a new PlanType must be added to each switch or it silently takes that
     /// switch's default branch.
     /// </summary>
-    public static class PlanTypeHelper
+    public static partial class PlanTypeHelper
     {
         /// <summary>
         /// Expired plans map to the same edition as their paid plans, so the edition stays known

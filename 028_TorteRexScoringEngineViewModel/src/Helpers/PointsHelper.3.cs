@@ -12,7 +12,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
     /// per-position points tables, decide which rounds show points for an event layout, and detect
     /// edits by comparing before and after lists.
     /// </summary>
-    public static class PointsHelper
+    public static partial class PointsHelper
     {
         /// <summary>
         /// Builds one default rule and one 50-row points table for each of six round types, all

@@ -1,6 +1,5 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Models;
 using TorteRex.TimingEngine.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,12 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine;
-using TorteRex.TimingEngine.Models;
-using static TorteRex.SharedResources.Enums;
 using TorteRex.TimingEngine.Helpers;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

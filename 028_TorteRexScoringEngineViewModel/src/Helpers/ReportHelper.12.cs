@@ -4,8 +4,6 @@ using TorteRex.Reporting.Objects.ReportObjects;
 using TorteRex.Reporting.Rdlc.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Classes;
-using TorteRex.ScoringEngine.ViewModel.ViewModelObjects;
 using TorteRex.TimingEngine.Enums;
 using System;
 using System.Collections.Generic;

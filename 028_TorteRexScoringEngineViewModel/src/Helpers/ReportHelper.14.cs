@@ -1,4 +1,3 @@
-using TorteRex.Cloud.Objects.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.TimingEngine.Enums;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using TorteRex.DeviceCenter.Objects.TimingEngine;
 using TorteRex.Reporting.Objects.Enums;
 using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Objects.ReportObjects;
 using TorteRex.Reporting.Rdlc.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.SharedResources.LibraryGlobals;
 using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

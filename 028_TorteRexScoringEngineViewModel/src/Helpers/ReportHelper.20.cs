@@ -1,13 +1,8 @@
-using TorteRex.Reporting.Objects.Constants;
 using TorteRex.Reporting.Objects.Enums;
 using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Objects.ReportObjects;
-using TorteRex.Reporting.Rdlc.Files.Helpers;
-using TorteRex.SharedResources.Helpers;
-using TorteRex.ScoringEngine.Framework.Constants;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Enums.IDs;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EventHelperClasses;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;

@@ -4,7 +4,6 @@ using TorteRex.Reporting.Rdlc.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Helpers.ResultHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using TorteRex.TimingEngine.Enums;
 using System.Collections.Generic;

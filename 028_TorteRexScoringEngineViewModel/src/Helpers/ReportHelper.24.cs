@@ -1,6 +1,4 @@
-using TorteRex.Reporting.Objects;
 using TorteRex.Reporting.Objects.Enums;
-using TorteRex.Reporting.Objects.NascarThundarRanch;
 using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Objects.ReportObjects;
 using TorteRex.Reporting.Rdlc.Helpers;

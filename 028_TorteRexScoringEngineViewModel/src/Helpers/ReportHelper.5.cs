@@ -1,16 +1,12 @@
-using TorteRex.Helpers;
 using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.TimingEngine.Helpers;
-using TorteRex.TimingEngine.Observables;
 using TorteRex.TimingEngine.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper;
-using static TorteRex.ScoringEngine.ViewModel.Helpers.ScoringEngineHelper;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -6,7 +6,6 @@ using TorteRex.Reporting.Objects.ReportObjects;
 using TorteRex.Reporting.Rdlc.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.SharedResources.Objects.Enums;
 using TorteRex.TimingEngine.Enums;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using TorteRex.Reporting.Objects.ReportObjects;
 using TorteRex.Reporting.Rdlc.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Util.Helpers;
 using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

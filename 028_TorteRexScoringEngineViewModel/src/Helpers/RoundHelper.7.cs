@@ -1,6 +1,5 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Helpers.RaceHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using TorteRex.TimingEngine.Enums;
 using System;

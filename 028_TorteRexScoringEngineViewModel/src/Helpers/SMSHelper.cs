@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TorteRex.Cloud.Objects.Methods.NotificationSendSMS;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.Extensions;
 using TorteRex.TimingEngine.Helpers;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

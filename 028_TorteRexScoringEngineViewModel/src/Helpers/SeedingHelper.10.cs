@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
-    public static class SeedingHelper
+    public static partial class SeedingHelper
     {
         private static List<SeedingRaceViewModel> GenerateSeedingRaceViewModelsSingleRaceWithCombinedClassesForRaceClassBracketMain(ScheduleSeedingViewModel scheduleSeedingViewModel, List<EventRegistration> eventRegistrations)
         {

@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.Extensions;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using System.Collections.Generic;
 using System.Linq;

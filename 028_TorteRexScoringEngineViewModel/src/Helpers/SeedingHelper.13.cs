@@ -1,14 +1,11 @@
-using TorteRex.ScoringEngine.Model.ClassHelper;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.RoundResult;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using System.Collections.Generic;
 using System.Linq;
-using static TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses.AvgResult;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
-    public static class SeedingHelper
+    public static partial class SeedingHelper
     {
         #region Private Methods
         /// <summary>

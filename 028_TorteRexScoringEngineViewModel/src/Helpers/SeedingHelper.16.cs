@@ -1,18 +1,8 @@
 using System.Collections.Generic;
 
-using TorteRex.Decoder.Objects;
 using TorteRex.DeviceCenter.Objects.Enums;
-using TorteRex.DeviceCenter.Objects.Item;
-using TorteRex.DeviceCenter.Objects.Service;
-using TorteRex.DeviceCenter.Objects.Service.MetaDataTimingAndScoring;
-using TorteRex.ScoringEngine.Model.Constants;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Item;
-using TorteRex.ScoringEngine.Model.Objects.Report;
-using TorteRex.ScoringEngine.Model.ReportDataSet.Model.Attributes;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Objects;
-using TorteRex.ScoringEngine.ViewModel.ReportDataSet.ViewModel;
 using System.Runtime.Serialization.Json;
 using System.Text.Json;
 using System.Windows;

@@ -1,7 +1,6 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Header;
 using System;
 using System.Collections.Generic;
 using System.Linq;

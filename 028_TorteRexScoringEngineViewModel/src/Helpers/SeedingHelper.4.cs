@@ -4,7 +4,7 @@ using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
-    public static class SeedingHelper
+    public static partial class SeedingHelper
     {
         /// <summary>
         /// Builds one seeding row per registration for the given classes. Each row carries the

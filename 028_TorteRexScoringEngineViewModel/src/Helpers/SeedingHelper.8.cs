@@ -1,5 +1,4 @@
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.Model.Constants;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.ImportHelperClasses;

@@ -2,7 +2,6 @@ using CsvHelper.Configuration;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.Extensions;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.ScoringEngine.Model.Enums;

@@ -1,10 +1,7 @@
 using TorteRex.TimingEngine.Enums;
-using TorteRex.Broadcasting.Objects;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Models;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.Parents;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
 using System;

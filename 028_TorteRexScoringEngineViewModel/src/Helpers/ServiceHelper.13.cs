@@ -1,12 +1,8 @@
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.DeviceCenter.Objects.Methods;
-using TorteRex.Reporting.Objects.Methods;
-using TorteRex.ScoringEngine.ViewModel.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel.Security;
-using static TorteRex.ScoringEngine.ViewModel.Models.SharedDataConstants;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -5,16 +5,12 @@ using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasses;
-using TorteRex.ScoringEngine.ViewModel.Helpers.Printing;
-using TorteRex.ScoringEngine.ViewModel.Model.ReportDataDtos;
-using TorteRex.ScoringEngine.ViewModel.ReportDataDtos;
 using TorteRex.TimingEngine.Enums;
 using MathNet.Spatial.Euclidean;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media.Media3D;
 using TorteRex.ScoringEngine.Model;
-using static TorteRex.DeviceCenter.Objects.Methods.RaceDisplayResult;
 using Event = TorteRex.ScoringEngine.Model.Event;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

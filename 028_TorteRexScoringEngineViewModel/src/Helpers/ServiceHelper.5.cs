@@ -6,7 +6,6 @@ using TorteRex.Logging;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.TimingEngine;
-using TorteRex.TimingEngine.EventArguments;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.Logging;
-using TorteRex.Reporting.Objects;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
 

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Threading;
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.Logging;
 using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.ScoringEngine.ViewModel.Enums;
-using TorteRex.ScoringEngine.ViewModel.ModelViews;
 using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers

@@ -1,9 +1,6 @@
-using TorteRex.DeviceCenter.Objects;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.DeviceCenter.Objects.Methods;
-using TorteRex.DeviceCenter.Objects.Responses;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.ViewModel.Events;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine.Enums;

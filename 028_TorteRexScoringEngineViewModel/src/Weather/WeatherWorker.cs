@@ -1,6 +1,3 @@
-using TorteRex.Broadcasting.Messages;
-using TorteRex.Broadcasting.Objects;
-using TorteRex.DeviceCenter.Service.Messages;
 using TorteRex.Logging;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;

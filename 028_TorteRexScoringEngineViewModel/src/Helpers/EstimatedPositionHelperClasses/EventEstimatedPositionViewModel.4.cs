@@ -1,9 +1,6 @@
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.ViewModel.ApplicationClasses;
-using TorteRex.SharedResources.Common;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Helpers.TimingEngineHelpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,3 @@
-using TorteRex.SessionService;
-using TorteRex.ScoringEngine.Data.Helpers;
-using TorteRex.ScoringEngine.Data.Services;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;

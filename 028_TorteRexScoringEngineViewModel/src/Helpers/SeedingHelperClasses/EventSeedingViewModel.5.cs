@@ -5,42 +5,8 @@ using System.Linq;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
 {
-    public class EventSeedingViewModel : ViewModelBase
+    public partial class EventSeedingViewModel : ViewModelBase
     {
-        List<RaceEntry> _raceEntries;
-        bool _sortFastestSingleLapIsDisqualified;
-        bool _sortFastestSingleLapIsDidNotFinish;
-        decimal? _sortFastestSingleLapTime;
-        long? _sortFastestSingleLapRoundTypeOrderNumber;
-        bool _sortFastestSingleRoundIsDisqualified;
-        bool _sortFastestSingleRoundIsDidNotStart;
-        bool _sortFastestSingleRoundIsFalseStart;
-        bool _sortFastestSingleRoundIsDidNotFinish;
-        long _sortFastestSingleRoundCompletedLaps;
-        decimal _sortFastestSingleRoundCompletedTime;
-        long? _sortFastestSingleRoundTypeOrderNumber;
-        bool _sortTop2ConsecutiveIsDisqualified;
-        bool _sortTop2ConsecutiveIsDidNotFinish;
-        decimal? _sortTop2ConsecutiveTime;
-        long? _sortTop2ConsecutiveTimeRoundTypeOrderNumber;
-        bool _sortTop3ConsecutiveIsDisqualified;
-        bool _sortTop3ConsecutiveIsDidNotFinish;
-        decimal? _sortTop3ConsecutiveTime;
-        long? _sortTop3ConsecutiveTimeRoundTypeOrderNumber;
-        bool _sortTop5AverageIsDisqualified;
-        bool _sortTop5AverageIsDidNotFinish;
-        decimal? _sortTop5AverageTime;
-        long? _sortTop5AverageTimeRoundTypeOrderNumber;
-        bool _sortBestPointsInRoundIsDidNotFinish;
-        decimal? _sortBestPointsInRound;
-        long? _sortBestPointsInRoundTypeOrderNumber;
-        decimal? _sortBestPointsInRounds;
-        string _bestPointsInRoundsBreakdown;
-        decimal _sortTotalPoints;
-        string _totalPointsBreakdown;
-        decimal _sortFastestTop3Consecutive;
-        long _sortTieBreaker1CompletedLaps;
-        decimal _sortTieBreaker1CompletedTime;
 
         /// <summary>
         /// Picks each best seeding result from _raceEntries for one competitor. Every entry's

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.SharedResources.Helpers;
 using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;

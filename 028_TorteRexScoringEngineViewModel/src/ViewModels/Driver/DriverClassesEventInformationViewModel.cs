@@ -1,12 +1,10 @@
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.Model;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.Events;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using TorteRex.ScoringEngine.ViewModel.CommandHandler;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.Logging;
 
