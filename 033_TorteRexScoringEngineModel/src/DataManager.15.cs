@@ -1,7 +1,5 @@
 using TorteRex.DeviceCenter.LorreFen.Objects;
-using TorteRex.ScoringEngine.Model.Calculation;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.TimingEngine.Model;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;

@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Storage;
-using static TorteRex.ScoringEngine.Model.TimeConstants;
 
 namespace TorteRex.ScoringEngine.Model;
 

@@ -1,6 +1,4 @@
-using TorteRex.DeviceCenter.LorreFen.Objects.Messages.Payloads;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Extensions;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -11,9 +9,6 @@ using System.Linq;
 using System.Text;
 using System.Transactions;
 using EFCore.BulkExtensions;
-using TorteRex.Reporting.Objects.CustomReport.Enums;
-using TorteRex.ScoringEngine.Model.DTO;
-using TorteRex.ScoringEngine.Model.Extensions.EFCore;
 
 namespace TorteRex.ScoringEngine.Model
 {

@@ -1,5 +1,3 @@
-using TorteRex.ScoringEngine.Model.Context;
-using TorteRex.ScoringEngine.Model.Objects;
 using TorteRex.TimingEngine.Enums;
 using Microsoft.EntityFrameworkCore;
 

@@ -1,5 +1,4 @@
 using TorteRex.DeviceCenter.LorreFen.Objects;
-using TorteRex.ScoringEngine.Model.Controls;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.TimingEngine;
 using Microsoft.Data.Sqlite;

@@ -1,5 +1,3 @@
-using TorteRex.Logging.Data.TrackLogging;
-using TorteRex.ScoringEngine.Model.Interfaces;
 using TorteRex.TimingEngine.Enums;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
@@ -8,7 +6,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using static TorteRex.ScoringEngine.Model.RaceSession;
 
 namespace TorteRex.ScoringEngine.Model {
     public partial class DataManager {

@@ -1,7 +1,3 @@
-using TorteRex.Configuration;
-using TorteRex.Structures;
-using TorteRex.Structures.Extensions;
-using TorteRex.Structures.TimingDataStructures;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;

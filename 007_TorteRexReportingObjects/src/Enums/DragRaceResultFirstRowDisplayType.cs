@@ -6,6 +6,9 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum DragRaceResultFirstRowDisplayType : long
     {
         DriverName = 1,
-        CarNumber = 2
+        CarNumber = 2,
+        Name = DriverName,
+        Number = CarNumber,
+        Bracket = 3
     }
 }

@@ -7,6 +7,8 @@ namespace TorteRex.Reporting.Objects.Enums
     {
         Nothing,
         Email,
-        PhoneNumber
+        PhoneNumber,
+        None = Nothing,
+        CarNumberAndRegistrationNumber
     }
 }

@@ -8,6 +8,11 @@ namespace TorteRex.Reporting.Objects.Enums
         FirstName,
         LastName,
         NickName,
-        PermanentNumber
+        PermanentNumber,
+        FirstNameLastName = FirstName,
+        LastNameFirstName = LastName,
+        PermanentCarNumber = PermanentNumber,
+        Number = 4,
+        RegistrationNumber
     }
 }

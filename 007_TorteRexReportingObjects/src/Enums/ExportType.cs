@@ -8,6 +8,14 @@ namespace TorteRex.Reporting.Objects.Enums
         PDF,
         PNG,
         Excel,
-        Word
+        Word,
+        Pdf = PDF,
+        Png = PNG,
+        DOCX = Word,
+        XLS = Excel,
+        WORD = Word,
+        EXCEL = Excel,
+        WORDOPENXML = Word,
+        EXCELOPENXML = Excel
     }
 }

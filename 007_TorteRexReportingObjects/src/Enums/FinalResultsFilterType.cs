@@ -7,6 +7,11 @@ namespace TorteRex.Reporting.Objects.Enums
     {
         ShowingResultDetails = 1,
         ShowingContactInformationDetails = 2,
-        HidingDetails = 3
+        HidingDetails = 3,
+        FinalResults = ShowingResultDetails,
+        ContactInformation = ShowingContactInformationDetails,
+        Summary = HidingDetails,
+        TopQualifiers = 4,
+        Points
     }
 }

@@ -6,6 +6,11 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum LineupReportType : long
     {
         Condensed = 1,
-        SingleGrid = 2
+        SingleGrid = 2,
+        Full = 3,
+        ShowFull,
+        ShowReRunOnly,
+        ShowTwoGrids,
+        CarNumberVideoFrequency
     }
 }

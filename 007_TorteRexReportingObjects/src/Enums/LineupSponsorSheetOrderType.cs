@@ -6,6 +6,9 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum LineupSponsorSheetOrderType
     {
         NumberOrder,
-        RaceOrder
+        RaceOrder,
+        None,
+        OrderNumber,
+        Position
     }
 }

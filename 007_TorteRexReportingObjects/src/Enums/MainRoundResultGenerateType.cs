@@ -6,6 +6,10 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum MainRoundResultGenerateType
     {
         AllMains = 1,
-        OnlyTopMains = 2
+        OnlyTopMains = 2,
+        CreateAllRoundResults = 3,
+        OnlyFinalMain,
+        Raw,
+        Summary
     }
 }

@@ -9,6 +9,13 @@ namespace TorteRex.Reporting.Objects.Enums
         Legal,
         A4,
         Receipt,
-        Label
+        Label,
+        Small,
+        Medium,
+        Large,
+        LETTER_LANDSCAPE,
+        Receipt_80_Millimeter,
+        ThreeInchReceipt,
+        Custom41H_x_300L
     }
 }

@@ -9,6 +9,7 @@ namespace TorteRex.Reporting.Objects.Enums
         Top2Consecutive = 2,
         Top3Consecutive = 3,
         Top5Average = 4,
-        AverageLap = 5        
+        AverageLap = 5,
+        ByOrderAddedAscending = 6
     }
 }

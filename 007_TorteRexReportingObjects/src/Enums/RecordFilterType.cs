@@ -6,6 +6,10 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum RecordFilterType
     {
         AllResults,
-        OnlyStaggeredStartResults
+        OnlyStaggeredStartResults,
+        All = AllResults,
+        AllStartTimes = AllResults,
+        StaggeredStartsOnly = OnlyStaggeredStartResults,
+        UseOnlyStaggeredStarts = OnlyStaggeredStartResults
     }
 }

@@ -6,6 +6,10 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum RoundResultOrderType
     {
         RoundRaceOrder = 1,
-        EventClassOrder = 2
+        EventClassOrder = 2,
+        Class = 3,
+        EntrantID,
+        Number,
+        Position
     }
 }

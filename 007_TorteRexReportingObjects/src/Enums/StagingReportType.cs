@@ -6,6 +6,9 @@ namespace TorteRex.Reporting.Objects.Enums
     public enum StagingReportType : long
     {
         Condensed = 1,
-        SingleGrid = 2
+        SingleGrid = 2,
+        RealTime = 3,
+        TextOnly,
+        CarNumberVideoFrequency
     }
 }

@@ -19,6 +19,17 @@ namespace TorteRex.Reporting.Objects.Enums
         ReactionTime = 9,
         SixtyFootTime = 10,
         MidElapsedTime = 11,
-        FinalElapsedTime = 12
+        FinalElapsedTime = 12,
+        CompletedLaps = 13,
+        DragRaceElapsedTime,
+        ElapsedTime,
+        FastestRaceTime,
+        HoleShotTime,
+        LapAndTime,
+        OneLap,
+        PositionAscending,
+        RaceTime,
+        Time,
+        Time2
     }
 }

@@ -12,5 +12,15 @@ namespace TorteRex.ScoringEngine.Model.Enums
         MS = 5,
         SCALEDRAG = 6,
         DRAG = 7,
+        DRONE = 8,
+        FIM = 9,
+        MOTO = 10,
+        FPVMX = 11,
+        XKARTSPEED = 12,
+        RCMS = 13,
+        Applied = 14,
+        MSPOINTTR = 15,
+        MSPOINTTRLAMBDA = 16,
+        MOTORSPORT = 17,
     }
 }

@@ -1,4 +1,3 @@
-using TorteRex.ScoringEngine.Model.Model;
 
 namespace TorteRex.ScoringEngine.Model.Helpers;
 

@@ -1,7 +1,4 @@
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Helpers.Objects;
-using TorteRex.ScoringEngine.Model.Helpers.Resources;
-using TorteRex.ScoringEngine.Model.Model;
 using Microsoft.EntityFrameworkCore;
 using System;
 

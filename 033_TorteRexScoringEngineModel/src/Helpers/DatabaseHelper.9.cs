@@ -1,8 +1,6 @@
 using System;
 using TorteRex.Logging;
 using TorteRex.ScoringEngine.Model.Enums;
-using TorteRex.ScoringEngine.Model.Helpers.Extensions;
-using TorteRex.ScoringEngine.Model.Utilities;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Migrations.Operations;
