@@ -4,14 +4,11 @@ using System.Net;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Input;
-using TorteRex.Cloud.ClientWorker;
 using TorteRex.Cloud.Objects.EventArguments;
-using TorteRex.DeviceCenter.Client;
 using TorteRex.DeviceCenter.Objects;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.DeviceCenter.Objects.Methods;
-using TorteRex.RaceVision.Model.RacingEngines;
 using TorteRex.RaceVision.ViewModel.Interfaces;
 
 namespace TorteRex.RaceVision.ViewModel

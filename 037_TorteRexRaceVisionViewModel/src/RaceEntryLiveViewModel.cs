@@ -1,6 +1,4 @@
 using TorteRex.TimingEngine.Enums;
-using TorteRex.RaceVision.Model.Objects;
-using TorteRex.RaceVision.Model.Rules;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.RaceVision.ViewModel.Helpers;
 using System;

@@ -1,6 +1,5 @@
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.EventArguments;
-using TorteRex.DeviceCenter.Objects.Helpers;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.Logging;
 using TorteRex.RaceVision.ViewModel.EventArguments;

@@ -195,7 +195,7 @@ public static class DisplayHelper
     /// With 3 digits the step is 10,000 ticks, so 12,345,678 ticks (1.2345678 s) becomes 12,340,000
     /// ticks (1.234 s). The remainder keeps the sign, so negative spans move toward zero.
     /// </summary>
-    public static TimeSpan RoundDownTimeSpan(TimeSpan timeSpanInput, int precisionDigits)
+    public static TimeSpan RoundDownTimeSpan(TimeSpan timeSpanInput, int precisionDigits = 0)
     {
         var nanosecondRatio = (int)Math.Pow(10, 7 - precisionDigits);
         var output = new TimeSpan(timeSpanInput.Ticks - timeSpanInput.Ticks % nanosecondRatio);
@@ -206,7 +206,7 @@ public static class DisplayHelper
     /// Rounds up to the same step. With 3 digits, 12,345,678 / 10,000 = 1234.5678, and its ceiling
     /// of 1235 gives 1.235 s. Exact multiples are unchanged and negative spans move toward zero.
     /// </summary>
-    public static TimeSpan RoundUpTimeSpan(TimeSpan timeSpanInput, int precisionDigits)
+    public static TimeSpan RoundUpTimeSpan(TimeSpan timeSpanInput, int precisionDigits = 0)
     {
         var nanosecondRatio = (int)Math.Pow(10, 7 - precisionDigits);
         var output = new TimeSpan((long)Math.Ceiling(1.0 * timeSpanInput.Ticks / nanosecondRatio) * nanosecondRatio);
@@ -240,7 +240,7 @@ public static class DisplayHelper
     /// rounded, and decimalPlaces outside 1 to 3 drops it.
     /// </summary>
     public static string ToStringSecondsDynamic(
-        TimeSpan timeSpan,
+        this TimeSpan timeSpan,
         int decimalPlaces = 3,
         bool forceShowMinutes = false,
         double negativeSymbolThreshold = 0)

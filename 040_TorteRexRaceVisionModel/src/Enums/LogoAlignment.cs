@@ -8,6 +8,7 @@ namespace TorteRex.RaceVision.Model.Enums
     {
         Left,
         Center,
-        Right
+        Right,
+        TopBottomIfTooWide
     }
 }

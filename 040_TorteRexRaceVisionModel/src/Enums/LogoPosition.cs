@@ -8,6 +8,7 @@ namespace TorteRex.RaceVision.Model.Enums
     {
         None,
         Top,
-        Bottom
+        Bottom,
+        LessThanPrimaryForeground
     }
 }

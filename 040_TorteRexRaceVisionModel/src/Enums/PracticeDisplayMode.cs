@@ -6,6 +6,7 @@ namespace TorteRex.RaceVision.Model.Enums
     public enum PracticeDisplayMode
     {
         Cards = 1,
-        Grid = 2
+        Grid = 2,
+        MultiLine = 3
     }
 }

@@ -6,6 +6,8 @@ namespace TorteRex.RaceVision.Model.Enums
     public enum RaceVisionMode : long
     {
         PracticeRace = 1,
-        PitTiming = 2
+        PitTiming = 2,
+        RaceView = PracticeRace,
+        PitTimingView = PitTiming
     }
 }
