@@ -8,6 +8,8 @@ namespace TorteRex.Reporting.Objects.Enums
         PDF,
         PNG,
         Excel,
-        Word
+        Word,
+        XLS = Excel,
+        DOCX = Word
     }
 }

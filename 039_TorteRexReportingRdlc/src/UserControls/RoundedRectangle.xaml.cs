@@ -1,4 +1,5 @@
 using System.CodeDom.Compiler;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -16,4 +17,15 @@ public partial class RoundedRectangle : UserControl
     private string _color;
 
     public string Color => _color;
+
+    public RoundedRectangle(string color)
+    {
+        InitializeComponent();
+
+        this._color = color;
+
+        this.Rectangle.Fill = (Brush)new BrushConverter().ConvertFromString(color);
+        this.Rectangle.RadiusX = 10;
+        this.Rectangle.RadiusY = 10;
+    }
 }
