@@ -69,7 +69,7 @@ namespace Microsoft.Reporting.WinForms
             XElement page = report.Descendants().FirstOrDefault(e => e.Name.LocalName == "Page");
             definition.PageWidthInches = Inches(Child(page, "PageWidth"), definition.PageWidthInches);
             definition.PageHeightInches = Inches(Child(page, "PageHeight"), definition.PageHeightInches);
-            definition.MarginsInches = new[] { "MarginLeft", "MarginRight", "MarginTop", "MarginBottom" }
+            definition.MarginsInches = new[] { "LeftMargin", "RightMargin", "TopMargin", "BottomMargin" }
                 .Select((m, i) => Inches(Child(page, m), definition.MarginsInches[i])).ToArray();
 
             return definition;
@@ -161,18 +161,13 @@ namespace Microsoft.Reporting.WinForms
                 return "#Error";
             }
 
-            return Format(ValueOf(record, dataField));
-        }
-
-        private static object ValueOf(object record, string dataField)
-        {
             if (record is DataRow dataRow)
             {
-                return dataRow.Table.Columns.Contains(dataField) ? dataRow[dataField] : null;
+                return dataRow.Table.Columns.Contains(dataField) ? Format(dataRow[dataField]) : "#Error";
             }
 
             PropertyInfo property = record.GetType().GetProperty(dataField, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-            return property?.GetValue(record);
+            return property == null ? "#Error" : Format(property.GetValue(record));
         }
 
         private static string Format(object value)
