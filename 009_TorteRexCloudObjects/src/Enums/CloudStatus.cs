@@ -10,5 +10,10 @@ namespace TorteRex.Cloud.Objects.Enums
         Syncing = 2,
         Completed = 3,
         Error = 4,
+        Cloudy = Off,
+        Offline = Error,
+        OK = 5,
+        Disabled = 6,
+        Disconnected = 7,
     }
 }

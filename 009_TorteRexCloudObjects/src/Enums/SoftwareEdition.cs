@@ -12,5 +12,13 @@ namespace TorteRex.Cloud.Objects.Enums
         MS = 5,
         SCALEDRAG = 6,
         DRAG = 7,
+        TorteRexSE = 8,
+        BASIC = 9,
+        STANDARD = 10,
+        PREMIUM = 11,
+        ORGANIZATION = 12,
+        ORGANIZATIONPLUS = 13,
+        WORKSTATION = 14,
+        TRIAL = 15,
     }
 }

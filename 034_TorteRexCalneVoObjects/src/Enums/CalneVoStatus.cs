@@ -10,6 +10,12 @@ namespace TorteRex.CalneVo.Objects.Enums
         Waiting = 2,
         Syncing = 3,
         Completed = 4,
-        Error = 5
+        Error = 5,
+        Idle = Waiting,
+        Publishing = Syncing,
+        OK = 6,
+        Disabled = 7,
+        Disconnected = 8,
+        Fatal = 9
     }
 }

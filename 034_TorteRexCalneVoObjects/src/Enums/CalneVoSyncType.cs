@@ -6,6 +6,9 @@ namespace TorteRex.CalneVo.Objects.Enums
     public enum CalneVoSyncType
     {
         CaptureTime = 1,
-        AssignSlotAndScore = 2
+        AssignSlotAndScore = 2,
+        AssignSlot = AssignSlotAndScore,
+        RaceSeeding = 3,
+        RaceResults = 4
     }
 }

@@ -7,6 +7,10 @@ namespace TorteRex.Broadcasting.Objects.Enums
         /// </summary>
         Practice = 1,
         Racing = 2,
+        Inactive = 0,
+        Idle = Inactive,
+        Race = Racing,
+        PracticeSingleSession = 3,
     }
 
     public enum BroadcastStatus
@@ -17,5 +21,11 @@ namespace TorteRex.Broadcasting.Objects.Enums
         Off = 0,
         Error = 1,
         On = 2,
+        NotBroadcasting = Off,
+        BroadcastError = Error,
+        Broadcasting = On,
+        Starting = 3,
+        OK = 4,
+        Disabled = 5,
     }
 }
