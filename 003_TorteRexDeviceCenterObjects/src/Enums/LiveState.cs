@@ -7,6 +7,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         Practice = 0,
         NoEventSelected = 1,
-        Racing = 2
+        Racing = 2,
+        IsClosed = 3
     }
 }
