@@ -12,6 +12,9 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         ScoringEngine,
         Scoreboard,
         StreamDeck,
-        Browser
+        Browser,
+        TimingDataView,
+        ScoreBoard = Scoreboard,
+        TorteRexScoringEngine = ScoringEngine
     }
 }

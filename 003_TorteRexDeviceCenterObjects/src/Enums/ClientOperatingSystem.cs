@@ -10,6 +10,9 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         OSX,
         Linux,
         iOS,
-        Android
+        Android,
+        Undefined = Unknown,
+        NotSpecified = Unknown,
+        UnknownOrLeaveDisabled = Unknown
     }
 }

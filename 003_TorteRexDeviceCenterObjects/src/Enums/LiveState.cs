@@ -7,6 +7,10 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         Practice = 0,
         NoEventSelected = 1,
-        Racing = 2
+        Racing = 2,
+        IsClosed = 3,
+        OpeningSplash = 4,
+        Race = Racing,
+        Inactive = NoEventSelected
     }
 }

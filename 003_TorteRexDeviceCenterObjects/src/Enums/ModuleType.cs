@@ -13,6 +13,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         LorreFen,
         RaceLight,
         Web,
-        RaceBoardWeb
+        RaceBoardWeb,
+        ModuleDevice
     }
 }
