@@ -1,14 +1,14 @@
 namespace TorteRex.DeviceCenter.LorreFen.Objects.Enums
 {
     /// <summary>
-    /// Where the LorreFen module writes its JSON: a local file, the cloud, a custom location, or
-    /// kept for polling.
+    /// Where the LorreFen module writes its results: a local file, the cloud, a custom address, or
+    /// only when polled.
     /// </summary>
     public enum LorreFenOutputLocationType
     {
-        Local,
-        Cloud,
-        Custom,
-        Poll
+        Local = 0,
+        Cloud = 1,
+        Custom = 2,
+        Poll = 3
     }
 }
