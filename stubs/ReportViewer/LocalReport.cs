@@ -97,6 +97,9 @@ namespace Microsoft.Reporting.WinForms
                 throw new ArgumentOutOfRangeException(nameof(format), format, "Only the IMAGE rendering extension writes page streams.");
             }
 
+#if !WINDOWS
+            throw new LocalProcessingException("The IMAGE rendering extension needs GDI+, which only Windows has.");
+#else
             List<List<string>> pages = this.Paginate(deviceInfo);
             var (widthInches, heightInches) = this.PageSize(deviceInfo);
             string outputFormat = ImageOutputFormat(deviceInfo);
@@ -106,6 +109,7 @@ namespace Microsoft.Reporting.WinForms
                 PageImage.Write(stream, pages[i], widthInches, heightInches, outputFormat, FONT_SIZE, LINE_HEIGHT);
                 stream.Flush();
             }
+#endif
         }
 
         internal List<string[]> LayoutRows()
@@ -130,12 +134,16 @@ namespace Microsoft.Reporting.WinForms
             foreach (string[] row in this.LayoutRows())
             {
                 string line = string.Join(" | ", row);
-                do
+                while (line.Length > charactersPerLine)
                 {
-                    lines.Add(line.Length > charactersPerLine ? line.Substring(0, charactersPerLine) : line);
-                    line = line.Length > charactersPerLine ? "  " + line.Substring(charactersPerLine) : string.Empty;
+                    // Breaks at the last space that keeps at least half a line, else mid-word.
+                    int cut = line.LastIndexOf(' ', charactersPerLine - 1);
+                    cut = cut > charactersPerLine / 2 ? cut : charactersPerLine;
+                    lines.Add(line.Substring(0, cut));
+                    line = "  " + line.Substring(cut).TrimStart();
                 }
-                while (line.Length > 0);
+
+                lines.Add(line);
             }
 
             var pages = lines.Chunk(linesPerPage).Select(p => p.ToList()).ToList();

@@ -1,9 +1,8 @@
 // Part of the ReportViewer stand-in (Microsoft.Reporting.WinForms): the "IMAGE" rendering, one page of text lines drawn
-// with GDI+ as PNG or EMF (for ReportPrintDocument). GDI+ exists only on Windows; elsewhere the render is refused.
+// with GDI+ as PNG or EMF (for ReportPrintDocument). GDI+ exists only on Windows (LocalReport refuses IMAGE elsewhere).
 #if WINDOWS
 using System.Drawing;
 using System.Drawing.Imaging;
-#endif
 
 namespace Microsoft.Reporting.WinForms
 {
@@ -11,7 +10,6 @@ namespace Microsoft.Reporting.WinForms
     {
         public static void Write(Stream stream, List<string> lines, double widthInches, double heightInches, string outputFormat, double fontSize, double lineHeight)
         {
-#if WINDOWS
             const float DPI = 96f;
             int width = (int)(widthInches * DPI);
             int height = (int)(heightInches * DPI);
@@ -48,9 +46,7 @@ namespace Microsoft.Reporting.WinForms
                     image.Save(stream, ImageFormat.Png);
                 }
             }
-#else
-            throw new LocalProcessingException("The IMAGE rendering extension needs GDI+, which only Windows has.");
-#endif
         }
     }
 }
+#endif

@@ -57,6 +57,25 @@ public class RdlcReportingManagerTests
     }
 
     /// <summary>
+    /// The page size picks the definition's folder (Legal falls back to Letter's) and the paper: Receipt and Label
+    /// render on Letter paper.
+    /// </summary>
+    [Theory]
+    [InlineData(PageSize.Letter, 612, 792)]
+    [InlineData(PageSize.Legal, 612, 1008)]
+    [InlineData(PageSize.A4, 595.44, 841.68)]
+    [InlineData(PageSize.Receipt, 612, 792)]
+    [InlineData(PageSize.Label, 612, 792)]
+    public void PageSizeSetsPaper(PageSize pageSize, double width, double height)
+    {
+        byte[] pdf = RdlcReportingManager.GeneratePDFReport(RaceResultsReportData(), pageSize);
+
+        using PdfDocument document = PdfDocument.Open(pdf);
+        Assert.Equal(width, document.GetPage(1).Width, 1);
+        Assert.Equal(height, document.GetPage(1).Height, 1);
+    }
+
+    /// <summary>
     /// Each definition 028 names, fed the data sets 028 gives it (one default row of each data set's 007 type):
     /// it must load, bind every data set it declares and find every field on the rows.
     /// </summary>
