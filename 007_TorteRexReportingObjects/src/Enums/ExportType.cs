@@ -9,7 +9,13 @@ namespace TorteRex.Reporting.Objects.Enums
         PNG,
         Excel,
         Word,
+        Pdf = PDF,
+        Png = PNG,
+        DOCX = Word,
         XLS = Excel,
-        DOCX = Word
+        WORD = Word,
+        EXCEL = Excel,
+        WORDOPENXML = Word,
+        EXCELOPENXML = Excel
     }
 }
