@@ -2,7 +2,6 @@
 // It binds the data sources to the definition's data sets and renders the rows as plain pages:
 // "PDF" a PDF of text pages, "Word" RTF text, "Excel" tab-separated rows, "IMAGE" one PNG or EMF per page (GDI+, Windows only).
 // Report parameters are kept and shown where the definition names them (=Parameters!X.Value); they are not checked against the definition.
-using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 

@@ -20,7 +20,6 @@ namespace Microsoft.Reporting.WinForms
 
     public class ReportDataSourceCollection : Collection<ReportDataSource>
     {
-        public ReportDataSource this[string name] => this.FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
     }
 
     public class ReportParameter
