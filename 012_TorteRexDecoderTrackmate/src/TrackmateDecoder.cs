@@ -647,14 +647,13 @@ public class TrackmateDecoder : DecoderBase, IDecoder
 
         SendPassingRecordViewModel(Convert.ToInt64(microsecondsSinceUTCNow),
             TransponderType.Unknown,
-            transponderId: Convert.ToInt32(splitMessage[3]),
-            lineOptions: 0,
-            lineNumber: Convert.ToInt32(splitMessage[2]),
-            rawData: Convert.ToInt32(splitMessage[5]),
-            estimatedStrength: Convert.ToInt32(splitMessage[6]),
-            crossingFlags: null,
+            transponderNumber: Convert.ToInt32(splitMessage[3]),
+            carID: null, band: null, channel: null, videoFrequency: null, laneNumber: null,
             passingNumber: null,
-            message: message);
+            numberOfHits: null,
+            signalStrength: Convert.ToInt32(splitMessage[6]),
+            voltage: null, temperatureCelcius: null,
+            rawRecordData: message);
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using TorteRex.Decoder.Shared;
 using TorteRex.Decoder.TBSEventTracker.Protocol;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
-using TorteRex.TimingEngine.Models;
 using TorteRex.TimingEngine.ViewModels;
 using System.IO.Ports;
 using System.Net.Sockets;
@@ -1384,22 +1383,20 @@ namespace TorteRex.Decoder.TBSEventTracker
 
                 Tuple<string, long>? bandChannel = ConvertReceiverToBandChannel(tbsIncoming.Receiver);
 
-                PassingRecordViewModel passingRecordViewModel = SendPassingRecordViewModel(microsecondDecoderTimestamp: (long)microsecondDecoderTimestamp,
+                SendPassingRecordViewModel(decoderMicroseconds: (long)microsecondDecoderTimestamp,
                                                                   transponderType: (TransponderType?)null,
-                                                                  loopID: null,
-                                                                  strengthID: null,
-                                                                  bandChannel: bandChannel?.Item1,
-                                                                  bandChannelDim1: bandChannel?.Item2,
+                                                                  transponderNumber: null,
+                                                                  carID: null,
+                                                                  band: bandChannel?.Item1,
+                                                                  channel: bandChannel?.Item2,
                                                                   videoFrequency: ConvertFrequencyToVideoFrequency(tbsIncoming.Frq!),
-                                                                  temperature: null,
+                                                                  temperatureCelcius: null,
                                                                   voltage: null,
-                                                                  isFMTiming: null,
-                                                                  isWaypoint: null,
-                                                                  isAlwaysWrite: null,
-                                                                  strengthPeak: null,
-                                                                  strengthFloor: null,
-                                                                  hitTimeMicroseconds: null,
-                                                                  bytesDataString: rawRecordData);
+                                                                  laneNumber: null,
+                                                                  passingNumber: null,
+                                                                  numberOfHits: null,
+                                                                  signalStrength: null,
+                                                                  rawRecordData: rawRecordData);
             }
             catch (Exception ex)
             {

@@ -1,9 +1,8 @@
-using TorteRex.Decoder.Objects;
 using TorteRex.Decoder.Objects.Enums;
 using TorteRex.Decoder.Objects.Interfaces;
 using TorteRex.Decoder.RaceResult.Protocol;
 using TorteRex.Decoder.Shared;
-using TorteRex.Decoder.Shared.Record;
+using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using System;
 using System.Collections.Generic;
@@ -518,6 +517,8 @@ namespace TorteRex.Decoder.RaceResult
 
             decimal speed = decimal.Parse(fields[14]);                //speed
             long decoderId = long.Parse(fields[15]);                //decoderId
+
+            SendPassingRecordViewModel(utc, TransponderType.Unknown, transponder, null, null, null, null, null, passingNumber, hits, parsedStrength ? signalStrength : null, null, null, u);
         }
         private void ParsePassings(List<byte> byteline)
         {

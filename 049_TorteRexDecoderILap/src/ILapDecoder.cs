@@ -553,18 +553,14 @@ namespace TorteRex.Decoder.ILap
 
             SendPassingRecordViewModel(utcMicroseconds,
                 transponderType: TransponderType.ILap,
-                tagID: Convert.ToInt32(recordSplit[3]),
-                antennaID: 0,
-                rssi: null,
+                transponderNumber: Convert.ToInt32(recordSplit[3]),
+                carID: null, band: null, channel: null, videoFrequency: null, laneNumber: null,
+                passingNumber: Convert.ToInt32(recordSplit[2]),
+                numberOfHits: null,
                 signalStrength: null,
-                noise: null,
-                transmitPower: null,
-                ordinal: Convert.ToInt32(recordSplit[2]),
-                nanoseconds: Convert.ToInt32(recordSplit[5]),
-                milliseconds: Convert.ToInt32(recordSplit[6]),
-                tagHoleNumber: null,
-                tagFunction: null,
-                rawMessage: message);
+                voltage: null,
+                temperatureCelcius: null,
+                rawRecordData: message);
         }
 
         private ILapResponseType DetermineILapResponseType(string message)

@@ -1,0 +1,9 @@
+namespace TorteRex.Decoder.Objects.Interfaces
+{
+    /// <summary>
+    /// RaceResult decoder; it adds nothing to the common decoder contract.
+    /// </summary>
+    public interface IRaceResurenmeLor : IDecoder
+    {
+    }
+}
