@@ -22,5 +22,12 @@ namespace TorteRex.ScoringEngine.Model.Enums
         MultiMainResult = 13,
         FinalResults = 15,
         PracticeSession = 14,
+        Class = RaceClass,
+        TrackDecoder = Decoder,
+        EventRaces = Event,
+        EventRace = Round,
+        RaceResults = RaceResult,
+        MultiMainResults = MultiMainResult,
+        EventFinalResults = FinalResults,
     }
 }
