@@ -113,6 +113,23 @@ namespace TorteRex.Tests.Model
         }
 
         [Fact]
+        public void CloudSyncBatchesTakeParentsFirstAndOldestFirst()
+        {
+            DataManager dataManager = this.CreateDatabaseAsLaunchWindowDoes();
+            dataManager.CreateCloudSync(CloudSyncType.Event, 1);
+            dataManager.CreateCloudSync(CloudSyncType.Driver, 7);
+            dataManager.CreateCloudSync(CloudSyncType.RaceResults, 3);
+            dataManager.CreateCloudSync(CloudSyncType.Track, 2);
+            dataManager.CreateCloudSync(CloudSyncType.Class, 4);
+
+            Assert.Equal(5, dataManager.GetCloudSyncsCount());
+            Assert.Equal(new long[] { 7, 2 }, dataManager.GetCloudSyncsTracksRaceClassesDriversTopN(2).Select(c => c.RowLID));
+            Assert.Equal(new long[] { 1 }, dataManager.GetCloudSyncsDecodersEventsTopN(10).Select(c => c.RowLID));
+            Assert.Equal(new long[] { 3 }, dataManager.GetCloudSyncsLineupsRaceResultsLeaderboardsMultiMainResultsFinalResultsTopN(10).Select(c => c.RowLID));
+            dataManager.ClearSqliteConnectionPool();
+        }
+
+        [Fact]
         public void TemplateSchemaIsTheModelsCreateScript()
         {
             string schemaPath = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "033_TorteRexScoringEngineModel", "Database", "Schema.sql");
