@@ -1,3 +1,8 @@
+using System.Collections.Concurrent;
+using TorteRex.CalneVo.Objects.Enums;
+using TorteRex.CalneVo.Objects.EventArguments;
+using TorteRex.CalneVo.Objects.Methods.CalneVoBatch;
+using TorteRex.CalneVo.Objects.Methods.Race.AssignSlot;
 using TorteRex.CalneVo.Objects.Methods.Race.RaceList;
 using TorteRex.CalneVo.Win32;
 using TorteRex.Stubs.CloudServers;
@@ -40,6 +45,62 @@ namespace TorteRex.Tests.Cloud
             worker.APIKey = "key-8";
 
             Assert.False(worker.IsAPIKeyVerified);
+        }
+
+        [Fact]
+        public async Task BatchSync_PublishesAnAssignedSlot()
+        {
+            using CalneVoStandIn server = new CalneVoStandIn();
+            server.Start();
+            server.Chapters["key-7"] = (7, "Seven Hills FPV");
+            CalneVoWorker worker = new CalneVoWorker();
+            worker.CalneVoAPIURI = server.BaseAddress;
+            worker.APIKey = "key-7";
+
+            // Answered the way ScoringEngineGlobal does: the queued rows until a completed batch clears them.
+            bool isCompleted = false;
+            worker.RequestBatch += (sender, e) => Task.Run(() =>
+            {
+                List<CalneVoBatchRequestItem> items = !Volatile.Read(ref isCompleted)
+                    ? new List<CalneVoBatchRequestItem>
+                    {
+                        new CalneVoBatchRequestItem
+                        {
+                            LID = 31,
+                            CalneVoSyncType = CalneVoSyncType.AssignSlotAndScore,
+                            parameters = new Dictionary<string, string> { { "id", "2" }, { "cycle", "1" }, { "heat", "3" }, { "slot", "4" } },
+                            data = new AssignSlotRequest { data = new AssignSlotRequestData { pilotId = 900, totalLaps = 5, totalTime = 95.5 } },
+                        },
+                    }
+                    : new List<CalneVoBatchRequestItem>();
+                worker.SupplyBatch(items.Count, items);
+            });
+            BlockingCollection<List<CalneVoBatchResponseItem>> completed = new();
+            worker.BatchComplete += (sender, e) =>
+            {
+                Volatile.Write(ref isCompleted, true);
+                completed.Add(((CalneVoBatchCompleteEventArgs)e).CalneVoBatchResponseItems);
+                worker.SignalBatchCompleteProcessingDone();
+            };
+            worker.IsOn = true;
+
+            Task loop = Task.Factory.StartNew(worker.Start, TaskCreationOptions.LongRunning);
+            try
+            {
+                Assert.True(completed.TryTake(out List<CalneVoBatchResponseItem> results, TimeSpan.FromSeconds(20)));
+
+                CalneVoBatchResponseItem result = Assert.Single(results);
+                Assert.Equal(31, result.LID);
+                Assert.False(result.IsError, result.ErrorMessage);
+                System.Text.Json.Nodes.JsonObject slot = server.AssignedSlots.First();
+                Assert.Equal(("2", "1", "3", "4"), ((string)slot["id"], (string)slot["cycle"], (string)slot["heat"], (string)slot["slot"]));
+                Assert.Equal(900, (int)slot["data"]["pilotId"]);
+            }
+            finally
+            {
+                worker.Shutdown();
+                await loop.WaitAsync(TimeSpan.FromSeconds(20));
+            }
         }
     }
 }

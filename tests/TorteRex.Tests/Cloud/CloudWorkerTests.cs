@@ -23,11 +23,11 @@ namespace TorteRex.Tests.Cloud
             worker.CloudURI = server.BaseAddress;
             worker.SyncSpeed = 5;
 
-            // Answered the way ScoringEngineGlobal does: one batch of two rows, then nothing left.
-            int requests = 0;
+            // Answered the way ScoringEngineGlobal does: the queued rows until a completed batch clears them.
+            bool isCompleted = false;
             worker.RequestBatch += (sender, e) => Task.Run(() =>
             {
-                List<CloudBatchRequestItem> items = Interlocked.Increment(ref requests) == 1
+                List<CloudBatchRequestItem> items = !Volatile.Read(ref isCompleted)
                     ? new List<CloudBatchRequestItem>
                     {
                         new CloudBatchRequestItem { sid = 11, type = "Track", data = new Track { name = "Oval", is_active = 1 } },
@@ -39,6 +39,7 @@ namespace TorteRex.Tests.Cloud
             BlockingCollection<List<CloudBatchResponseDataItem>> completed = new();
             worker.BatchComplete += (sender, e) =>
             {
+                Volatile.Write(ref isCompleted, true);
                 completed.Add(((CloudBatchCompleteEventArgs)e).CloudBatchResponseDataItems);
                 worker.SignalBatchCompleteProcessingDone();
             };
