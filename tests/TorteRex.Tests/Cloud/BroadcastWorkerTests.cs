@@ -51,5 +51,28 @@ namespace TorteRex.Tests.Cloud
             Assert.Equal(("leaveTrack", "t42"), (leave.Event, (string)leave.Data));
             Assert.Equal(BroadcastStatus.NotBroadcasting, worker.BroadcastStatus);
         }
+
+        [Fact]
+        public void LiveDataServerDown_IsReportedAsABroadcastError()
+        {
+            LiveDataStandIn live = new LiveDataStandIn();
+            live.Start();
+            string address = live.BaseAddress;
+            live.Dispose();
+            BroadcastWorker worker = new BroadcastWorker(new CloudWorker("TorteRex SE", 0, 0)) { LiveAPIURI = address };
+            worker.Start();
+
+            worker.BroadcastStart(42, null, false, BroadcastMode.Racing);
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() => worker.BroadcastStatus == BroadcastStatus.BroadcastError, Timeout));
+                Assert.False(string.IsNullOrEmpty(worker.ErrorMessage));
+                Assert.False(worker.IsConnected);
+            }
+            finally
+            {
+                worker.BroadcastStop();
+            }
+        }
     }
 }
