@@ -5,6 +5,11 @@ using Xunit;
 
 namespace TorteRex.Tests.DeviceCenter
 {
+    /// <summary>
+    /// One collection: the Service module's hub reaches its worker through a static (HubHelper),
+    /// so two service modules may not run at once.
+    /// </summary>
+    [Collection("DeviceCenter")]
     public class RaceBoardWebModuleTests
     {
         [Fact]
