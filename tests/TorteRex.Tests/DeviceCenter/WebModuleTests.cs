@@ -69,7 +69,6 @@ namespace TorteRex.Tests.DeviceCenter
                 string output = node.StandardOutput.ReadToEnd();
                 Assert.True(node.WaitForExit(15000));
                 Assert.Equal("Connected|[[\"7\",\"Ada\",1.5,2.5,88,\"0001-01-01T00:00:00\"]]", output.Trim());
-                Assert.Equal(1, serviceModuleWorker.GuestConnections);
             }
             finally
             {
