@@ -7,5 +7,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Driver = 1,
         Manufacturer = 2,
+        Cars = 3,
+        Motorbikes = 4,
     }
 }
