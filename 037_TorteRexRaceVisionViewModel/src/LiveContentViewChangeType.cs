@@ -9,4 +9,5 @@ public enum LiveContentViewChangeType
     Practice = 1,
     Race = 2,
     PitTiming = 3,
+    Unconfigured = OpeningSplash,
 }

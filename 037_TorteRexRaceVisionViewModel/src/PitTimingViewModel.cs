@@ -4,7 +4,6 @@ using TorteRex.Logging;
 using TorteRex.RaceVision.Model;
 using TorteRex.RaceVision.ViewModel.Helpers;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Extensions;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -22,6 +22,11 @@ namespace TorteRex.DeviceCenter.Objects.Enums
 
         RaceFinished,
 
-        Unknown
+        Unknown,
+        NoSubscription,
+        NoRace = NoRaceLoaded,
+        RaceTimeElapsedWaitForRiders = RaceTimerFinsihedWaitingForDrivers,
+        StaggeredStartAwaitAllRidersLap1 = StaggeredStartAwaitingAllToPassLoop,
+        WaitingOnRiders = WaitingForDriversCrossLoop
     }
 }

@@ -11,6 +11,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Qualifying = 2,
         SuperPole = 5,
         LastChanceQualifier = 6,
-        Main = 3
+        Main = 3,
+        Final = 8
     }
 }

@@ -12,6 +12,16 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         KART = 4,
         MS = 5,
         SCALEDRAG = 6,
-        DRAG = 7
+        DRAG = 7,
+        Motocross = MX,
+        Kart = KART,
+        MultiSport = MS,
+        Drag = SCALEDRAG,
+        Start = 8,
+        Basic = 9,
+        Standard = 10,
+        Pro = 11,
+        Cloud = 12,
+        Elimination = 13
     }
 }

@@ -11,6 +11,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Bike = 4,
         Boat = 5,
         Quad = 6,
-        Wing = 7
+        Wing = 7,
+        Motorcycle = Bike
     }
 }
