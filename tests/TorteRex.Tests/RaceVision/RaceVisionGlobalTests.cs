@@ -17,10 +17,20 @@ using Xunit;
 namespace TorteRex.Tests.RaceVision
 {
     /// <summary>
+    /// The service hub reaches its module through one static field, so a second service module in
+    /// the process must not run beside the DeviceCenter tests' ones.
+    /// </summary>
+    [CollectionDefinition("RaceVisionGlobal", DisableParallelization = true)]
+    public class RaceVisionGlobalCollection
+    {
+    }
+
+    /// <summary>
     /// RaceVisionGlobal is static, so its tests share one class and run one after another. Its
     /// WPF-facing start (LoadApplication takes an Application) is not called; the steps it makes
     /// are called by name: the database load and the client worker launch.
     /// </summary>
+    [Collection("RaceVisionGlobal")]
     public class RaceVisionGlobalTests
     {
         private static object CallPrivate(string methodName, params object[] arguments)
