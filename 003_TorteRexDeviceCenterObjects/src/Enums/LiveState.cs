@@ -9,7 +9,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         NoEventSelected = 1,
         Racing = 2,
         IsClosed = 3,
-        OpeningSplash = 4,
+        OpeningSplash = NoEventSelected,
         Race = Racing,
         Inactive = NoEventSelected
     }

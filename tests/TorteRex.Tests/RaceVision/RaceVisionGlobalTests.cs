@@ -109,7 +109,8 @@ namespace TorteRex.Tests.RaceVision
 
                 // After the login RaceVisionGlobal asks for the live state itself and keeps the
                 // answer (its view change then needs the WPF dispatcher, which a test has not).
-                Assert.True(SpinWait.SpinUntil(() => RaceVisionGlobal.LiveState == LiveState.Racing, timeout));
+                // A race in the default mode picks the race view.
+                Assert.True(SpinWait.SpinUntil(() => RaceVisionGlobal.LiveState == LiveState.Racing && RaceVisionGlobal.LiveContentViewChangeType == LiveContentViewChangeType.Race, timeout));
             }
             finally
             {
