@@ -1,6 +1,5 @@
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.TimingEngine.Enums;
-using TorteRex.TimingEngine.Model.EventEntityModel.Competition;
 using System;
 using System.Globalization;
 using System.Windows;

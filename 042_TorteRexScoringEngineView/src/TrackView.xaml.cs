@@ -1,6 +1,5 @@
 using TorteRex.ScoringEngine.ViewModel;
 using System.Windows.Controls;
-using View.Interfaces;
 
 namespace TorteRex.ScoringEngine.View
 {

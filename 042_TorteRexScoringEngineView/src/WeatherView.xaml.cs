@@ -3,7 +3,6 @@ using TorteRex.ScoringEngine.ViewModel.Weather;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using View.Interfaces;
 
 namespace TorteRex.ScoringEngine.View
 {

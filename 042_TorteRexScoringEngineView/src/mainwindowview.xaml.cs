@@ -223,19 +223,19 @@ namespace TorteRex.ScoringEngine.View
                 case Key.F2:
                     if (ScoringEngineGlobal.CustomSounds1)
                     {
-                        ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayer.SoundPlayerSelection.Custom1);
+                        ScoringEngineGlobal.SoundPlayerWorker.PlaySound(ViewModel.SoundPlayer.SoundPlayerSelection.CustomSounds1);
                     }
                     break;
                 case Key.F3:
                     if (ScoringEngineGlobal.CustomSounds2)
                     {
-                        ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayer.SoundPlayerSelection.Custom2);
+                        ScoringEngineGlobal.SoundPlayerWorker.PlaySound(ViewModel.SoundPlayer.SoundPlayerSelection.CustomSounds2);
                     }
                     break;
                 case Key.F4:
                     if (ScoringEngineGlobal.CustomSounds3)
                     {
-                        ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayer.SoundPlayerSelection.Custom3);
+                        ScoringEngineGlobal.SoundPlayerWorker.PlaySound(ViewModel.SoundPlayer.SoundPlayerSelection.CustomSounds3);
                     }
                     break;
                 case Key.F5:
@@ -334,7 +334,7 @@ namespace TorteRex.ScoringEngine.View
                 case ViewModel.Enums.ScoringEngineViewType.Alvedor:
                     this.NavigateToView(new AlvedorView(), args.ViewNavigationOptions, false);
                     break;
-                case ViewModel.Enums.ScoringEngineViewType.Devices:
+                case ViewModel.Enums.ScoringEngineViewType.DeviceCenter:
                     // IsChild picks which devices page is shown. The two checks are opposites, so
                     // exactly one view is opened.
                     if (ScoringEngineGlobal.IsChild)
@@ -361,16 +361,16 @@ namespace TorteRex.ScoringEngine.View
                 case ViewModel.Enums.ScoringEngineViewType.Home:
                     this.NavigateToView(new HomeView(), args.ViewNavigationOptions, false);
                     break;
-                case ViewModel.Enums.ScoringEngineViewType.Track:
+                case ViewModel.Enums.ScoringEngineViewType.Tracks:
                     this.NavigateToView(new TrackView(), args.ViewNavigationOptions, false);
                     break;
-                case ViewModel.Enums.ScoringEngineViewType.RaceClass:
+                case ViewModel.Enums.ScoringEngineViewType.Classes:
                     this.NavigateToView(new RaceClassView(), args.ViewNavigationOptions, false);
                     break;
-                case ViewModel.Enums.ScoringEngineViewType.Event:
+                case ViewModel.Enums.ScoringEngineViewType.Events:
                     this.NavigateToView(new EventView(), args.ViewNavigationOptions, false);
                     break;
-                case ViewModel.Enums.ScoringEngineViewType.Driver:
+                case ViewModel.Enums.ScoringEngineViewType.Drivers:
                     this.NavigateToView(new DriverView(), args.ViewNavigationOptions, false);
                     break;
                 case ViewModel.Enums.ScoringEngineViewType.Practice:
@@ -385,7 +385,7 @@ namespace TorteRex.ScoringEngine.View
                 case ViewModel.Enums.ScoringEngineViewType.Series:
                     this.NavigateToView(new SeriesView(), args.ViewNavigationOptions, false);
                     break;
-                case ViewModel.Enums.ScoringEngineViewType.EventTimeTable:
+                case ViewModel.Enums.ScoringEngineViewType.TimeTable:
                     this.NavigateToView(new EventTimeTableView(), args.ViewNavigationOptions, false);
                     break;
                 case ViewModel.Enums.ScoringEngineViewType.Weather:

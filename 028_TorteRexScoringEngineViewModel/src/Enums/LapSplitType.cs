@@ -10,6 +10,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
         Segments = 2,
         PitStops = 3,
         SpeedTraps = 4,
-        JokerLanes = 5
+        JokerLanes = 5,
+        Normal = Laps,
+        LapsSectors = Sectors,
+        LapsSegments = Segments,
+        LapsSectorsPitStops = PitStops,
+        LapsSpeedTraps = SpeedTraps,
+        LapsPitStopsSpeedTrapsSectors = JokerLanes
     }
 }
