@@ -600,7 +600,7 @@ namespace TorteRex.Decoder.Portatree
         {
             // The raw data is stripped of newlines before passing on. All split, sector and
             // identity fields not carried by this protocol are passed as zero or null.
-            this.SendPassingRecordViewModelWithCustomSplitOptions(isStagingLine, isStartTrigger, isSixtyFootLine, isMidLine, false, false, isFinishLine, 0, 0, 0, 0, 0, 0, false, 0, 0, 0, speedTrapOrderNumberBefore, speedTrapOrderNumberAfter, speedTrapBeforeLengthMeters, decoderMicroseconds, null, null, null, null, null, null, laneNumber, null, null, null, null, 0, 0, rawRecordData.Replace(Environment.NewLine, ""));
+            this.SendPassingRecordViewModelWithCustomSplitOptions(isStagingLine, isStartTrigger, isSixtyFootLine, isMidLine, false, false, isFinishLine, 0, 0, 0, 0, 0, 0, false, 0, 0, 0, speedTrapOrderNumberBefore, speedTrapOrderNumberAfter, speedTrapBeforeLengthMeters, decoderMicroseconds, null, null, null, null, null, null, laneNumber, null, null, null, null, 0, rawRecordData.Replace(Environment.NewLine, ""));
         }
 
         private void SetReactionTime(long laneNumber, decimal reactionTime)

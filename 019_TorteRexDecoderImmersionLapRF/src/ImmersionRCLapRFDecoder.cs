@@ -508,7 +508,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var port = 5403;
 
             IPAddress iPAddress;
-            if (IPAddress.TryParse(_ipAddress, out iPAddress))
+            if (System.Net.IPAddress.TryParse(_ipAddress, out iPAddress))
             {
                 try
                 {
@@ -1062,17 +1062,17 @@ namespace TorteRex.Decoder.ImmersionLapRF
                 base.SendPassingRecordViewModel(
                     immersionRCLapRFDetection.RTCTime,
                     transponderType: null,
-                    decoderTransponderNumber0: null,
-                    decoderTransponderNumber1: null,
+                    transponderNumber: null,
+                    carID: null,
                     band: band,
                     channel: decoderImmersionRCLapRFPilot.Channel,
-                    frequency: decoderImmersionRCLapRFPilot.Frequency,
-                    latitude: null,
+                    videoFrequency: decoderImmersionRCLapRFPilot.Frequency,
+                    numberOfHits: null,
                     passingNumber: immersionRCLapRFDetection.DetectionNumber,
                     laneNumber: null,
-                    peakRSSI: immersionRCLapRFDetection.DetectionPeakHeight,
-                    invalidLapReason: null,
-                    gForce: null,
+                    signalStrength: immersionRCLapRFDetection.DetectionPeakHeight,
+                    voltage: null,
+                    temperatureCelcius: null,
                     rawRecordData: rawRecordData);
             }
             else
@@ -1080,17 +1080,17 @@ namespace TorteRex.Decoder.ImmersionLapRF
                 base.ResendPassingRecordViewModel(
                     immersionRCLapRFDetection.RTCTime,
                     transponderType: null,
-                    decoderTransponderNumber0: null,
-                    decoderTransponderNumber1: null,
+                    transponderNumber: null,
+                    carID: null,
                     band: band,
                     channel: decoderImmersionRCLapRFPilot.Channel,
-                    frequency: decoderImmersionRCLapRFPilot.Frequency,
-                    latitude: null,
+                    videoFrequency: decoderImmersionRCLapRFPilot.Frequency,
+                    numberOfHits: null,
                     passingNumber: immersionRCLapRFDetection.DetectionNumber,
                     laneNumber: null,
-                    peakRSSI: immersionRCLapRFDetection.DetectionPeakHeight,
-                    invalidLapReason: null,
-                    gForce: null,
+                    signalStrength: immersionRCLapRFDetection.DetectionPeakHeight,
+                    voltage: null,
+                    temperatureCelcius: null,
                     rawRecordData: rawRecordData);
             }
         }

@@ -3,6 +3,7 @@ using TorteRex.Decoder.Objects.Interfaces;
 using TorteRex.Decoder.Shared;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.Enums;
+using TorteRex.TimingEngine.ViewModels;
 using TorteRex.Decoder.EasyLAP.Protocol;
 using Reloaded.Hooks;
 using Reloaded.Hooks.Definitions;
@@ -493,19 +494,20 @@ namespace TorteRex.Decoder.EasyLAP
                             }
 
                             SendPassingRecordViewModel(
-                                 decoderMicrosecondsPassingTime: decoderMicrosecondsPassingTime,
+                                 decoderMicroseconds: decoderMicrosecondsPassingTime,
                                  transponderType: TransponderType.EasyLAP,
-                                 passingNumberDecoder: passingNumber,
-                                 trackDecoderLID: 0,
-                                 rawData: null,
-                                 dialDecoder: (long)transponderDialChar,
-                                 transponderCode: (long)transponderIDChar,
-                                 loopWakeStrength: null,
-                                 loopHitsToSignalStrength: null,
-                                 loopPulseLength: null,
-                                 rssiStrength: null,
-                                 hasBeenRetrieved: false,
-                                 notes: statusString);
+                                 passingNumber: passingNumber,
+                                 carID: (long)transponderDialChar,
+                                 band: null,
+                                 channel: null,
+                                 transponderNumber: (long)transponderIDChar,
+                                 videoFrequency: null,
+                                 laneNumber: null,
+                                 numberOfHits: null,
+                                 signalStrength: null,
+                                 voltage: null,
+                                 temperatureCelcius: null,
+                                 rawRecordData: statusString);
 
                             // Drops the 13-byte passing record and keeps what follows for the next
                             // pass.
