@@ -428,11 +428,11 @@ namespace TorteRex.Decoder.EasyLAP
                         if (_message.Count >= EasyLAPTimeRecordSOR && _message[0] == EasyLAPTimeRecordSOR && _message[2] == 0x83)
                         {
                             // Bytes 3 to 6 are read as an unsigned 32-bit second count in the
-                            // machine's byte order, little-endian on usual hosts. uint times int
-                            // widens to long, so the product cannot overflow: bytes 10 00 00 00
-                            // give 16 s, or 16,000,000 µs, and the largest count, 4,294,967,295 s,
+                            // machine's byte order, little-endian on usual hosts. The count is widened
+                            // to long before it is scaled, so the product cannot overflow: bytes 10 00
+                            // 00 00 give 16 s, or 16,000,000 µs, and the largest count, 4,294,967,295 s,
                             // still fits as about 4.29e15 µs.
-                            long systemTimeMicroseconds = BitConverter.ToUInt32(_message.ToArray(), 3) * 1000000;
+                            long systemTimeMicroseconds = (long)BitConverter.ToUInt32(_message.ToArray(), 3) * 1000000;
 
                             // A time record is forwarded as a time record only once per
                             // RequestTime call; the flag is cleared first so later time records
@@ -482,7 +482,7 @@ namespace TorteRex.Decoder.EasyLAP
                             long passingNumber = BitConverter.ToUInt32(_message.ToArray(), 3);
                             // Seconds are scaled to microseconds the same way as in the time
                             // record; 100 s gives 100,000,000 µs.
-                            long decoderMicrosecondsPassingTime = BitConverter.ToUInt32(_message.ToArray(), 7) * 1000000;
+                            long decoderMicrosecondsPassingTime = (long)BitConverter.ToUInt32(_message.ToArray(), 7) * 1000000;
                             byte transponderDialChar = _message[11];
                             byte transponderIDChar = _message[12];
 

@@ -1,7 +1,7 @@
 // Stand-in for a Calra TIA drag-race start/finish system on a serial line (115200 baud, a pty
 // pair from socat). It reads the LF-terminated commands the 026 decoder writes and answers them
 // (PING -> PONG, GETMODE -> MODE:n, GETSTARTMODE -> STARTMODE:n, VERSION -> H:/F:/CF:/MF:,
-// GETSENSORSENABLED -> SENSORSENABLED:..., RACESTART -> RACESTART:startmode, RACERESET ...), and
+// GETSENSORSENABLED -> SENSORSENABLED:..., RACESTART -> RACESTART:startmode (0 when refused), RACERESET ...), and
 // sends the sensor hits a test gives it as "1" + lane + sensor + five digits of milliseconds.
 using System.Text;
 
@@ -24,6 +24,11 @@ namespace TorteRex.Stubs.DecodersBinary
 
         #region Properties
         public int StartMode { get; private set; }
+
+        /// <summary>
+        /// When set, a race start is refused (answered RACESTART:0), as when a lane is not staged.
+        /// </summary>
+        public bool IsStartRefused { get; set; }
         #endregion
 
         #region Public
@@ -143,7 +148,7 @@ namespace TorteRex.Stubs.DecodersBinary
                     this.SendLine("SENSORSENABLED:11111111");
                     break;
                 case "RACESTART":
-                    this.SendLine("RACESTART:" + this.StartMode);
+                    this.SendLine("RACESTART:" + (this.IsStartRefused ? 0 : this.StartMode));
                     break;
                 case "RACERESET":
                     this.SendLine("RACERESET");
