@@ -64,7 +64,7 @@ namespace TorteRex.Tests.DecodersBinary
             device.SendRecord("L1", "1.234");
             device.SendRun("R", 0.498m, 1.301m, 4.702m, 8.012m, 165.50m);
 
-            var passings = probe.WaitForPassings(5);
+            probe.WaitForPassings(5);
             Thread.Sleep(300);
             Assert.All(probe.Passings, x => Assert.Equal(2, x.LaneNumber));
         }
