@@ -8,6 +8,9 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Practice = 0,
         NoEventSelected = 1,
         Racing = 2,
-        IsClosed = 3
+        IsClosed = 3,
+        OpeningSplash = 4,
+        Race = Racing,
+        Inactive = NoEventSelected
     }
 }
