@@ -81,14 +81,6 @@ namespace TorteRex.Stubs.DecodersBinary
         /// The serial port name a decoder opens; null for a network device.
         /// </summary>
         public string DecoderPortName { get; private set; }
-
-        public bool IsConnected
-        {
-            get
-            {
-                return this._stream != null;
-            }
-        }
         #endregion
 
         #region Public

@@ -19,7 +19,6 @@ namespace TorteRex.Stubs.DecodersBinary
         private const ushort RF_SETTINGS = 0xDA02;
         private const ushort DESCRIPTOR = 0xDA08;
         private const ushort DETECTIONS = 0xDA09;
-        private const ushort STATUS = 0xDA0A;
         private const ushort GET_SET_TIME = 0xDA0C;
         #endregion
 
@@ -82,17 +81,6 @@ namespace TorteRex.Stubs.DecodersBinary
             AddField(fields, 0x22, BitConverter.GetBytes(peakHeight));
             AddField(fields, 0x23, BitConverter.GetBytes((short)0));
             this.Send(BuildFrame(DETECTIONS, fields, isCRCBroken));
-        }
-
-        /// <summary>
-        /// Sends a status record with the input voltage in millivolts.
-        /// </summary>
-        public void SendStatus(short inputVoltage)
-        {
-            List<byte> fields = new List<byte>();
-            AddField(fields, 0x21, BitConverter.GetBytes(inputVoltage));
-            AddField(fields, 0x23, new byte[] { 1 });
-            this.Send(BuildFrame(STATUS, fields, false));
         }
 
         /// <summary>
