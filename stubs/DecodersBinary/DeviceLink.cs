@@ -72,7 +72,7 @@ namespace TorteRex.Stubs.DecodersBinary
             this._serialPort.Open();
             this._stream = this._serialPort.BaseStream;
             this._connected.Set();
-            Task.Run(() => this.ReadLoop(this._stream));
+            this.StartReadLoop(this._stream);
         }
         #endregion
 
@@ -212,8 +212,18 @@ namespace TorteRex.Stubs.DecodersBinary
 
                 this.OnConnected();
                 this._connected.Set();
-                _ = Task.Run(() => this.ReadLoop(stream));
+                this.StartReadLoop(stream);
             }
+        }
+
+        /// <summary>
+        /// The read blocks for as long as the link lasts, so it gets a thread of its own rather
+        /// than one of the pool's.
+        /// </summary>
+        private void StartReadLoop(Stream stream)
+        {
+            Thread thread = new Thread(() => this.ReadLoop(stream)) { IsBackground = true, Name = "Stand-in device read" };
+            thread.Start();
         }
 
         private void ReadLoop(Stream stream)
