@@ -3,14 +3,13 @@ namespace TorteRex.TimingEngine.ViewModels
     /// <summary>
     /// One GPS position report for a transponder.
     /// </summary>
-    public class GPSRecordViewModel : ViewModelBase
+    public class GPSRecordViewModel : TimingRecordViewModel
     {
         private long _baseLinkID;
         private double _strength;
         private int? _batteryPercentage;
         private long _decoderMicroseconds;
         private long _decoderMicrosecondsUTCAdjustment;
-        private long _microsecondsUTC;
         private long _transponderNumber;
         private double _latitude;
         private double _longitude;
@@ -41,11 +40,6 @@ namespace TorteRex.TimingEngine.ViewModels
         {
             get { return _decoderMicrosecondsUTCAdjustment; }
             set { if (_decoderMicrosecondsUTCAdjustment != value) { _decoderMicrosecondsUTCAdjustment = value; NotifyPropertyChanged("DecoderMicrosecondsUTCAdjustment"); } }
-        }
-        public long MicrosecondsUTC
-        {
-            get { return _microsecondsUTC; }
-            set { if (_microsecondsUTC != value) { _microsecondsUTC = value; NotifyPropertyChanged("MicrosecondsUTC"); } }
         }
         public long TransponderNumber
         {

@@ -6,7 +6,7 @@ namespace TorteRex.TimingEngine.ViewModels
     /// <summary>
     /// A passing, photocell or status record as a decoder hands it to the manager, with the line roles the decoder had when it was read.
     /// </summary>
-    public class PassingRecordViewModel : ViewModelBase
+    public class PassingRecordViewModel : TimingRecordViewModel
     {
         private bool _isResend;
         private string _recordType;
@@ -22,7 +22,6 @@ namespace TorteRex.TimingEngine.ViewModels
         private bool _isForced;
         private long? _decoderMicroseconds;
         private long? _decoderMicrosecondsUTCAdjustment;
-        private long _microsecondsUTC;
         private long _decoderOrderNumber;
         private DateTime _receivedDateTimeUTC;
         private long? _manualNumber;
@@ -130,11 +129,6 @@ namespace TorteRex.TimingEngine.ViewModels
         {
             get { return _decoderMicrosecondsUTCAdjustment; }
             set { if (_decoderMicrosecondsUTCAdjustment != value) { _decoderMicrosecondsUTCAdjustment = value; NotifyPropertyChanged("DecoderMicrosecondsUTCAdjustment"); } }
-        }
-        public long MicrosecondsUTC
-        {
-            get { return _microsecondsUTC; }
-            set { if (_microsecondsUTC != value) { _microsecondsUTC = value; NotifyPropertyChanged("MicrosecondsUTC"); } }
         }
         public long DecoderOrderNumber
         {

@@ -39,6 +39,7 @@ namespace TorteRex.TimingEngine.ViewModels
         /// raises a notification.
         /// </summary>
         private decimal? _raceLineKPH;
+        private long _lapStartMicrosecondsUTC;
 
         /// <summary>
         /// Every setter in this class follows the same pattern: assign and notify only when the
@@ -294,6 +295,11 @@ namespace TorteRex.TimingEngine.ViewModels
         private void Initialize()
         {
 
+        }
+        public long LapStartMicrosecondsUTC
+        {
+            get { return _lapStartMicrosecondsUTC; }
+            set { if (_lapStartMicrosecondsUTC != value) { _lapStartMicrosecondsUTC = value; NotifyPropertyChanged("LapStartMicrosecondsUTC"); } }
         }
     }
 }

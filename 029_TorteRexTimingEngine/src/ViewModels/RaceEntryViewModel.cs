@@ -81,6 +81,37 @@ namespace TorteRex.TimingEngine.ViewModels
         private ObservableCollection<RaceSectorViewModel> _raceSectorViewModels;
         private ObservableCollection<RaceSegmentViewModel> _raceSegmentViewModels;
         private ObservableCollection<RaceSpeedTrapViewModel> _raceSpeedTrapViewModels;
+        private long _orderNumber;
+        private long _raceClassLID;
+        private long _eventRaceClassSettingsOrderNumber;
+        private long _stackingPosition;
+        private long? _transponderRentalTransponderNumber;
+        private long? _gPSTransponderRentalTransponderNumber;
+        private long? _lapsBehindLeaderOverall;
+        private long? _lapsBehindLeaderInClass;
+        private long? _lapsBehindPrecedingOverall;
+        private long? _lapsBehindPrecedingInClass;
+        private decimal? _timeBehindLeaderOverall;
+        private decimal? _timeBehindLeaderInClass;
+        private decimal? _timeBehindPrecedingOverall;
+        private decimal? _timeBehindPrecedingInClass;
+        private long _paceLaps;
+        private decimal _paceTotalTimeSeconds;
+        private DateTime? _estimatedFinishDateTime;
+        private bool _isFastestLapInRace;
+        private bool _isLastLapFastestLapInRace;
+        private bool _isFastestHoleShotInRace;
+        private long? _holeShotPositionOverall;
+        private long? _holeShotPositionOverallToCurrentPositionOverallDifferential;
+        private bool _isJokerLaneLap;
+        private bool _isInvalidJokerLaneLap;
+        private bool _isPitLaneLap;
+        private long? _pitLaneInMicrosecondsUTC;
+        private TimeSpan _pitLaneLastEnterTime;
+        private long? _speedTrapStartMicrosecondsUTC;
+        private long _speedTrapStartLapNumber;
+        private decimal? _gPSSpeedKPH;
+        private ObservableCollection<RaceTransponderViewModel> _raceTransponderViewModels;
 
         public long? ManualNumber
         {
@@ -462,6 +493,161 @@ namespace TorteRex.TimingEngine.ViewModels
             _raceSectorViewModels = new ObservableCollection<RaceSectorViewModel>();
             _raceSegmentViewModels = new ObservableCollection<RaceSegmentViewModel>();
             _raceSpeedTrapViewModels = new ObservableCollection<RaceSpeedTrapViewModel>();
+        }
+        public long OrderNumber
+        {
+            get { return _orderNumber; }
+            set { if (_orderNumber != value) { _orderNumber = value; NotifyPropertyChanged("OrderNumber"); } }
+        }
+        public long RaceClassLID
+        {
+            get { return _raceClassLID; }
+            set { if (_raceClassLID != value) { _raceClassLID = value; NotifyPropertyChanged("RaceClassLID"); } }
+        }
+        public long EventRaceClassSettingsOrderNumber
+        {
+            get { return _eventRaceClassSettingsOrderNumber; }
+            set { if (_eventRaceClassSettingsOrderNumber != value) { _eventRaceClassSettingsOrderNumber = value; NotifyPropertyChanged("EventRaceClassSettingsOrderNumber"); } }
+        }
+        public long StackingPosition
+        {
+            get { return _stackingPosition; }
+            set { if (_stackingPosition != value) { _stackingPosition = value; NotifyPropertyChanged("StackingPosition"); } }
+        }
+        public long? TransponderRentalTransponderNumber
+        {
+            get { return _transponderRentalTransponderNumber; }
+            set { if (_transponderRentalTransponderNumber != value) { _transponderRentalTransponderNumber = value; NotifyPropertyChanged("TransponderRentalTransponderNumber"); } }
+        }
+        public long? GPSTransponderRentalTransponderNumber
+        {
+            get { return _gPSTransponderRentalTransponderNumber; }
+            set { if (_gPSTransponderRentalTransponderNumber != value) { _gPSTransponderRentalTransponderNumber = value; NotifyPropertyChanged("GPSTransponderRentalTransponderNumber"); } }
+        }
+        public long? LapsBehindLeaderOverall
+        {
+            get { return _lapsBehindLeaderOverall; }
+            set { if (_lapsBehindLeaderOverall != value) { _lapsBehindLeaderOverall = value; NotifyPropertyChanged("LapsBehindLeaderOverall"); } }
+        }
+        public long? LapsBehindLeaderInClass
+        {
+            get { return _lapsBehindLeaderInClass; }
+            set { if (_lapsBehindLeaderInClass != value) { _lapsBehindLeaderInClass = value; NotifyPropertyChanged("LapsBehindLeaderInClass"); } }
+        }
+        public long? LapsBehindPrecedingOverall
+        {
+            get { return _lapsBehindPrecedingOverall; }
+            set { if (_lapsBehindPrecedingOverall != value) { _lapsBehindPrecedingOverall = value; NotifyPropertyChanged("LapsBehindPrecedingOverall"); } }
+        }
+        public long? LapsBehindPrecedingInClass
+        {
+            get { return _lapsBehindPrecedingInClass; }
+            set { if (_lapsBehindPrecedingInClass != value) { _lapsBehindPrecedingInClass = value; NotifyPropertyChanged("LapsBehindPrecedingInClass"); } }
+        }
+        public decimal? TimeBehindLeaderOverall
+        {
+            get { return _timeBehindLeaderOverall; }
+            set { if (_timeBehindLeaderOverall != value) { _timeBehindLeaderOverall = value; NotifyPropertyChanged("TimeBehindLeaderOverall"); } }
+        }
+        public decimal? TimeBehindLeaderInClass
+        {
+            get { return _timeBehindLeaderInClass; }
+            set { if (_timeBehindLeaderInClass != value) { _timeBehindLeaderInClass = value; NotifyPropertyChanged("TimeBehindLeaderInClass"); } }
+        }
+        public decimal? TimeBehindPrecedingOverall
+        {
+            get { return _timeBehindPrecedingOverall; }
+            set { if (_timeBehindPrecedingOverall != value) { _timeBehindPrecedingOverall = value; NotifyPropertyChanged("TimeBehindPrecedingOverall"); } }
+        }
+        public decimal? TimeBehindPrecedingInClass
+        {
+            get { return _timeBehindPrecedingInClass; }
+            set { if (_timeBehindPrecedingInClass != value) { _timeBehindPrecedingInClass = value; NotifyPropertyChanged("TimeBehindPrecedingInClass"); } }
+        }
+        public long PaceLaps
+        {
+            get { return _paceLaps; }
+            set { if (_paceLaps != value) { _paceLaps = value; NotifyPropertyChanged("PaceLaps"); } }
+        }
+        public decimal PaceTotalTimeSeconds
+        {
+            get { return _paceTotalTimeSeconds; }
+            set { if (_paceTotalTimeSeconds != value) { _paceTotalTimeSeconds = value; NotifyPropertyChanged("PaceTotalTimeSeconds"); } }
+        }
+        public DateTime? EstimatedFinishDateTime
+        {
+            get { return _estimatedFinishDateTime; }
+            set { if (_estimatedFinishDateTime != value) { _estimatedFinishDateTime = value; NotifyPropertyChanged("EstimatedFinishDateTime"); } }
+        }
+        public bool IsFastestLapInRace
+        {
+            get { return _isFastestLapInRace; }
+            set { if (_isFastestLapInRace != value) { _isFastestLapInRace = value; NotifyPropertyChanged("IsFastestLapInRace"); } }
+        }
+        public bool IsLastLapFastestLapInRace
+        {
+            get { return _isLastLapFastestLapInRace; }
+            set { if (_isLastLapFastestLapInRace != value) { _isLastLapFastestLapInRace = value; NotifyPropertyChanged("IsLastLapFastestLapInRace"); } }
+        }
+        public bool IsFastestHoleShotInRace
+        {
+            get { return _isFastestHoleShotInRace; }
+            set { if (_isFastestHoleShotInRace != value) { _isFastestHoleShotInRace = value; NotifyPropertyChanged("IsFastestHoleShotInRace"); } }
+        }
+        public long? HoleShotPositionOverall
+        {
+            get { return _holeShotPositionOverall; }
+            set { if (_holeShotPositionOverall != value) { _holeShotPositionOverall = value; NotifyPropertyChanged("HoleShotPositionOverall"); } }
+        }
+        public long? HoleShotPositionOverallToCurrentPositionOverallDifferential
+        {
+            get { return _holeShotPositionOverallToCurrentPositionOverallDifferential; }
+            set { if (_holeShotPositionOverallToCurrentPositionOverallDifferential != value) { _holeShotPositionOverallToCurrentPositionOverallDifferential = value; NotifyPropertyChanged("HoleShotPositionOverallToCurrentPositionOverallDifferential"); } }
+        }
+        public bool IsJokerLaneLap
+        {
+            get { return _isJokerLaneLap; }
+            set { if (_isJokerLaneLap != value) { _isJokerLaneLap = value; NotifyPropertyChanged("IsJokerLaneLap"); } }
+        }
+        public bool IsInvalidJokerLaneLap
+        {
+            get { return _isInvalidJokerLaneLap; }
+            set { if (_isInvalidJokerLaneLap != value) { _isInvalidJokerLaneLap = value; NotifyPropertyChanged("IsInvalidJokerLaneLap"); } }
+        }
+        public bool IsPitLaneLap
+        {
+            get { return _isPitLaneLap; }
+            set { if (_isPitLaneLap != value) { _isPitLaneLap = value; NotifyPropertyChanged("IsPitLaneLap"); } }
+        }
+        public long? PitLaneInMicrosecondsUTC
+        {
+            get { return _pitLaneInMicrosecondsUTC; }
+            set { if (_pitLaneInMicrosecondsUTC != value) { _pitLaneInMicrosecondsUTC = value; NotifyPropertyChanged("PitLaneInMicrosecondsUTC"); } }
+        }
+        public TimeSpan PitLaneLastEnterTime
+        {
+            get { return _pitLaneLastEnterTime; }
+            set { if (_pitLaneLastEnterTime != value) { _pitLaneLastEnterTime = value; NotifyPropertyChanged("PitLaneLastEnterTime"); } }
+        }
+        public long? SpeedTrapStartMicrosecondsUTC
+        {
+            get { return _speedTrapStartMicrosecondsUTC; }
+            set { if (_speedTrapStartMicrosecondsUTC != value) { _speedTrapStartMicrosecondsUTC = value; NotifyPropertyChanged("SpeedTrapStartMicrosecondsUTC"); } }
+        }
+        public long SpeedTrapStartLapNumber
+        {
+            get { return _speedTrapStartLapNumber; }
+            set { if (_speedTrapStartLapNumber != value) { _speedTrapStartLapNumber = value; NotifyPropertyChanged("SpeedTrapStartLapNumber"); } }
+        }
+        public decimal? GPSSpeedKPH
+        {
+            get { return _gPSSpeedKPH; }
+            set { if (_gPSSpeedKPH != value) { _gPSSpeedKPH = value; NotifyPropertyChanged("GPSSpeedKPH"); } }
+        }
+        public ObservableCollection<RaceTransponderViewModel> RaceTransponderViewModels
+        {
+            get { return _raceTransponderViewModels; }
+            set { if (_raceTransponderViewModels != value) { _raceTransponderViewModels = value; NotifyPropertyChanged("RaceTransponderViewModels"); } }
         }
     }
 }

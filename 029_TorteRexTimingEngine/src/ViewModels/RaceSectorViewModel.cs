@@ -15,6 +15,12 @@ namespace TorteRex.TimingEngine.ViewModels
         private long _startToSectorMicroseconds;
         private bool _isSectorTimeSinceLastLapBeforeAdjustmentsValid;
         private decimal _sectorTimeSinceLastLapBeforeAdjustments;
+        private long? _positionOverall;
+        private long? _positionInClass;
+        private decimal? _timeBehindLeaderOverall;
+        private decimal? _timeBehindLeaderInClass;
+        private decimal? _timeBehindPrecedingOverall;
+        private decimal? _timeBehindPrecedingInClass;
 
         public bool IsEdited
         {
@@ -65,6 +71,36 @@ namespace TorteRex.TimingEngine.ViewModels
         {
             get { return _sectorTimeSinceLastLapBeforeAdjustments; }
             set { if (_sectorTimeSinceLastLapBeforeAdjustments != value) { _sectorTimeSinceLastLapBeforeAdjustments = value; NotifyPropertyChanged("SectorTimeSinceLastLapBeforeAdjustments"); } }
+        }
+        public long? PositionOverall
+        {
+            get { return _positionOverall; }
+            set { if (_positionOverall != value) { _positionOverall = value; NotifyPropertyChanged("PositionOverall"); } }
+        }
+        public long? PositionInClass
+        {
+            get { return _positionInClass; }
+            set { if (_positionInClass != value) { _positionInClass = value; NotifyPropertyChanged("PositionInClass"); } }
+        }
+        public decimal? TimeBehindLeaderOverall
+        {
+            get { return _timeBehindLeaderOverall; }
+            set { if (_timeBehindLeaderOverall != value) { _timeBehindLeaderOverall = value; NotifyPropertyChanged("TimeBehindLeaderOverall"); } }
+        }
+        public decimal? TimeBehindLeaderInClass
+        {
+            get { return _timeBehindLeaderInClass; }
+            set { if (_timeBehindLeaderInClass != value) { _timeBehindLeaderInClass = value; NotifyPropertyChanged("TimeBehindLeaderInClass"); } }
+        }
+        public decimal? TimeBehindPrecedingOverall
+        {
+            get { return _timeBehindPrecedingOverall; }
+            set { if (_timeBehindPrecedingOverall != value) { _timeBehindPrecedingOverall = value; NotifyPropertyChanged("TimeBehindPrecedingOverall"); } }
+        }
+        public decimal? TimeBehindPrecedingInClass
+        {
+            get { return _timeBehindPrecedingInClass; }
+            set { if (_timeBehindPrecedingInClass != value) { _timeBehindPrecedingInClass = value; NotifyPropertyChanged("TimeBehindPrecedingInClass"); } }
         }
     }
 }
