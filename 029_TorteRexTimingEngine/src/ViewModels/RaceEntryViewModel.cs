@@ -493,6 +493,7 @@ namespace TorteRex.TimingEngine.ViewModels
             _raceSectorViewModels = new ObservableCollection<RaceSectorViewModel>();
             _raceSegmentViewModels = new ObservableCollection<RaceSegmentViewModel>();
             _raceSpeedTrapViewModels = new ObservableCollection<RaceSpeedTrapViewModel>();
+            _raceTransponderViewModels = new ObservableCollection<RaceTransponderViewModel>();
         }
         public long OrderNumber
         {
