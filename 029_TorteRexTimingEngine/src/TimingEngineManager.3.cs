@@ -317,7 +317,7 @@ namespace TorteRex.TimingEngine
         /// The entry that leads: in lap races the first to complete the race length, else the one
         /// with the most laps in the least time. Disqualified entries never lead.
         /// </summary>
-        public static RaceEntryViewModel GetLeaderRaceEntryViewModel(List<RaceEntryViewModel> raceEntryViewModels, LengthType lengthType, long lengthLaps)
+        public static RaceEntryViewModel GetLeaderRaceEntryViewModel(IList<RaceEntryViewModel> raceEntryViewModels, LengthType lengthType, long lengthLaps)
         {
             if (raceEntryViewModels == null)
             {
@@ -348,7 +348,7 @@ namespace TorteRex.TimingEngine
         /// had when the clock ran out, plus the laps allowed after it. Null while the clock runs or
         /// when the rule does not apply.
         /// </summary>
-        public static long? GetHeadsUpAllowLapsAfterTimeExpiresTotalLapTarget(List<RaceEntryViewModel> raceEntryViewModels, bool isAllowLapsAfterTimeExpires, long allowLapsAfterTimeExpiresCount, LengthType lengthType, StartType startType, long lengthSeconds, long totalCautionMicroseconds, bool isClockPausedUnderCaution)
+        public static long? GetHeadsUpAllowLapsAfterTimeExpiresTotalLapTarget(IList<RaceEntryViewModel> raceEntryViewModels, bool isAllowLapsAfterTimeExpires, long allowLapsAfterTimeExpiresCount, LengthType lengthType, StartType startType, long lengthSeconds, long totalCautionMicroseconds, bool isClockPausedUnderCaution)
         {
             if (raceEntryViewModels == null || isAllowLapsAfterTimeExpires == false || startType != StartType.HeadsUp || IsLapsLengthType(lengthType) || lengthSeconds <= 0)
             {
@@ -518,7 +518,7 @@ namespace TorteRex.TimingEngine
         /// The forced staggered start for the entries still waiting, once at least one entry has
         /// started: the race start, or the first entry's start, plus forcedStartSeconds.
         /// </summary>
-        public static long? CalculateForcedStartMicrosecondsUTC(List<RaceEntryViewModel> raceEntryViewModels, ForcedStartType forcedStartType, long forcedStartSeconds, long? raceStartMicrosecondsUTC)
+        public static long? CalculateForcedStartMicrosecondsUTC(IList<RaceEntryViewModel> raceEntryViewModels, ForcedStartType forcedStartType, long forcedStartSeconds, long? raceStartMicrosecondsUTC)
         {
             if (raceEntryViewModels == null || raceStartMicrosecondsUTC == null)
             {
@@ -540,7 +540,7 @@ namespace TorteRex.TimingEngine
         /// <summary>
         /// Gives every entry without a staggered start the forced start; true when any was forced.
         /// </summary>
-        public static bool CheckForPlusApplyForcedStaggeredStart(List<RaceEntryViewModel> raceEntryViewModels, long forcedStartMicrosecondsUTC)
+        public static bool CheckForPlusApplyForcedStaggeredStart(IList<RaceEntryViewModel> raceEntryViewModels, long forcedStartMicrosecondsUTC)
         {
             if (raceEntryViewModels == null)
             {

@@ -15,7 +15,7 @@ namespace TorteRex.TimingEngine
         /// Sorts the entries by the sorting type and gives each its overall position and its
         /// position within its class. Disqualified entries come last, then entries without laps.
         /// </summary>
-        public static void SortAndAssignRaceEntryViewModelPositions(List<RaceEntryViewModel> raceEntryViewModels, SortingType sortingType)
+        public static void SortAndAssignRaceEntryViewModelPositions(IList<RaceEntryViewModel> raceEntryViewModels, SortingType sortingType)
         {
             if (raceEntryViewModels == null)
             {
@@ -145,7 +145,7 @@ namespace TorteRex.TimingEngine
         /// and the time behind at the same lap. A running staggered race sorted by pace compares
         /// pace.
         /// </summary>
-        public static void AssignRaceEntryViewModelTimeLapDifferences(List<RaceEntryViewModel> raceEntryViewModels, RaceClassSortingType raceClassSortingType, SortingType sortingType, bool isRaceRunning, bool isStaggeredStartSortedByPace, StartType startType)
+        public static void AssignRaceEntryViewModelTimeLapDifferences(IList<RaceEntryViewModel> raceEntryViewModels, RaceClassSortingType raceClassSortingType, SortingType sortingType, bool isRaceRunning, bool isStaggeredStartSortedByPace, StartType startType)
         {
             if (raceEntryViewModels == null)
             {
@@ -264,7 +264,7 @@ namespace TorteRex.TimingEngine
         /// each took from its start to the sector, overall and in class, with gaps to the first
         /// and to the one ahead.
         /// </summary>
-        public static void AssignRaceSectorViewModelTimeDifferences(List<RaceEntryViewModel> raceEntryViewModels, long lapNumberFinish, long sectorNumber)
+        public static void AssignRaceSectorViewModelTimeDifferences(IList<RaceEntryViewModel> raceEntryViewModels, long lapNumberFinish, long sectorNumber)
         {
             if (raceEntryViewModels == null)
             {
@@ -302,7 +302,7 @@ namespace TorteRex.TimingEngine
         /// race, and, when the race started on the hole-shot, each entry's hole-shot position and
         /// the places gained since.
         /// </summary>
-        public static void UpdateRaceStatisticLeaders(List<RaceEntryViewModel> raceEntryViewModels, bool isRaceStartWhenHoleShotIsCalculated)
+        public static void UpdateRaceStatisticLeaders(IList<RaceEntryViewModel> raceEntryViewModels, bool isRaceStartWhenHoleShotIsCalculated)
         {
             if (raceEntryViewModels == null)
             {

@@ -3,13 +3,12 @@ namespace TorteRex.TimingEngine.ViewModels
     /// <summary>
     /// One CAN bus frame relayed from a transponder.
     /// </summary>
-    public class CANRecordViewModel : ViewModelBase
+    public class CANRecordViewModel : TimingRecordViewModel
     {
         private long _iD;
         private long _baseLinkID;
         private long _decoderMicroseconds;
         private long _decoderMicrosecondsUTCAdjustment;
-        private long _microsecondsUTC;
         private long _transponderNumber;
         private long _canID;
         private int[] _data;
@@ -34,11 +33,6 @@ namespace TorteRex.TimingEngine.ViewModels
         {
             get { return _decoderMicrosecondsUTCAdjustment; }
             set { if (_decoderMicrosecondsUTCAdjustment != value) { _decoderMicrosecondsUTCAdjustment = value; NotifyPropertyChanged("DecoderMicrosecondsUTCAdjustment"); } }
-        }
-        public long MicrosecondsUTC
-        {
-            get { return _microsecondsUTC; }
-            set { if (_microsecondsUTC != value) { _microsecondsUTC = value; NotifyPropertyChanged("MicrosecondsUTC"); } }
         }
         public long TransponderNumber
         {
