@@ -50,11 +50,13 @@ namespace TorteRex.TimingEngine
             RacePitStopViewModel racePitStopViewModel = ProcessRacePitLane(raceEntryViewModel, passingRecordViewModel, pitLaneMinimumTimeSeconds, pitLaneFinishLineTimeoutSeconds);
             RaceJokerLaneViewModel raceJokerLaneViewModel = ProcessRaceJokerLane(raceEntryViewModel, passingRecordViewModel, isJokerLaneCountedImmediately, jokerLaneMaximumCountsPerLap, isInvalidAfterJokerLane, invalidAfterJokerLaneCount, startType, raceStartMicrosecondsUTCValue);
 
+            long lapNumberInProgress = raceEntryViewModel.CompletedLapsBeforeAdjustments + 1;
+
             // The lap is counted first, so the sector switch that follows starts the next sector on
             // the next raw lap; the sector itself ends in the lap counted after adjustments.
             RaceLapViewModel raceLapViewModel = ProcessRaceLap(raceEntryViewModel, passingRecordViewModel, isHeadsUpHoleShotTimeCalculated, trackLengthMeters, minimumLapTimeSeconds, maximumLapTimeSeconds, headsUpFirstLapType, headsUpFirstLapAlternativeMinimumLapTimeSeconds, isJokerLaneCountedImmediately, jokerLaneMinimumLapTimeSeconds, lengthType, lengthSeconds, lengthLaps, isLapLimit, lapLimitCount, startType, raceStartMicrosecondsUTCValue, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, totalCautionMicroseconds);
             RaceSectorViewModel raceSectorViewModel = ProcessSectorChange(raceEntryViewModel, passingRecordViewModel, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, headsUpFirstLapType, splitEnforcementType, isOnlyCountSectorsAfterHoleshot, raceSplitSettingViewModels, startType, raceStartMicrosecondsUTCValue);
-            RaceSegmentViewModel raceSegmentViewModel = ProcessSegmentChange(raceEntryViewModel, passingRecordViewModel, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, startType, raceStartMicrosecondsUTCValue);
+            RaceSegmentViewModel raceSegmentViewModel = ProcessSegmentChange(raceEntryViewModel, passingRecordViewModel, lapNumberInProgress, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, startType, raceStartMicrosecondsUTCValue);
 
             // A split follows every split line the entry crosses in order.
             if (passingRecordViewModel.SplitOrderNumberBefore != passingRecordViewModel.SplitOrderNumberAfter && passingRecordViewModel.IsEditedAndInvalid == false)
@@ -240,7 +242,7 @@ namespace TorteRex.TimingEngine
         /// the entry's current segment; a crossing while the flag forbids passing is recorded
         /// invalid and holds the segment.
         /// </summary>
-        private static RaceSegmentViewModel ProcessSegmentChange(RaceEntryViewModel raceEntryViewModel, PassingRecordViewModel passingRecordViewModel, List<RaceTimelineRecordViewModel> raceTimelineRecordViewModels, bool isPassingAllowedDuringYellowFlag, bool isPassingAllowedDuringRedFlag, StartType startType, long raceStartMicrosecondsUTC)
+        private static RaceSegmentViewModel ProcessSegmentChange(RaceEntryViewModel raceEntryViewModel, PassingRecordViewModel passingRecordViewModel, long lapNumberFinish, List<RaceTimelineRecordViewModel> raceTimelineRecordViewModels, bool isPassingAllowedDuringYellowFlag, bool isPassingAllowedDuringRedFlag, StartType startType, long raceStartMicrosecondsUTC)
         {
             if (passingRecordViewModel.SegmentOrderNumberBefore == passingRecordViewModel.SegmentOrderNumberAfter)
             {
@@ -284,7 +286,7 @@ namespace TorteRex.TimingEngine
                     SegmentNumber = passingRecordViewModel.SegmentOrderNumberBefore.Value,
                     SegmentTimeSeconds = segmentTimeSeconds,
                     LapNumberStart = raceEntryViewModel.SegmentStartLapNumber,
-                    LapNumberFinish = raceEntryViewModel.CompletedLapsBeforeAdjustments + (passingRecordViewModel.IsLapCounter ? 0 : 1)
+                    LapNumberFinish = lapNumberFinish
                 };
             }
             finally
