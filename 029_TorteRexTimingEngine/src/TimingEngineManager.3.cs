@@ -74,10 +74,11 @@ namespace TorteRex.TimingEngine
             raceEntryViewModel.StandardDeviation = lapStatistics.StandardDeviation;
             raceEntryViewModel.ConsistencyPercent = lapStatistics.ConsistencyPercent;
 
-            raceEntryViewModel.ReactionTime = ApplyAdjustments(raceEntryViewModel, raceEntryViewModel.ReactionTime, AdjustmentFieldType.Reaction);
-            raceEntryViewModel.SixtyFootTime = ApplyAdjustments(raceEntryViewModel, raceEntryViewModel.SixtyFootTime, AdjustmentFieldType.SixtyFt);
-            raceEntryViewModel.MidElapsedTime = ApplyAdjustments(raceEntryViewModel, raceEntryViewModel.MidElapsedTime, AdjustmentFieldType.MidElapsedTime);
-            raceEntryViewModel.DialInTime = ApplyAdjustments(raceEntryViewModel, raceEntryViewModel.DialInTime, AdjustmentFieldType.DialIn);
+            // Drag times are measured once and kept, so only an override (which repeats safely) applies to them.
+            raceEntryViewModel.ReactionTime = ApplyOverride(raceEntryViewModel, raceEntryViewModel.ReactionTime, AdjustmentFieldType.Reaction);
+            raceEntryViewModel.SixtyFootTime = ApplyOverride(raceEntryViewModel, raceEntryViewModel.SixtyFootTime, AdjustmentFieldType.SixtyFt);
+            raceEntryViewModel.MidElapsedTime = ApplyOverride(raceEntryViewModel, raceEntryViewModel.MidElapsedTime, AdjustmentFieldType.MidElapsedTime);
+            raceEntryViewModel.DialInTime = ApplyOverride(raceEntryViewModel, raceEntryViewModel.DialInTime, AdjustmentFieldType.DialIn);
 
             var validRaceSpeedTrapViewModels = raceEntryViewModel.RaceSpeedTrapViewModels.Where(x => x.IsValid).ToList();
             raceEntryViewModel.FastestSpeedTrapKPH = validRaceSpeedTrapViewModels.Count > 0 ? validRaceSpeedTrapViewModels.Max(x => x.SpeedTrapKPH) : null;
@@ -255,6 +256,16 @@ namespace TorteRex.TimingEngine
             }
 
             return value;
+        }
+
+        /// <summary>
+        /// A stored value replaced by the latest override on its field, if any.
+        /// </summary>
+        private static decimal? ApplyOverride(RaceEntryViewModel raceEntryViewModel, decimal? value, AdjustmentFieldType adjustmentFieldType)
+        {
+            var overrideRaceAdjustmentViewModel = raceEntryViewModel.RaceAdjustmentViewModels?.Where(x => x.AdjustmentType == AdjustmentType.Override && x.AdjustmentFieldType == adjustmentFieldType).OrderBy(x => x.DateTimeUTC).LastOrDefault();
+
+            return overrideRaceAdjustmentViewModel == null ? value : overrideRaceAdjustmentViewModel.DecimalNumber;
         }
 
         /// <summary>

@@ -187,5 +187,47 @@ namespace TorteRex.Tests.TimingEngine
             Assert.True(replayedLap.IsEdited);
             Assert.Equal(2, a.CompletedLaps);
         }
+
+        [Theory]
+        [InlineData(SortingType.CompletedLapsAndTime, 101)]
+        [InlineData(SortingType.FastestLap, 102)]
+        public void Positions_FollowTheSortingType(SortingType sortingType, long expectedLeaderTransponder)
+        {
+            var race = new Race();
+            race.AddEntry(101);
+            race.AddEntry(102);
+            race.Pass(101, 10.0m);
+            race.Pass(102, 11.0m);
+            race.Pass(101, 20.0m);
+            race.Pass(102, 20.5m);
+            race.Pass(101, 30.0m);
+
+            TimingEngineManager.SortAndAssignRaceEntryViewModelPositions(race.Entries, sortingType);
+
+            Assert.Equal(expectedLeaderTransponder, race.Entries.Single(x => x.FinalPositionOverall == 1).RaceTransponderViewModels[0].TransponderNumber);
+        }
+
+        [Fact]
+        public void Practice_LapOverMaximumIsABreakoutThatRestartsTheRun()
+        {
+            var session = new PracticeSessionViewModel { TransponderType = TransponderType.ECode, TransponderNumber = 101, StartMicrosecondsUTC = Start };
+            var laps = new List<PracticeLapViewModel>();
+
+            foreach (decimal seconds in new[] { 10.0m, 70.0m, 79.5m })
+            {
+                var passingRecordViewModel = new PassingRecordViewModel { TransponderType = TransponderType.ECode, TransponderNumber = 101, MicrosecondsUTC = Start + (long)(seconds * 1_000_000), IsLapCounter = true };
+                Assert.True(TimingEngineManager.IsPassingRecordMatch(session, passingRecordViewModel.ManualNumber, passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber));
+                var result = TimingEngineManager.ProcessPassingRecord(session, passingRecordViewModel, 0m, StartType.Unknown, LapMode.LapCounterTime, 5m, 30m, false, 0m, 0, false, 0, new List<PracticeSessionTimelineRecordViewModel>());
+                session.PracticeLapViewModels.Add(result.newPracticeLapViewModel);
+                laps.Add(result.newPracticeLapViewModel);
+                TimingEngineManager.UpdatePracticeSessionStatistics(session);
+            }
+
+            Assert.True(laps[1].IsBreakout);
+            Assert.False(laps[1].IsValid);
+            Assert.Equal(9.5m, laps[2].LapTimeSeconds);
+            Assert.Equal(2, session.CompletedLaps);
+            Assert.Equal(9.5m, session.FastestLap);
+        }
     }
 }
