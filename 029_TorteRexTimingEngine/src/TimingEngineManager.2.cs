@@ -52,8 +52,9 @@ namespace TorteRex.TimingEngine
 
             long lapNumberInProgress = raceEntryViewModel.CompletedLapsBeforeAdjustments + 1;
 
-            // The lap is counted first, so the sector switch that follows starts the next sector on
-            // the next raw lap; the sector itself ends in the lap counted after adjustments.
+            // The lap is counted first, so a sector switched on this passing starts on the next raw
+            // lap; the sector record still ends in the lap just closed, since the count after
+            // adjustments it reads is only raised by the statistics afterwards.
             RaceLapViewModel raceLapViewModel = ProcessRaceLap(raceEntryViewModel, passingRecordViewModel, isHeadsUpHoleShotTimeCalculated, trackLengthMeters, minimumLapTimeSeconds, maximumLapTimeSeconds, headsUpFirstLapType, headsUpFirstLapAlternativeMinimumLapTimeSeconds, isJokerLaneCountedImmediately, jokerLaneMinimumLapTimeSeconds, lengthType, lengthSeconds, lengthLaps, isLapLimit, lapLimitCount, startType, raceStartMicrosecondsUTCValue, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, totalCautionMicroseconds);
             RaceSectorViewModel raceSectorViewModel = ProcessSectorChange(raceEntryViewModel, passingRecordViewModel, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, headsUpFirstLapType, splitEnforcementType, isOnlyCountSectorsAfterHoleshot, raceSplitSettingViewModels, startType, raceStartMicrosecondsUTCValue);
             RaceSegmentViewModel raceSegmentViewModel = ProcessSegmentChange(raceEntryViewModel, passingRecordViewModel, lapNumberInProgress, raceTimelineRecordViewModels, isPassingAllowedDuringYellowFlag, isPassingAllowedDuringRedFlag, startType, raceStartMicrosecondsUTCValue);
