@@ -261,6 +261,7 @@ public class RIDEModuleWorker : IRIDEModule, IModule, INotifyPropertyChanged
             // improved [12] gives "[2:3:4:5:7,12:9:12:88888]".
             String message = $"[{round}:{heat}:{minutesElapsed}:{secondsElapsed}:{top10CarNumbersToDisplay}:{lapsCompleted}:{top10CarNumbersThatImprovedToDisplay}:88888]";
 
+            _lastRIDEOutput = message;
             _serialPort.Write(message);
         }
         catch (Exception ex)
