@@ -11,7 +11,7 @@ namespace TorteRex.Tests.DeviceCenterModules
     {
         /// <summary>
         /// A scoreboard connects; the manager asks for a refresh and the race screen answers it as
-        /// RaceViewModel.38/.44 do (competitors, run, class, track, standings), sets the heartbeat
+        /// RaceViewModel.38/.44 do (competitors, run, class, track, race and practice standings), sets the heartbeat
         /// properties of a lap race under yellow and hands on a passing.
         /// </summary>
         [Fact]
@@ -37,6 +37,8 @@ namespace TorteRex.Tests.DeviceCenterModules
                 rMonitor.SettingInformation("TRACKNAME", "Oval Park");
                 rMonitor.RaceInformation(1, "12", 10, TimeSpan.FromSeconds(83.456));
                 rMonitor.RaceInformation(2, "7", 9, TimeSpan.FromSeconds(80.5));
+                rMonitor.PracticeQualifyingInformation(1, "12", 10, TimeSpan.FromSeconds(7.95));
+                rMonitor.PracticeQualifyingInformation(2, "7", 9, TimeSpan.Zero);
             };
             host.Start(module);
 
@@ -55,6 +57,7 @@ namespace TorteRex.Tests.DeviceCenterModules
             Assert.NotNull(scoreboard.WaitForRecord(r => r == "$E,\"TRACKNAME\",\"Oval Park\""));
             Assert.NotNull(scoreboard.WaitForRecord(r => r == "$G,1,\"12\",10,\"00:01:23.456\""));
             Assert.NotNull(scoreboard.WaitForRecord(r => r == "$G,2,\"7\",9,\"00:01:20.500\""));
+            Assert.NotNull(scoreboard.WaitForRecord(r => r == "$H,1,\"12\",10,\"00:00:07.950\""));
             Assert.NotNull(scoreboard.WaitForRecord(r => r == "$J,\"12\",\"00:00:08.123\",\"00:01:23.456\""));
             Assert.NotNull(scoreboard.WaitForRecord(r => r.StartsWith("$F,5,\"00:00:00\",\"") && r.EndsWith("\",\"00:01:23\",\"Yellow\"")));
         }
