@@ -1,6 +1,5 @@
 using TorteRex.Decoder.Objects.Enums;
 using TorteRex.Decoder.Objects.Interfaces;
-using TorteRex.Decoder.Objects.ViewModels;
 using TorteRex.Decoder.Shared;
 using TorteRex.TimingEngine.Enums;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using TorteRex.Decoder.Objects.Enums;
-using TorteRex.Decoder.Objects.Extensions;
 using TorteRex.Decoder.Objects.Interfaces;
 using TorteRex.Decoder.Shared;
 using TorteRex.TimingEngine.Enums;
@@ -282,11 +281,11 @@ namespace TorteRex.Decoder.GPS
 
         /// <summary>
         /// Forwards the passing with the stored UTC adjustment, which is 0 until an adjustment has
-        /// been received. Passings are always sent as Legacy transponders with bib number 0.
+        /// been received. Passings are always sent as Legacy transponders with car ID 0, as the X2 decoder sends them.
         /// </summary>
         public void ReceivePassingDecoderRecord(long microsecondsUTC, long transponderNumber, string rawRecordData)
         {
-            SendPassingRecordViewModel(microsecondsUTC, _decoderMicrosecondsUTCAdjustment, transponderType: TransponderType.Legacy, transponderNumber: transponderNumber, bibNumber: 0, rawRecordData: rawRecordData);
+            SendPassingRecordViewModel(microsecondsUTC, _decoderMicrosecondsUTCAdjustment, TransponderType.Legacy, transponderNumber, 0, null, null, null, null, null, null, null, null, null, rawRecordData);
         }
 
         #endregion
