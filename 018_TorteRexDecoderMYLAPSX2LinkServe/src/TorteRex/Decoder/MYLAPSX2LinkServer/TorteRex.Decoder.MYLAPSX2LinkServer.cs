@@ -335,6 +335,12 @@ public class MYLAPSX2LinkServer : IMYLAPSX2LinkServer, INotifyPropertyChanged
         }
 
         this.OnDevicesUpdated();
+
+        // GPS decoders ask for this and wait for the server's connection and UTC adjustment.
+        if (_decoderManager is not null)
+        {
+            PingGPSDecoders(_decoderManager.GetDecodersOfType<IGPSDecoder>().Where(x => x.GPSTimelineLID.HasValue).Select(x => x.GPSTimelineLID.Value).ToList());
+        }
     }
 
     public long? GetUTCTime()
