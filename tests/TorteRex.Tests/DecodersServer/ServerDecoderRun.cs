@@ -49,9 +49,9 @@ namespace TorteRex.Tests.DecodersServer
             this.Manager.LoadDecoders(this._decoders);
         }
 
-        public static bool WaitUntil(Func<bool> condition)
+        public static bool WaitUntil(Func<bool> condition, TimeSpan? timeout = null)
         {
-            DateTime deadline = DateTime.UtcNow + Timeout;
+            DateTime deadline = DateTime.UtcNow + (timeout ?? Timeout);
             while (!condition())
             {
                 if (DateTime.UtcNow > deadline)

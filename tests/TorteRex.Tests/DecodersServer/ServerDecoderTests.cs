@@ -28,7 +28,10 @@ namespace TorteRex.Tests.DecodersServer
             var decoder = new Delta5Decoder(null);
             using var run = new ServerDecoderRun();
             run.LoadDecoder(decoder);
-            Assert.True(ServerDecoderRun.WaitUntil(() => decoder.Nodes.Count == 2 && ((IDecoder)decoder).IsUTCAdjustmentCompleted && decoder.FirmwareVersion == "1.0"));
+            // The socket.io client (SocketIoClientDotNet 1.0.5) now and then stays "opening" on a
+            // connect (about one in ten here); the decoder then gives up after the client's 20 s
+            // connect timeout and dials again, so this wait is longer.
+            Assert.True(ServerDecoderRun.WaitUntil(() => decoder.Nodes.Count == 2 && ((IDecoder)decoder).IsUTCAdjustmentCompleted && decoder.FirmwareVersion == "1.0", TimeSpan.FromSeconds(40)));
 
             timer.SendPass(1, 12345);
             timer.SendPass(0, 23456);
