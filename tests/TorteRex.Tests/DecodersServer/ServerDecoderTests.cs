@@ -61,8 +61,8 @@ namespace TorteRex.Tests.DecodersServer
             long time = ServerDecoderRun.MicrosecondsUTC(DateTime.UtcNow);
             server.SendGPS(2, 4711, time, 52.25, 4.5, 88);
             server.SendCAN(2, 4711, time + 1000, 0x123, new[] { 1, 2, 255 });
+            server.SendGeotrigger(9, 4712, time + 1500);
             server.SendGeotrigger(3, 4711, time + 2000);
-            server.SendGeotrigger(9, 4712, time + 3000);
 
             var gps = Assert.Single(ServerDecoderRun.WaitFor(run.GPSRecords, 1));
             Assert.Equal((4711L, 2L, time, 52.25, 4.5, 88.0), (gps.TransponderNumber, gps.BaseLinkID, gps.MicrosecondsUTC, gps.Latitude, gps.Longitude, gps.SpeedKPH));
