@@ -6,6 +6,15 @@ using TorteRex.DeviceCenter.Objects.Interfaces;
 namespace TorteRex.Tests.DeviceCenter
 {
     /// <summary>
+    /// The service hub reaches its module through one static field, so these tests run one at a time
+    /// and never beside another collection's service module.
+    /// </summary>
+    [Xunit.CollectionDefinition("DeviceCenter", DisableParallelization = true)]
+    public class DeviceCenterCollection
+    {
+    }
+
+    /// <summary>
     /// Starts a DeviceCenterManager with the given modules the way ScoringEngine does (Start on a
     /// long-running task, then StartModules) and shuts it down on Dispose.
     /// </summary>
