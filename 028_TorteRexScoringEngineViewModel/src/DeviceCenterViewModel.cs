@@ -1113,7 +1113,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             // The ?. makes each race light command do nothing when the manager has no race light
             // module.
-            ScoringEngineGlobal.DeviceCenterManager.RaceLightModule?.SetStatus(DeviceCenter.RaceLight.Module.StatusType.Start);
+            ScoringEngineGlobal.DeviceCenterManager.RaceLightModule?.SetStatus((int)DeviceCenter.RaceLight.Module.StatusType.Start);
         }
 
         public ICommand RaceLightFinishCommand
@@ -1132,7 +1132,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         private void raceLightFinishCommand_OnExecuting(object parameter)
         {
-            ScoringEngineGlobal.DeviceCenterManager.RaceLightModule?.SetStatus(DeviceCenter.RaceLight.Module.StatusType.Finish);
+            ScoringEngineGlobal.DeviceCenterManager.RaceLightModule?.SetStatus((int)DeviceCenter.RaceLight.Module.StatusType.Finish);
         }
 
         public ICommand RaceLightCancelCommand
@@ -1152,7 +1152,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         private void raceLightCancelCommand_OnExecuting(object parameter)
         {
             // Cancel sets the lights to Off rather than using a separate cancel status.
-            ScoringEngineGlobal.DeviceCenterManager.RaceLightModule?.SetStatus(DeviceCenter.RaceLight.Module.StatusType.Off);
+            ScoringEngineGlobal.DeviceCenterManager.RaceLightModule?.SetStatus((int)DeviceCenter.RaceLight.Module.StatusType.Off);
         }
         #endregion Command Properties/Handlers...
 

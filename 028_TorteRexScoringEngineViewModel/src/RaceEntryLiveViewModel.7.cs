@@ -28,7 +28,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         // A lap-change timeline record is synthesized once, only when none exists yet and laps
         // have already been completed; it is stamped one microsecond before the passing so it
         // sorts ahead of the passing's own record.
-        if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.RaceTimelineRecordType == Model.Enums.RaceTimelineRecordType.LapChange).Any() && CompletedLaps != 0)
+        if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TorteRex.TimingEngine.Enums.TimelineRecordType.ProjectedLap).Any() && CompletedLaps != 0)
         {
             RaceTimelineRecordLiveViewModel raceTimelineRecordViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, CompletedLaps + 1, passingRecordViewModel.MicrosecondsUTC - 1);
             _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordViewModel);
@@ -268,7 +268,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         {
             // Repeats the earlier lap-change check after processing, because CompletedLaps may
             // have changed from zero to non-zero during this passing.
-            if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.RaceTimelineRecordType == Model.Enums.RaceTimelineRecordType.LapChange).Any() && CompletedLaps != 0)
+            if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TorteRex.TimingEngine.Enums.TimelineRecordType.ProjectedLap).Any() && CompletedLaps != 0)
             {
                 RaceTimelineRecordLiveViewModel raceTimelineRecordViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, CompletedLaps + 1, passingRecordViewModel.MicrosecondsUTC - 1);
                 _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordViewModel);

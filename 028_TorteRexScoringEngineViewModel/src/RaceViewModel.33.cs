@@ -399,7 +399,7 @@ public partial class RaceViewModel
           if (!this.ScoringEngineGlobal.IsChild)
           {
             DeviceCenterManager deviceCenterManager = this.ScoringEngineGlobal.DeviceCenterManager;
-            deviceCenterManager?.RaceLightModule?.SetStatus(TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
+            deviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
           }
         }
         // Race state is set before IsRaceRunning is announced, so listeners see a consistent

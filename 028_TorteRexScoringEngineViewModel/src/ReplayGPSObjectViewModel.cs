@@ -284,7 +284,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         public void OnClicked()
         {
-            if (_gpsViewModel.GPSMapMode != Enums.GPSMapModeType.Normal) return;
+            if (_gpsViewModel.GPSMapMode != Enums.GPSMapMode.SelectionMode) return;
 
             if (!_gpsViewModel.IsReplayObjectsFlyoutVisible)
             {

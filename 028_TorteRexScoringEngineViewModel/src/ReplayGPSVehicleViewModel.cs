@@ -300,7 +300,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         public void OnClicked()
         {
-            if (_gpsViewModel.GPSMapMode != Enums.GPSMapModeType.Normal) return;
+            if (_gpsViewModel.GPSMapMode != Enums.GPSMapMode.SelectionMode) return;
 
             if (!_gpsViewModel.IsReplayVehiclesFlyoutVisible)
             {

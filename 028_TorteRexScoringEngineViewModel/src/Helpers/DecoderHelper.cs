@@ -577,11 +577,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             switch (decoderType)
             {
                 case Decoder.Objects.Enums.DecoderType.Mock: return new MockDecoder(null);
-                case Decoder.Objects.Enums.DecoderType.MYLAPSP3: return new MYLAPSP3Decoder(null);
-                case Decoder.Objects.Enums.DecoderType.MYLAPSEnhanced: return new MYLAPSEnhancedDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.ILap: return new ILapDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.Trackmate: return new TrackmateDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.Miberen: return new MiberenDecoder(null);
+                case Decoder.Objects.Enums.DecoderType.MYLAPSP3:
+                case Decoder.Objects.Enums.DecoderType.MYLAPSEnhanced:
+                case Decoder.Objects.Enums.DecoderType.MYLAPSDrone:
+                case Decoder.Objects.Enums.DecoderType.MYLAPSTranX3:
+                case Decoder.Objects.Enums.DecoderType.MYLAPSTranX2:
                 case Decoder.Objects.Enums.DecoderType.TorteRexClassicBluetooth:
                     {
                         // This type has no decoder object here, so callers get null.
@@ -607,10 +610,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case Decoder.Objects.Enums.DecoderType.TBSEventTracker: return new TBSEventTrackerDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.Delta5: return new Delta5Decoder(null);
                 case Decoder.Objects.Enums.DecoderType.ChorusRFLaptimer: return new ChorusRFLaptimerDecoder(null);
-                case Decoder.Objects.Enums.DecoderType.MYLAPSDrone: return new MYLAPSDroneDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.MYLAPSX2: return new MYLAPSX2Decoder(null);
-                case Decoder.Objects.Enums.DecoderType.MYLAPSTranX3: return new MYLAPSTranX3Decoder(null);
-                case Decoder.Objects.Enums.DecoderType.MYLAPSTranX2: return new MYLAPSTranX2Decoder(null);
                 case Decoder.Objects.Enums.DecoderType.EasyLAP: return new EasyLAPDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.GPS: return new GPSDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.TorteRexDragRace: return new CalraTia(null);

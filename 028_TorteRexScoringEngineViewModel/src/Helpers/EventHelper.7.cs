@@ -31,7 +31,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // These Main round point rules are fetched but not used below; the standings here come
             // only from qualifying seeding.
             EventRoundTypePointRule eventRoundTypePointRule = ScoringEngineGlobal.DataManager.GetEventRoundTypePointRuleByEventLIDRoundType(eventLID, TorteRex.ScoringEngine.Model.Enums.RoundType.Main);
-            List<EventRoundTypePositionPoints> eventRoundTypePositionPoints = ScoringEngineGlobal.DataManager.GetEventRoundTypePositionPointsByEventLIDRoundType(eventLID, TorteRex.ScoringEngine.Model.Enums.RoundType.Main);
+            List<EventRoundTypePositionPoint> eventRoundTypePositionPoints = ScoringEngineGlobal.DataManager.GetEventRoundTypePositionPointsByEventLIDRoundType(eventLID, TorteRex.ScoringEngine.Model.Enums.RoundType.Main);
 
             Track track = ScoringEngineGlobal.DataManager.GetTrack(eventDb.TrackLID);
             if (track == null)

@@ -938,7 +938,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// The fields are split by "|" in a fixed order, with region last. Add new fields only at
         /// the end.
         /// </summary>
-        public static string ConvertSeasonPointsDataDetailToStringPipeDelimited(SendSeasonPointsData.SeasonPointsDataDetail seasonPointsDataDetail)
+        public static string ConvertSeasonPointsDataDetailToStringPipeDelimited(TorteRex.Broadcasting.Objects.Methods.SendSeasonPointsData.SeasonPointsDataDetail seasonPointsDataDetail)
         {
             //Convert the driver data detail to a tilda and pipe delimited string
             string result = seasonPointsDataDetail.position + "|"
@@ -964,7 +964,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// The fields are split by "|" in a fixed order, with projectedSeasonPoints last. Add new
         /// fields only at the end.
         /// </summary>
-        public static string ConvertSeasonManufacturerPointsDataDetailToStringPipeDelimited(SendSeasonPointsData.SeasonManufacturerPointsDataDetail seasonManufacturerPointsDataDetail)
+        public static string ConvertSeasonManufacturerPointsDataDetailToStringPipeDelimited(TorteRex.Broadcasting.Objects.Methods.SendSeasonPointsData.SeasonManufacturerPointsDataDetail seasonManufacturerPointsDataDetail)
         {
             //Convert the driver data detail to a tilda and pipe delimited string
             string result = seasonManufacturerPointsDataDetail.position + "|"
