@@ -10,7 +10,7 @@ namespace TorteRex.ScoringEngine.ViewModel;
 /// <summary>
 /// Represents the adjustments of an Event
 /// </summary>
-public class EventAdjustmentsViewModel : Lib.ViewModelBase.ViewModelBase, IDataErrorInfo
+public class EventAdjustmentsViewModel : ViewModelBase, IDataErrorInfo
 {
     #region Fields
 

@@ -18,6 +18,7 @@ using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
+using Track = TorteRex.ScoringEngine.Model.Track;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

@@ -30,6 +30,10 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Event = TorteRex.ScoringEngine.Model.Event;
+using Round = TorteRex.ScoringEngine.Model.Round;
+using Race = TorteRex.ScoringEngine.Model.Race;
+using Timer = System.Timers.Timer;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

@@ -17,9 +17,6 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using DoubleAnimation = System.Windows.Media.Animation.DoubleAnimation;
-using MessageBoxButton = TorteRex.SharedResources.Helpers.MessageBox.MessageBoxButton;
-using MessageBoxImage = TorteRex.SharedResources.Helpers.MessageBox.MessageBoxImage;
-using MessageBoxResult = TorteRex.SharedResources.Helpers.MessageBox.MessageBoxResult;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Speech.Synthesis;
 using System.Windows;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Data;
 
 namespace TorteRex.ScoringEngine.ViewModel

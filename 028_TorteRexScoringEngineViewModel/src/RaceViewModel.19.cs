@@ -33,7 +33,6 @@ using TorteRex.ScoringEngine.ViewModel.ViewModels.Timing;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.Logging;
-using Microsoft.ReportingServices.ReportProcessing.ReportObjectModel;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

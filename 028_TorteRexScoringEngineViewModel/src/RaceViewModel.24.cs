@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using PropertyChanged;
 using System.Collections.ObjectModel;
 using System.Collections.Concurrent;
 

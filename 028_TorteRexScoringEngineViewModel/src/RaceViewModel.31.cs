@@ -7,7 +7,6 @@ using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.ViewModels;
-using ServiceReferences.SiteConfiguration;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

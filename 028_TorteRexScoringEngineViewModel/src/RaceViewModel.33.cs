@@ -24,7 +24,6 @@ using TorteRex.TimingEngine.ViewModels;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using TextCopy;
 
 #nullable enable
 namespace TorteRex.ScoringEngine.ViewModel;

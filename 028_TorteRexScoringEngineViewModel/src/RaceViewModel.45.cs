@@ -1,4 +1,3 @@
-using CustomExtensions;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.Broadcasting.Objects.Methods;
 using TorteRex.Decoder.Manager;
@@ -12,9 +11,6 @@ using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using ScoringEngine.ViewModel.Models;
-using SharedResources;
-using SharedResources.Controllers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -34,7 +30,6 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
 using Timer = System.Timers.Timer;
-using TimerStateType = TorteRex.ScoringEngine.ViewModel.Enums.TimerStateType;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

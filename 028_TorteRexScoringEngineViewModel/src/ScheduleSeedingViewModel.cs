@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using GP = TorteRex.ScoringEngine.ViewModel.Helpers.GeneralProperties;
 using SH = TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelper;
 
 using Enums = TorteRex.ScoringEngine.ViewModel.Enums;

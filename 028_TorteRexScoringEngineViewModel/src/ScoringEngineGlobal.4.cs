@@ -3,7 +3,6 @@ using System.Windows.Resources;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using MathNet.Spatial.Euclidean;
-using Reporting.Objects.Helpers;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

@@ -6,6 +6,8 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     public enum DragLaneType
     {
         LeftRight = 1,
-        InsideOutside = 2
+        InsideOutside = 2,
+        LeftLane = 3,
+        RightLane = 4,
     }
 }

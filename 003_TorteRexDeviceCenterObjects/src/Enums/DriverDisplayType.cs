@@ -7,6 +7,9 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         Driver = 1,
         Pilot = 2,
-        Rider = 3
+        Rider = 3,
+        Bib = 4,
+        DriverAbbreviation = 5,
+        DriverName = 6,
     }
 }

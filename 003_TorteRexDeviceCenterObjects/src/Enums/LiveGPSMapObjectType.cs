@@ -11,6 +11,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
 
         Fence = 3,
 
-        Object = 4
+        Object = 4,
+        Segment = 5,
     }
 }

@@ -7,6 +7,8 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         RoundMode,
 
-        SwitchMode
+        SwitchMode,
+        ContinuationTime,
+        SetTime,
     }
 }

@@ -22,6 +22,8 @@ namespace TorteRex.DeviceCenter.Objects.Enums
 
         RaceFinished,
 
-        Unknown
+        Unknown,
+        RaceFinishedWaitingForDrivers,
+        WaitingForDriversToCheckIn,
     }
 }

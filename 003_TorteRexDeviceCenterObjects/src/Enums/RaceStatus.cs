@@ -7,6 +7,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         Staging = 1,
         Running = 2,
-        Complete = 3
+        Complete = 3,
+        RoundComplete = 4,
     }
 }

@@ -11,6 +11,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Green = 4,
         Yellow = 5,
         Purple = 6,
-        Orange = 7
+        Orange = 7,
+        White = 8,
     }
 }

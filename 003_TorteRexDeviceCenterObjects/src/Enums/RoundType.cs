@@ -11,6 +11,11 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Qualifying = 2,
         SuperPole = 5,
         LastChanceQualifier = 6,
-        Main = 3
+        Main = 3,
+        Final = 8,
+        Qualifier = 9,
+        Round16 = 10,
+        Round8 = 11,
+        Semifinal = 12,
     }
 }

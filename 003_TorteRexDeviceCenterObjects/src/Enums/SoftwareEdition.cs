@@ -12,6 +12,13 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         KART = 4,
         MS = 5,
         SCALEDRAG = 6,
-        DRAG = 7
+        DRAG = 7,
+        Alpha = 8,
+        DragQuick = 9,
+        DragTime = 10,
+        RaceStarter = 11,
+        SoloPlus = 12,
+        SoloTime = 13,
+        TorteRex = 14,
     }
 }

@@ -6,6 +6,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     public enum TemperatureDisplayType
     {
         Fahrenheit = 1,
-        Celcius = 2
+        Celcius = 2,
+        Celsius = 3,
     }
 }

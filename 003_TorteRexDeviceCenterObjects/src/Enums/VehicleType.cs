@@ -11,6 +11,12 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Bike = 4,
         Boat = 5,
         Quad = 6,
-        Wing = 7
+        Wing = 7,
+        FPV = 8,
+        MS = 9,
+        MS_P2P = 10,
+        Motorcycle = 11,
+        RC = 12,
+        RC_P2P = 13,
     }
 }

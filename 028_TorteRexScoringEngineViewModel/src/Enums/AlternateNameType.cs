@@ -6,6 +6,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     public enum AlternateNameType
     {
         NickName = 1,
-        CallSign = 2
+        CallSign = 2,
+        None = 3,
     }
 }

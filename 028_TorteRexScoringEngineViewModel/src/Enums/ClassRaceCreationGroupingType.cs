@@ -6,6 +6,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     public enum ClassRaceCreationGroupingType : long
     {
         GroupByEventClassOrder = 1,
-        MixingTogether = 2
+        MixingTogether = 2,
+        BySingleClass = 3,
+        ClassByGroup = 4,
+        ClassRaceCreationGroupingType_SelectedClassesSelectedChampionshipStructure = 5,
+        Mains = 6,
+        None = 7,
     }
 }

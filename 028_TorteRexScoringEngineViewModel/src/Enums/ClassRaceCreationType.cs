@@ -6,6 +6,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     public enum ClassRaceCreationType : long
     {
         RacesPerClass = 1,
-        SingleRaceWithCombinedClasses = 2
+        SingleRaceWithCombinedClasses = 2,
+        ClassPerRace = 3,
+        ClassRaceCreation_SelectedClassesSelectedChampionshipStructure = 4,
+        MainSeedingRace = 5,
+        OnlyByClass = 6,
+        Single = 7,
+        Standard = 8,
     }
 }

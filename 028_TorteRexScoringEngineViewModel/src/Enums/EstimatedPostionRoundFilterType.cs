@@ -7,6 +7,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     {
         All = 0,
         First = 1,
-        Last = 2
+        Last = 2,
+        OnlyCurrentRound = 3,
+        QualifyingAnyCurrentRace = 4,
+        SeriesAccumulatedWithSelectedRound = 5,
     }
 }

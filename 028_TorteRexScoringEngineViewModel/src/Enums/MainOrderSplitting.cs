@@ -9,6 +9,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
         LetterFraction = 1,
         LetterFractionSplitAMains = 2,
         NumberClassLetter = 3,
-        DragRaceBrackets = 4
+        DragRaceBrackets = 4,
+        LetterClassOrderFraction = 5,
     }
 }

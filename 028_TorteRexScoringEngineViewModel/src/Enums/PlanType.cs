@@ -40,6 +40,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
 
         DRAGExpired = 65 + 13,
         DRAGStandard = 65 + 14,
-        DRAGPremium = 65 + 15
+        DRAGPremium = 65 + 15,
+        NotDefined = 82,
     }
 }

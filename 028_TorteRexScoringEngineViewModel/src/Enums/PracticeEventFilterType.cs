@@ -7,6 +7,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     {
         Anyone = 1,
         OnlyRegistered = 2,
-        OnlyRegisteredPaid = 3
+        OnlyRegisteredPaid = 3,
+        ShowInPractice = 4,
     }
 }

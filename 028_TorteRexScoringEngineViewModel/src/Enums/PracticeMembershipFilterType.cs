@@ -6,6 +6,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     public enum PracticeMembershipFilterType
     {
         Anyone = 1,
-        OnlyValid = 2
+        OnlyValid = 2,
+        None = 3,
     }
 }

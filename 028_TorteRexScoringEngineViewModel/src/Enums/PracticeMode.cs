@@ -6,6 +6,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     public enum PracticeMode
     {
         RoundMode = 0,
-        SwitchMode = 1
+        SwitchMode = 1,
+        Controlled = 2,
+        SessionMode = 3,
     }
 }

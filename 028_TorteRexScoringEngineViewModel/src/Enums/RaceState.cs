@@ -12,6 +12,18 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
         Racing = 4,
         RaceTimerFinishedWaitingForDrivers = 5,
         BumpUpSelection = 6,
-        RaceFinished = 7
+        RaceFinished = 7,
+        Announcing = 8,
+        BumpUpsInProgress = 9,
+        ClosedWithUnofficialResults = 10,
+        Practice = 11,
+        RaceEndedRunning = 12,
+        RaceInProgress = 13,
+        RaceResultFinalized = 14,
+        RaceResultPending = 15,
+        RaceRunning = 16,
+        RaceStarted = 17,
+        Staging = 18,
+        TrackRecords = 19,
     }
 }

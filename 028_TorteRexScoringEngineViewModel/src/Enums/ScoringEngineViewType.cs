@@ -26,6 +26,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
         Race = 17,
         Series = 18,
         TimeTable = 19,
-        Weather = 20
+        Weather = 20,
+        NotDefined = 21,
     }
 }

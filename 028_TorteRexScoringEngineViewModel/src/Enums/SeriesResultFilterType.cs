@@ -7,5 +7,6 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
   {
     Active  = 1,
     Removed = 2,
+    RACE_CLASS = 3,
   }
 }

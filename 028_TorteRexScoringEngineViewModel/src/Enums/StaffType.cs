@@ -7,5 +7,6 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
   {
     Marshall = 1,
     Spotter  = 2,
+    None = 3,
   }
 }

@@ -3,7 +3,7 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EventHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 
-using static TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
+using TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 
 using Microsoft.Web.WebView2.Wpf;
 using Race = TorteRex.ScoringEngine.Model.Race;

@@ -7,6 +7,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
     using TorteRex.ScoringEngine.Model.Enums;
     using TorteRex.ScoringEngine.Model.Helpers;
     using TorteRex.ScoringEngine.ViewModel.Helpers.CloudHelperClasses;
+    using CloudBatchObjects = TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 
     public static partial class CloudHelper
     {

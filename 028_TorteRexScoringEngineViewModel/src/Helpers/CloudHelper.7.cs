@@ -2,6 +2,10 @@ using System.Web;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 using TorteRex.ScoringEngine.Model.Enums;
+using Track = TorteRex.ScoringEngine.Model.Track;
+using Driver = TorteRex.ScoringEngine.Model.Driver;
+using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
+using Race = TorteRex.ScoringEngine.Model.Race;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 

@@ -9,6 +9,7 @@ using TorteRex.TimingEngine.Enums;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
+    using TimeTable = TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects.TimeTable;
     public static partial class CloudHelper
     {
         /// <summary>

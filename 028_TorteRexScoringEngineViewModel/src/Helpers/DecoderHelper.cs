@@ -21,7 +21,6 @@ using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
-using CloudDTOs = TorteRex.Cloud.Objects.DTOs;
 using TrackDecoderType = TorteRex.ScoringEngine.Model.Enums.DecoderType;
 using System.Linq;
 

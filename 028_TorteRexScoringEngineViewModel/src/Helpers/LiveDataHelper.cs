@@ -1,6 +1,7 @@
 using TorteRex.Broadcasting.Objects.Enums;
 using TorteRex.Broadcasting.Objects.Interfaces;
 using TorteRex.Broadcasting.Objects.Methods;
+using SendSeasonPointsData = TorteRex.Broadcasting.Objects.Methods.SendSeasonPointsData;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.ScoringEngine.ViewModel.Enums;

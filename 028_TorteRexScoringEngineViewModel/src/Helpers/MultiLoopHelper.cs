@@ -1,5 +1,4 @@
 using TorteRex.TimingEngine.Enums;
-using TrackDirectorTagFile = TorteRex.TimingEngine.SessionFiles.TrackDirectorTagFile;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 

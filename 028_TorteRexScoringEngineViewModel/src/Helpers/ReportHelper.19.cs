@@ -9,8 +9,6 @@ using TorteRex.Reporting.Rdlc.Helpers;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EventHelperClasses;
 using TorteRex.TimingEngine.Helpers;
-using Microsoft.ReportingServices.Diagnostics.Internal;
-using Microsoft.ReportingServices.ReportProcessing.ExprHostObjectModel;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

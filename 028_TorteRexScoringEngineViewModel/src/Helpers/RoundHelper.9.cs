@@ -5,7 +5,6 @@ using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Session = TorteRex.ScoringEngine.Model.Session;
 using Microsoft.EntityFrameworkCore;
 
 

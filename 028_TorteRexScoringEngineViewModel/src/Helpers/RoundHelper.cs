@@ -9,7 +9,6 @@ using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
 using TorteRex.TimingEngine.Enums;
 using System.Threading.Tasks;
 using Microsoft.Win32;
-using RaceBoardEntryResult = TorteRex.Broadcasting.Objects.Enums.RaceBoardEntryResult;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -11,7 +11,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// driver's final position from the prior event, or null when the driver has no result
         /// there in the same class.
         /// </summary>
-        private static List<EventSeedingViewModel> GenerateEventSeedingViewModelsFromCompletedEventFinalResults(long eventLID, List<long> raceClassLIDs, Enums.RoundType roundType, Enums.HeatSeedingType heatSeedingType, long? priorEventLID, bool isEventIsCompleteRequired)
+        private static List<EventSeedingViewModel> GenerateEventSeedingViewModelsFromCompletedEventFinalResults(long eventLID, List<long> raceClassLIDs, Model.Enums.RoundType roundType, Model.Enums.HeatSeedingType heatSeedingType, long? priorEventLID, bool isEventIsCompleteRequired)
         {
             List<EventSeedingViewModel> eventSeedingViewModels = [];
 
@@ -104,7 +104,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// Same as the prior-event variant, but the position comes from the series standings of
         /// seriesLID. Only active standing rows are counted.
         /// </summary>
-        private static List<EventSeedingViewModel> GenerateEventSeedingViewModelsFromActiveSeries(long eventLID, List<long> raceClassLIDs, Enums.RoundType roundType, Enums.HeatSeedingType heatSeedingType, long? seriesLID)
+        private static List<EventSeedingViewModel> GenerateEventSeedingViewModelsFromActiveSeries(long eventLID, List<long> raceClassLIDs, Model.Enums.RoundType roundType, Model.Enums.HeatSeedingType heatSeedingType, long? seriesLID)
         {
             List<EventSeedingViewModel> eventSeedingViewModels = [];
 
@@ -180,7 +180,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// Seeds from registration alone. The position argument is always null here, so ordering is
         /// left to what EventSeedingViewModel does with the registration and the seeding types.
         /// </summary>
-        private static List<EventSeedingViewModel> GenerateEventSeedingViewModelsFromOnlineRegistrationDate(long eventLID, List<long> raceClassLIDs, Enums.RoundType roundType, Enums.HeatSeedingType heatSeedingType)
+        private static List<EventSeedingViewModel> GenerateEventSeedingViewModelsFromOnlineRegistrationDate(long eventLID, List<long> raceClassLIDs, Model.Enums.RoundType roundType, Model.Enums.HeatSeedingType heatSeedingType)
         {
             List<EventSeedingViewModel> eventSeedingViewModels = [];
 

@@ -7,7 +7,6 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.SharedResources;
 using TorteRex.TimingEngine.Enums;
 using DriverDisplayType = TorteRex.ScoringEngine.Model.Enums.DriverDisplayType;
-using PlanType = TorteRex.SharedResources.PlanType;
 using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
 using ServiceSoftwareEdition = TorteRex.DeviceCenter.Objects.Enums.SoftwareEdition;
 using VehicleType = TorteRex.ScoringEngine.Model.Enums.VehicleType;

@@ -2,7 +2,6 @@ using TorteRex.DeviceCenter.Objects.Methods;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.ServiceModel.Security;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

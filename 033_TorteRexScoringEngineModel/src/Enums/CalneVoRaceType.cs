@@ -7,5 +7,13 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Standard = 1,
         GlobalQualifier = 2,
+        CalneVo = 3,
+        Championship = 4,
+        Circuit = 5,
+        Lap = 6,
+        RaceClass = 7,
+        RegionalQualifier = 8,
+        StandardRace = 9,
+        Time = 10,
     }
 }

@@ -7,5 +7,13 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         AverageLap = 1,
         SectorNumber = 2,
+        ByPercentageFromAverage = 3,
+        BySectorNumber = 4,
+        None = 5,
+        Percent = 6,
+        Sector = 7,
+        Time = 8,
+        Unknown = 9,
+        XMLTrigger = 10,
     }
 }

@@ -7,5 +7,14 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         OffRoad = 1,
         OnRoad = 2,
+        AllRounds = 3,
+        AmountOfFirstPlaceFinishes = 4,
+        AmountOfFirstPlaceFinishesThenSecondThenThird = 5,
+        Best3Rounds = 6,
+        EarliestQualifyingRace = 7,
+        QualifyingOrder = 8,
+        SeedingPosition = 9,
+        SurfaceOffRoad = 10,
+        SurfaceOnRoad = 11,
     }
 }

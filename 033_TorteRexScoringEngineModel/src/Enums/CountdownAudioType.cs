@@ -7,5 +7,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         CountdownSoundEffect = 1,
         AnnouncerNumber = 2,
+        Announcer = 3,
+        Country = 4,
+        Sounds = 5,
     }
 }

@@ -7,5 +7,6 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         MonthDayYear = 1,
         DayMonthYear = 2,
+        DateOnly = 3,
     }
 }

@@ -8,6 +8,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
         USBSerial = 1,
         Ethernet = 2,
         BluetoothSmart = 3,
-        USBDirect = 4
+        USBDirect = 4,
+        SimulatedDecoder = 5,
+        USB = 6,
     }
 }

@@ -7,5 +7,10 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         LeftRight = 1,
         InsideOutside = 2,
+        Center = 3,
+        Inside = 4,
+        LaneAscending = 5,
+        LeftLane = 6,
+        RightLane = 7,
     }
 }

@@ -8,5 +8,12 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Driver = 1,
         Pilot = 2,
         Rider = 3,
+        Bib = 4,
+        BikeNumber = 5,
+        CarNumber = 6,
+        DriverAbbreviation = 7,
+        DriverName = 8,
+        PilotNumber = 9,
+        Transponder = 10,
     }
 }

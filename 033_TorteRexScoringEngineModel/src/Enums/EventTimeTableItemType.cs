@@ -17,4 +17,10 @@ public enum EventTimeTableItemType : long
     Practice = 8,
     ReSeeding = 9,
     DriverIntroductions = 10,
+    Comment = 11,
+    DefaultRaceRound = 12,
+    DriverIntroduction = 13,
+    DriverMeeting = 14,
+    Round = 15,
+    WarmUp = 16,
 }

@@ -6,6 +6,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum LadderMainDisplayType
     {
         OddEven = 1,
-        AB = 2
+        AB = 2,
+        ABC = 3,
+        Series = 4,
     }
 }

@@ -7,5 +7,12 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Position = 1,
         Time = 2,
+        ByCompletedLapsThenCurrentPositionThenTime = 3,
+        ByCompletedLapsThenTime = 4,
+        FastestQualifierWins = 5,
+        FirstMain = 6,
+        QualifierFinishingPosition = 7,
+        SeedingOrderSlowestFirst = 8,
+        Snail = 9,
     }
 }

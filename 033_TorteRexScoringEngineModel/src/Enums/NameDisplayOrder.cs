@@ -13,6 +13,18 @@ namespace TorteRex.ScoringEngine.Model.Enums
         NicknameLastFirst = 6,
         FirstLastNickname = 7,
         LastFirstNickname = 8,
-        TeamNameOtherwiseNicknameOtherwiseFirstLast = 9
+        TeamNameOtherwiseNicknameOtherwiseFirstLast = 9,
+        FirstNameLastName = 10,
+        FirstNameLastNameNickName = 11,
+        LastNameFirstInitial = 12,
+        LastNameFirstName = 13,
+        LastNameFirstNameNickName = 14,
+        LastWCommaFirstWNick = 15,
+        NickName = 16,
+        NickNameFirstNameLastName = 17,
+        NickNameLastName = 18,
+        NickNameLastNameFirstName = 19,
+        Team = 20,
+        TeamNickNameFirstNameLastName = 21,
     }
 }

@@ -6,6 +6,10 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum NumberOfDropsType : long
     {
         FromAllEvents = 1,
-        FromEachTrack = 2
+        FromEachTrack = 2,
+        AllEvents = 3,
+        HIGHEST = 4,
+        Overall = 5,
+        PerTrack = 6,
     }
 }

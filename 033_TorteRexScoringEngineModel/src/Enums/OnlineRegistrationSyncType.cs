@@ -7,5 +7,11 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         PreRegistration = 1,
         Registration = 2,
+        OnlineRegistrationSyncAll = 3,
+        OnlineRegistrationSyncCheckin = 4,
+        RegistrationEngine = 5,
+        ScoringEngine = 6,
+        SyncWithOnlineRegistration = 7,
+        UpdatedOnly = 8,
     }
 }

@@ -8,5 +8,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
         NotSet = 1,
         Left = 2,
         Right = 3,
+        Normal = 4,
+        Positive = 5,
+        Unknown = 6,
     }
 }

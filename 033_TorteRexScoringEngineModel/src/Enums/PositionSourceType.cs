@@ -7,5 +7,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Event = 1,
         Series = 2,
+        ClassOverall = 3,
+        EventOverall = 4,
+        SYSTEM_DEFINED = 5,
+        SeriesEvent = 6,
     }
 }

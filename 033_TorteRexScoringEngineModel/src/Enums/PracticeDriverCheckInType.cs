@@ -8,6 +8,13 @@ namespace TorteRex.ScoringEngine.Model.Enums
         PhoneticNameOrUnknown = 1,
         PhoneticNameOrTransponderVideoFrequency = 2,
         TransponderVideoFrequency = 3,
-        CarNumber = 4
+        CarNumber = 4,
+        DriverName = 5,
+        DriverNameOrTransponder = 6,
+        DriversName = 7,
+        DriversNameAndPilotNumber = 8,
+        None = 9,
+        Transponder = 10,
+        VehicleNumberAndPilotNumber = 11,
     }
 }

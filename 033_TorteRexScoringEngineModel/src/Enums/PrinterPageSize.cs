@@ -8,5 +8,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Letter = 1,
         Legal = 2,
         A4 = 3,
+        Large = 4,
+        Medium = 5,
+        Small = 6,
     }
 }

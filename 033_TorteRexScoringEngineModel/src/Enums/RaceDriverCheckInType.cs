@@ -6,6 +6,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum RaceDriverCheckInType : long
     {
         PhoneticName = 1,
-        CarNumber = 2
+        CarNumber = 2,
+        Driver = 3,
+        LongFormName = 4,
     }
 }

@@ -6,6 +6,11 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum RaceInformationAnnouncementType : long
     {
         RaceNumberClassNameHeatNumber = 1,
-        RaceNumber = 2
+        RaceNumber = 2,
+        Marshals = 3,
+        RaceNumberAndDivisionName = 4,
+        RaceNumberOnly = 5,
+        RaceOrderNumberOnly = 6,
+        RaceOrderNumber_RaceNameGenerated = 7,
     }
 }

@@ -13,6 +13,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
         RaceTimeline = 7,
         EstimatedPosition = 4,
         Analysis = 5,
-        Announcements = 9
+        Announcements = 9,
+        Overview = 10,
+        RaceAdjustment = 11,
     }
 }

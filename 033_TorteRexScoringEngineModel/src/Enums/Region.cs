@@ -9,5 +9,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         West = 2,
         North = 3,
         South = 4,
+        NORTH_AMERICA = 5,
+        NoPreference = 6,
     }
 }

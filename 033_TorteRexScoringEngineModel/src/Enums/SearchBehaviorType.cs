@@ -6,6 +6,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum SearchBehaviorType : long
     {
         Find = 1,
-        Filter = 2
+        Filter = 2,
+        FilterResults = 3,
+        FindFirstMatch = 4,
     }
 }

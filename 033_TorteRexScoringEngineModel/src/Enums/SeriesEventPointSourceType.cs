@@ -7,5 +7,10 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Series = 1,
         Event = 2,
+        FULL = 3,
+        MainPoints = 4,
+        MainPositionAndQualifying = 5,
+        Standard = 6,
+        TorteRexScoring = 7,
     }
 }

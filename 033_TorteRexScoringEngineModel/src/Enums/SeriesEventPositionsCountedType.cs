@@ -7,5 +7,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         PerEvent = 1,
         PerTopMain = 2,
+        ByMain = 3,
+        FULL = 4,
+        Finished = 5,
+        Overall = 6,
     }
 }

@@ -10,6 +10,18 @@ namespace TorteRex.ScoringEngine.Model.Enums
         FENNELIXSkillLevel = 3,
         FENNELIXIsYoungJunior = 4,
         FENNELIXIsJunior = 5,
-        FENNELIXIsMasters = 6
+        FENNELIXIsMasters = 6,
+        AddWinnersOfSelectedRaceClassesToTopQualifier = 7,
+        AgeGroup = 8,
+        AgeGroupOfficial = 9,
+        FENNELIXJunior = 10,
+        FENNELIXMasters = 11,
+        FENNELIXSkill = 12,
+        FENNELIXSkillLevelColor = 13,
+        FENNELIXYoungJunior = 14,
+        FinalResultsQualifiersRaceStatusOverride = 15,
+        Group = 16,
+        RACE_CLASS = 17,
+        UpdateSeriesEventWithFinalResultsAdjustments = 18,
     }
 }

@@ -7,5 +7,11 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Driver = 1,
         Manufacturer = 2,
+        Basic = 3,
+        DriverPoints = 4,
+        Event = 5,
+        ManufactureePoints = 6,
+        SeriesAggregate = 7,
+        SingleClass = 8,
     }
 }

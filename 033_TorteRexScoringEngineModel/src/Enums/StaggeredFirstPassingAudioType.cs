@@ -7,6 +7,10 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         SoundEffectLapCrossed = 1,
         AnnouncementPhoneticName = 2,
-        AnnouncementCarNumber = 3
+        AnnouncementCarNumber = 3,
+        PlayHorn = 4,
+        SayDriverFirstLastName = 5,
+        SayVehicleNumber = 6,
+        TheNumber = 7,
     }
 }

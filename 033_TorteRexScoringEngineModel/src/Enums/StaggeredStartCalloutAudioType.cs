@@ -6,6 +6,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum StaggeredStartCalloutAudioType : long
     {
         PhoneticName = 1,
-        CarNumber = 2
+        CarNumber = 2,
+        DriverName = 3,
+        TheNumber = 4,
+        VehicleType = 5,
     }
 }

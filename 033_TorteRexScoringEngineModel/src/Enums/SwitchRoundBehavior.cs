@@ -6,6 +6,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     public enum SwitchRoundBehavior : long
     {
         SameRace = 1,
-        FirstRace = 2
+        FirstRace = 2,
+        GoToFirstRace = 3,
+        RandomRoundUpdateRace = 4,
     }
 }

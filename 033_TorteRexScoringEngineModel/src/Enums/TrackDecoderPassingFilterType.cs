@@ -8,5 +8,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         TransponderNumber = 1,
         TransponderRentalNumber = 2,
         VideoFrequency = 3,
+        Include = 4,
+        RegisteredTransponder = 5,
     }
 }

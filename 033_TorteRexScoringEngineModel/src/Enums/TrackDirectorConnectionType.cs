@@ -7,6 +7,11 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         USBSerial = 1,
         Ethernet = 2,
-        URL = 3
+        URL = 3,
+        EthernetHTTP = 4,
+        EthernetURL = 5,
+        SIOData = 6,
+        SerialPort = 7,
+        USB = 8,
     }
 }

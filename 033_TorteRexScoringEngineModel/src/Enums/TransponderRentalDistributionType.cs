@@ -7,5 +7,18 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         PerRace = 1,
         PerEvent = 2,
+        AutomaticallyAssignTransponderRentalsByRound = 3,
+        CheckIn = 4,
+        EntireEvent = 5,
+        InventoryFixedToDriver = 6,
+        IsTransponderRentalDistributionTypeMustBeUsed = 7,
+        PreRegistration = 8,
+        PullRentals = 9,
+        RacePerEvent = 10,
+        RacePerRaceClass = 11,
+        RandomPerDriver = 12,
+        Rentals = 13,
+        RoundByRound = 14,
+        Transponders = 15,
     }
 }

@@ -17,5 +17,12 @@ namespace TorteRex.ScoringEngine.Model.Enums
         // 1 prop, 2 verticle stabilizers, 2 wings at each front and back, and maybe different engines for this or that
         // 1 for front, one for back, etc
         Wing = 7,
+        FPV = 8,
+        FormulaCar = 9,
+        MS = 10,
+        MS_P2P = 11,
+        Motorcycle = 12,
+        RC = 13,
+        RC_P2P = 14,
     }
 }
