@@ -129,7 +129,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                     // In Connected mode the team also goes onto the driver record. In any other
                     // mode only the event's registrations change.
-                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == EventRegistrationUpdateType.Connected)
+                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == TorteRex.ScoringEngine.ViewModel.Enums.EventRegistrationUpdateType.Connected)
                     {
                         _driver.TeamName = value;
 
@@ -174,7 +174,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         }
                     }
 
-                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == EventRegistrationUpdateType.Connected)
+                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == TorteRex.ScoringEngine.ViewModel.Enums.EventRegistrationUpdateType.Connected)
                     {
                         // Hometown is kept on the driver profile, not on the driver record as
                         // TeamName is.
@@ -218,7 +218,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         }
                     }
 
-                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == EventRegistrationUpdateType.Connected)
+                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == TorteRex.ScoringEngine.ViewModel.Enums.EventRegistrationUpdateType.Connected)
                     {
                         _driverProfile.Sponsors = value;
 
@@ -329,7 +329,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     // Only in Connected mode does the choice carry over to the driver's per-class
                     // car information. Unlike the text fields, it is not copied to the driver's
                     // other registrations.
-                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == EventRegistrationUpdateType.Connected)
+                    if (_eventRegistrationsViewModel.EventRegistrationUpdateType == TorteRex.ScoringEngine.ViewModel.Enums.EventRegistrationUpdateType.Connected)
                     {
                         // Update the associated in driver car info
 
@@ -378,7 +378,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                     ScoringEngineGlobal.DataManager.UpdateEventRegistration(_eventRegistration);
 
-					if (_eventRegistrationsViewModel.EventRegistrationUpdateType == EventRegistrationUpdateType.Connected)
+					if (_eventRegistrationsViewModel.EventRegistrationUpdateType == TorteRex.ScoringEngine.ViewModel.Enums.EventRegistrationUpdateType.Connected)
                     {
                         // Update the associated in driver car info
 

@@ -193,9 +193,9 @@ namespace TorteRex.ScoringEngine.ViewModel
                     {
                         clockData.TimeElapsed = string.Empty;
                         clockData.Remaining = string.Empty;
-                        clockData.FlagType = ((int)global::TorteRex.Broadcasting.Objects.FlagType.Green).ToString();
+                        clockData.FlagType = ((int)global::TorteRex.TimingEngine.Enums.FlagType.Green).ToString();
                         clockData.CautionTimeElapsed = string.Empty;
-                        clockData.FlagType = ((int)global::TorteRex.Broadcasting.Objects.FlagType.Green).ToString();
+                        clockData.FlagType = ((int)global::TorteRex.TimingEngine.Enums.FlagType.Green).ToString();
                     }
                     else
                     {
@@ -212,7 +212,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                             clockData.TimeElapsed = TimeSpan.FromSeconds(SessionSwitchLengthSeconds).Subtract(_secondsRemaining).TotalSeconds.ToString();
                         }
                         clockData.Remaining = _secondsRemaining.TotalSeconds.ToString();
-                        clockData.FlagType = ((int)global::TorteRex.Broadcasting.Objects.FlagType.Green).ToString();
+                        clockData.FlagType = ((int)global::TorteRex.TimingEngine.Enums.FlagType.Green).ToString();
                         clockData.CautionTimeElapsed = string.Empty;
                     }
 

@@ -397,7 +397,7 @@ public partial class RaceViewModel
           this._raceState = RaceState.Racing;
           if (!this.ScoringEngineGlobal.IsChild)
           {
-            DeviceCenterManager deviceCenterManager = this.ScoringEngineGlobal.DeviceCenterManager;
+            TorteRex.DeviceCenter.Objects.Interfaces.IDeviceCenterManager deviceCenterManager = this.ScoringEngineGlobal.DeviceCenterManager;
             deviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
           }
         }

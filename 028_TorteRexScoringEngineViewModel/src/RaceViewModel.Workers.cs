@@ -115,7 +115,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 // A decoder time can only be requested while the decoder worker is running or
                 // auto-starting. Otherwise the next race is not started at all.
-                if (!(ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.Running || ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.AutoStart))
+                if (!(ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == TorteRex.Decoder.Objects.Enums.DecoderWorkerStatus.Running || ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == TorteRex.Decoder.Objects.Enums.DecoderWorkerStatus.AutoStart))
                 {
                     return;
                 }

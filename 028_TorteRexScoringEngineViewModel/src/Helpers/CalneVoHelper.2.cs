@@ -172,7 +172,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         {
                             // A class counts only when every one of its races in the round is
                             // finalized.
-                            if (!raceRaces.Where(x => x.RaceClassLID == raceClassLIDForRound).Any(x => x.Status != RaceStatus.Finalized))
+                            if (!raceRaces.Where(x => x.RaceClassLID == raceClassLIDForRound).Any(x => !x.IsComplete))
                             {
                                 doesRaceClassHaveRaces = true;
                                 break;
