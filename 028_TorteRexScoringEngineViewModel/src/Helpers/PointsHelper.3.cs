@@ -413,21 +413,21 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     return true;
                 }
 
-                foreach (EventRoundTypePositionPoint eventRoundTypePositionPointBeforeForRoundType in eventRoundTypePositionPointBeforeForRoundType)
+                foreach (EventRoundTypePositionPoint eventRoundTypePositionPointBefore1 in eventRoundTypePositionPointBeforeForRoundType)
                 {
                     // A row counts as unchanged when the other side holds a row with the same
                     // position and exact decimal points value. Row order is ignored.
-                    if (eventRoundTypePositionPointAfterForRoundType.Where(x => x.Position == eventRoundTypePositionPointBeforeForRoundType.Position &&
-                                                                           x.Points == eventRoundTypePositionPointBeforeForRoundType.Points).FirstOrDefault() == null)
+                    if (eventRoundTypePositionPointAfterForRoundType.Where(x => x.Position == eventRoundTypePositionPointBefore1.Position &&
+                                                                           x.Points == eventRoundTypePositionPointBefore1.Points).FirstOrDefault() == null)
                     {
                         return true;
                     }
                 }
 
-                foreach (EventRoundTypePositionPoint eventRoundTypePositionPointAfterForRoundType in eventRoundTypePositionPointAfterForRoundType)
+                foreach (EventRoundTypePositionPoint eventRoundTypePositionPointAfter1 in eventRoundTypePositionPointAfterForRoundType)
                 {
-                    if (eventRoundTypePositionPointBeforeForRoundType.Where(x => x.Position == eventRoundTypePositionPointAfterForRoundType.Position &&
-                                                                       x.Points == eventRoundTypePositionPointAfterForRoundType.Points).FirstOrDefault() == null)
+                    if (eventRoundTypePositionPointBeforeForRoundType.Where(x => x.Position == eventRoundTypePositionPointAfter1.Position &&
+                                                                       x.Points == eventRoundTypePositionPointAfter1.Points).FirstOrDefault() == null)
                     {
                         return true;
                     }

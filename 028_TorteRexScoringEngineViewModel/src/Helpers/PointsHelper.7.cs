@@ -147,7 +147,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             long pointPosition,
             List<RaceAdjustment> raceAdjustments,
             bool isDatabaseCommit,
-            ScoringEngineDbContext transactionDbContext)
+            ScoringEngineDbContext transactionDbContext = null)
         {
             if (raceEntry == null) { return; }
 
