@@ -24,7 +24,6 @@ using TorteRex.TimingEngine.ViewModels;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using TextCopy;
 
 #nullable enable
 namespace TorteRex.ScoringEngine.ViewModel;
@@ -398,8 +397,8 @@ public partial class RaceViewModel
           this._raceState = RaceState.Racing;
           if (!this.ScoringEngineGlobal.IsChild)
           {
-            DeviceCenterManager deviceCenterManager = this.ScoringEngineGlobal.DeviceCenterManager;
-            deviceCenterManager?.RaceLightModule?.SetStatus(TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
+            TorteRex.DeviceCenter.Objects.Interfaces.IDeviceCenterManager deviceCenterManager = this.ScoringEngineGlobal.DeviceCenterManager;
+            deviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
           }
         }
         // Race state is set before IsRaceRunning is announced, so listeners see a consistent
