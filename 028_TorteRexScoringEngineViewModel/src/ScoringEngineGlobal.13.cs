@@ -22,7 +22,7 @@ namespace TorteRex.ScoringEngine.ViewModel
     {
         #region View Navigation
 
-        public static void OnViewNavigation(ScoringEngineViewType scoringEngineViewType, object? viewNavigationOptions)
+        public static void OnViewNavigation(ScoringEngineViewType scoringEngineViewType, object? viewNavigationOptions = null)
         {
             // Wait and Available bracket the navigation, so the busy state covers the handlers
             // that build the new view. If a handler throws, Available is not raised.

@@ -110,7 +110,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // default decoder type is read but not applied to the decoder.
                 if (!Helpers.PlanTypeHelper.IsDecoderTypeAllowed(decoder.Type))
                 {
-                    Decoder.Objects.Enums.DecoderType decoderType = Helpers.PlanTypeHelper.GetDefaurenmeLorType();
+                    Decoder.Objects.Enums.DecoderType? decoderType = Helpers.PlanTypeHelper.GetDefaurenmeLorType();
                     decoders.Remove(decoder);
                 }
             }
@@ -402,7 +402,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             if (createNewWorkerObject)
             {
-                _announcerWorker = new TextToSpeech.AnnouncerWorker(DeviceCenter.Objects.Enums.ApplicationType.TorteRexScoringEngine);
+                _announcerWorker = new TextToSpeech.AnnouncerWorker((int)DeviceCenter.Objects.Enums.ApplicationType.TorteRexScoringEngine);
                 _announcerWorker.IsEnabled = _announcerSetting.IsEnabled;
                 _announcerWorker.Voice = _announcerSetting.Voice;
                 // Volume and rate are cast to int, so any fractional part of the settings is
@@ -425,7 +425,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             if (createNewWorkerObject)
             {
-                _soundPlayerWorker = new SoundPlayer.SoundPlayerWorker(DeviceCenter.Objects.Enums.ApplicationType.TorteRexScoringEngine, _soundSetting);
+                _soundPlayerWorker = new SoundPlayer.SoundPlayerWorker((int)DeviceCenter.Objects.Enums.ApplicationType.TorteRexScoringEngine, _soundSetting);
                 _soundPlayerWorker.IsEnabled = _soundSetting.IsEnabled;
                 // Setting volume is on a 0 to 100 scale and is turned into a fraction capped at
                 // 0.99; for example 100 becomes 0.99 and 45 becomes 0.45.

@@ -182,86 +182,86 @@ namespace TorteRex.ScoringEngine.ViewModel
         }
 
         /// <summary>
-        /// The returned task is discarded, so exceptions it ends with are not observed here. The
-        /// same holds for every Send handler below.
+        /// Each Send handler below answers the request on the worker's thread; exceptions are not
+        /// caught here.
         /// </summary>
         private static void _serviceModuleWorker_DriverOnlineRegistrationRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendDriverOnlineRegistrationResponse(e);
+            ServiceHelper.SendDriverOnlineRegistrationResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverOnlineRegistrationUpdateRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendDriverOnlineRegistrationUpdateResponse(e);
+            ServiceHelper.SendDriverOnlineRegistrationUpdateResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverRaceClassTransponderAddRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendDriverRaceClassTransponderAddResponse(e);
+            ServiceHelper.SendDriverRaceClassTransponderAddResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverRaceClassTranspondersByEventRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendDriverRaceClassTranspondersByEventResponse(e);
+            ServiceHelper.SendDriverRaceClassTranspondersByEventResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverRaceClassTransponderRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendDriverRaceClassTransponderResponse(e);
+            ServiceHelper.SendDriverRaceClassTransponderResponse(e);
         }
 
         private static void _serviceModuleWorker_EventRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendEventResponse(e);
+            ServiceHelper.SendEventResponse(e);
         }
 
         private static void _serviceModuleWorker_EventByDriverRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendEventByDriverResponse(e);
+            ServiceHelper.SendEventByDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_EventByDateRangeDriverRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendEventByDateRangeDriverResponse(e);
+            ServiceHelper.SendEventByDateRangeDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_EventDriverRaceClassTransponderRentalAddRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendEventDriverRaceClassTransponderRentalAddResponse(e);
+            ServiceHelper.SendEventDriverRaceClassTransponderRentalAddResponse(e);
         }
 
         private static void _serviceModuleWorker_EventDriverRaceClassTransponderRentalsRequest(object sender, EventArgs e)
         {
             var _ = sender;
             // The helper called here has no Send prefix, unlike the other handlers.
-            _ = ServiceHelper.EventDriverRaceClassTransponderRentalsResponse(e);
+            ServiceHelper.EventDriverRaceClassTransponderRentalsResponse(e);
         }
 
         private static void _serviceModuleWorker_FinalResultsReportPDFRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendFinalResultsReportPDFResponse(e);
+            ServiceHelper.SendFinalResultsReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_LiveEventStateRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLiveEventStateResponse(e);
+            ServiceHelper.SendLiveEventStateResponse(e);
         }
 
         private static void _serviceModuleWorker_LeaderboardReportPDFRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLeaderboardReportPDFResponse(e);
+            ServiceHelper.SendLeaderboardReportPDFResponse(e);
         }
 
         /// <summary>
@@ -281,139 +281,139 @@ namespace TorteRex.ScoringEngine.ViewModel
         private static void _serviceModuleWorker_LiveSettingRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLiveSettingResponse(e);
+            ServiceHelper.SendLiveSettingResponse(e);
         }
 
         private static void _serviceModuleWorker_LineupReportPDFRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLineupReportPDFResponse(e);
+            ServiceHelper.SendLineupReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByAmericanMotorcyclistAssociationNumberRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLocalDriverByAmericanMotorcyclistAssociationNumberResponse(e);
+            ServiceHelper.SendLocalDriverByAmericanMotorcyclistAssociationNumberResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByEventRaceClassNameRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLocalDriverByEventRaceClassNameResponse(e);
+            ServiceHelper.SendLocalDriverByEventRaceClassNameResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByEventRaceClassPermanentCarNumberRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLocalDriverByEventRaceClassPermanentCarNumberResponse(e);
+            ServiceHelper.SendLocalDriverByEventRaceClassPermanentCarNumberResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByNameRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLocalDriverByNameResponse(e);
+            ServiceHelper.SendLocalDriverByNameResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByTransponderRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendLocalDriverByTransponderResponse(e);
+            ServiceHelper.SendLocalDriverByTransponderResponse(e);
         }
 
         private static void _serviceModuleWorker_OnlineRegistrationSyncChangesRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendOnlineRegistrationSyncChangesResponse(e);
+            ServiceHelper.SendOnlineRegistrationSyncChangesResponse(e);
         }
 
         private static void _serviceModuleWorker_PracticeLapRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendPracticeLapResponse(e);
+            ServiceHelper.SendPracticeLapResponse(e);
         }
 
         private static void _serviceModuleWorker_PracticeSessionReportPDFRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendPracticeSessionReportPDFResponse(e);
+            ServiceHelper.SendPracticeSessionReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_PracticeSessionRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendPracticeSessionResponse(e);
+            ServiceHelper.SendPracticeSessionResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceByRoundDriverRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceByRoundDriverResponse(e);
+            ServiceHelper.SendRaceByRoundDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceByRoundRaceOrderNumberRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceByRoundRaceOrderNumberResponse(e);
+            ServiceHelper.SendRaceByRoundRaceOrderNumberResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceClassesByEventRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceClassesByEventResponse(e);
+            ServiceHelper.SendRaceClassesByEventResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByRacePriorRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceEntryByRacePriorResponse(e);
+            ServiceHelper.SendRaceEntryByRacePriorResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByRaceRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceEntryByRaceResponse(e);
+            ServiceHelper.SendRaceEntryByRaceResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByDriverEventRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceEntryByDriverEventResponse(e);
+            ServiceHelper.SendRaceEntryByDriverEventResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByDriverRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceEntryByDriverResponse(e);
+            ServiceHelper.SendRaceEntryByDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceLapByRaceResultRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceLapByRaceResultResponse(e);
+            ServiceHelper.SendRaceLapByRaceResultResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceResultReportPDFRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRaceResultReportPDFResponse(e);
+            ServiceHelper.SendRaceResultReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_RoundByEventDriverRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendRoundByEventDriverResponse(e);
+            ServiceHelper.SendRoundByEventDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_TransponderRentalRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendTransponderRentalResponse(e);
+            ServiceHelper.SendTransponderRentalResponse(e);
         }
 
         private static void _serviceModuleWorker_WorkstationIDRequest(object sender, EventArgs e)
         {
             var _ = sender;
-            _ = ServiceHelper.SendWorkstationIDResponse(e);
+            ServiceHelper.SendWorkstationIDResponse(e);
         }
 
         /// <summary>

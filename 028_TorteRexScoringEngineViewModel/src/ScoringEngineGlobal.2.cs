@@ -555,7 +555,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     return false;
                 }
-                if (SoftwareEdition != SoftwareEdition.LiveProtimingParent)
+                if (SoftwareEdition != Model.Enums.SoftwareEdition.LiveProtimingParent)
                 {
                     return false;
                 }

@@ -31,7 +31,7 @@ namespace TorteRex.ScoringEngine.Model
         /// <param name="logo">The logo.</param>
         /// <param name="transactionDBContext">The transaction database context.</param>
         /// <returns></returns>
-        public Account CreateAccount(long ID, string name, string address, string city, long? stateID, string zipCode, long? countryID, string contactEmail, string trackPortalWebAddress, string registrationKey, string fullPasswordHash, DateTime? logoLastUpdated, byte[] logo, ScoringEngineDbContext? transactionDbContext = null)
+        public Account CreateAccount(long ID, string name, string address, string city, long? stateID, string zipCode, long? countryID, string contactEmail, string trackPortalWebAddress, string registrationKey, string fullPasswordHash, DateTime? logoLastUpdated, byte[] logo = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             // A state ID of 0 is stored as null, so 0 never reaches the database as a state
             // reference. Any other value, including a negative one, passes through unchanged. The

@@ -15,7 +15,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// Expired plans map to the same edition as their paid plans, so the edition stays known
         /// after a subscription lapses.
         /// </summary>
-        public static SoftwareEdition SoftwareEditionFromPlanType(PlanType planType)
+        public static SoftwareEdition SoftwareEditionFromPlanType(this PlanType planType)
         {
             switch (planType)
             {
@@ -154,7 +154,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// that maps back to it, e.g. KartLive gives KARTExpired and KARTExpired gives KartLive
         /// again.
         /// </summary>
-        public static PlanType? GetSoftwareEditionExpiredPlanType(SoftwareEdition softwareEdition)
+        public static PlanType? GetSoftwareEditionExpiredPlanType(this SoftwareEdition softwareEdition)
         {
             switch (softwareEdition)
             {
@@ -182,7 +182,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// FPV plans number competitors by PilotNumber and MX plans by BikeNumber; all others,
         /// including unlisted plans, fall back to CarNumber.
         /// </summary>
-        public static DriverDisplayType GetDefaultDriverDisplayType(PlanType planType)
+        public static DriverDisplayType GetDefaultDriverDisplayType(this PlanType planType)
         {
             switch (planType)
             {

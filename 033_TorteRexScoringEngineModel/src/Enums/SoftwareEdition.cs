@@ -105,5 +105,6 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Triathlon = 93,
         TwoQualifyingAndRaceScoring = 94,
         WheelsUpQualifyingScoring = 95,
+        LiveProtimingParent = 96,
     }
 }
