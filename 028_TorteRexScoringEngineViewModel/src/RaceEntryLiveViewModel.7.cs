@@ -38,7 +38,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         // passing in the timeline list it receives; CompletedLaps here is the count before this
         // passing is processed.
         RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel =
-            new RaceTimelineRecordLiveViewModel(_raceViewModel, passingRecordViewModel.Type.ConvertLapTypeToTimelineRecordType(), passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter, Number, PrimaryColor, SecondaryColor, 
+            new RaceTimelineRecordLiveViewModel(_raceViewModel, TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type), passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter, Number, PrimaryColor, SecondaryColor, 
                 passingRecordViewModel.ManualNumber, passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber,
                                                 IsActive: true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter, CompletedLaps);
         _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);

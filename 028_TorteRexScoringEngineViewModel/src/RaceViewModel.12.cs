@@ -32,7 +32,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_eventEQPViewModels != value)
                 {
                     _eventEQPViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("EventEQPViewModels");
                 }
             }
         }
@@ -45,7 +45,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_raceEFPViewModels != value)
                 {
                     _raceEFPViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("RaceEFPViewModels");
                 }
             }
         }
@@ -58,7 +58,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_firstSeriesEstimatedPositionViewModels != value)
                 {
                     _firstSeriesEstimatedPositionViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("FirstSeriesEstimatedPositionViewModels");
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_secondSeriesEstimatedPositionViewModels != value)
                 {
                     _secondSeriesEstimatedPositionViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("SecondSeriesEstimatedPositionViewModels");
                 }
             }
         }
@@ -84,7 +84,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_secondSeriesManufacturerEstimatedPositionViewModels != value)
                 {
                     _secondSeriesManufacturerEstimatedPositionViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("SecondSeriesManufacturerEstimatedPositionViewModels");
                 }
             }
         }
@@ -97,7 +97,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_thirdSeriesEstimatedPositionViewModels != value)
                 {
                     _thirdSeriesEstimatedPositionViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("ThirdSeriesEstimatedPositionViewModels");
                 }
             }
         }
@@ -110,7 +110,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_thirdSeriesManufacturerEstimatedPositionViewModels != value)
                 {
                     _thirdSeriesManufacturerEstimatedPositionViewModels = value;
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("ThirdSeriesManufacturerEstimatedPositionViewModels");
                 }
             }
         }

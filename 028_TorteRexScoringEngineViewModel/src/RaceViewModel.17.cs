@@ -78,7 +78,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // clearing below discards the entries' edited state.
                 List<PassingRecordEditViewModel> passingRecordEditViewModels = new List<PassingRecordEditViewModel>();
 
-                List<RaceEntryViewModel> raceEntryViewModels = TimingEngineHelper.ConvertRaceEntryLiveViewModelsToRaceEntryViewModels(_raceEntryLiveViewModels);
+                List<RaceEntryViewModel> raceEntryViewModels = TimingEngineHelper.ConvertRaceEntryLiveViewModelsToRaceEntryViewModels(_raceEntryLiveViewModels).ToList();
                 foreach (RaceEntryViewModel raceEntryViewModel in raceEntryViewModels)
                 {
                     List<PassingRecordEditViewModel> racedLapPassingRecordEditViewModels = TimingEngineHelper.ConvertRaceEntryViewModelEditedRaceLapsToPassingRecordEditViewModels(raceEntryViewModel, true);

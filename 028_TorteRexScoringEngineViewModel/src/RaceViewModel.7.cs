@@ -32,7 +32,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
                 // Notifies only after the global value has been written, so a handler that reads
                 // the property back sees the new value.
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("LapTimeVisible");
             }
         }
     }
@@ -59,7 +59,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.LapTimeOrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("LapTimeOrderNumber");
                 }
             }
         }
@@ -75,7 +75,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.SpeedVisible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("SpeedVisible");
             }
         }
     }
@@ -98,7 +98,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.SpeedOrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("SpeedOrderNumber");
                 }
             }
         }
@@ -128,7 +128,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.GPSSpeedVisible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("GPSSpeedVisible");
             }
         }
     }
@@ -151,7 +151,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.GPSSpeedOrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("GPSSpeedOrderNumber");
                 }
             }
         }
@@ -170,7 +170,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.RaceLineVisible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("RaceLineVisible");
             }
         }
     }
@@ -189,7 +189,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.RaceLineOrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("RaceLineOrderNumber");
                 }
             }
         }
@@ -209,7 +209,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector1Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector1Visible");
             }
         }
     }
@@ -232,7 +232,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector1OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector1OrderNumber");
                 }
             }
         }
@@ -252,7 +252,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector2Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector2Visible");
             }
         }
     }
@@ -272,7 +272,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector2OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector2OrderNumber");
                 }
             }
         }
@@ -288,7 +288,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector3Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector3Visible");
             }
         }
     }
@@ -308,7 +308,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector3OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector3OrderNumber");
                 }
             }
         }
@@ -324,7 +324,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector4Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector4Visible");
             }
         }
     }
@@ -344,7 +344,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector4OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector4OrderNumber");
                 }
             }
         }
@@ -360,7 +360,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector5Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector5Visible");
             }
         }
     }
@@ -381,7 +381,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector5OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector5OrderNumber");
                 }
             }
         }
@@ -397,7 +397,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector6Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector6Visible");
             }
         }
     }
@@ -418,7 +418,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector6OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector6OrderNumber");
                 }
             }
         }
@@ -434,7 +434,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector7Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector7Visible");
             }
         }
     }
@@ -454,7 +454,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector7OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector7OrderNumber");
                 }
             }
         }
@@ -470,7 +470,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector8Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector8Visible");
             }
         }
     }
@@ -490,7 +490,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector8OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector8OrderNumber");
                 }
             }
         }
@@ -506,7 +506,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector9Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector9Visible");
             }
         }
     }
@@ -526,7 +526,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector9OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector9OrderNumber");
                 }
             }
         }
@@ -542,7 +542,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector10Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector10Visible");
             }
         }
     }
@@ -563,7 +563,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector10OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector10OrderNumber");
                 }
             }
         }
@@ -579,7 +579,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector11Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector11Visible");
             }
         }
     }
@@ -599,7 +599,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector11OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector11OrderNumber");
                 }
             }
         }
@@ -615,7 +615,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector12Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector12Visible");
             }
         }
     }
@@ -635,7 +635,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector12OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector12OrderNumber");
                 }
             }
         }
@@ -651,7 +651,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector13Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector13Visible");
             }
         }
     }
@@ -671,7 +671,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector13OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector13OrderNumber");
                 }
             }
         }
@@ -687,7 +687,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector14Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector14Visible");
             }
         }
     }
@@ -707,7 +707,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector14OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector14OrderNumber");
                 }
             }
         }
@@ -723,7 +723,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector15Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector15Visible");
             }
         }
     }
@@ -743,7 +743,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector15OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector15OrderNumber");
                 }
             }
         }
@@ -759,7 +759,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector16Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector16Visible");
             }
         }
     }
@@ -779,7 +779,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector16OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector16OrderNumber");
                 }
             }
         }
@@ -795,7 +795,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector17Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector17Visible");
             }
         }
     }
@@ -815,7 +815,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector17OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector17OrderNumber");
                 }
             }
         }
@@ -831,7 +831,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector18Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector18Visible");
             }
         }
     }
@@ -851,7 +851,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector18OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector18OrderNumber");
                 }
             }
         }
@@ -867,7 +867,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector19Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector19Visible");
             }
         }
     }
@@ -887,7 +887,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector19OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector19OrderNumber");
                 }
             }
         }
@@ -903,7 +903,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Sector20Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Sector20Visible");
             }
         }
     }
@@ -923,7 +923,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Sector20OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Sector20OrderNumber");
                 }
             }
         }
@@ -943,7 +943,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment1Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment1Visible");
             }
         }
     }
@@ -965,7 +965,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment1OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment1OrderNumber");
                 }
             }
         }
@@ -981,7 +981,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment2Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment2Visible");
             }
         }
     }
@@ -1001,7 +1001,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment2OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment2OrderNumber");
                 }
             }
         }
@@ -1017,7 +1017,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment3Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment3Visible");
             }
         }
     }
@@ -1037,7 +1037,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment3OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment3OrderNumber");
                 }
             }
         }
@@ -1053,7 +1053,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment4Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment4Visible");
             }
         }
     }
@@ -1073,7 +1073,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment4OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment4OrderNumber");
                 }
             }
         }
@@ -1089,7 +1089,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment5Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment5Visible");
             }
         }
     }
@@ -1109,7 +1109,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment5OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment5OrderNumber");
                 }
             }
         }
@@ -1125,7 +1125,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment6Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment6Visible");
             }
         }
     }
@@ -1145,7 +1145,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment6OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment6OrderNumber");
                 }
             }
         }
@@ -1161,7 +1161,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment7Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment7Visible");
             }
         }
     }
@@ -1181,7 +1181,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment7OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment7OrderNumber");
                 }
             }
         }
@@ -1197,7 +1197,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment8Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment8Visible");
             }
         }
     }
@@ -1217,7 +1217,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment8OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment8OrderNumber");
                 }
             }
         }
@@ -1233,7 +1233,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment9Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment9Visible");
             }
         }
     }
@@ -1253,7 +1253,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment9OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment9OrderNumber");
                 }
             }
         }
@@ -1269,7 +1269,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment10Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment10Visible");
             }
         }
     }
@@ -1289,7 +1289,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment10OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment10OrderNumber");
                 }
             }
         }
@@ -1305,7 +1305,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment11Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment11Visible");
             }
         }
     }
@@ -1325,7 +1325,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment11OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment11OrderNumber");
                 }
             }
         }
@@ -1341,7 +1341,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment12Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment12Visible");
             }
         }
     }
@@ -1361,7 +1361,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment12OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment12OrderNumber");
                 }
             }
         }
@@ -1377,7 +1377,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment13Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment13Visible");
             }
         }
     }
@@ -1397,7 +1397,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment13OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment13OrderNumber");
                 }
             }
         }
@@ -1413,7 +1413,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment14Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment14Visible");
             }
         }
     }
@@ -1433,7 +1433,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment14OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment14OrderNumber");
                 }
             }
         }
@@ -1449,7 +1449,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment15Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment15Visible");
             }
         }
     }
@@ -1469,7 +1469,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment15OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment15OrderNumber");
                 }
             }
         }
@@ -1485,7 +1485,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment16Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment16Visible");
             }
         }
     }
@@ -1505,7 +1505,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment16OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment16OrderNumber");
                 }
             }
         }
@@ -1521,7 +1521,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment17Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment17Visible");
             }
         }
     }
@@ -1541,7 +1541,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment17OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment17OrderNumber");
                 }
             }
         }
@@ -1557,7 +1557,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment18Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment18Visible");
             }
         }
     }
@@ -1577,7 +1577,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment18OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment18OrderNumber");
                 }
             }
         }
@@ -1593,7 +1593,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment19Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment19Visible");
             }
         }
     }
@@ -1613,7 +1613,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     ScoringEngineGlobal.Segment19OrderNumber = value;
 
-                    NotifyPropertyChanged();
+                    NotifyPropertyChanged("Segment19OrderNumber");
                 }
             }
         }
@@ -1629,7 +1629,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 ScoringEngineGlobal.Segment20Visible = value;
 
-                NotifyPropertyChanged();
+                NotifyPropertyChanged("Segment20Visible");
             }
         }
     }

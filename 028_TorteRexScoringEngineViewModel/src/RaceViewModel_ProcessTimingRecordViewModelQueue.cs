@@ -178,8 +178,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                 }
 
                 List<PassingRecordViewModel> decoderPassingRecordViewModels =
-                    ScoringEngineGlobal.DataManager
-                        .GetPassingRecordsAfterMicrosecondsUTC(StartMicrosecondsUTC.Value).GetDecoderManagerFilteredPassingRecords()
+                    DecoderHelper.GetDecoderManagerFilteredPassingRecords(ScoringEngineGlobal.DataManager
+                        .GetPassingRecordsAfterMicrosecondsUTC(StartMicrosecondsUTC.Value))
                         .ConvertPassingRecordsToPassingRecordViewModels()
                         ;
 
@@ -404,7 +404,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             // Unmatched records are shown on the timeline with a "?" placeholder driver and fixed
             // black and white colours.
             raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this,
-                        passingRecordViewModel.Type.ConvertLapTypeToTimelineRecordType(),
+                        TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type),
                         passingRecordViewModel.MicrosecondsUTC,
                         passingRecordViewModel.IsStartTrigger,
                         passingRecordViewModel.IsLapCounter,
@@ -743,7 +743,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                             // rental transponder.
                             if (raceEntryLiveViewModel.TransponderRentalTransponderNumber == raceTransponderLiveViewModel.TransponderNumber)
                             {
-                                transponderRentalDisplay = string.Format(" ({0})", raceEntryLiveViewModel.TransponderRentalColor.TransponderRentalDisplay(raceEntryLiveViewModel.TransponderRentalNumber));
+                                transponderRentalDisplay = string.Format(" ({0})", DisplayHelper.TransponderRentalDisplay(raceEntryLiveViewModel.TransponderRentalColor, raceEntryLiveViewModel.TransponderRentalNumber));
                             }
 
                             conflictStrings.Add(string.Format("{0}{1} - {2}" + Environment.NewLine, 

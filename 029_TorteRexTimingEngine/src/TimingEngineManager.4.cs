@@ -339,7 +339,7 @@ namespace TorteRex.TimingEngine
         /// Whether a passing belongs to a race entry: by manual (car) number when the passing has
         /// one, else by transponder (the entry's own or rented), car ID, video frequency, or lane.
         /// </summary>
-        public static bool IsPassingRecordMatch(RaceEntryViewModel raceEntryViewModel, long? manualNumber, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long? laneNumber)
+        public static bool IsPassingRecordMatch(this RaceEntryViewModel raceEntryViewModel, long? manualNumber, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long? laneNumber)
         {
             if (raceEntryViewModel == null)
             {
@@ -382,7 +382,7 @@ namespace TorteRex.TimingEngine
         /// <summary>
         /// Whether a GPS fix belongs to a race entry: its GPS rental or one of its transponders.
         /// </summary>
-        public static bool IsGPSRecordMatch(RaceEntryViewModel raceEntryViewModel, long transponderNumber)
+        public static bool IsGPSRecordMatch(this RaceEntryViewModel raceEntryViewModel, long transponderNumber)
         {
             if (raceEntryViewModel == null)
             {

@@ -123,7 +123,7 @@ public static class TimingEngineHelper
     /// </summary>
     /// <param name="gpsRecords">GPSRecords for conversion</param>
     /// <returns>GPSRecordViewModels</returns>
-    public static List<GPSRecordViewModel> ConvertGPSRecordsToGPSRecordViewModels(List<GPSRecord> gpsRecords)
+    public static List<GPSRecordViewModel> ConvertGPSRecordsToGPSRecordViewModels(this List<GPSRecord> gpsRecords)
     {
         // The result keeps the input order and has one model per record. An empty list gives an
         // empty list, and a null list throws.
@@ -223,7 +223,7 @@ public static class TimingEngineHelper
     /// </summary>
     /// <param name="passingRecords">PassingRecords for conversion</param>
     /// <returns>PassingRecordViewModels</returns>
-    public static List<PassingRecordViewModel> ConvertPassingRecordsToPassingRecordViewModels(List<PassingRecord> passingRecords)
+    public static List<PassingRecordViewModel> ConvertPassingRecordsToPassingRecordViewModels(this List<PassingRecord> passingRecords)
     {
         // The result keeps the input order and has one model per record. An empty list gives an
         // empty list, and a null list throws.
@@ -310,7 +310,7 @@ public static class TimingEngineHelper
     /// <param name="raceEntryViewModel"></param>
     /// <param name="isFlagsPreset"></param>
     /// <returns></returns>
-    public static List<PassingRecordEditViewModel> ConvertRaceEntryViewModelEditedRaceLapsToPassingRecordEditViewModels(RaceEntryViewModel raceEntryViewModel, bool isFlagsPreset)
+    public static List<PassingRecordEditViewModel> ConvertRaceEntryViewModelEditedRaceLapsToPassingRecordEditViewModels(this RaceEntryViewModel raceEntryViewModel, bool isFlagsPreset)
     {
         // A missing entry yields an empty list, not null, so callers can merge the results without
         // checking.
@@ -371,7 +371,7 @@ public static class TimingEngineHelper
     /// <param name="raceEntryViewModel"></param>
     /// <param name="isFlagsPreset"></param>
     /// <returns></returns>
-    public static List<PassingRecordEditViewModel> ConvertRaceEntryViewModelEditedRaceSectorsToPassingRecordEditViewModels(RaceEntryViewModel raceEntryViewModel, bool isFlagsPreset)
+    public static List<PassingRecordEditViewModel> ConvertRaceEntryViewModelEditedRaceSectorsToPassingRecordEditViewModels(this RaceEntryViewModel raceEntryViewModel, bool isFlagsPreset)
     {
         if (raceEntryViewModel == null)
         {
@@ -430,7 +430,7 @@ public static class TimingEngineHelper
     /// <param name="raceEntryViewModel"></param>
     /// <param name="isFlagsPreset"></param>
     /// <returns></returns>
-    public static List<PassingRecordEditViewModel> ConvertRaceEntryViewModelEditedRaceSegmentsToPassingRecordEditViewModels(RaceEntryViewModel raceEntryViewModel, bool isFlagsPreset)
+    public static List<PassingRecordEditViewModel> ConvertRaceEntryViewModelEditedRaceSegmentsToPassingRecordEditViewModels(this RaceEntryViewModel raceEntryViewModel, bool isFlagsPreset)
     {
         if (raceEntryViewModel == null)
         {
@@ -513,7 +513,7 @@ public static class TimingEngineHelper
     /// </summary>
     /// <param name="raceEntryLiveViewModels"></param>
     /// <returns>RaceEntryViewModels</returns>
-    public static ObservableCollection<RaceEntryViewModel>? ConvertRaceEntryLiveViewModelsToRaceEntryViewModels(ObservableCollection<RaceEntryLiveViewModel>? raceEntryLiveViewModels)
+    public static ObservableCollection<RaceEntryViewModel>? ConvertRaceEntryLiveViewModelsToRaceEntryViewModels(this ObservableCollection<RaceEntryLiveViewModel>? raceEntryLiveViewModels)
     {
         if (raceEntryLiveViewModels == null)
         {
