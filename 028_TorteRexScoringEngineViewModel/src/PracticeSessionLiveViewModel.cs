@@ -489,7 +489,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         public string LastValidLapPace => PracticeLapViewModels == null || PracticeLapViewModels.Count == 0 ? null : PracticeLapLiveViewModels.Where(x => x.IsValid).LastOrDefault()?.Pace;
 
-        public string Overall => DisplayHelper.RaceResult(false, PracticeLapViewModels.Count, CompletedTime);
+        public string Overall => DisplayHelper.RaceResult(false, PracticeLapViewModels.Count, CompletedTime, false, false, false);
 
         public bool IsDriverIdleClose
         {

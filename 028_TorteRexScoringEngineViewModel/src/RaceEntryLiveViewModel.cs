@@ -410,7 +410,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     }
                     else
                     {
-                        _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels(refreshView: false);
+                        _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels(false);
                     }
                     // Disqualification can change the drag race result, so that result's
                     // visibility is re-evaluated here; the did-not-start and did-not-finish
@@ -441,7 +441,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     }
                     else
                     {
-                        _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels(refreshView: false);
+                        _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels(false);
                     }
                     _raceViewModel.DeviceCenterBroadcastLiveRaceEntries(false, null);
                 }
@@ -467,7 +467,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     }
                     else
                     {
-                        _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels(refreshView: false);
+                        _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels(false);
                     }
                     _raceViewModel.DeviceCenterBroadcastLiveRaceEntries(false, null);
 

@@ -39,7 +39,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     /// live timing queue when isAddedToQueueImmediately is true. Nothing is recorded once the race
     /// is finished, during bump-up selection, or before the live entries exist.
     /// </summary>
-    public void AddManualLap(long? manualNumber, long microsecondsUTC, bool isAddedToQueueImmediately, bool isAxisCamera, bool isSecondaryDecoder = false)
+    public void AddManualLap(long? manualNumber, long microsecondsUTC, bool isAddedToQueueImmediately = true, bool isAxisCamera = false, bool isSecondaryDecoder = false)
     {
         if (RaceState == RaceState.RaceFinished)
         {

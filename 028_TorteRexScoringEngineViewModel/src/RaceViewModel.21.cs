@@ -289,7 +289,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             UpdateRaceState();
 
             // With no race loaded, the global flag is reset to none at the current time.
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.None, TimeHelper.MicrosecondsUTCNow);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.None, TimeHelper.MicrosecondsUTCNow, false);
         }
         else if (_currentRaceSelectionRaceViewModel.IsComplete)
         {
@@ -356,7 +356,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
             // The finish flag is stamped with the stored end time, not the current time, so the
             // flag history matches the race.
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.Finish, _currentRaceSelectionRaceViewModel.EndMicrosecondsUTC!.Value);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.Finish, _currentRaceSelectionRaceViewModel.EndMicrosecondsUTC!.Value, false);
         }
         else
         {
@@ -437,7 +437,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
             // When the automatic purple flag on race load applies, the race opens in the
             // waiting-for-check-in flag; otherwise the flag is none.
-            ScoringEngineGlobal.OnFlagTypeChange(PlanTypeHelper.IsAutomaticPurpleFlagOnRaceLoad() ? FlagType.WaitingForDriversToCheckIn : FlagType.None, TimeHelper.MicrosecondsUTCNow);
+            ScoringEngineGlobal.OnFlagTypeChange(PlanTypeHelper.IsAutomaticPurpleFlagOnRaceLoad() ? FlagType.WaitingForDriversToCheckIn : FlagType.None, TimeHelper.MicrosecondsUTCNow, false);
         }
 
         LoadEventEstimatedPositionData();

@@ -293,8 +293,8 @@ public partial class RaceViewModel
   private async Task StartRaceAsync(
     bool useDecoderStartIfAvailable,
     bool allowAutoStartOfBroadcasting,
-    bool isChildStart,
-    long? forcedStartRaceMicrosecondsUTC)
+    bool isChildStart = false,
+    long? forcedStartRaceMicrosecondsUTC = null)
   {
     // This guard stops a second start while the countdown tones are playing, because the flag
     // stays set across the await below.

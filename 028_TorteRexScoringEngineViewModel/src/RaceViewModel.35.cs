@@ -190,7 +190,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             ServiceHelper.SendChildForceBumpUpFinishRequest();
         }
 
-        private async Task FinishRaceAsync(bool bypassPrompt, bool isManuallyInitiated, long? endMicrosecondsUTC)
+        private async Task FinishRaceAsync(bool bypassPrompt, bool isManuallyInitiated, long? endMicrosecondsUTC = null)
         {
             // Re-entry guard: while a finish is in progress, further calls (for example a manual
             // finish racing an automatic one) return at once without doing anything.
@@ -314,7 +314,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         CalneVoHelper.QueueRaceResultsToCalneVo(_currentRaceSelectionRaceViewModel.RaceLID);
                     }
 
-                    ScoringEngineGlobal.OnFlagTypeChange(FlagType.Finished, TimeHelper.MicrosecondsUTCNow);
+                    ScoringEngineGlobal.OnFlagTypeChange(FlagType.Finished, TimeHelper.MicrosecondsUTCNow, false);
 
                     #endregion
 

@@ -183,7 +183,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             foreach (var raceEntryLiveViewModel in raceEntryLiveViewModels)
             {
-                results = $"{results}{raceEntryLiveViewModel.Position}. {DisplayHelper.DriverNameDisplay(raceEntryLiveViewModel.Driver)} ({DisplayHelper.RaceResult(raceEntryLiveViewModel.IsDisqualified, raceEntryLiveViewModel.SortCompletedLaps, raceEntryLiveViewModel.SortCompletedTime, raceEntryLiveViewModel.IsDidNotStart, raceEntryLiveViewModel.IsFalseStart, raceEntryLiveViewModel.IsDidNotFinish, showPosition: true)})\n";
+                results = $"{results}{raceEntryLiveViewModel.Position}. {DisplayHelper.DriverNameDisplay(raceEntryLiveViewModel.Driver)} ({DisplayHelper.RaceResult(raceEntryLiveViewModel.IsDisqualified, raceEntryLiveViewModel.SortCompletedLaps, raceEntryLiveViewModel.SortCompletedTime, raceEntryLiveViewModel.IsDidNotStart, raceEntryLiveViewModel.IsFalseStart, raceEntryLiveViewModel.IsDidNotFinish)})\n";
             }
 
             return results;
@@ -230,20 +230,20 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 timeRemaining = TimeSpan.FromSeconds(LengthSeconds);
                 
-                timeRemaining = timeRemaining.Add(TimeSpan.FromSeconds(TotalCautionMicroseconds.ConvertMicrosecondsToSeconds()));
+                timeRemaining = timeRemaining.Add(TimeSpan.FromSeconds((double)TotalCautionMicroseconds.ConvertMicrosecondsToSeconds()));
                 
                 var nowMicrosecondsUTC = TimeHelper.MicrosecondsUTCNow;
                 // The elapsed time is taken in microseconds, converted to milliseconds and then
                 // subtracted. The result goes negative once the race runs past its length; nothing
                 // here clamps it at zero.
-                timeRemaining = timeRemaining.Subtract(TimeSpan.FromMilliseconds((nowMicrosecondsUTC - _currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value).ConvertMicrosecondsToMilliseconds()));
+                timeRemaining = timeRemaining.Subtract(TimeSpan.FromMilliseconds((double)(nowMicrosecondsUTC - _currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value).ConvertMicrosecondsToMilliseconds()));
             }
             else
             {
                 timeRemaining = TimeSpan.FromSeconds(LengthSeconds);
 
                 var nowMicrosecondsUTC = TimeHelper.MicrosecondsUTCNow;
-                timeRemaining = timeRemaining.Subtract(TimeSpan.FromMilliseconds((nowMicrosecondsUTC - _currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value).ConvertMicrosecondsToMilliseconds()));
+                timeRemaining = timeRemaining.Subtract(TimeSpan.FromMilliseconds((double)(nowMicrosecondsUTC - _currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value).ConvertMicrosecondsToMilliseconds()));
             }
 
             // Any leftover milliseconds round the display up to the next whole second, so 12.4 s
@@ -566,20 +566,20 @@ namespace TorteRex.ScoringEngine.ViewModel
             // passed on as the override.
             if (IsRaceRunning == false && _currentRaceSelectionRaceViewModel.IsStartPreTriggered == false && _currentRaceSelectionRaceViewModel.IsComplete == false)
             {
-                await StartRaceAsync(showWarnings: true, inputManualLap: false, startFromChild: ScoringEngineGlobal.IsChild, overrideChildStartMicrosecondsUTC: startMicrosecondsUTC);
+                await StartRaceAsync(true, true, ScoringEngineGlobal.IsChild, startMicrosecondsUTC);
             }
 
             // Live-data feeds are auto-started even when no race was started by this call.
             if (ScoringEngineGlobal.BroadcastIsAutoStart && ScoringEngineGlobal.BroadcastWorker.IsBroadcasting == false)
             {
-                LiveDataHelper.StartLiveData(interactive: false);
+                LiveDataHelper.StartLiveData(false);
             }
 
             if (ScoringEngineGlobal.AlvedorBroadcastIsAutoStart)
             {
                 if (ScoringEngineGlobal.AlvedorBroadcastWorker?.IsBroadcasting == false)
                 {
-                    AlvedorLiveDataHelper.StartLiveData(interactive: false);
+                    AlvedorLiveDataHelper.StartLiveData(false);
                 }
             }
         }
@@ -588,7 +588,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             if (IsRaceRunning)
             {
-                FalseStartRace(showWarnings: true);
+                FalseStartRace(false);
             }
         }
 
@@ -605,7 +605,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             if (IsRaceRunning)
             {
-                await FinishRaceAsync(showWarnings: true, inputManualLap: false, overrideToChildEndMicrosecondsUTC: endMicrosecondsUTC);
+                await FinishRaceAsync(false, false, endMicrosecondsUTC);
             }
 
             _raceTimeRemaining = CalculateRaceTimeRemaining();
@@ -665,7 +665,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             if (IsBumpUpsVisible)
             {
-                FinishBumpUps(showWarnings: true);
+                FinishBumpUps(false);
             }
         }
 
@@ -695,7 +695,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             foreach (var raceEntryLiveViewModel in raceEntryLiveViewModels.ToArray())
             {
-                AddManualLap(raceEntryLiveViewModel.ManualNumber, microsecondsUTC, doNotFlashOtherAssignedDisplays: true, isLapPartial: false, sendScoreboardLapData: false);
+                AddManualLap(raceEntryLiveViewModel.ManualNumber, microsecondsUTC, true, false, false);
             }
         }
 

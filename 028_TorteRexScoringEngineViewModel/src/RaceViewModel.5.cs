@@ -156,7 +156,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // race data are all rebroadcast. Every display then redraws from the same
                 // post-change state.
                 DeviceCenterBroadcastLiveRaceState();
-                DeviceCenterBroadcastLiveRaceEntries(withPhotoFinish: true);
+                DeviceCenterBroadcastLiveRaceEntries();
                 DeviceCenterBroadcastLiveEstimatedPosition(true);
                 BroadcastAllRaceData();
             }
@@ -290,7 +290,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 LoadSeriesEventEstimatedPositionData();
 
                 DeviceCenterBroadcastLiveRaceState();
-                DeviceCenterBroadcastLiveRaceEntries(withPhotoFinish: true);
+                DeviceCenterBroadcastLiveRaceEntries();
                 DeviceCenterBroadcastLiveEstimatedPosition(true);
                 BroadcastAllRaceData();
             }
@@ -420,7 +420,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 LoadSeriesEventEstimatedPositionData();
 
                 DeviceCenterBroadcastLiveRaceState();
-                DeviceCenterBroadcastLiveRaceEntries(withPhotoFinish: true);
+                DeviceCenterBroadcastLiveRaceEntries();
                 DeviceCenterBroadcastLiveEstimatedPosition(true);
                 BroadcastAllRaceData();
             }
@@ -549,7 +549,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 LoadSeriesEventEstimatedPositionData();
 
                 DeviceCenterBroadcastLiveRaceState();
-                DeviceCenterBroadcastLiveRaceEntries(withPhotoFinish: true);
+                DeviceCenterBroadcastLiveRaceEntries();
                 DeviceCenterBroadcastLiveEstimatedPosition(true);
                 BroadcastAllRaceData();
             }
@@ -679,7 +679,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 LoadSeriesEventEstimatedPositionData();
 
                 DeviceCenterBroadcastLiveRaceState();
-                DeviceCenterBroadcastLiveRaceEntries(withPhotoFinish: true);
+                DeviceCenterBroadcastLiveRaceEntries();
                 DeviceCenterBroadcastLiveEstimatedPosition(true);
                 BroadcastAllRaceData();
             }

@@ -87,7 +87,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             });
         }
 
-        private void StartNextRace(long? startMicrosecondsUTC)
+        private void StartNextRace(long? startMicrosecondsUTC = null)
         {
             if (!IsNextRaceStartable())
             {
