@@ -1221,8 +1221,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             _driverDataDetail.pitLaneLastEnterTime = PitLaneLastEnterTime == TimeSpan.Zero ? string.Empty : DisplayHelper.ToSecondsString(PitLaneLastEnterTime, 1, false, false);
             _driverDataDetail.primaryColor = ColorHelper.ConvertFromXAMLToWeb(PrimaryColor);
             _driverDataDetail.secondaryColor = ColorHelper.ConvertFromXAMLToWeb(SecondaryColor);
-            _driverDataDetail.fastestSpeedTrapKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestSpeedTrapKPH);
-            _driverDataDetail.fastestRaceLineKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestRaceLineKPH);
+            _driverDataDetail.fastestSpeedTrapKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestSpeedTrapKPH, MeasurementUnitType.Kph);
+            _driverDataDetail.fastestRaceLineKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestRaceLineKPH, MeasurementUnitType.Kph);
             _driverDataDetail.dq = "0";
             _driverDataDetail.isActiveCamDriver = _isCameraFocus ? "1" : "0";
             _driverDataDetail.cameraGridOrderNumber = string.Empty;
@@ -1266,7 +1266,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             _driverDataDetail.teamName = _driver.TeamName ?? "";
             // Latest speed trap in insertion order, or empty when there is none.
             _driverDataDetail.latestSpeedTrapNumber = PracticeSpeedTrapViewModels.LastOrDefault()?.SpeedTrapNumber.ToString() ?? "";
-            _driverDataDetail.latestSpeedTrapKph = PracticeSpeedTrapViewModels.LastOrDefault()?.SpeedTrapKPH != null ? SpeedHelper.DisplayMeasurementUnitsPerHour(PracticeSpeedTrapViewModels.LastOrDefault().SpeedTrapKPH) : "";
+            _driverDataDetail.latestSpeedTrapKph = PracticeSpeedTrapViewModels.LastOrDefault()?.SpeedTrapKPH != null ? SpeedHelper.DisplayMeasurementUnitsPerHour(PracticeSpeedTrapViewModels.LastOrDefault().SpeedTrapKPH, MeasurementUnitType.Kph) : "";
             _driverDataDetail.differencePositionAboveInClass = "0";
             _driverDataDetail.differenceLeaderInClass = "0";
             _driverDataDetail.differencePositionAboveOverall = "0";
@@ -1935,7 +1935,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                             : _carNumber.ToString();
                     
                         ScoringEngineGlobal.AnnouncerWorker.SayTextToSpeakInQueue(
-                            $" {DisplayHelper.VehicleTypeDisplay()} {number} done ");
+                            $" {DisplayHelper.VehicleTypeDisplay(false, false)} {number} done ");
                     }
 
                     _isFinshedAnnouncementTriggered = true;
@@ -2287,7 +2287,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 case PracticeDriverCheckInType.CarNumber:
                     if (Number != null)
                     {
-                        return DisplayHelper.VehicleTypeDisplay() + " " + Number.ToString();
+                        return DisplayHelper.VehicleTypeDisplay(false, false) + " " + Number.ToString();
                     }
 
                     return string.Empty;
@@ -2366,7 +2366,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 case PracticeDriverAnnouncedEachLapType.CarNumber:
                     if (Number != null)
                     {
-                        return DisplayHelper.VehicleTypeDisplay() + " " + Number.ToString();
+                        return DisplayHelper.VehicleTypeDisplay(false, false) + " " + Number.ToString();
                     }
 
                     return string.Empty;
@@ -2444,7 +2444,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             if (newDriver.PhoneticName == null)
             {
                 newDriver.FirstName = "Unknown";
-                newDriver.LastName = DisplayHelper.DriverDisplay();
+                newDriver.LastName = DisplayHelper.DriverDisplay(false, false);
                 newDriver.PhoneticName = newDriver.FirstName + " " + newDriver.LastName;
             }
 

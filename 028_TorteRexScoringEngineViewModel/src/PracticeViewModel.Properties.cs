@@ -333,7 +333,7 @@ public partial class PracticeViewModel : ViewModelBase, IScoringEngineViewModel,
     /// <summary>
     /// An unset remaining time is shown as zero rather than left blank.
     /// </summary>
-    public string Timer { get { return DisplayHelper.ToSecondsString(_secondsRemaining, emptyValueAsZero: true); } }
+    public string Timer { get { return DisplayHelper.ToSecondsString(_secondsRemaining); } }
     /// <summary>
     /// Read only here; the mode is changed only through the field.
     /// </summary>

@@ -67,7 +67,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // Fastest lap is formatted with three decimals in the invariant culture, so
                 // 61.2345 becomes "61.235" whatever the machine's locale. A missing value or a
                 // race that has not started gives "0".
-                this._driverDataDetail.fastLap = this.IsRacingStarted == false ? "0" : this.FastestLap?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
+                this._driverDataDetail.fastLap = this.IsRacingStarted == false ? "0" : base.FastestLap?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
                 this._driverDataDetail.eqn = this._liveEstimatedQualifyingPosition.ToString();
                 this._driverDataDetail.done = this.IsComplete ? "1" : "0";
                 this._driverDataDetail.checkedIn = this._isDriverTransponderCheckedIn ? "1" : "0";
@@ -78,7 +78,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 this._driverDataDetail.sponsor = TorteRex.ScoringEngine.ViewModel.Helpers.LiveDataHelper.ConvertStringToBroadcastingString(this._eventRegistration.Sponsors);
                 // Average lap falls back to "0" both before the start and when no average exists
                 // yet.
-                this._driverDataDetail.avgLap = this.IsRacingStarted == false ? "0" : this.AverageLap == null ? "0" : TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ToSecondsString(this.AverageLap.Value);
+                this._driverDataDetail.avgLap = this.IsRacingStarted == false ? "0" : base.AverageLap == null ? "0" : TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ToSecondsString(base.AverageLap.Value);
                 this._driverDataDetail.differencePositionAbove = TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ResultDifferenceDisplay(this.LapsBehindPreceding, this.TimeBehindPreceding);
                 // Unlike the other lap fields, the fastest-lap number is empty, not "0", before
                 // the race starts.
@@ -86,7 +86,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 this._driverDataDetail.broken = this.IsBroken ? "1" : "0";
                 // This uses the same three-decimal invariant format as fastLap, with "0" when
                 // there is no value.
-                this._driverDataDetail.top3 = this.IsRacingStarted == false ? "0" : this.Top3Consecutive?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
+                this._driverDataDetail.top3 = this.IsRacingStarted == false ? "0" : base.Top3Consecutive?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
                 this._driverDataDetail.voltage = Voltage?.ToString() ?? string.Empty;
                 this._driverDataDetail.temperature = TemperatureCelcius?.ToString() ?? string.Empty;
                 // Each of the twenty sector blocks below follows one layout: last-lap time,
@@ -372,7 +372,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 this._driverDataDetail.pitLaneActive = this.PitLaneOrderNumberActive == null ? "0" : "1";
                 // Pit-lane time is only sent while the car is not in the pit lane, with three
                 // decimals and an empty fallback. While it is in the lane the field is empty.
-                this._driverDataDetail.pitLaneTime = this.PitLaneOrderNumberActive == null ? TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ToSecondsString(this.PitLaneTime, 3, string.Empty) : string.Empty;
+                this._driverDataDetail.pitLaneTime = this.PitLaneOrderNumberActive == null ? TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ToSecondsString(base.PitLaneTime, 3, string.Empty) : string.Empty;
                 // A count of zero is sent as empty, not "0".
                 this._driverDataDetail.pitLaneCount = this.PitLaneCount != 0 ? this.PitLaneCount.ToString() : string.Empty;
                 // A zero last-enter time means no pit entry has been recorded, so the field is
@@ -393,9 +393,9 @@ namespace TorteRex.ScoringEngine.ViewModel
                 this._driverDataDetail.nickName = LiveDataHelper.ConvertStringToBroadcastingString(this._driver.NickName);
                 // The top-N averages share the three-decimal invariant format and the "0" fallback
                 // before start or when there is no value.
-                this._driverDataDetail.top5Avg = this.IsRacingStarted == false ? "0" : this.Top5Average?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
-                this._driverDataDetail.top10Avg = this.IsRacingStarted == false ? "0" : this.Top10Average?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
-                this._driverDataDetail.top15Avg = this.IsRacingStarted == false ? "0" : this.Top15Average?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
+                this._driverDataDetail.top5Avg = this.IsRacingStarted == false ? "0" : base.Top5Average?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
+                this._driverDataDetail.top10Avg = this.IsRacingStarted == false ? "0" : base.Top10Average?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
+                this._driverDataDetail.top15Avg = this.IsRacingStarted == false ? "0" : base.Top15Average?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
                 this._driverDataDetail.className = string.Empty;
                 // Missing manufacturer IDs are sent as "0", not empty.
                 this._driverDataDetail.globalManufacturerID = this._eventRegistration.GlobalManufacturerID?.ToString() ?? "0";
@@ -403,7 +403,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 this._driverDataDetail.differenceLeader = TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ResultDifferenceDisplay(this.LapsBehindLeader, this.TimeBehindLeader);
                 this._driverDataDetail.americanMotorcyclistAssociationNumber = TorteRex.ScoringEngine.ViewModel.Helpers.LiveDataHelper.ConvertStringToBroadcastingString(this._driverMembership?.AmericanMotorcyclistAssociationNumber);
                 this._driverDataDetail.sanctioningBodyID = string.Empty;
-                this._driverDataDetail.top2Consecutive = this.IsRacingStarted == false ? "0" : this.Top2Consecutive?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
+                this._driverDataDetail.top2Consecutive = this.IsRacingStarted == false ? "0" : base.Top2Consecutive?.ToString("F3", CultureInfo.InvariantCulture) ?? "0";
                 this._driverDataDetail.driverID = this._driver.ID?.ToString() ?? "0";
                 // Without a current race selection, raceLID is sent as "0".
                 this._driverDataDetail.raceLID = this._raceViewModel.CurrentRaceSelectionRaceViewModel != null ? this._raceViewModel.CurrentRaceSelectionRaceViewModel.RaceLID.ToString() : "0";
@@ -444,7 +444,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 this._driverDataDetail.latestSpeedTrapNumber = this.RaceSpeedTrapViewModels.LastOrDefault()?.SpeedTrapNumber.ToString() ?? "";
                 // The last trap is looked up again for display after its null check, so the list
                 // has to stay the same between these two reads.
-                this._driverDataDetail.latestSpeedTrapKph = this.RaceSpeedTrapViewModels.LastOrDefault()?.SpeedTrapKPH == null ? "" : TorteRex.TimingEngine.Helpers.SpeedHelper.DisplayMeasurementUnitsPerHour(this.RaceSpeedTrapViewModels.LastOrDefault().SpeedTrapKPH);
+                this._driverDataDetail.latestSpeedTrapKph = this.RaceSpeedTrapViewModels.LastOrDefault()?.SpeedTrapKPH == null ? "" : TorteRex.TimingEngine.Helpers.SpeedHelper.DisplayMeasurementUnitsPerHour(this.RaceSpeedTrapViewModels.LastOrDefault().SpeedTrapKPH, TimingEngine.Enums.MeasurementUnitType.Kph);
                 this._driverDataDetail.differencePositionAboveInClass = TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ResultDifferenceDisplay(this.LapsBehindPrecedingInClass, this.TimeBehindPrecedingInClass);
                 this._driverDataDetail.differenceLeaderInClass = TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ResultDifferenceDisplay(this.LapsBehindLeaderInClass, this.TimeBehindLeaderInClass);
                 this._driverDataDetail.differencePositionAboveOverall = TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper.ResultDifferenceDisplay(this.LapsBehindPrecedingOverall, this.TimeBehindPrecedingOverall);

@@ -40,7 +40,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel =
             new RaceTimelineRecordLiveViewModel(_raceViewModel, TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type), passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter, Number, PrimaryColor, SecondaryColor, 
                 passingRecordViewModel.ManualNumber, passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber,
-                                                IsActive: true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter, CompletedLaps);
+                                                true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter, CompletedLaps);
         _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
         // Each of these four guards tests SignalStrength, so hits, voltage and temperature are
@@ -302,7 +302,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
             // because a new fastest lap can change how earlier laps are marked.
             foreach (var raceLapLiveViewModel in RaceLapLiveViewModels.Where(x => !x.IsBreakout).ToList())
             {
-                raceLapLiveViewModel.CheckForBadLapMarkFastestLap(FastestLap);
+                raceLapLiveViewModel.CheckForBadLapMarkFastestLap(base.FastestLap);
             }
 
             NotifyPropertyChanged(nameof(IsJokerLanePassed));

@@ -80,8 +80,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                     null,
                                                                     false,
                                                                     "Race Start",
-                                                                    DecoderOrderNumber: null,
-                                                                    SectorOrderNumberAfter: null);
+                                                                    decoderOrderNumber: null,
+                                                                    sectorOrderNumberAfter: null);
             RaceTimelineRecordLiveViewModels.Add(raceStartRaceTimelineRecordLiveViewModel);
         }
 
@@ -103,8 +103,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                             null,
                                                                             false,
                                                                             "Race Finish",
-                                                                            DecoderOrderNumber: null,
-                                                                            SectorOrderNumberAfter: null);
+                                                                            decoderOrderNumber: null,
+                                                                            sectorOrderNumberAfter: null);
             RaceTimelineRecordLiveViewModels.Add(raceFinishRaceTimelineRecordLiveViewModel);
         }
 

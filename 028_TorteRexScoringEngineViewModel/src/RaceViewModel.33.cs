@@ -377,7 +377,7 @@ public partial class RaceViewModel
         microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
         this.StartMicrosecondsUTCChange = microsecondsUtc.Value;
         ScoringEngineGlobal.DataManager.UpdateRace(this._currentRaceSelectionRaceViewModel.Race);
-        RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, message: "Race Start");
+        RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, displayText: "Race Start");
         this.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
         if (ScoringEngineGlobal.RaceSoundsStartOfTheRace)
           ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayerSelection.RaceSoundsStartOfTheRace);

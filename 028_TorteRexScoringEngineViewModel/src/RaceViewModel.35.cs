@@ -52,7 +52,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 #region Set Information
 
                 RaceClass winnerNextRaceClass = ScoringEngineGlobal.DataManager.GetRaceClass(winnerNextRace.RaceClassLID);
-                winnerInformationMessage += $"Winning {DisplayHelper.DriverDisplay()} advance to race #{winnerNextRace.OrderNumber}\n({winnerNextRaceClass.Name} {DisplayHelper.RaceInformationDisplay(winnerNextRace, true)}):\n";
+                winnerInformationMessage += $"Winning {DisplayHelper.DriverDisplay(false, false)} advance to race #{winnerNextRace.OrderNumber}\n({winnerNextRaceClass.Name} {DisplayHelper.RaceInformationDisplay(winnerNextRace, true)}):\n";
 
                 #endregion
 
@@ -82,7 +82,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         {
                             // With permanent car numbers, the driver's own number is shown rather
                             // than the number given to the new entry.
-                            winnerInformationMessage += $"{raceEntryLiveViewModelWinner.DriverName}  [Position: {raceEntryCreated.OrderNumber} {DisplayHelper.VehicleTypeDisplay(true)} Number: {((ScoringEngineGlobal.SelectedEvent?.IsUsingPermanentCarNumbers).GetValueOrDefault() ? raceEntryLiveViewModelWinner.PermanentNumber : raceEntryCreated.CarNumber.ToString())}]\n";
+                            winnerInformationMessage += $"{raceEntryLiveViewModelWinner.DriverName}  [Position: {raceEntryCreated.OrderNumber} {DisplayHelper.VehicleTypeDisplay(true, false)} Number: {((ScoringEngineGlobal.SelectedEvent?.IsUsingPermanentCarNumbers).GetValueOrDefault() ? raceEntryLiveViewModelWinner.PermanentNumber : raceEntryCreated.CarNumber.ToString())}]\n";
                         }
 
                         #endregion
@@ -103,7 +103,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 RaceClass loserNextRaceClass = ScoringEngineGlobal.DataManager.GetRaceClass(loserNextRace.RaceClassLID);
                 // The loser summary is appended to the same message, so one dialog covers both
                 // sides.
-                winnerInformationMessage += $"\nLosing {DisplayHelper.DriverDisplay()} move to race #{loserNextRace.OrderNumber}\n({loserNextRaceClass.Name} {DisplayHelper.RaceInformationDisplay(loserNextRace, true)}):\n";
+                winnerInformationMessage += $"\nLosing {DisplayHelper.DriverDisplay(false, false)} move to race #{loserNextRace.OrderNumber}\n({loserNextRaceClass.Name} {DisplayHelper.RaceInformationDisplay(loserNextRace, true)}):\n";
 
                 #endregion
 
@@ -128,7 +128,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         }
                         else
                         {
-                            winnerInformationMessage += $"{raceEntryLiveViewModelLoser.DriverName}  [Position: {raceEntryCreated.OrderNumber} {DisplayHelper.VehicleTypeDisplay(true)} Number: {((ScoringEngineGlobal.SelectedEvent?.IsUsingPermanentCarNumbers).GetValueOrDefault() ? raceEntryLiveViewModelLoser.PermanentNumber : raceEntryCreated.CarNumber.ToString())}]\n";
+                            winnerInformationMessage += $"{raceEntryLiveViewModelLoser.DriverName}  [Position: {raceEntryCreated.OrderNumber} {DisplayHelper.VehicleTypeDisplay(true, false)} Number: {((ScoringEngineGlobal.SelectedEvent?.IsUsingPermanentCarNumbers).GetValueOrDefault() ? raceEntryLiveViewModelLoser.PermanentNumber : raceEntryCreated.CarNumber.ToString())}]\n";
                         }
 
                         #endregion

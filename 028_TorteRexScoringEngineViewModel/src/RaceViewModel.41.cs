@@ -400,7 +400,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                                                                     carNumber = raceEntryLiveViewModel.CarNumber.ToString();
                                                                 }
 
-                                                                stringBuilder.Append($"{DisplayHelper.VehicleTypeDisplay()} {carNumber}, ");
+                                                                stringBuilder.Append($"{DisplayHelper.VehicleTypeDisplay(false, false)} {carNumber}, ");
                                                             }
 
 

@@ -1422,26 +1422,26 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             if (_raceViewModel.CurrentRaceSelectionRaceViewModel == null)
             {
-                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true)}", $"A {DisplayHelper.DriverDisplay()} can not be added when there is no race selected.  Go to Heats/Main to create a race.");
+                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", $"A {DisplayHelper.DriverDisplay(false, false)} can not be added when there is no race selected.  Go to Heats/Main to create a race.");
                 return;
             }
 
             if (_raceViewModel.RaceState == RaceState.BumpUpSelection || _raceViewModel.RaceState == RaceState.RaceFinished)
             {
-                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true)}", $"The race is complete and the {DisplayHelper.DriverDisplay()} can no longer be added to the race on this screen.  Go to Heats/Main to add {DisplayHelper.DriverDisplay(false, true)} to completed races.");
+                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", $"The race is complete and the {DisplayHelper.DriverDisplay(false, false)} can no longer be added to the race on this screen.  Go to Heats/Main to add {DisplayHelper.DriverDisplay(false, true)} to completed races.");
                 return;
             }
 
             // A driver or class ID of 0 counts as not linked, so no entry is created for it.
             if (_driver == null || _selectedRaceClass == null || _driver.LID == 0 || _selectedRaceClass.LID == 0)
             {
-                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true)}", $"This transponder is not tied to a valid {DisplayHelper.DriverDisplay()} and race class, so it can not be added as a new entry into this race.");
+                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", $"This transponder is not tied to a valid {DisplayHelper.DriverDisplay(false, false)} and race class, so it can not be added as a new entry into this race.");
                 return;
             }
 
             if (_raceViewModel.RaceEntryLiveViewModels.Where(x => x.Driver.LID == _driver.LID && x.RaceClassLID == _selectedRaceClass.LID).Any())
             {
-                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true)}", $"This {DisplayHelper.DriverDisplay()} is already in the race for this class and can not be added again.");
+                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", $"This {DisplayHelper.DriverDisplay(false, false)} is already in the race for this class and can not be added again.");
                 return;
             }
 
@@ -1451,19 +1451,19 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // it is allowed, the user has to confirm it.
                 if (PlanTypeHelper.IsSameDriverInSameRaceAllowed())
                 {
-                    if (!ScoringEngineGlobal.ShowYesNoQuestionMessage($"Add {DisplayHelper.DriverDisplay(true)}", $"This {DisplayHelper.DriverDisplay()} is already in this race but for a different class.  Do you still want to add the {DisplayHelper.DriverDisplay()}?"))
+                    if (!ScoringEngineGlobal.ShowYesNoQuestionMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", $"This {DisplayHelper.DriverDisplay(false, false)} is already in this race but for a different class.  Do you still want to add the {DisplayHelper.DriverDisplay(false, false)}?"))
                         return;
                 }
                 else
                 {
-                    ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true)}", $"This {DisplayHelper.DriverDisplay()} is already in this race but for a different class.");
+                    ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", $"This {DisplayHelper.DriverDisplay(false, false)} is already in this race but for a different class.");
                     return;
                 }
             }
 
             if (ScoringEngineGlobal.DataManager.GetEventRaceClassSettingByEventLIDRaceClassLID(ScoringEngineGlobal.SelectedEvent.LID, _selectedRaceClass.LID) == null)
             {
-                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true)}", "This race class is not a part of this event.");
+                ScoringEngineGlobal.ShowErrorMessage($"Add {DisplayHelper.DriverDisplay(true, false)}", "This race class is not a part of this event.");
                 return;
             }
 
@@ -1741,7 +1741,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     const string messageTitle = "Add {0} From Another Completed Race";
                     const string messageText = "This {0} has already finished Race #{1} running {2} this round.\n\nIf you continue, the {0}'s result will be deleted and the race will be resorted:\n\n{3}\n\nAre you sure you'd like to add the {0} to this race?";
 
-                    if (ScoringEngineGlobal.ShowYesNoWarningMessage(string.Format(messageTitle, DisplayHelper.DriverDisplay(true)), string.Format(messageText, DisplayHelper.DriverDisplay(), race.OrderNumber, _selectedRaceClass.Name, DisplayHelper.RaceResult(raceEntries[0].IsDisqualified, raceEntries[0].CompletedLaps, raceEntries[0].CompletedTime, raceEntries[0].IsDidNotStart, raceEntries[0].IsFalseStart, raceEntries[0].IsDidNotFinish, null, true))))
+                    if (ScoringEngineGlobal.ShowYesNoWarningMessage(string.Format(messageTitle, DisplayHelper.DriverDisplay(true, false)), string.Format(messageText, DisplayHelper.DriverDisplay(false, false), race.OrderNumber, _selectedRaceClass.Name, DisplayHelper.RaceResult(raceEntries[0].IsDisqualified, raceEntries[0].CompletedLaps, raceEntries[0].CompletedTime, raceEntries[0].IsDidNotStart, raceEntries[0].IsFalseStart, raceEntries[0].IsDidNotFinish, null, true))))
                     {
                         // After a completed result is deleted, positions, lap positions, points
                         // and round and event completion are all recomputed in dependency order.
@@ -1761,7 +1761,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 }
                 else
                 {
-                    if (ScoringEngineGlobal.ShowYesNoWarningMessage($"Add {DisplayHelper.DriverDisplay(true)} From Another Race", $"This {DisplayHelper.DriverDisplay()} is already in Race #{race.OrderNumber} running {_selectedRaceClass.Name} this round.\n\nIf you continue, the {DisplayHelper.DriverDisplay()} will be removed from that race.  Are you sure you'd like to add the {DisplayHelper.DriverDisplay()} to this race?"))
+                    if (ScoringEngineGlobal.ShowYesNoWarningMessage($"Add {DisplayHelper.DriverDisplay(true, false)} From Another Race", $"This {DisplayHelper.DriverDisplay(false, false)} is already in Race #{race.OrderNumber} running {_selectedRaceClass.Name} this round.\n\nIf you continue, the {DisplayHelper.DriverDisplay(false, false)} will be removed from that race.  Are you sure you'd like to add the {DisplayHelper.DriverDisplay(false, false)} to this race?"))
                     {
                         ScoringEngineGlobal.DataManager.BulkDeleteRaceEntry(raceEntries[0]);
                         return true;

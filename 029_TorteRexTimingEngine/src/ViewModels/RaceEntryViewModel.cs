@@ -650,5 +650,107 @@ namespace TorteRex.TimingEngine.ViewModels
             get { return _raceTransponderViewModels; }
             set { if (_raceTransponderViewModels != value) { _raceTransponderViewModels = value; NotifyPropertyChanged("RaceTransponderViewModels"); } }
         }
+
+        /// <summary>
+        /// Clear puts the timing and statistics values back to their starting state and empties the
+        /// recorded lists and the transponders (callers that keep them put them back afterwards).
+        /// Identity and status (number, class, rental, disqualified, did not start/finish, false
+        /// start, broken, complete) and the adjustments are left as they are.
+        /// </summary>
+        public void Clear()
+        {
+            StaggeredStartLapType = null;
+            StaggeredStartMicrosecondsUTC = null;
+            DragRaceStartMicrosecondsUTC = null;
+            FinalPositionOverall = null;
+            FinalPositionInClass = null;
+            ReactionTime = null;
+            SixtyFootTime = null;
+            MidElapsedTime = null;
+            FinalElapsedTime = null;
+            HoleShotTime = null;
+            CompletedLaps = 0;
+            CompletedLapsBeforeAdjustments = 0;
+            CompletedTime = 0;
+            CurrentSectorNumber = 0;
+            CurrentSectorNumberBeforeAdjustments = 0;
+            SectorStartMicrosecondsUTC = null;
+            SectorStartLapNumber = 1;
+            SectorTimeSinceLastLap = 0;
+            SectorTimeSinceLastLapBeforeAdjustments = 0;
+            CurrentSplitNumber = 0;
+            CurrentSplitNumberBeforeAdjustments = 0;
+            SplitStartMicrosecondsUTC = null;
+            SplitStartLapNumber = 1;
+            SplitTimeSinceLastLap = 0;
+            CurrentSegmentNumber = null;
+            SegmentStartMicrosecondsUTC = null;
+            SegmentStartLapNumber = 1;
+            FastestLap = null;
+            FastestLapNumber = null;
+            SecondFastestLap = null;
+            ThirdFastestLap = null;
+            AverageLap = null;
+            Top5Average = null;
+            Top10Average = null;
+            Top15Average = null;
+            Top2Consecutive = null;
+            Top3Consecutive = null;
+            StandardDeviation = null;
+            ConsistencyPercent = null;
+            JokerLanePassedCount = 0;
+            PitLaneOrderNumberActive = null;
+            PitLaneCount = 0;
+            PitLaneTime = null;
+            SpeedTrapOrderNumberActive = null;
+            FastestSpeedTrapKPH = null;
+            FastestRaceLineKPH = null;
+            LastVoltage = null;
+            LastTemperatureCelcius = null;
+            LapsAheadOfNext = 0;
+            TimeAheadOfNext = 0;
+            LapsBehindLeaderOverall = null;
+            LapsBehindLeaderInClass = null;
+            LapsBehindPrecedingOverall = null;
+            LapsBehindPrecedingInClass = null;
+            TimeBehindLeaderOverall = null;
+            TimeBehindLeaderInClass = null;
+            TimeBehindPrecedingOverall = null;
+            TimeBehindPrecedingInClass = null;
+            PaceLaps = 0;
+            PaceTotalTimeSeconds = 0;
+            EstimatedFinishDateTime = null;
+            IsFastestLapInRace = false;
+            IsLastLapFastestLapInRace = false;
+            IsFastestHoleShotInRace = false;
+            HoleShotPositionOverall = null;
+            HoleShotPositionOverallToCurrentPositionOverallDifferential = null;
+            IsJokerLaneLap = false;
+            IsInvalidJokerLaneLap = false;
+            IsPitLaneLap = false;
+            PitLaneInMicrosecondsUTC = null;
+            PitLaneLastEnterTime = TimeSpan.Zero;
+            SpeedTrapStartMicrosecondsUTC = null;
+            SpeedTrapStartLapNumber = 1;
+            GPSSpeedKPH = null;
+            RaceJokerLaneViewModels = new ObservableCollection<RaceJokerLaneViewModel>();
+            RaceLapViewModels = new ObservableCollection<RaceLapViewModel>();
+            RacePitStopViewModels = new ObservableCollection<RacePitStopViewModel>();
+            RaceSectorViewModels = new ObservableCollection<RaceSectorViewModel>();
+            RaceSegmentViewModels = new ObservableCollection<RaceSegmentViewModel>();
+            RaceSpeedTrapViewModels = new ObservableCollection<RaceSpeedTrapViewModel>();
+            RaceTransponderViewModels = new ObservableCollection<RaceTransponderViewModel>();
+        }
+
+        /// <summary>
+        /// Raises the adjustments again, so the screens' adjustment markers and the values derived
+        /// from them follow the adjustments just applied.
+        /// </summary>
+        public void RefreshAdjustmentIndicators()
+        {
+            NotifyPropertyChanged("RaceAdjustmentViewModels");
+            NotifyPropertyChanged("AdjustmentLaps");
+            NotifyPropertyChanged("AdjustmentTime");
+        }
     }
 }
