@@ -320,7 +320,7 @@ namespace TorteRex.ScoringEngine.ViewModel
           List<EventMultiMainSeedingViewModel> eventMultiMainSeedingViewModels = RaceHelper.CalculateMultiMainResultsForRace(_eventRoundTypePointRule, _eventRoundTypePositionPoints, ScoringEngineGlobal.SelectedEvent.LetterDoubleMainResultTieBreakerRule, ScoringEngineGlobal.SelectedEvent.LetterTripleMainResultTieBreakerRule, ScoringEngineGlobal.SelectedEvent.BracketLastMainResultTieBreakerRule, _currentRaceSelectionRaceViewModel.RaceLID, false);
           foreach (RaceEntryLiveViewModel raceEntryLiveViewModel in _raceEntryLiveViewModels.ToArray())
           {
-            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.FrequencyNumber == raceEntryLiveViewModel.FrequencyNumber && x.CarIdentity == raceEntryLiveViewModel.CarIdentity).FirstOrDefault();
+            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.DriverLID == raceEntryLiveViewModel.DriverLID).FirstOrDefault();
             raceEntryLiveViewModel.AttachEventMultiMainSeedingViewModel(eventMultiMainSeedingViewModel);
           }
 
@@ -373,7 +373,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
           foreach (RaceEntryLiveViewModel raceEntryLiveViewModel in _raceEntryLiveViewModels.ToArray())
           {
-            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.FrequencyNumber == raceEntryLiveViewModel.FrequencyNumber && x.CarIdentity == raceEntryLiveViewModel.CarIdentity).FirstOrDefault();
+            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.DriverLID == raceEntryLiveViewModel.DriverLID).FirstOrDefault();
             raceEntryLiveViewModel.AttachEventMultiMainSeedingViewModel(eventMultiMainSeedingViewModel);
           }
 
@@ -462,7 +462,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         ClearRaceLineup();
         // Reorder by descending race LID and then by event result ordinal. The extra ladder spots
         // below go to the first drivers not yet flagged in this order.
-        _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(_raceEntryLiveViewModels.OrderByDescending(x => x.RaceLID).ThenBy(v => v.EventRaceResultOrdinal));
+        _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(_raceEntryLiveViewModels.OrderByDescending(x => x.RaceLID).ThenBy(v => v.Position));
 
         // This counts the extra ladder spots still left to hand out. For example, 2 extra spots
         // flag the next two drivers not yet bumped, whichever semi they came from.

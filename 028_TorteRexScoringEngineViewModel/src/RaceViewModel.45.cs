@@ -57,7 +57,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     // Names, IDs and LIDs are collected as three separate distinct lists, so their
                     // entries are not guaranteed to line up by position when joined with "~".
-                    List<string> raceClassNames = _raceEntryLiveViewModels.Select(x => x.RaceTransponderliveViewModel.RaceClassName).Distinct().ToList();
+                    List<string> raceClassNames = _raceEntryLiveViewModels.Select(x => x.RaceClassName).Distinct().ToList();
 
                     // User has created a class for the first time
                     if (_currentRaceSelectionRaceViewModel?.Name != null)
@@ -79,7 +79,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         raceClassNamesWithOverrideText.Add(LiveDataHelper.ConvertStringToBroadcastingString($"{item} ({Information})"));
                     }
 
-                    List<long?> raceClassIDs = _raceEntryLiveViewModels.Select(x => x.RaceTransponderliveViewModel.RaceClassID).Distinct().ToList();
+                    List<long?> raceClassIDs = _raceEntryLiveViewModels.Select(x => x.RaceClassID).Distinct().ToList();
 
                     // User has created a class for the first time
                     if (_currentRaceSelectionRaceViewModel?.RaceClassID != null)
@@ -90,7 +90,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         }
                     }
 
-                    List<long> raceClassLIDs = _raceEntryLiveViewModels.Select(x => x.RaceTransponderliveViewModel.RaceClassLID).Distinct().ToList();
+                    List<long> raceClassLIDs = _raceEntryLiveViewModels.Select(x => x.RaceClassLID).Distinct().ToList();
 
                     // User has created a class for the first time
                     if (_currentRaceSelectionRaceViewModel?.RaceClassLID != null)
@@ -100,6 +100,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                             raceClassLIDs.Add(_currentRaceSelectionRaceViewModel.RaceClassLID);
                         }
                     }
+
+                    // Sector and segment names go as "1~S1/2~S2" by number, series names as "A/B".
+                    string sectorNames = string.Join("/", ScoringEngineGlobal.TrackDecoderSectors.OrderBy(x => x.Number).Select(x => x.Number.ToString() + "~" + x.Name));
+                    string segmentNames = string.Join("/", ScoringEngineGlobal.TrackDecoderSegments.OrderBy(x => x.Number).Select(x => x.Number.ToString() + "~" + x.Name));
+                    string seriesNames = string.Join("/", ScoringEngineGlobal.SelectedEventSeries.Select(x => x.Name));
 
                     RaceData raceData = new RaceData();
                     // Lists are joined with "~"; an empty list yields an empty string rather than
