@@ -266,11 +266,11 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 if (StartType == StartType.Drag)
                 {
-                    TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendDragRaceResult(SelectedEditorRaceViewModel.Race.LID);
+                    TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendDragRaceResult(SelectedEditorRaceViewModel.Race.LID, null);
                 }
                 else
                 {
-                    TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendRaceResult(SelectedEditorRaceViewModel.Race.LID);
+                    TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendRaceResult(SelectedEditorRaceViewModel.Race.LID, null);
                 }
             });
         }
@@ -535,11 +535,11 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             if (StartType == StartType.Drag)
             {
-                TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendDragRaceResult(SelectedEditorRaceViewModel.Race.LID);
+                TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendDragRaceResult(SelectedEditorRaceViewModel.Race.LID, null);
             }
             else
             {
-                TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendRaceResult(SelectedEditorRaceViewModel.Race.LID);
+                TorteRex.ScoringEngine.ViewModel.Helpers.SMSHelper.SendRaceResult(SelectedEditorRaceViewModel.Race.LID, null);
             }
 
             ScoringEngineGlobal.OnAvailableRequest();

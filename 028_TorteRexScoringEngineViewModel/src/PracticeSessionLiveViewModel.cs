@@ -741,7 +741,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// Creates and saves the PracticeSession row first, then copies its values into the view
         /// model. The view model starts from what was actually stored, not from the raw arguments.
         /// </summary>
-        public PracticeSessionLiveViewModel(PracticeViewModel practiceViewModel, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long microsecondsUTC, EventRegistration eventRegistration, Driver driver, RaceClass raceClass, long carNumber, long decoderOrderNumber, long? splitOrderNumberAfter, long? signalStrength, long? numberOfHits, decimal? voltage, long? temperatureCelcius)
+        public PracticeSessionLiveViewModel(PracticeViewModel practiceViewModel, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long microsecondsUTC, EventRegistration eventRegistration, Driver driver, RaceClass raceClass, long carNumber, long decoderOrderNumber, long? splitOrderNumberAfter = null, long? signalStrength = null, long? numberOfHits = null, decimal? voltage = null, long? temperatureCelcius = null)
         {
             PracticeSession practiceSession = ScoringEngineGlobal.DataManager.CreatePracticeSession(true, practiceViewModel.IsPrivatePractice, ScoringEngineGlobal.SelectedTrack.LID, ScoringEngineGlobal.SelectedEvent?.LID, transponderType, transponderNumber, carID, videoFrequency, driver?.LID, raceClass?.LID, microsecondsUTC, null, microsecondsUTC, practiceViewModel.StartType, practiceViewModel.LapMode, practiceViewModel.MinimumLapTimeSeconds, practiceViewModel.MaximumLapTimeSeconds, practiceViewModel.PaceTimeMinutes, practiceViewModel.IsLapLimit, practiceViewModel.LapLimitCount, practiceViewModel.IsSpeedTrapMaximumEnabled, practiceViewModel.SpeedTrapMaximumSpeedKPH, practiceViewModel.IsGPSSpeedDisqualifyEnabled, practiceViewModel.GPSSpeedDisqualifyKPH, false, false, false, null, null, null, null, null, null, null, 0, 0, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, voltage, temperatureCelcius, false, null);
             _practiceSession = practiceSession;
@@ -2534,22 +2534,22 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     if (ScoringEngineGlobal.IsPDFCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Pdf, ReportHelper.AddEventFolder(ScoringEngineGlobal.PDFFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Pdf, ReportHelper.AddEventFolder(ScoringEngineGlobal.PDFFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
 
                     if (ScoringEngineGlobal.IsPNGCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Png, ReportHelper.AddEventFolder(ScoringEngineGlobal.PNGFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Png, ReportHelper.AddEventFolder(ScoringEngineGlobal.PNGFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
 
                     if (ScoringEngineGlobal.IsWordCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Word, ReportHelper.AddEventFolder(ScoringEngineGlobal.WordFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Word, ReportHelper.AddEventFolder(ScoringEngineGlobal.WordFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
 
                     if (ScoringEngineGlobal.IsExcelCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Excel, ReportHelper.AddEventFolder(ScoringEngineGlobal.ExcelFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Excel, ReportHelper.AddEventFolder(ScoringEngineGlobal.ExcelFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
                 }
             });

@@ -664,7 +664,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                                                                                         EditSessionPracticeSessionLiveViewModel.TransponderRentalColor.Value,
                                                                                         EditSessionPracticeSessionLiveViewModel.TransponderRentalNumber.Value,
                                                                                         EditSessionPracticeSessionLiveViewModel.TransponderNumber.Value,
-                                                                                        true
+                                                                                        true, false, false, null
                                                                                     );
                         }
                     }

@@ -634,7 +634,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (psvm.DriverLID == 0)
                 {
                     (EventRegistration EventRegistration, DriverMembership DriverMembership, Driver Driver, RaceClass RaceClass) driverInformation =
-                        TransponderHelper.FindDriverInformationByTransponder(ScoringEngineGlobal.SelectedEvent?.LID, psvm.TransponderType, psvm.TransponderNumber, psvm.CarID);
+                        TransponderHelper.FindDriverInformationByTransponder(ScoringEngineGlobal.SelectedEvent?.LID, psvm.TransponderType, psvm.TransponderNumber, psvm.CarID, null);
 
                     if (psvm.TransponderNumber == driverRaceClassTransponder.TransponderNumber)
                     {

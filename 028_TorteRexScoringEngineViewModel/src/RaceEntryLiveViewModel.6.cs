@@ -112,7 +112,7 @@ namespace TorteRex.ScoringEngine.ViewModel {
                             eventDriverRaceClassTransponderRental.InUse = true;
                             ScoringEngineGlobal.DataManager.UpdateEventDriverRaceClassTransponderRental(eventDriverRaceClassTransponderRental);
                         } else {
-                            ScoringEngineGlobal.DataManager.CreateEventDriverRaceClassTransponderRental(ScoringEngineGlobal.SelectedEvent.LID, _driver!.LID, _raceClass!.LID, transponderType.Value, transponderRentalColor.Value, transponderRentalNumber.Value, transponderNumber.Value, true);
+                            ScoringEngineGlobal.DataManager.CreateEventDriverRaceClassTransponderRental(ScoringEngineGlobal.SelectedEvent.LID, _driver!.LID, _raceClass!.LID, transponderType.Value, transponderRentalColor.Value, transponderRentalNumber.Value, transponderNumber.Value, true, false, false, null);
                         }
                         // Here the rental's transponder number is not copied onto the entry and
                         // Update() is not called, unlike the other distribution branch below.

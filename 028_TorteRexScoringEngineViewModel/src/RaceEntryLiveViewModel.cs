@@ -543,7 +543,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             get
             {
-                return EventHelper.LoadEventFPVFrequenciesIntoEventFPVFrequencyViewModels(ScoringEngineGlobal.SelectedEvent.LID, raceEntryLiveViewModel: this);
+                return EventHelper.LoadEventFPVFrequenciesIntoEventFPVFrequencyViewModels(ScoringEngineGlobal.SelectedEvent.LID, null, this);
             }
         }
 

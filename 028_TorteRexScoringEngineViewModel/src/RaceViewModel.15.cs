@@ -408,9 +408,9 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             ScoringEngineGlobal.OnWaitingRequest();
             if (StartType == StartType.Drag)
-                SMSHelper.SendDragRaceResult(_currentRaceSelectionRaceViewModel.RaceLID);
+                SMSHelper.SendDragRaceResult(_currentRaceSelectionRaceViewModel.RaceLID, null);
             else
-                SMSHelper.SendRaceResult(_currentRaceSelectionRaceViewModel.RaceLID);
+                SMSHelper.SendRaceResult(_currentRaceSelectionRaceViewModel.RaceLID, null);
             ScoringEngineGlobal.OnAvailableRequest();
         }
 

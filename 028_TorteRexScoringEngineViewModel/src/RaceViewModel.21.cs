@@ -18,6 +18,8 @@ using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
+using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 
@@ -164,9 +166,9 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                        raceEntryLiveViewModel.DriverName,
                                                                        raceEntryLiveViewModel.RaceClassColor,
                                                                        raceEntryLiveViewModel.RaceClassName,
-                                                                       DecoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
-                                                                       SectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter,
-                                                                       CompletedLapsAfter: completedLapNumber);
+                                                                       decoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
+                                                                       sectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter,
+                                                                       completedLapsAfter: completedLapNumber);
                             RaceTimelineRecordLiveViewModels.Add(raceTimelineRecordLiveViewModel1);
                             // Only the first matching entry receives the passing, so a transponder
                             // shared by two entries is credited to the earlier one in
@@ -196,8 +198,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                    passingRecordViewModel.LaneNumber,
                                                                    false,
                                                                    passingRecordViewModel.TransponderNumber?.ToString(),
-                                                                   DecoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
-                                                                   SectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter);
+                                                                   decoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
+                                                                   sectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter);
                         RaceTimelineRecordLiveViewModels.Add(raceTimelineRecordLiveViewModel);
                     }
                 }

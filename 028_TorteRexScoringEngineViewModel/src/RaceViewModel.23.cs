@@ -26,7 +26,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// unchanged. Returns the number of records inserted, or 0 when the race has no start,
         /// retrieval is unavailable, nothing new came back, or an error occurred.
         /// </summary>
-        public async Task<int> RetrieveDecoderPassingRecordsForInProgressRaceAsync(long? endMicrosecondsUTC, bool isRecalculeTriggeredWhenRetrieved)
+        public async Task<int> RetrieveDecoderPassingRecordsForInProgressRaceAsync(long? endMicrosecondsUTC, bool isRecalculeTriggeredWhenRetrieved = false)
         {
             // The 100 ms polling loop blocks its thread, so the whole retrieval runs on the thread
             // pool and keeps the UI thread free.
@@ -146,7 +146,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// Same retrieval flow as the decoder variant, but it goes through the X2 server for the
         /// time window only, with no starting passing number.
         /// </summary>
-        public async Task<int> RetrieveX2ServerPassingRecordsForInProgressRaceAsync(long? endMicrosecondsUTC, bool isRecalculeTriggeredWhenRetrieved)
+        public async Task<int> RetrieveX2ServerPassingRecordsForInProgressRaceAsync(long? endMicrosecondsUTC, bool isRecalculeTriggeredWhenRetrieved = false)
         {
             return await Task.Run(() =>
             {

@@ -288,7 +288,7 @@ namespace TorteRex.ScoringEngine.ViewModel
           SortAndAssignAndRefreshRaceEntryLiveViewModels(false);
 
           // When no entry holds a fastest lap, nobody is flagged and the finish still runs.
-          RaceEntryLiveViewModel raceEntryLiveViewModel = _raceEntryLiveViewModels.Where(x => x.RaceTransponderLiveViewModels.IsAnyFastestLap).FirstOrDefault();
+          RaceEntryLiveViewModel raceEntryLiveViewModel = _raceEntryLiveViewModels.Where(x => x.IsFastestLapInRace).FirstOrDefault();
           if (raceEntryLiveViewModel != null)
           {
             raceEntryLiveViewModel.IsBumpUp = true;

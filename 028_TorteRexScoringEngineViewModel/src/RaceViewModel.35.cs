@@ -43,7 +43,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             Race loserNextRace = BracketHelper.GetRaceActiveByRaceClassMainBracketRoundTypeBracketRoundOrderNumberBracketRaceOrderNumber(_currentRound.LID, _eventRaceClassSetting.RaceClassLID, loserNextBracketMainRoundType, loserNextBracketMainRoundOrderNumber, loserNextBracketMainRaceOrderNumber);
 
             List<EventFPVFrequency> eventFPVFrequencies = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLID(ScoringEngineGlobal.SelectedEvent.LID);
-            FPVFrequency[] fpvFrequencies = ScoringEngineGlobal.DataManager.GetFPVFrequenciesOrderByFrequency();
+            FPVFrequency[] fpvFrequencies = ScoringEngineGlobal.DataManager.GetFPVFrequenciesOrderByFrequency().ToArray();
 
             #endregion
 

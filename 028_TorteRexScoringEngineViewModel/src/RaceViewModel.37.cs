@@ -459,7 +459,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         }
 
         ObservableCollection<EventEstimatedPositionViewModel> eventObservableCollection =
-            GetEventEstimatedPositionViewModels();
+            new ObservableCollection<EventEstimatedPositionViewModel>(GetEventEstimatedPositionViewModels());
         foreach (EventEstimatedPositionViewModel eventViewModel in eventObservableCollection)
         {
             if (eventViewModel.IsVisible)

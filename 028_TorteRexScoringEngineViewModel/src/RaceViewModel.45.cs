@@ -30,6 +30,7 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
 using Timer = System.Timers.Timer;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {
@@ -126,7 +127,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     // are non-blank, for example "Smith (Rnd 3)"; otherwise it is empty.
                     raceData.TQ = string.IsNullOrWhiteSpace(_topQualifierText) ? string.Empty : string.IsNullOrWhiteSpace(_topQualifierTextRoundTypeOrderNumber) ? string.Empty : $"{_topQualifierText.Trim()} (Rnd {_topQualifierTextRoundTypeOrderNumber})"; ;
                     raceData.TorteRexVersion = ScoringEngineGlobal.VersionNumberWithRevision;
-                    raceData.roundType = _currentRound != null ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type) != string.Empty ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type).ToLower() : string.Empty : string.Empty; // final, repechage, qualifying
+                    raceData.roundType = _currentRound != null ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type, null) != string.Empty ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type, null).ToLower() : string.Empty : string.Empty; // final, repechage, qualifying
                     raceData.sectorCount = ScoringEngineGlobal.DecoderManager.SectorCount.ToString();
                     raceData.isPitInUsed = ScoringEngineGlobal.DecoderManager.IsPitLaneInUsed ? "1" : "0";
                     raceData.eventName = ScoringEngineGlobal.SelectedEvent == null ? string.Empty : ScoringEngineGlobal.SelectedEvent.Name;
@@ -202,7 +203,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     // Empty strings, not "0", are sent when the race has no main number or main
                     // count.
                     raceData.currentMainNumber = ScoringEngineGlobal.SelectedRace?.MainNumber == null ? string.Empty : ScoringEngineGlobal.SelectedRace?.MainNumber?.ToString();
-                    raceData.totalMains = ScoringEngineGlobal.SelectedRace?.MultiMainCount == null ? string.Empty : ScoringEngineGlobal.SelectedRace?.MultiMainCount?.ToString();
+                    raceData.totalMains = ScoringEngineGlobal.SelectedRace?.MultiMainCount == null ? string.Empty : ScoringEngineGlobal.SelectedRace?.MultiMainCount.ToString();
                     raceData.seriesNames = seriesNames;
                     raceData.isMultipleSeries = AccountOverrideHelper.IsRaceLORLEVOEastWestShowdown(ScoringEngineGlobal.UserName, ScoringEngineGlobal.SelectedEvent?.LID, _currentRound?.Type, _currentRaceSelectionRaceViewModel?.RaceClassLID) ? "1" : "0";
                     raceData.segmentCount = ScoringEngineGlobal.DecoderManager.SegmentCount.ToString();

@@ -33,11 +33,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // types use the standard race result.
                 if (StartType == StartType.DoubleEliminationDragRace)
                 {
-                    SMSHelper.SendDragRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID);
+                    SMSHelper.SendDragRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID, null);
                 }
                 else
                 {
-                    SMSHelper.SendRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID);
+                    SMSHelper.SendRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID, null);
                 }
             });
         }

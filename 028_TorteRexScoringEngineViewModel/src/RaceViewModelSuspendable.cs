@@ -210,7 +210,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                             case EventType.Time_Trial: // Time Trial
                                 // Time trial, heat qualifying and rainbow events only build
                                 // qualifying estimates. The list of finals is kept empty.
-                                EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, _currentRound.Type, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID);
+                                EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, _currentRound.Type, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID, null);
                                 _eventEFPViewModels = new List<EventEstimatedPositionViewModel>(); ;
                                 break;
                             case EventType.Heat: // Heat
@@ -223,12 +223,12 @@ namespace TorteRex.ScoringEngine.ViewModel
                                 }
                                 else
                                 {
-                                    EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, _currentRound.Type, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID);
+                                    EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, _currentRound.Type, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID, null);
                                     _eventEFPViewModels = new List<EventEstimatedPositionViewModel>(); ;
                                 }
                                 break;
                             case EventType.Rainbow: // Rainbow
-                                EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, _currentRound.Type, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID);
+                                EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, _currentRound.Type, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID, null);
                                 _eventEFPViewModels = new List<EventEstimatedPositionViewModel>(); ;
                                 break;
                             case EventType.Grand_Prix: // Grand Prix
@@ -243,7 +243,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     case RoundType.SeedingRuns:
                         // Seeding runs build the qualifying list as if for the Final round type,
                         // along with the final estimates.
-                        EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, RoundType.Final, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID);
+                        EventEQPViewModels = EstimatedPositionHelper.GenerateEventEQPViewModels(ScoringEngineGlobal.SelectedEvent.LID, RoundType.Final, SortingType, _estimatedPostionRoundFilterType, _estimatedPostionRoundFilterRoundCount, _currentRound.LID, null);
                         _eventEFPViewModels = EstimatedPositionHelper.GenerateEventEFPViewModels(_currentRaceSelectionRaceViewModel.RaceLID);
                         break;
                     default:

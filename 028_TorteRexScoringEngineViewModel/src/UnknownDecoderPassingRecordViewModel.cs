@@ -1547,7 +1547,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             RaceEntry newRaceEntry = ScoringEngineGlobal.DataManager.CreateRaceEntry(_raceViewModel.CurrentRaceSelectionRaceViewModel.RaceLID, eventRegistration.LID, _raceViewModel.RaceEntryLiveViewModels.Count + 1, carNumber,
                 this.TransponderRentalColor, this.TransponderRentalNumber, this.TransponderRentalTransponderNumber,
                 this.GPSTransponderRentalColor, this.GPSTransponderRentalNumber, this.GPSTransponderRentalTransponderNumber, isLastMinuteVideoFrequencyChange, defaultVideoFrequency,
-                null, null, null, false, null, false, false, false, false);
+                null, null, null, false, null, false, false, false, false,
+                null, null, null, null, null, null, null, null, null, null, null, 0, 0, 0, 0, 0, 0, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, 0, 0);
 
             _raceViewModel.LoadRaceEntryIntoRaceEntryLiveViewModel(newRaceEntry, _passingRecordViewModel);
 
@@ -1656,7 +1657,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
             else
             {
-                ScoringEngineGlobal.DataManager.CreateEventDriverRaceClassTransponderRental(ScoringEngineGlobal.SelectedEvent.LID, this._driver.LID, this._selectedRaceClass.LID, this.TransponderType.Value, this.TransponderRentalColor.Value, this.TransponderRentalNumber.Value, this.TransponderNumber.Value, true, false);
+                ScoringEngineGlobal.DataManager.CreateEventDriverRaceClassTransponderRental(ScoringEngineGlobal.SelectedEvent.LID, this._driver.LID, this._selectedRaceClass.LID, this.TransponderType.Value, this.TransponderRentalColor.Value, this.TransponderRentalNumber.Value, this.TransponderNumber.Value, true, false, false, null);
             }
         }
 
@@ -1698,7 +1699,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // white secondary colour before registration. This step expects _driverProfile to
                 // be set.
                 if (driverRaceClassCarInformation == null)
-                    driverRaceClassCarInformation = ScoringEngineGlobal.DataManager.CreateDriverRaceClassCarInformation(_driver.LID, _selectedRaceClass.LID, string.Empty, "#000000", "#FFFFFF");
+                    driverRaceClassCarInformation = ScoringEngineGlobal.DataManager.CreateDriverRaceClassCarInformation(_driver.LID, _selectedRaceClass.LID, string.Empty, "#000000", "#FFFFFF", null, null, null, null);
 
                 eventRegistration = ScoringEngineGlobal.DataManager.CreateEventRegistration(ScoringEngineGlobal.SelectedEvent.LID, _selectedRaceClass.LID, _driver.LID, false, null, false, true, null, DateTime.Now, false, false, null, null, null, null, false, false, false, null, null, null, _driver.TeamName, driverRaceClassCarInformation.PermanentNumber, driverRaceClassCarInformation.PrimaryColor, driverRaceClassCarInformation.SecondaryColor, driverRaceClassCarInformation.GlobalManufacturerID, driverRaceClassCarInformation.GlobalChassisManufacturerID, driverRaceClassCarInformation.ModelName, driverRaceClassCarInformation.ModelYear, _driverProfile.Hometown, _driverProfile.Sponsors);
 

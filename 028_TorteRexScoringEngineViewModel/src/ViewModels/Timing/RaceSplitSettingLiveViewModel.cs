@@ -100,7 +100,7 @@ namespace TorteRex.ScoringEngine.ViewModel.ViewModels.Timing
                 }
             }
         }
-        public RaceSplitSettingLiveViewModel(RaceViewModel raceViewModel, EventRaceClassSplitSetting eventRaceClassSplitSetting, RaceSplitSetting raceSplitSetting)
+        public RaceSplitSettingLiveViewModel(RaceViewModel raceViewModel, EventRaceClassSplitSetting eventRaceClassSplitSetting, RaceSplitSetting raceSplitSetting = null)
         {
             _raceViewModel = raceViewModel;
             _eventRaceClassSplitSetting = eventRaceClassSplitSetting;
