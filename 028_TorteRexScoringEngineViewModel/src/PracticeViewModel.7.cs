@@ -179,6 +179,48 @@ namespace TorteRex.ScoringEngine.ViewModel
             Task.Run(() => BroadcastGeneralData(sectorNames, segmentNames, seriesNames));
         }
 
+        /// <summary>
+        /// Sends the practice as the broadcast's race data: the event, the lines the decoders use,
+        /// the number of sessions, the session length while a controlled practice runs, and the
+        /// sector, segment and series names built by BroadcastAllPracticeData.
+        /// </summary>
+        private void BroadcastGeneralData(string sectorNames, string segmentNames, string seriesNames)
+        {
+            RaceData raceData = new RaceData();
+            raceData.classNames = LiveDataHelper.ConvertStringToBroadcastingString(IsPrivatePractice ? "Private Practice" : "Practice");
+            raceData.classIDs = string.Empty;
+            raceData.classLIDs = string.Empty;
+            raceData.raceStatus = "onTrack";
+            raceData.lengthType = IsControlledPracticeRunning ? "T" : "L";
+            raceData.raceLength = IsControlledPracticeRunning ? SessionLengthSeconds.ToString() : "0";
+            raceData.raceNumber = "0";
+            raceData.totalRaces = "0";
+            raceData.roundNumber = "0";
+            raceData.roundType = "practice";
+            raceData.TQ = string.Empty;
+            raceData.TorteRexVersion = ScoringEngineGlobal.VersionNumberWithRevision;
+            raceData.eventName = ScoringEngineGlobal.SelectedEvent == null ? string.Empty : ScoringEngineGlobal.SelectedEvent.Name;
+            raceData.eventStartDate = ScoringEngineGlobal.SelectedEvent == null ? string.Empty : ScoringEngineGlobal.SelectedEvent.StartDateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            raceData.eventEndDate = ScoringEngineGlobal.SelectedEvent == null ? string.Empty : ScoringEngineGlobal.SelectedEvent.EndDateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            raceData.sectorCount = ScoringEngineGlobal.DecoderManager.SectorCount.ToString();
+            raceData.segmentCount = ScoringEngineGlobal.DecoderManager.SegmentCount.ToString();
+            raceData.isPitInUsed = ScoringEngineGlobal.DecoderManager.IsPitLaneInUsed ? "1" : "0";
+            raceData.isPitOutUsed = ScoringEngineGlobal.DecoderManager.IsPitLaneOutUsed ? "1" : "0";
+            raceData.isSpeedTrapUsed = ScoringEngineGlobal.DecoderManager.IsSpeedTrapUsed ? "1" : "0";
+            raceData.isJokerLaneUsed = ScoringEngineGlobal.DecoderManager.IsJokerLaneUsed ? "1" : "0";
+            raceData.isRaceLineLengthUsed = ScoringEngineGlobal.SelectedTrack == null ? "0" : ScoringEngineGlobal.SelectedTrack.LengthMeters == 0 ? "0" : "1";
+            raceData.numberOfDriversInRace = _practiceSessionLiveViewModels == null ? "0" : _practiceSessionLiveViewModels.Count().ToString();
+            raceData.autoCamSwitchingEnabled = IsCameraSwitching && PracticeCameraSwitchSettingViewModels?.Count > 1 ? "1" : "0";
+            raceData.startType = ((int)StartType).ToString();
+            raceData.lapLimit = IsLapLimit ? LapLimitCount.ToString() : "0";
+            raceData.gpsRefreshIntervalMilliseconds = ScoringEngineGlobal.GPSUpdateMilliseconds.ToString();
+            raceData.sectorNames = sectorNames;
+            raceData.segmentNames = segmentNames;
+            raceData.seriesNames = seriesNames;
+
+            ScoringEngineGlobal.BroadcastWorker.SendRaceData(raceData);
+        }
+
         private void BroadcastClockData()
         {
             if (!ScoringEngineGlobal.BroadcastWorker.IsBroadcasting) return;
