@@ -10,6 +10,87 @@ namespace TorteRex.ScoringEngine.ViewModel
 {
     public partial class EditorRaceEditorViewModel : ViewModelBase, IDataErrorInfo
     {
+        #region Fields
+
+        private TorteRex.TimingEngine.Enums.FlagType _addFlagFlagType;
+        private DateTime _addFlagPCDateTime;
+        private decimal _adjustmentDecimalNumber;
+        private TorteRex.TimingEngine.Enums.AdjustmentFieldType _adjustmentFieldType;
+        private long _adjustmentLongNumber;
+        private string _adjustmentNotes;
+        private TorteRex.TimingEngine.Enums.AdjustmentType _adjustmentType;
+        private long _carID;
+        private ObservableCollection<EditorRaceEntryViewModel> _editorRaceEntryViewModels;
+        private System.Windows.Data.CollectionViewSource _editorRaceEntryViewModelsFlyoutCollectionViewSource;
+        private ObservableCollection<EditorRaceLapViewModel> _editorRaceLapViewModels;
+        private ObservableCollection<EditorRaceSectorViewModel> _editorRaceSectorViewModels;
+        private ObservableCollection<EditorRaceSegmentViewModel> _editorRaceSegmentViewModels;
+        private ObservableCollection<EditorRaceTimelineRecordViewModel> _editorRaceTimelineRecordViewModels;
+        private string _importRaceAdjustmentsFilePath;
+        private bool _isAdjustmentDecimalNumberCleared;
+        private bool _isLapsSplitsFlyoutVisible;
+        private bool _isPassingsFlyoutVisible;
+        private bool _isRaceAdjustmentsFlyoutVisible;
+        private bool _isRaceStaggeredStart;
+        private bool _isTimelineFlyoutVisible;
+        private bool _isTrackingDevicesFlyoutVisible;
+        private TorteRex.ScoringEngine.ViewModel.Enums.LapSplitFilter _lapSplitFilter;
+        private TorteRex.ScoringEngine.ViewModel.Enums.LapSplitType _lapSplitType;
+        private DateTime _lastResendPassingReceived;
+        private System.Collections.Generic.List<TorteRex.TimingEngine.ViewModels.PassingRecordViewModel> _manualPassingRecordViewModelsTempBank;
+        private ObservableCollection<TorteRex.TimingEngine.ViewModels.PassingRecordViewModel> _passingRecordViewModels;
+        private long? _passingRecordViewModelsFromMicrosecondsUTC;
+        private long? _passingRecordViewModelsToMicrosecondsUTC;
+        private ObservableCollection<TorteRex.TimingEngine.ViewModels.RaceAdjustmentViewModel> _raceAdjustmentViewModels;
+        private TorteRex.ScoringEngine.ViewModel.Enums.RaceEntryFlyoutSortingType _raceEntryFlyoutSortingType;
+        private ObservableCollection<TorteRex.TimingEngine.ViewModels.RaceJokerLaneViewModel> _raceJokerLaneViewModels;
+        private ObservableCollection<TorteRex.TimingEngine.ViewModels.RacePitStopViewModel> _racePitStopViewModels;
+        private ObservableCollection<TorteRex.TimingEngine.ViewModels.RaceSpeedTrapViewModel> _raceSpeedTrapViewModels;
+        private System.Collections.Concurrent.ConcurrentQueue<TorteRex.TimingEngine.ViewModels.PassingRecordViewModel> _resendPassingRecordViewModelsQueue;
+        private EditorRaceEntryViewModel _selectedEditorRaceEntryViewModel;
+        private EditorRaceTimelineRecordViewModel _selectedEditorRaceTimelineRecordViewModel;
+        private TorteRex.TimingEngine.ViewModels.RaceAdjustmentViewModel _selectedRaceAdjustmentViewModel;
+        private TorteRex.TimingEngine.ViewModels.RaceTransponderViewModel _selectedRaceTransponderViewModel;
+        private string _transponderNumber;
+        private TorteRex.TimingEngine.Enums.TransponderType _transponderType;
+
+        private CommandStub _addAdjustmentCommand;
+        private CommandStub _addRaceTimelineFlagCommand;
+        private CommandStub _addRaceTransponderCommand;
+        private CommandStub _addSectorCommand;
+        private CommandStub _addStartRaceRaceTimelineFlagCommand;
+        private CommandStub _copyTransponderToClipboardCommand;
+        private CommandStub _deleteAllRaceAdjustmentsCommand;
+        private CommandStub _deleteDriverRaceAdjustmentsCommand;
+        private CommandStub _deleteRaceTimelineFlagCommand;
+        private CommandStub _deleteRaceTransponderCommand;
+        private CommandStub _downloadRaceFromDecoderCommand;
+        private CommandStub _importRaceAdjustmentsCommand;
+        private CommandStub _importRaceAdjustmentsOpenDialog;
+        private CommandStub _importStatusChangesCommand;
+        private CommandStub _notesFlyoutToggleCommand;
+        private CommandStub _openTemplatesFolderCommand;
+        private CommandStub _overrideAdjustmentCommand;
+        private CommandStub _overrideWithEventClassSettingsCommand;
+        private CommandStub _passingsFlyoutToggleCommand;
+        private CommandStub _pushResultCommand;
+        private CommandStub _raceAdjustmentsFlyoutToggleCommand;
+        private CommandStub _raceLapsFlyoutToggleCommand;
+        private CommandStub _recalculateRaceCommand;
+        private CommandStub _refreshFlyoutDriverListCommand;
+        private CommandStub _reloadDateTimeRangeFromRaceCommand;
+        private CommandStub _reloadRaceCommand;
+        private CommandStub _removeHighestSectorCommand;
+        private CommandStub _saveEditsCommand;
+        private CommandStub _settingsFlyoutToggleCommand;
+        private CommandStub _smsResultsCommand;
+        private CommandStub _sortResultsCommand;
+        private CommandStub _subtractAdjustmentCommand;
+        private CommandStub _timelineFlyoutToggleCommand;
+        private CommandStub _trackingDevicesFlyoutToggleCommand;
+
+        #endregion
+
         #region General Flyout
 
         /// <summary>
