@@ -170,11 +170,11 @@ namespace TorteRex.ScoringEngine.ViewModel
             // as the lane number.
             if (this.StartType == StartType.Wall)
             {
-                passingRecords.AddRange(ScoringEngineGlobal.DataManager.GetPassingRecordsByLaneNumberWithinMicrosecondsUTCRange(this._selectedEditorRaceEntryViewModel.ManualNumber, from, to));
+                passingRecords.AddRange(ScoringEngineGlobal.DataManager.GetPassingRecordsByLaneNumberWithinMicrosecondsUTCRange(this._selectedEditorRaceEntryViewModel.ManualNumber.GetValueOrDefault(), from, to));
             }
 
             // Manual passings are always added, whatever the start type.
-            passingRecords.AddRange(ScoringEngineGlobal.DataManager.GetPassingRecordsByManualNumberWithinMicrosecondsUTCRange(this._selectedEditorRaceEntryViewModel.ManualNumber, from, to));
+            passingRecords.AddRange(ScoringEngineGlobal.DataManager.GetPassingRecordsByManualNumberWithinMicrosecondsUTCRange(this._selectedEditorRaceEntryViewModel.ManualNumber.GetValueOrDefault(), from, to));
 
             // Records are appended source by source, so they are re-sorted by crossing time.
             // OrderBy is stable, so records with equal times keep the order of their sources.

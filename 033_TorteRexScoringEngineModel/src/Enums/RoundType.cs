@@ -114,5 +114,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Waiting = 101,
         Warmup = 102,
         WingRacing7 = 103,
+        Qualifying30 = 104,
+        Dragstrip = 105,
     }
 }
