@@ -7,6 +7,18 @@ namespace TorteRex.ScoringEngine.ViewModel
 {
     public class RaceTransponderLiveViewModel : RaceTransponderViewModel
     {
+        /// <summary>
+        /// The driver's class transponder record this row stands for. It is a model row, so the
+        /// live row holds it rather than the timing engine's base; whoever replaces it raises the
+        /// change.
+        /// </summary>
+        private TorteRex.ScoringEngine.Model.DriverRaceClassTransponder _driverRaceClassTransponder;
+        public TorteRex.ScoringEngine.Model.DriverRaceClassTransponder DriverRaceClassTransponder
+        {
+            get { return _driverRaceClassTransponder; }
+            set { _driverRaceClassTransponder = value; }
+        }
+
         private TorteRex.TimingEngine.Enums.TransponderRentalColor? _rentalColor;
         public TorteRex.TimingEngine.Enums.TransponderRentalColor? RentalColor
         {
