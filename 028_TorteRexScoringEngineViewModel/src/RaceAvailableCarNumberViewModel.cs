@@ -63,7 +63,7 @@ namespace TorteRex.ScoringEngine.ViewModel
       // shown.
       if (_raceEntryLiveViewModel.IsRacingStarted)
       {
-        ScoringEngineGlobal.ShowErrorMessage($"Change {DisplayHelper.VehicleTypeDisplay(true)} Number To", $"A {DisplayHelper.VehicleTypeDisplay(false)} number can not be changed after the race starts");
+        ScoringEngineGlobal.ShowErrorMessage($"Change {DisplayHelper.VehicleTypeDisplay(true, false)} Number To", $"A {DisplayHelper.VehicleTypeDisplay(false, false)} number can not be changed after the race starts");
       }
       else
       {

@@ -138,7 +138,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             // Every charged yellow is stored as a +1 adjustment, so the total is the sum of all
             // such adjustments.
-            _raceEntryLiveViewModel.AddRaceAdjustment(AdjustmentType.add, AdjustmentFieldType.ChargedFlagCounter, 1);
+            _raceEntryLiveViewModel.AddRaceAdjustment(AdjustmentType.add, AdjustmentFieldType.ChargedFlagCounter, 1, null, string.Empty);
             // Three or more charged yellows disqualify the entry; removing adjustments later does
             // not clear the flag here.
             if (_raceEntryLiveViewModel.RaceAdjustmentViewModels.Where(x => x.AdjustmentFieldType == AdjustmentFieldType.ChargedFlagCounter).Sum(x => x.LongNumber) >= 3)
