@@ -18,6 +18,8 @@ using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
+using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 
@@ -80,8 +82,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                     null,
                                                                     false,
                                                                     "Race Start",
-                                                                    DecoderOrderNumber: null,
-                                                                    SectorOrderNumberAfter: null);
+                                                                    decoderOrderNumber: null,
+                                                                    sectorOrderNumberAfter: null);
             RaceTimelineRecordLiveViewModels.Add(raceStartRaceTimelineRecordLiveViewModel);
         }
 
@@ -103,8 +105,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                             null,
                                                                             false,
                                                                             "Race Finish",
-                                                                            DecoderOrderNumber: null,
-                                                                            SectorOrderNumberAfter: null);
+                                                                            decoderOrderNumber: null,
+                                                                            sectorOrderNumberAfter: null);
             RaceTimelineRecordLiveViewModels.Add(raceFinishRaceTimelineRecordLiveViewModel);
         }
 
@@ -164,9 +166,9 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                        raceEntryLiveViewModel.DriverName,
                                                                        raceEntryLiveViewModel.RaceClassColor,
                                                                        raceEntryLiveViewModel.RaceClassName,
-                                                                       DecoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
-                                                                       SectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter,
-                                                                       CompletedLapsAfter: completedLapNumber);
+                                                                       decoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
+                                                                       sectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter,
+                                                                       completedLapsAfter: completedLapNumber);
                             RaceTimelineRecordLiveViewModels.Add(raceTimelineRecordLiveViewModel1);
                             // Only the first matching entry receives the passing, so a transponder
                             // shared by two entries is credited to the earlier one in
@@ -196,8 +198,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                                                    passingRecordViewModel.LaneNumber,
                                                                    false,
                                                                    passingRecordViewModel.TransponderNumber?.ToString(),
-                                                                   DecoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
-                                                                   SectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter);
+                                                                   decoderOrderNumber: passingRecordViewModel.DecoderOrderNumber,
+                                                                   sectorOrderNumberAfter: passingRecordViewModel.SectorOrderNumberAfter);
                         RaceTimelineRecordLiveViewModels.Add(raceTimelineRecordLiveViewModel);
                     }
                 }
@@ -289,7 +291,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             UpdateRaceState();
 
             // With no race loaded, the global flag is reset to none at the current time.
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.None, TimeHelper.MicrosecondsUTCNow);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.None, TimeHelper.MicrosecondsUTCNow, false);
         }
         else if (_currentRaceSelectionRaceViewModel.IsComplete)
         {
@@ -356,7 +358,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
             // The finish flag is stamped with the stored end time, not the current time, so the
             // flag history matches the race.
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.Finish, _currentRaceSelectionRaceViewModel.EndMicrosecondsUTC!.Value);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.Finish, _currentRaceSelectionRaceViewModel.EndMicrosecondsUTC!.Value, false);
         }
         else
         {
@@ -437,7 +439,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
             // When the automatic purple flag on race load applies, the race opens in the
             // waiting-for-check-in flag; otherwise the flag is none.
-            ScoringEngineGlobal.OnFlagTypeChange(PlanTypeHelper.IsAutomaticPurpleFlagOnRaceLoad() ? FlagType.WaitingForDriversToCheckIn : FlagType.None, TimeHelper.MicrosecondsUTCNow);
+            ScoringEngineGlobal.OnFlagTypeChange(PlanTypeHelper.IsAutomaticPurpleFlagOnRaceLoad() ? FlagType.WaitingForDriversToCheckIn : FlagType.None, TimeHelper.MicrosecondsUTCNow, false);
         }
 
         LoadEventEstimatedPositionData();

@@ -12,6 +12,10 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         SuperPole = 5,
         LastChanceQualifier = 6,
         Main = 3,
-        Final = 8
+        Final = 8,
+        Qualifier = 9,
+        Round16 = 10,
+        Round8 = 11,
+        Semifinal = 12,
     }
 }

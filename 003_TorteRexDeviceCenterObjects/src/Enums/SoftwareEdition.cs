@@ -22,6 +22,13 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Standard = 10,
         Pro = 11,
         Cloud = 12,
-        Elimination = 13
+        Elimination = 13,
+        Alpha = 14,
+        DragQuick = 15,
+        DragTime = 16,
+        RaceStarter = 17,
+        SoloPlus = 18,
+        SoloTime = 19,
+        TorteRex = 20,
     }
 }
