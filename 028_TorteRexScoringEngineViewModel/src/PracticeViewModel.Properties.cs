@@ -1,4 +1,4 @@
-using GalaSoft.MvvmLight.CommandWpf;
+using RelayCommand = TorteRex.ScoringEngine.ViewModel.CommandStub;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
@@ -17,9 +17,6 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using DoubleAnimation = System.Windows.Media.Animation.DoubleAnimation;
-using MessageBoxButton = TorteRex.SharedResources.Helpers.MessageBox.MessageBoxButton;
-using MessageBoxImage = TorteRex.SharedResources.Helpers.MessageBox.MessageBoxImage;
-using MessageBoxResult = TorteRex.SharedResources.Helpers.MessageBox.MessageBoxResult;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 
@@ -336,7 +333,7 @@ public partial class PracticeViewModel : ViewModelBase, IScoringEngineViewModel,
     /// <summary>
     /// An unset remaining time is shown as zero rather than left blank.
     /// </summary>
-    public string Timer { get { return DisplayHelper.ToSecondsString(_secondsRemaining, emptyValueAsZero: true); } }
+    public string Timer { get { return DisplayHelper.ToSecondsString(_secondsRemaining); } }
     /// <summary>
     /// Read only here; the mode is changed only through the field.
     /// </summary>

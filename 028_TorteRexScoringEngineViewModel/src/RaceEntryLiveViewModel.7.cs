@@ -28,7 +28,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         // A lap-change timeline record is synthesized once, only when none exists yet and laps
         // have already been completed; it is stamped one microsecond before the passing so it
         // sorts ahead of the passing's own record.
-        if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.RaceTimelineRecordType == Model.Enums.RaceTimelineRecordType.LapChange).Any() && CompletedLaps != 0)
+        if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TorteRex.TimingEngine.Enums.TimelineRecordType.ProjectedLap).Any() && CompletedLaps != 0)
         {
             RaceTimelineRecordLiveViewModel raceTimelineRecordViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, CompletedLaps + 1, passingRecordViewModel.MicrosecondsUTC - 1);
             _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordViewModel);
@@ -38,9 +38,9 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         // passing in the timeline list it receives; CompletedLaps here is the count before this
         // passing is processed.
         RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel =
-            new RaceTimelineRecordLiveViewModel(_raceViewModel, passingRecordViewModel.Type.ConvertLapTypeToTimelineRecordType(), passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter, Number, PrimaryColor, SecondaryColor, 
+            new RaceTimelineRecordLiveViewModel(_raceViewModel, TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type), passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter, Number, PrimaryColor, SecondaryColor, 
                 passingRecordViewModel.ManualNumber, passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber,
-                                                IsActive: true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter, CompletedLaps);
+                                                true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter, CompletedLaps);
         _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
         // Each of these four guards tests SignalStrength, so hits, voltage and temperature are
@@ -268,7 +268,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         {
             // Repeats the earlier lap-change check after processing, because CompletedLaps may
             // have changed from zero to non-zero during this passing.
-            if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.RaceTimelineRecordType == Model.Enums.RaceTimelineRecordType.LapChange).Any() && CompletedLaps != 0)
+            if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TorteRex.TimingEngine.Enums.TimelineRecordType.ProjectedLap).Any() && CompletedLaps != 0)
             {
                 RaceTimelineRecordLiveViewModel raceTimelineRecordViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, CompletedLaps + 1, passingRecordViewModel.MicrosecondsUTC - 1);
                 _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordViewModel);
@@ -302,7 +302,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
             // because a new fastest lap can change how earlier laps are marked.
             foreach (var raceLapLiveViewModel in RaceLapLiveViewModels.Where(x => !x.IsBreakout).ToList())
             {
-                raceLapLiveViewModel.CheckForBadLapMarkFastestLap(FastestLap);
+                raceLapLiveViewModel.CheckForBadLapMarkFastestLap(base.FastestLap);
             }
 
             NotifyPropertyChanged(nameof(IsJokerLanePassed));

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using PropertyChanged;
 using System.Collections.ObjectModel;
 using System.Collections.Concurrent;
 
@@ -196,7 +195,7 @@ namespace TorteRex.ScoringEngine.ViewModel
     /// Removes unknown transponder readings. With forceClear every reading is removed; otherwise
     /// only readings whose transponder now belongs to an entry in this race are removed.
     /// </summary>
-    private void ClearUnknownTransponders(bool forceClear)
+    private void ClearUnknownTransponders(bool forceClear = false)
     {
       if (_unknownDecoderPassingRecordViewModels == null)
       {
@@ -289,7 +288,7 @@ namespace TorteRex.ScoringEngine.ViewModel
           SortAndAssignAndRefreshRaceEntryLiveViewModels(false);
 
           // When no entry holds a fastest lap, nobody is flagged and the finish still runs.
-          RaceEntryLiveViewModel raceEntryLiveViewModel = _raceEntryLiveViewModels.Where(x => x.RaceTransponderLiveViewModels.IsAnyFastestLap).FirstOrDefault();
+          RaceEntryLiveViewModel raceEntryLiveViewModel = _raceEntryLiveViewModels.Where(x => x.IsFastestLapInRace).FirstOrDefault();
           if (raceEntryLiveViewModel != null)
           {
             raceEntryLiveViewModel.IsBumpUp = true;
@@ -321,7 +320,7 @@ namespace TorteRex.ScoringEngine.ViewModel
           List<EventMultiMainSeedingViewModel> eventMultiMainSeedingViewModels = RaceHelper.CalculateMultiMainResultsForRace(_eventRoundTypePointRule, _eventRoundTypePositionPoints, ScoringEngineGlobal.SelectedEvent.LetterDoubleMainResultTieBreakerRule, ScoringEngineGlobal.SelectedEvent.LetterTripleMainResultTieBreakerRule, ScoringEngineGlobal.SelectedEvent.BracketLastMainResultTieBreakerRule, _currentRaceSelectionRaceViewModel.RaceLID, false);
           foreach (RaceEntryLiveViewModel raceEntryLiveViewModel in _raceEntryLiveViewModels.ToArray())
           {
-            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.FrequencyNumber == raceEntryLiveViewModel.FrequencyNumber && x.CarIdentity == raceEntryLiveViewModel.CarIdentity).FirstOrDefault();
+            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.DriverLID == raceEntryLiveViewModel.DriverLID).FirstOrDefault();
             raceEntryLiveViewModel.AttachEventMultiMainSeedingViewModel(eventMultiMainSeedingViewModel);
           }
 
@@ -374,7 +373,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
           foreach (RaceEntryLiveViewModel raceEntryLiveViewModel in _raceEntryLiveViewModels.ToArray())
           {
-            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.FrequencyNumber == raceEntryLiveViewModel.FrequencyNumber && x.CarIdentity == raceEntryLiveViewModel.CarIdentity).FirstOrDefault();
+            EventMultiMainSeedingViewModel eventMultiMainSeedingViewModel = eventMultiMainSeedingViewModels.Where(x => x.DriverLID == raceEntryLiveViewModel.DriverLID).FirstOrDefault();
             raceEntryLiveViewModel.AttachEventMultiMainSeedingViewModel(eventMultiMainSeedingViewModel);
           }
 
@@ -463,7 +462,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         ClearRaceLineup();
         // Reorder by descending race LID and then by event result ordinal. The extra ladder spots
         // below go to the first drivers not yet flagged in this order.
-        _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(_raceEntryLiveViewModels.OrderByDescending(x => x.RaceLID).ThenBy(v => v.EventRaceResultOrdinal));
+        _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(_raceEntryLiveViewModels.OrderByDescending(x => x.RaceLID).ThenBy(v => v.Position));
 
         // This counts the extra ladder spots still left to hand out. For example, 2 extra spots
         // flag the next two drivers not yet bumped, whichever semi they came from.

@@ -7,7 +7,6 @@ using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.ViewModels;
-using ServiceReferences.SiteConfiguration;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -517,7 +516,7 @@ namespace TorteRex.ScoringEngine.ViewModel {
         /// </summary>
         /// <param name="isCheckingForAllDriversFinished">A value indicating whether 
         /// the race logic should also check if all drivers have finished the race.</param>
-        public void SortAndAssignAndRefreshRaceEntryLiveViewModels(bool isCheckingForAllDriversFinished) {
+        public void SortAndAssignAndRefreshRaceEntryLiveViewModels(bool isCheckingForAllDriversFinished = false) {
             // Forced-start and broken-entry checks apply only to live or replayed racing.
             if (IsRaceRunning || _isReplaying) {
 

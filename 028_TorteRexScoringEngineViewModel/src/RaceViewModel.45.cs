@@ -1,4 +1,3 @@
-using CustomExtensions;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.Broadcasting.Objects.Methods;
 using TorteRex.Decoder.Manager;
@@ -12,9 +11,6 @@ using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using ScoringEngine.ViewModel.Models;
-using SharedResources;
-using SharedResources.Controllers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -34,7 +30,7 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
 using Timer = System.Timers.Timer;
-using TimerStateType = TorteRex.ScoringEngine.ViewModel.Enums.TimerStateType;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {
@@ -62,7 +58,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     // Names, IDs and LIDs are collected as three separate distinct lists, so their
                     // entries are not guaranteed to line up by position when joined with "~".
-                    List<string> raceClassNames = _raceEntryLiveViewModels.Select(x => x.RaceTransponderliveViewModel.RaceClassName).Distinct().ToList();
+                    List<string> raceClassNames = _raceEntryLiveViewModels.Select(x => x.RaceClassName).Distinct().ToList();
 
                     // User has created a class for the first time
                     if (_currentRaceSelectionRaceViewModel?.Name != null)
@@ -84,7 +80,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         raceClassNamesWithOverrideText.Add(LiveDataHelper.ConvertStringToBroadcastingString($"{item} ({Information})"));
                     }
 
-                    List<long?> raceClassIDs = _raceEntryLiveViewModels.Select(x => x.RaceTransponderliveViewModel.RaceClassID).Distinct().ToList();
+                    List<long?> raceClassIDs = _raceEntryLiveViewModels.Select(x => x.RaceClassID).Distinct().ToList();
 
                     // User has created a class for the first time
                     if (_currentRaceSelectionRaceViewModel?.RaceClassID != null)
@@ -95,7 +91,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         }
                     }
 
-                    List<long> raceClassLIDs = _raceEntryLiveViewModels.Select(x => x.RaceTransponderliveViewModel.RaceClassLID).Distinct().ToList();
+                    List<long> raceClassLIDs = _raceEntryLiveViewModels.Select(x => x.RaceClassLID).Distinct().ToList();
 
                     // User has created a class for the first time
                     if (_currentRaceSelectionRaceViewModel?.RaceClassLID != null)
@@ -105,6 +101,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                             raceClassLIDs.Add(_currentRaceSelectionRaceViewModel.RaceClassLID);
                         }
                     }
+
+                    // Sector and segment names go as "1~S1/2~S2" by number, series names as "A/B".
+                    string sectorNames = string.Join("/", ScoringEngineGlobal.TrackDecoderSectors.OrderBy(x => x.Number).Select(x => x.Number.ToString() + "~" + x.Name));
+                    string segmentNames = string.Join("/", ScoringEngineGlobal.TrackDecoderSegments.OrderBy(x => x.Number).Select(x => x.Number.ToString() + "~" + x.Name));
+                    string seriesNames = string.Join("/", ScoringEngineGlobal.SelectedEventSeries.Select(x => x.Name));
 
                     RaceData raceData = new RaceData();
                     // Lists are joined with "~"; an empty list yields an empty string rather than
@@ -126,7 +127,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     // are non-blank, for example "Smith (Rnd 3)"; otherwise it is empty.
                     raceData.TQ = string.IsNullOrWhiteSpace(_topQualifierText) ? string.Empty : string.IsNullOrWhiteSpace(_topQualifierTextRoundTypeOrderNumber) ? string.Empty : $"{_topQualifierText.Trim()} (Rnd {_topQualifierTextRoundTypeOrderNumber})"; ;
                     raceData.TorteRexVersion = ScoringEngineGlobal.VersionNumberWithRevision;
-                    raceData.roundType = _currentRound != null ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type) != string.Empty ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type).ToLower() : string.Empty : string.Empty; // final, repechage, qualifying
+                    raceData.roundType = _currentRound != null ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type, null) != string.Empty ? DisplayHelper.RoundLetterTypeOrderNumberDisplay(_currentRound.Type, null).ToLower() : string.Empty : string.Empty; // final, repechage, qualifying
                     raceData.sectorCount = ScoringEngineGlobal.DecoderManager.SectorCount.ToString();
                     raceData.isPitInUsed = ScoringEngineGlobal.DecoderManager.IsPitLaneInUsed ? "1" : "0";
                     raceData.eventName = ScoringEngineGlobal.SelectedEvent == null ? string.Empty : ScoringEngineGlobal.SelectedEvent.Name;
@@ -202,7 +203,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     // Empty strings, not "0", are sent when the race has no main number or main
                     // count.
                     raceData.currentMainNumber = ScoringEngineGlobal.SelectedRace?.MainNumber == null ? string.Empty : ScoringEngineGlobal.SelectedRace?.MainNumber?.ToString();
-                    raceData.totalMains = ScoringEngineGlobal.SelectedRace?.MultiMainCount == null ? string.Empty : ScoringEngineGlobal.SelectedRace?.MultiMainCount?.ToString();
+                    raceData.totalMains = ScoringEngineGlobal.SelectedRace?.MultiMainCount == null ? string.Empty : ScoringEngineGlobal.SelectedRace?.MultiMainCount.ToString();
                     raceData.seriesNames = seriesNames;
                     raceData.isMultipleSeries = AccountOverrideHelper.IsRaceLORLEVOEastWestShowdown(ScoringEngineGlobal.UserName, ScoringEngineGlobal.SelectedEvent?.LID, _currentRound?.Type, _currentRaceSelectionRaceViewModel?.RaceClassLID) ? "1" : "0";
                     raceData.segmentCount = ScoringEngineGlobal.DecoderManager.SegmentCount.ToString();

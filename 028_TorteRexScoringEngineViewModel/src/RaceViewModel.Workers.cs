@@ -33,11 +33,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // types use the standard race result.
                 if (StartType == StartType.DoubleEliminationDragRace)
                 {
-                    SMSHelper.SendDragRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID);
+                    SMSHelper.SendDragRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID, null);
                 }
                 else
                 {
-                    SMSHelper.SendRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID);
+                    SMSHelper.SendRaceResult(_currentRaceSelectionRaceViewModel!.RaceLID, null);
                 }
             });
         }
@@ -87,7 +87,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             });
         }
 
-        private void StartNextRace(long? startMicrosecondsUTC)
+        private void StartNextRace(long? startMicrosecondsUTC = null)
         {
             if (!IsNextRaceStartable())
             {
@@ -115,7 +115,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 // A decoder time can only be requested while the decoder worker is running or
                 // auto-starting. Otherwise the next race is not started at all.
-                if (!(ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.Running || ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.AutoStart))
+                if (!(ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == TorteRex.Decoder.Objects.Enums.DecoderWorkerStatus.Running || ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == TorteRex.Decoder.Objects.Enums.DecoderWorkerStatus.AutoStart))
                 {
                     return;
                 }

@@ -8,6 +8,8 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         RoundMode,
 
         SwitchMode,
+        ContinuationTime,
+        SetTime,
         RaceSessionMode = RoundMode,
         RaceSessionSwitchingMode = SwitchMode
     }

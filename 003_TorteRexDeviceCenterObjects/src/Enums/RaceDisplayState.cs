@@ -24,6 +24,8 @@ namespace TorteRex.DeviceCenter.Objects.Enums
 
         Unknown,
         NoSubscription,
+        RaceFinishedWaitingForDrivers,
+        WaitingForDriversToCheckIn,
         NoRace = NoRaceLoaded,
         RaceTimeElapsedWaitForRiders = RaceTimerFinsihedWaitingForDrivers,
         StaggeredStartAwaitAllRidersLap1 = StaggeredStartAwaitingAllToPassLoop,

@@ -1,6 +1,7 @@
 using TorteRex.Broadcasting.Objects.Enums;
 using TorteRex.Broadcasting.Objects.Interfaces;
 using TorteRex.Broadcasting.Objects.Methods;
+using SendSeasonPointsData = TorteRex.Broadcasting.Objects.Methods.SendSeasonPointsData;
 using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.ScoringEngine.ViewModel.Enums;
@@ -90,7 +91,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
         #region ConvertStringToBroadcastingString()
 
-        public static string ConvertStringToBroadcastingString(string input)
+        public static string ConvertStringToBroadcastingString(this string input)
         {
             // Null, empty and whitespace-only input all return an empty string. Whitespace is not
             // passed through.
@@ -938,7 +939,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// The fields are split by "|" in a fixed order, with region last. Add new fields only at
         /// the end.
         /// </summary>
-        public static string ConvertSeasonPointsDataDetailToStringPipeDelimited(SendSeasonPointsData.SeasonPointsDataDetail seasonPointsDataDetail)
+        public static string ConvertSeasonPointsDataDetailToStringPipeDelimited(TorteRex.Broadcasting.Objects.Methods.SendSeasonPointsData.SeasonPointsDataDetail seasonPointsDataDetail)
         {
             //Convert the driver data detail to a tilda and pipe delimited string
             string result = seasonPointsDataDetail.position + "|"
@@ -964,7 +965,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// The fields are split by "|" in a fixed order, with projectedSeasonPoints last. Add new
         /// fields only at the end.
         /// </summary>
-        public static string ConvertSeasonManufacturerPointsDataDetailToStringPipeDelimited(SendSeasonPointsData.SeasonManufacturerPointsDataDetail seasonManufacturerPointsDataDetail)
+        public static string ConvertSeasonManufacturerPointsDataDetailToStringPipeDelimited(TorteRex.Broadcasting.Objects.Methods.SendSeasonPointsData.SeasonManufacturerPointsDataDetail seasonManufacturerPointsDataDetail)
         {
             //Convert the driver data detail to a tilda and pipe delimited string
             string result = seasonManufacturerPointsDataDetail.position + "|"

@@ -7,7 +7,13 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Driver = 1,
         Manufacturer = 2,
-        Cars = 3,
-        Motorbikes = 4,
+        Basic = 3,
+        DriverPoints = 4,
+        Event = 5,
+        ManufactureePoints = 6,
+        SeriesAggregate = 7,
+        SingleClass = 8,
+        Cars = 9,
+        Motorbikes = 10,
     }
 }
