@@ -212,5 +212,6 @@ namespace TorteRex.ScoringEngine.Model.Enums
         TotalPoints = 214,
         TripleStintFirst = 215,
         TwoBestQualifications = 216,
+        FirstLap = 217,
     }
 }

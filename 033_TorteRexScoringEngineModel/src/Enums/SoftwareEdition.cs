@@ -109,5 +109,12 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Race = 97,
         Test = 98,
         TimingEngine = 99,
+        Unknown = 0,
+        RCScale = 100,
+        RCLineSpeed = 101,
+        RCPower = 102,
+        RCEnduro = 103,
+        Common = 104,
+        EC = 105,
     }
 }
