@@ -1,4 +1,4 @@
-using GalaSoft.MvvmLight.CommandWpf;
+using RelayCommand = TorteRex.ScoringEngine.ViewModel.CommandStub;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;

@@ -4,6 +4,7 @@ using TorteRex.ScoringEngine.Model.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.Cloud.Objects.Methods.CloudPushSeries;
+using CloudPushSeriesObjects = TorteRex.Cloud.Objects.Methods.CloudPushSeries.CloudPushSeriesObjects;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
