@@ -18,6 +18,8 @@ using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
+using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 

@@ -7,6 +7,9 @@ using TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects;
 
 using Microsoft.Web.WebView2.Wpf;
 using Race = TorteRex.ScoringEngine.Model.Race;
+using Event = TorteRex.ScoringEngine.Model.Event;
+using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
+using Round = TorteRex.ScoringEngine.Model.Round;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

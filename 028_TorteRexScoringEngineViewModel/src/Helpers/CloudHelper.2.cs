@@ -5,6 +5,7 @@ using CloudBatchObjects = TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchOb
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.TimingEngine.Enums;
+using Country = TorteRex.ScoringEngine.Model.Country;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -10,6 +10,10 @@ using TorteRex.TimingEngine.Enums;
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
     using TimeTable = TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects.TimeTable;
+    using Event = TorteRex.ScoringEngine.Model.Event;
+    using Race = TorteRex.ScoringEngine.Model.Race;
+    using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
+    using Round = TorteRex.ScoringEngine.Model.Round;
     public static partial class CloudHelper
     {
         /// <summary>

@@ -16,6 +16,7 @@ using Event = TorteRex.DeviceCenter.Objects.Methods.Event;
 using DriverRaceClassTransponder = TorteRex.DeviceCenter.Objects.Methods.DriverRaceClassTransponder;
 using EventDriverRaceClassTransponderRental = TorteRex.DeviceCenter.Objects.Methods.EventDriverRaceClassTransponderRental;
 using PracticeLap = TorteRex.DeviceCenter.Objects.Methods.PracticeLap;
+using Country = TorteRex.ScoringEngine.Model.Country;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

@@ -9,6 +9,9 @@ using TorteRex.TimingEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DriverRaceClassTransponder = TorteRex.ScoringEngine.Model.DriverRaceClassTransponder;
+using Event = TorteRex.ScoringEngine.Model.Event;
+using PracticeLap = TorteRex.ScoringEngine.Model.PracticeLap;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 

@@ -6,6 +6,7 @@ using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.Logging;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
+using Round = TorteRex.ScoringEngine.Model.Round;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

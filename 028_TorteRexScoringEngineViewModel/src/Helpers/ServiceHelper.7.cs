@@ -10,6 +10,10 @@ using TorteRex.TimingEngine.Enums;
 using Race = TorteRex.ScoringEngine.Model.Race;
 using Round = TorteRex.ScoringEngine.Model.Round;
 using RaceEntry = TorteRex.ScoringEngine.Model.RaceEntry;
+using DriverRaceClassTransponder = TorteRex.ScoringEngine.Model.DriverRaceClassTransponder;
+using Event = TorteRex.ScoringEngine.Model.Event;
+using EventDriverRaceClassTransponderRental = TorteRex.ScoringEngine.Model.EventDriverRaceClassTransponderRental;
+using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers;
 

@@ -8,6 +8,12 @@ using TorteRex.TimingEngine.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DriverRaceClassTransponder = TorteRex.ScoringEngine.Model.DriverRaceClassTransponder;
+using Event = TorteRex.ScoringEngine.Model.Event;
+using EventDriverRaceClassTransponderRental = TorteRex.ScoringEngine.Model.EventDriverRaceClassTransponderRental;
+using Race = TorteRex.ScoringEngine.Model.Race;
+using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
+using Round = TorteRex.ScoringEngine.Model.Round;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

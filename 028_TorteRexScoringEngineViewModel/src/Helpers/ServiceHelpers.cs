@@ -4,6 +4,13 @@ using System.Linq;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.ScoringEngine.Model;
+using DriverRaceClassTransponder = TorteRex.ScoringEngine.Model.DriverRaceClassTransponder;
+using Event = TorteRex.ScoringEngine.Model.Event;
+using EventDriverRaceClassTransponderRental = TorteRex.ScoringEngine.Model.EventDriverRaceClassTransponderRental;
+using Race = TorteRex.ScoringEngine.Model.Race;
+using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
+using RaceEntry = TorteRex.ScoringEngine.Model.RaceEntry;
+using Round = TorteRex.ScoringEngine.Model.Round;
 
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
