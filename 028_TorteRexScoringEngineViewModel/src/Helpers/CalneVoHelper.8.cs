@@ -93,7 +93,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     // Per-race values come from the class default settings, while length, start,
                     // sorting, main and bracket values come from the plan defaults.
-                    eventRaceClassSetting = ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateEventRaceClassSetting(trackEvent.LID,
+                    eventRaceClassSetting = ScoringEngineGlobal.DataManager.CreateEventRaceClassSetting(trackEvent.LID,
                                                                                           raceClass.LID,
                                                                                           1,
                                                                                           raceClassDefaultSetting.CountdownAudioType,
@@ -263,7 +263,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     
                     // Creates the first of three main settings for the new class setting, labelled
                     // "A".
-                    ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateEventRaceClassMainSetting(eventRaceClassSetting.LID,
+                    ScoringEngineGlobal.DataManager.CreateEventRaceClassMainSetting(eventRaceClassSetting.LID,
                                                                                                       1,
                                                                                                       "A",
                                                                                                       null,
@@ -277,7 +277,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     // Creates the second main setting, which has no label and uses 1 where the
                     // first used null.
-                    ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateEventRaceClassMainSetting(eventRaceClassSetting.LID,
+                    ScoringEngineGlobal.DataManager.CreateEventRaceClassMainSetting(eventRaceClassSetting.LID,
                                                                                                       1,
                                                                                                       null,
                                                                                                       1,
@@ -291,7 +291,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     // Creates the third main setting, which has no label and uses 2 in that
                     // position.
-                    ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateEventRaceClassMainSetting(eventRaceClassSetting.LID,
+                    ScoringEngineGlobal.DataManager.CreateEventRaceClassMainSetting(eventRaceClassSetting.LID,
                                                                                                       1,
                                                                                                       null,
                                                                                                       2,
@@ -310,7 +310,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     foreach (RaceClassDefaultSplitSetting raceClassDefaultSplitSetting in raceClassDefaultSplitSettings)
                     {
                         // Split settings are copied in sector order from the class defaults.
-                        ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateEventRaceClassSplitSetting(eventRaceClassSetting.LID,
+                        ScoringEngineGlobal.DataManager.CreateEventRaceClassSplitSetting(eventRaceClassSetting.LID,
                                                                                                         raceClassDefaultSplitSetting.SectorNumber,
                                                                                                         raceClassDefaultSplitSetting.FirstLapMinimumLapToSectorTimeSeconds,
                                                                                                         raceClassDefaultSplitSetting.MinimumLapToSectorTimeSeconds);
@@ -464,7 +464,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // The registration copies the team, car and profile details as they are at
                         // creation time. Later changes to those records do not flow into an
                         // existing registration.
-                        eventRegistration = ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateEventRegistration(trackEvent.LID,
+                        eventRegistration = ScoringEngineGlobal.DataManager.CreateEventRegistration(trackEvent.LID,
                                                                     raceClass.LID,
                                                                     driver.LID,
                                                                     false,
@@ -503,7 +503,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // An existing registration that was unregistered is switched back on
                         // rather than duplicated.
                         eventRegistration.IsRegistered = true;
-                        ScoringEngine.Model.ScoringEngineGlobal.DataManager.UpdateEventRegistration(eventRegistration);
+                        ScoringEngineGlobal.DataManager.UpdateEventRegistration(eventRegistration);
                     }
                     // Every imported pilot leaves with a registration LID. The entry step below
                     // uses it to link entries and skips pilots without one.
@@ -605,7 +605,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                         
                                     }
 
-                                    ScoringEngine.Model.ScoringEngineGlobal.DataManager.CreateRaceEntry(race.LID,
+                                    ScoringEngineGlobal.DataManager.CreateRaceEntry(race.LID,
                                                                                       calneVoRaceEntryViewModel.CalneVoDriverViewModel.EventRegistrationLID.Value,
                                                                                       calneVoRaceEntryViewModel.OrderNumber,
                                                                                       calneVoRaceEntryViewModel.CarNumber,

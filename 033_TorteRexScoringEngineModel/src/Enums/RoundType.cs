@@ -114,5 +114,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Waiting = 101,
         Warmup = 102,
         WingRacing7 = 103,
+        Dragstrip = 104,
+        Qualifying30 = 105,
     }
 }

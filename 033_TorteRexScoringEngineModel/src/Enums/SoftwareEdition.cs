@@ -106,5 +106,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
         TwoQualifyingAndRaceScoring = 94,
         WheelsUpQualifyingScoring = 95,
         LiveProtimingParent = 96,
+        Race = 97,
+        Test = 98,
+        TimingEngine = 99,
     }
 }
