@@ -21,7 +21,7 @@ public static class EstimatedPositionHelper
     /// </summary>
     public static ObservableCollection<EventEstimatedPositionViewModel> GenerateEventEQPViewModels(long eventLID,
         RoundType roundType, SortingType? sortingType, EstimatedPostionRoundFilterType estimatedPostionRoundFilterType,
-        long? roundOrderNumberFilter, long? roundLIDFilter, long? raceClassLIDFilter)
+        long? roundOrderNumberFilter, long? roundLIDFilter, long? raceClassLIDFilter = null)
     {
         var trackEvent = ScoringEngineGlobal.DataManager.GetEvent(eventLID);
         if (trackEvent is null)
