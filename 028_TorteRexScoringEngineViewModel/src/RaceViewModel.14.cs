@@ -989,7 +989,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             long flaggingTimeMicroseconds = TimeHelper.MicrosecondsUTCNow;
 
             //Flag Change
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.NoFlagTriggered, flaggingTimeMicroseconds, isManual: true);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.NoFlagTriggered, flaggingTimeMicroseconds, isAddingTimelineRecord: true);
 
             // One timestamp is taken and used for both the local flag change and the child
             // request, so both record the same moment.
@@ -1027,7 +1027,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             long flaggingTimeMicroseconds = TimeHelper.MicrosecondsUTCNow;
 
             //Flag Change
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.PurpleFlagTriggered, flaggingTimeMicroseconds, isManual: true);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.PurpleFlagTriggered, flaggingTimeMicroseconds, isAddingTimelineRecord: true);
 
             // The child gets the same microsecond timestamp used locally.
             ServiceHelper.SendChildForceFlagAddRequest(FlagType.PurpleFlagTriggered, flaggingTimeMicroseconds);
@@ -1063,7 +1063,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             long flaggingTimeMicroseconds = TimeHelper.MicrosecondsUTCNow;
 
             //Flag Change
-            ScoringEngineGlobal.OnFlagTypeChange(FlagType.GreenFlagTriggered, flaggingTimeMicroseconds, isManual: true);
+            ScoringEngineGlobal.OnFlagTypeChange(FlagType.GreenFlagTriggered, flaggingTimeMicroseconds, isAddingTimelineRecord: true);
 
             ServiceHelper.SendChildForceFlagAddRequest(FlagType.GreenFlagTriggered, flaggingTimeMicroseconds);
         }

@@ -412,11 +412,10 @@ public partial class RaceViewModel
         {
           if (PlanTypeHelper.IsFlagOptionsAvailable())
           {
-            ScoringEngineGlobal scoringEngineGlobal = this.ScoringEngineGlobal;
             FlagType startRaceFlagType = this.StartRaceFlagType;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long startetRaceMicrosecondsUTC = microsecondsUtc.Value;
-            scoringEngineGlobal.OnFlagTypeChange(startRaceFlagType, startetRaceMicrosecondsUTC, true);
+            ScoringEngineGlobal.OnFlagTypeChange(startRaceFlagType, startetRaceMicrosecondsUTC, true);
             FlagType startRaceFlagType1 = this.StartRaceFlagType;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long startRaceMicrosecondsUTC = microsecondsUtc.Value;
@@ -425,18 +424,16 @@ public partial class RaceViewModel
           // Light states 1 and 2 are both raised at the start time.
           if (PlanTypeHelper.IsLightOptionsAvailable() && ScoringEngineGlobal.IsStartLightForAllLanes)
           {
-            ScoringEngineGlobal scoringEngineGlobal1 = this.ScoringEngineGlobal;
             LightType startLightType1 = ScoringEngineGlobal.StartLightType;
             long lightStateValue1 = 1;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long changedMicrosecondsUTC1 = microsecondsUtc.Value;
-            scoringEngineGlobal1.OnLightTypeChange(startLightType1, lightStateValue1, changedMicrosecondsUTC1, true);
-            ScoringEngineGlobal scoringEngineGlobal2 = this.ScoringEngineGlobal;
+            ScoringEngineGlobal.OnLightTypeChange(startLightType1, lightStateValue1, changedMicrosecondsUTC1, true);
             LightType startLightType2 = ScoringEngineGlobal.StartLightType;
             long lightStateValue2 = 2;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long changedMicrosecondsUTC2 = microsecondsUtc.Value;
-            scoringEngineGlobal2.OnLightTypeChange(startLightType2, lightStateValue2, changedMicrosecondsUTC2, true);
+            ScoringEngineGlobal.OnLightTypeChange(startLightType2, lightStateValue2, changedMicrosecondsUTC2, true);
           }
         }
         this.UpdateDragRaceResultVisibility();

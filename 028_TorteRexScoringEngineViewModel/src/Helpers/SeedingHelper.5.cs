@@ -27,31 +27,31 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (raceClassLIDs.Count == 0) return eventSeedingViewModels;
 
             // Retrieve the event to allocate the MainSeedingType to the EventSeedingViewModels later.
-            var eventEntity = ScoringEngineGlobal.DataManager.GetEvent(eventID: eventLID);
+            var eventEntity = ScoringEngineGlobal.DataManager.GetEvent(eventLID);
             
             // Retrieve the EventRoundTypePointRule from persisted storage.
             var eventRoundTypePointRuleEntity = ScoringEngineGlobal.DataManager.GetEventRoundTypePointRuleByEventLIDRoundType(eventLID: eventLID, roundType: roundType);
             
             // Retrieve all EventRegistrations for the current event.
-            var eventRegistrationEntities = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID: eventLID, raceClassLIDs: raceClassLIDs);
+            var eventRegistrationEntities = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID: eventLID, raceClassLIDs);
 
             // Extract the LIDs contained in the collection of EventRegistration entities.
             var eventRegistrationLIDs = eventRegistrationEntities.Select(x => x.LID).ToList();
             
             // Retrieve all Drivers based on the EventRegistration LIDs contained in the list of EventRegistrationLIDs.
-            var driverEntities = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs: eventRegistrationLIDs);
+            var driverEntities = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
             
             // Extract the LIDs contained in the collection of Driver entities.
             var driverLIDs = driverEntities.Select(x => x.LID).ToList();
 
             // Retrieve all of the RaceClasses based the LIDs contained in the raceClassLIDs parameter.
-            var raceClassEntities = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs: raceClassLIDs);
+            var raceClassEntities = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
             
             // Retrieve all available driver profiles from the database based on the list of Driver entity LIDs.
-            var driverProfileEntities = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs: driverLIDs);
+            var driverProfileEntities = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
             
             // Retrieve all driver and raceClass specific car information from the database based on the Driver entity LIDs.
-            var driverRaceClassCarInfoEntities = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs: driverLIDs);
+            var driverRaceClassCarInfoEntities = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
             
             // Retrieve all driver memberships filtered by driver LIDs.
             var driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
@@ -152,31 +152,31 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (raceClassLIDs.Count == 0) return eventSeedingViewModels;
 
             // Retrieve the event to allocate the MainSeedingType to the EventSeedingViewModels later.
-            var eventEntity = ScoringEngineGlobal.DataManager.GetEvent(eventID: eventLID);
+            var eventEntity = ScoringEngineGlobal.DataManager.GetEvent(eventLID);
 
             // Retrieve the EventRoundTypePointRule from persisted storage.
             var eventRoundTypePointRuleEntity = ScoringEngineGlobal.DataManager.GetEventRoundTypePointRuleByEventLIDRoundType(eventLID: eventLID, roundType: roundType);
 
             // Retrieve all EventRegistrations for the current event.
-            var eventRegistrationEntities = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID: eventLID, raceClassLIDs: raceClassLIDs);
+            var eventRegistrationEntities = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID: eventLID, raceClassLIDs);
 
             // Extract the LIDs contained in the collection of EventRegistration entities.
             var eventRegistrationLIDs = eventRegistrationEntities.Select(x => x.LID).ToList();
 
             // Retrieve all Drivers based on the EventRegistration LIDs contained in the list of EventRegistrationLIDs.
-            var driverEntities = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs: eventRegistrationLIDs);
+            var driverEntities = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
 
             // Extract the LIDs contained in the collection of Driver entities.
             var driverLIDs = driverEntities.Select(x => x.LID).ToList();
 
             // Retrieve all of the RaceClasses based the LIDs contained in the raceClassLIDs parameter.
-            var raceClassEntities = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs: raceClassLIDs);
+            var raceClassEntities = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
             
             // Retrieve all available driver profiles from the database based on the list of Driver entity LIDs.
-            var driverProfileEntities = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs: driverLIDs);
+            var driverProfileEntities = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
             
             // Retrieve all driver and raceClass specific car information from the database based on the Driver entity LIDs.
-            var driverRaceClassCarInfoEntities = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs: driverLIDs);
+            var driverRaceClassCarInfoEntities = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
             
             // Retrieve all driver memberships filtered by driver LIDs.
             var driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
@@ -277,31 +277,31 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (raceClassLIDs.Count == 0) return eventSeedingViewModels;
 
             // Retrieve the event to allocate the MainSeedingType to the EventSeedingViewModels later.
-            var eventEntity = ScoringEngineGlobal.DataManager.GetEvent(eventID: eventLID);
+            var eventEntity = ScoringEngineGlobal.DataManager.GetEvent(eventLID);
 
             // Retrieve the EventRoundTypePointRule from persisted storage.
             var eventRoundTypePointRuleEntity = ScoringEngineGlobal.DataManager.GetEventRoundTypePointRuleByEventLIDRoundType(eventLID: eventLID, roundType: roundType);
 
             // Retrieve all EventRegistrations for the current event.
-            var eventRegistrationEntities = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID: eventLID, raceClassLIDs: raceClassLIDs);
+            var eventRegistrationEntities = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID: eventLID, raceClassLIDs);
 
             // Extract the LIDs contained in the collection of EventRegistration entities.
             var eventRegistrationLIDs = eventRegistrationEntities.Select(x => x.LID).ToList();
 
             // Retrieve all Drivers based on the EventRegistration LIDs contained in the list of EventRegistrationLIDs.
-            var driverEntities = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs: eventRegistrationLIDs);
+            var driverEntities = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
 
             // Extract the LIDs contained in the collection of Driver entities.
             var driverLIDs = driverEntities.Select(x => x.LID).ToList();
 
             // Retrieve all of the RaceClasses based the LIDs contained in the raceClassLIDs parameter.
-            var raceClassEntities = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs: raceClassLIDs);
+            var raceClassEntities = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
             
             // Retrieve all available driver profiles from the database based on the list of Driver entity LIDs.
-            var driverProfileEntities = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs: driverLIDs);
+            var driverProfileEntities = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
             
             // Retrieve all driver and raceClass specific car information from the database based on the Driver entity LIDs.
-            var driverRaceClassCarInfoEntities = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs: driverLIDs);
+            var driverRaceClassCarInfoEntities = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
             
             // Retrieve all driver memberships filtered by driver LIDs.
             var driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
