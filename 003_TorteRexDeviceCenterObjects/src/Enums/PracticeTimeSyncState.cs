@@ -8,7 +8,9 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         RoundMode,
 
         SwitchMode,
-        ContinuationTime,
-        SetTime,
+        RaceSessionMode = RoundMode,
+        RaceSessionSwitchingMode = SwitchMode,
+        ContinuationTime = 2,
+        SetTime = 3,
     }
 }

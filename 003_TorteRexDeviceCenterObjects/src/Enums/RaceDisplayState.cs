@@ -23,7 +23,12 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         RaceFinished,
 
         Unknown,
-        RaceFinishedWaitingForDrivers,
-        WaitingForDriversToCheckIn,
+        NoSubscription,
+        NoRace = NoRaceLoaded,
+        RaceTimeElapsedWaitForRiders = RaceTimerFinsihedWaitingForDrivers,
+        StaggeredStartAwaitAllRidersLap1 = StaggeredStartAwaitingAllToPassLoop,
+        WaitingOnRiders = WaitingForDriversCrossLoop,
+        RaceFinishedWaitingForDrivers = 10,
+        WaitingForDriversToCheckIn = 11,
     }
 }
