@@ -274,7 +274,7 @@ public partial class DataManager
     /// <param name="eventLID">The unique identifier of the event to retrieve.</param>
     /// <returns>The <see cref="Event"/> object corresponding to the specified identifier,  or <see langword="null"/> if no
     /// matching event is found.</returns>
-    public Event? GetEvent(long eventLID)
+    public Event? GetEvent(long eventID)
     {
         // The @ prefix is needed because event is a C# keyword.
         Event? @event;
@@ -282,7 +282,7 @@ public partial class DataManager
         {
             @event = context.Events
                             .AsNoTracking()
-                            .Where(events => events.LID == eventLID)
+                            .Where(events => events.LID == eventID)
                             .FirstOrDefault();
         }
         return @event;

@@ -51,7 +51,7 @@ namespace TorteRex.ScoringEngine.Model
             return driver;
         }
 
-        public List<Driver> GetDriversByEventRegistrationLIDList(List<Int64> eventRegistraitonLIDList)
+        public List<Driver> GetDriversByEventRegistrationLIDList(List<Int64> eventRegistrationLIDs)
         {
             List<Driver> driver = new List<Driver>();
 
@@ -65,7 +65,7 @@ namespace TorteRex.ScoringEngine.Model
                 .AsNoTracking()
                 .Join(contextSE.Drivers.AsNoTracking(), eventRegistrations => eventRegistrations.DriverLID, drivers => drivers.LID,
                 (eventRegistrations, drivers) => new { eventRegistrations, drivers })
-                .Where(named => eventRegistraitonLIDList.Contains(named.eventRegistrations.LID))
+                .Where(named => eventRegistrationLIDs.Contains(named.eventRegistrations.LID))
                 .Select(named => named.drivers)
                 .ToList();
             }
@@ -112,7 +112,7 @@ namespace TorteRex.ScoringEngine.Model
             return driverProfiles;
         }
 
-        public List<DriverProfile> GetDriverProfilesByDriverLIDList(List<Int64> driverLIDList)
+        public List<DriverProfile> GetDriverProfilesByDriverLIDList(List<Int64> driverLIDs)
         {
             List<DriverProfile> driverProfiles = new List<DriverProfile>();
 
@@ -122,7 +122,7 @@ namespace TorteRex.ScoringEngine.Model
                 // drivers without a profile are simply absent.
                 driverProfiles = contextSE.DriverProfiles
                 .AsNoTracking()
-                .Where(driverProfiles => driverLIDList.Contains(driverProfiles.DriverLID))
+                .Where(driverProfiles => driverLIDs.Contains(driverProfiles.DriverLID))
                 .ToList();
             }
 
@@ -259,7 +259,7 @@ namespace TorteRex.ScoringEngine.Model
             return driverRaceClassCarInformations;
         }
 
-        public List<DriverRaceClassCarInformation> GetDriverRaceClassCarInformationsByDriverLIDList(List<Int64> driverLIDList)
+        public List<DriverRaceClassCarInformation> GetDriverRaceClassCarInformationsByDriverLIDList(List<Int64> driverLIDs)
         {
             List<DriverRaceClassCarInformation> driverRaceClassCarInformations = new List<DriverRaceClassCarInformation>();
 
@@ -269,7 +269,7 @@ namespace TorteRex.ScoringEngine.Model
                 // group by RaceClassLID themselves.
                 driverRaceClassCarInformations = contextSE.DriverRaceClassCarInformations
                 .AsNoTracking()
-                .Where(driverRaceClassCarInformations => driverLIDList.Contains(driverRaceClassCarInformations.DriverLID))
+                .Where(driverRaceClassCarInformations => driverLIDs.Contains(driverRaceClassCarInformations.DriverLID))
                 .ToList();
             }
 

@@ -61,13 +61,13 @@ namespace TorteRex.ScoringEngine.Model
         /// Ids that match no class are skipped without error, and the result order is whatever the
         /// database returns.
         /// </summary>
-        public List<RaceClass> GetRaceClassesByRaceClassLIDList(List<long> raceClassLIDList)
+        public List<RaceClass> GetRaceClassesByRaceClassLIDList(List<long> raceClassLIDs)
         {
             List<RaceClass> raceClasses = new List<RaceClass>();
             using (ScoringEngineDbContext dataManager = this.CreateScoringEngineDBContext())
             {
                 raceClasses = dataManager.RaceClasses.AsNoTracking()
-                    .Where(raceClasses => raceClassLIDList.Contains(raceClasses.LID))
+                    .Where(raceClasses => raceClassLIDs.Contains(raceClasses.LID))
                     .ToList();
             }
             return raceClasses;

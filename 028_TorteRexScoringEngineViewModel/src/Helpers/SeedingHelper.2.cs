@@ -81,7 +81,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             List<long> raceEntryLIDs = raceEntries.Select(x => x.LID).ToList();
 
             List<EventRegistration> eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(
-                LID: eventLID,
+                eventLID: eventLID,
                 raceClassLIDs: raceClassLIDs);
 
             List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();
@@ -247,7 +247,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             List<EventRegistration> eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(
-                LID: eventLID,
+                eventLID: eventLID,
                 raceClassLIDs: raceClassLIDs);
 
             List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();

@@ -1,0 +1,216 @@
+using System.Globalization;
+using System.Reflection;
+using Microsoft.Data.Sqlite;
+using TorteRex.ScoringEngine.Model;
+using TorteRex.ScoringEngine.Model.Enums;
+using TorteRex.ScoringEngine.Model.Helpers;
+using TorteRex.ScoringEngine.ViewModel;
+using TorteRex.ScoringEngine.ViewModel.Enums;
+using TorteRex.ScoringEngine.ViewModel.EventArguments;
+using TorteRex.ScoringEngine.ViewModel.Helpers;
+using TorteRex.ScoringEngine.ViewModel.Helpers.ImportHelperClasses;
+using TorteRex.TimingEngine.Enums;
+using Xunit;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
+
+namespace TorteRex.Tests.ScoringEngineRules
+{
+    /// <summary>
+    /// Points for a race result by the points rule set, the same in memory as the race screen
+    /// scores a finished entry.
+    /// </summary>
+    public class RacePointsTests
+    {
+        [Theory]
+        [InlineData(1, 25)]
+        [InlineData(2, 22)]
+        [InlineData(5, 16)]
+        [InlineData(20, 1)]
+        [InlineData(21, 0)]
+        public void DualMotoDecidingMotoPaysByFinishingPosition(long finishingPosition, int expectedPoints)
+        {
+            var (pointRules, positionPoints) = PointsHelper.GenerateEventPointObjectsFromPointsRuleSet(7, PointsRuleSet.RacePointsDualMoto);
+            EventRoundTypePointRule qualifyingRule = pointRules.Single(x => x.RoundType == RoundType.Qualifying);
+            List<EventRoundTypePositionPoint> qualifyingTable = positionPoints.Where(x => x.RoundType == RoundType.Qualifying).ToList();
+
+            RaceEntry raceEntry = new RaceEntry { FinalPositionOverall = finishingPosition, FinalPositionInClass = finishingPosition, OrderNumber = finishingPosition, CompletedLaps = 8 };
+            PointsHelper.UpdateRaceEntryPositionWithRacePointsInMemory(RaceClassSortingType.ByResult, raceEntry, new List<RaceAdjustment>(), qualifyingRule, qualifyingTable);
+
+            Assert.Equal(expectedPoints, raceEntry.Points);
+        }
+
+        [Fact]
+        public void EntryWithoutAFinishingPositionIsNotScored()
+        {
+            var (pointRules, positionPoints) = PointsHelper.GenerateEventPointObjectsFromPointsRuleSet(7, PointsRuleSet.RacePointsDualMoto);
+            EventRoundTypePointRule qualifyingRule = pointRules.Single(x => x.RoundType == RoundType.Qualifying);
+
+            RaceEntry raceEntry = new RaceEntry { FinalPositionOverall = null, FinalPositionInClass = null, Points = 3 };
+            PointsHelper.UpdateRaceEntryPositionWithRacePointsInMemory(RaceClassSortingType.ByResult, raceEntry, new List<RaceAdjustment>(), qualifyingRule, positionPoints);
+
+            Assert.Equal(3, raceEntry.Points);
+        }
+    }
+
+    /// <summary>
+    /// A ScoringEngine database made as the launch window makes it, joined to ScoringEngineGlobal
+    /// the way LoadTorteRex joins it (ConfigureDatabaseConnection, then the general setting).
+    /// </summary>
+    public abstract class ScoringEngineDatabaseFixture : IDisposable
+    {
+        private const string DATABASE_FILE_NAME = "rules.db";
+        private readonly string _directoryName = Path.Combine(Path.GetTempPath(), "torterex-rules-" + Guid.NewGuid().ToString("N"));
+
+        protected DataManager DataManager { get; }
+
+        protected ScoringEngineDatabaseFixture()
+        {
+            Assert.True(DatabaseHelper.EnsureCreated(this._directoryName, DATABASE_FILE_NAME, SoftwareEdition.RC, false, DriverDisplayType.Driver));
+            DataManager dataManager = new DataManager(this._directoryName, DATABASE_FILE_NAME);
+            dataManager.CreateAccount(41, "tester", null, null, null, null, null, null, null, "KEY", null, null, null);
+            dataManager.CreateWorkstation(7, "bench", "00-11-22-33-44-55");
+            DatabaseHelper.EnsureSettingsCreated(dataManager, SoftwareEdition.RC, false, DriverDisplayType.Driver);
+            dataManager.ClearSqliteConnectionPool();
+
+            typeof(ScoringEngineGlobal).GetMethod("ConfigureDatabaseConnection", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { this._directoryName, DATABASE_FILE_NAME });
+            typeof(ScoringEngineGlobal).GetField("_generalSetting", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, ScoringEngineGlobal.DataManager.GetGeneralSetting());
+            ScoringEngineGlobal.CultureInfo = CultureInfo.InvariantCulture;
+            this.DataManager = ScoringEngineGlobal.DataManager;
+        }
+
+        protected RaceClass CreateRaceClass(string name)
+        {
+            this.DataManager.CreateGlobalRaceClassCategory(12, true, "Off-Road", SoftwareEdition.RC, 1);
+            return this.DataManager.CreateRaceClass(true, name, "2WD", "#FF0000", null, 12, null, null);
+        }
+
+        protected (Event, List<EventRegistration>) CreateEventWithDrivers(RaceClass raceClass, params string[] firstNames)
+        {
+            Track track = this.DataManager.CreateTrack(true, "Home Raceway", "America/Chicago", null, new DateTime(2026, 1, 1), 400m);
+            Event trackEvent = this.DataManager.CreateEvent(null, null, false, null, null, track.LID, "Club Night", new DateTime(2026, 5, 2, 9, 0, 0), new DateTime(2026, 5, 2, 18, 0, 0),
+                EventType.QualifyToMain, MainSeedingType.Results, 2, 3, MainSeedingTieBreakerRule.NextBestResult, false, false, CombinedClassesTieBreakerRule.OffRoad,
+                LetterDoubleMainResultTieBreakerRule.Olympic, LetterTripleMainResultTieBreakerRule.IFMARandROAR, BracketLastMainResultTieBreakerRule.SingleRace, false,
+                OnlineRegistrationSyncType.PreRegistration, false, false, false, false, false, TransponderRentalDistributionType.PerRace, false, false, false, null);
+            foreach (string firstName in firstNames)
+            {
+                Driver driver = this.DataManager.CreateDriver(null, null, firstName, "Lane", null, firstName + " Lane", null, null, 0);
+                this.DataManager.CreateEventRegistration(trackEvent.LID, raceClass.LID, driver.LID, false, null, false, true, null, DateTime.Now, false, true, null, null, null, null,
+                    false, false, false, null, null, null, null, null, "#000000", "#FFFFFF", null, null, null, null, null, null);
+            }
+            return (trackEvent, this.DataManager.GetEventRegistrationsForEvent(trackEvent.LID));
+        }
+
+        public void Dispose()
+        {
+            SqliteConnection.ClearAllPools();
+            if (Directory.Exists(this._directoryName))
+            {
+                Directory.Delete(this._directoryName, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Deleting a round from the schedule: its races are retired and every entry, with the laps
+    /// hanging on it, is removed; another round is left as it was.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class RoundDeletionTests : ScoringEngineDatabaseFixture
+    {
+        [Fact]
+        public void DeletingARoundRemovesItsRacesEntriesAndLapsOnly()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            var (trackEvent, registrations) = this.CreateEventWithDrivers(raceClass, "Ada", "Ben");
+            Round deleted = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Race, 1, 1, true);
+            Round kept = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Race, 2, 2, false);
+
+            long deletedRaceLID, keptRaceLID;
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                Race deletedRace = new Race { IsActive = true, RoundLID = deleted.LID, RaceClassLID = raceClass.LID, OrderNumber = 1, Name = "Heat 1" };
+                Race keptRace = new Race { IsActive = true, RoundLID = kept.LID, RaceClassLID = raceClass.LID, OrderNumber = 1, Name = "Heat 1" };
+                context.Races.AddRange(deletedRace, keptRace);
+                context.SaveChanges();
+                deletedRaceLID = deletedRace.LID;
+                keptRaceLID = keptRace.LID;
+
+                foreach (Race race in new[] { deletedRace, keptRace })
+                {
+                    foreach (EventRegistration registration in registrations)
+                    {
+                        RaceEntry raceEntry = new RaceEntry { RaceLID = race.LID, EventRegistrationLID = registration.LID, OrderNumber = registration.LID, CarNumber = registration.LID, CompletedLaps = 1 };
+                        context.RaceEntries.Add(raceEntry);
+                        context.SaveChanges();
+                        context.RaceLaps.Add(new RaceLap { RaceEntryLID = raceEntry.LID, LapNumber = 1, LapTimeSeconds = 21.5m, ElapsedTimeSeconds = 21.5m, IsValid = true });
+                    }
+                }
+                context.SaveChanges();
+            }
+
+            EventHelper.DeleteRound(deleted.LID);
+
+            Assert.Empty(this.DataManager.GetRacesActiveByRoundLIDByOrderNumber(deleted.LID));
+            Assert.Single(this.DataManager.GetRacesActiveByRoundLIDByOrderNumber(kept.LID));
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                Assert.False(context.Rounds.Single(x => x.LID == deleted.LID).IsActive);
+                Assert.Empty(context.RaceEntries.Where(x => x.RaceLID == deletedRaceLID));
+                Assert.Equal(2, context.RaceEntries.Count(x => x.RaceLID == keptRaceLID));
+                Assert.Equal(2, context.RaceLaps.Count());
+            }
+        }
+    }
+
+    /// <summary>
+    /// The generic CSV driver import as the import screen reads a file: rows become drivers with
+    /// their class; a row without a first name stops the import and nothing is taken.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class GenericDriverImportTests : ScoringEngineDatabaseFixture
+    {
+        private string WriteCsv(params string[] lines)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "torterex-import-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        [Fact]
+        public void RowsAreReadIntoDriversWithTheirClass()
+        {
+            this.CreateRaceClass("2WD Buggy");
+            string path = this.WriteCsv("FirstName,LastName,ClassName", "Ada,Lane,2WD Buggy", "Ben,Mora,2WD Buggy");
+
+            List<ImportHelperDriverImportViewModel> imports = ImportHelper.AnalyzeGenericImport(path, null, false);
+            File.Delete(path);
+
+            Assert.Equal(new[] { "Ada Lane", "Ben Mora" }, imports.Select(x => x.FirstName + " " + x.LastName).OrderBy(x => x));
+            Assert.All(imports, x => Assert.Equal("2WD Buggy", x.RaceClassName));
+        }
+
+        [Theory]
+        [InlineData(",Mora,2WD Buggy", "is missing FirstName")]
+        [InlineData("Ben,,2WD Buggy", "is missing LastName")]
+        public void RowMissingANameIsRefused(string badRow, string expectedMessage)
+        {
+            this.CreateRaceClass("2WD Buggy");
+            string path = this.WriteCsv("FirstName,LastName,ClassName", "Ada,Lane,2WD Buggy", badRow);
+            List<string> messages = new List<string>();
+            EventHandler handler = (sender, e) => messages.Add(((ModalMessageArguments)e).Message);
+            ScoringEngineGlobal.ErrorMessageRequest += handler;
+            try
+            {
+                List<ImportHelperDriverImportViewModel> imports = ImportHelper.AnalyzeGenericImport(path, null, false);
+                Assert.Empty(imports);
+            }
+            finally
+            {
+                ScoringEngineGlobal.ErrorMessageRequest -= handler;
+                File.Delete(path);
+            }
+
+            Assert.Contains(messages, x => x.Contains("Line 3 " + expectedMessage));
+        }
+    }
+}
