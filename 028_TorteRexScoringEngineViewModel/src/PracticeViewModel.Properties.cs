@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.CommandWpf;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
@@ -173,39 +172,39 @@ public partial class PracticeViewModel : ViewModelBase, IScoringEngineViewModel,
     private TimeSpan _lastSecondsRemaining;
 
     #region commands
-    private RelayCommand _settingsFlyoutToggleCommand;
-    private RelayCommand _timerFlyoutToggleCommand;
-    private RelayCommand _displayFlyoutToggleCommand;
-    private RelayCommand _columnsFlyoutToggleCommand;
-    private RelayCommand _colorsFlyoutToggleCommand;
-    private RelayCommand _camerasFlyoutToggleCommand;
-    private RelayCommand _reportsFlyoutToggleCommand;
-    private RelayCommand _startPracticeTimerCommand;
-    private RelayCommand _stopPracticeTimerCommand;
-    private RelayCommand _resetPracticeTimerCommand;
-    private RelayCommand _switchPracticeTimerCommand;
-    private RelayCommand _resetColumnOrderCommand;
-    private RelayCommand _resetColorsBackToDefaultCommand;
-    private RelayCommand _camerasTriggerFolderCommand;
-    private RelayCommand _addPracticeCameraSwitchCommand;
-    private RelayCommand _deletePracticeCameraSwitchCommand;
-    private RelayCommand _viewPracticeReportCommand;
-    private RelayCommand _viewPracticeSessionsReportCommand;
-    private RelayCommand _viewSpeedTrapReportCommand;
-    private RelayCommand _clearUpdateSessionCommand;
-    private RelayCommand _updateSessionCommand;
-    private RelayCommand _cancelUpdateSessionCommand;
-    private RelayCommand _addLeftLaneDriverCommand;
-    private RelayCommand _addRightLaneDriverCommand;
-    private RelayCommand _switchRaceEntriesCommand;
-    private RelayCommand _toggleDisqualifyLeftLaneCommand;
-    private RelayCommand _toggleDisqualifyRightLaneCommand;
-    private RelayCommand _startRaceCommand;
-    private RelayCommand _falseStartCommand;
-    private RelayCommand _finishRaceCommand;
-    private RelayCommand _closeResultsCommand;
-    private RelayCommand _printResultsCommand;
-    private RelayCommand _smsResultsCommand;
+    private CommandStub _settingsFlyoutToggleCommand;
+    private CommandStub _timerFlyoutToggleCommand;
+    private CommandStub _displayFlyoutToggleCommand;
+    private CommandStub _columnsFlyoutToggleCommand;
+    private CommandStub _colorsFlyoutToggleCommand;
+    private CommandStub _camerasFlyoutToggleCommand;
+    private CommandStub _reportsFlyoutToggleCommand;
+    private CommandStub _startPracticeTimerCommand;
+    private CommandStub _stopPracticeTimerCommand;
+    private CommandStub _resetPracticeTimerCommand;
+    private CommandStub _switchPracticeTimerCommand;
+    private CommandStub _resetColumnOrderCommand;
+    private CommandStub _resetColorsBackToDefaultCommand;
+    private CommandStub _camerasTriggerFolderCommand;
+    private CommandStub _addPracticeCameraSwitchCommand;
+    private CommandStub _deletePracticeCameraSwitchCommand;
+    private CommandStub _viewPracticeReportCommand;
+    private CommandStub _viewPracticeSessionsReportCommand;
+    private CommandStub _viewSpeedTrapReportCommand;
+    private CommandStub _clearUpdateSessionCommand;
+    private CommandStub _updateSessionCommand;
+    private CommandStub _cancelUpdateSessionCommand;
+    private CommandStub _addLeftLaneDriverCommand;
+    private CommandStub _addRightLaneDriverCommand;
+    private CommandStub _switchRaceEntriesCommand;
+    private CommandStub _toggleDisqualifyLeftLaneCommand;
+    private CommandStub _toggleDisqualifyRightLaneCommand;
+    private CommandStub _startRaceCommand;
+    private CommandStub _falseStartCommand;
+    private CommandStub _finishRaceCommand;
+    private CommandStub _closeResultsCommand;
+    private CommandStub _printResultsCommand;
+    private CommandStub _smsResultsCommand;
     #endregion
     #endregion
 

@@ -27,7 +27,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;
-        public void NotifyPropertyChanged(string propertyName)
+        public void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // While suspended, only the fact that something changed is kept; the individual
             // property names are dropped.

@@ -1490,7 +1490,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns pilot, rider, or driver depending on the local setting.
     /// </summary>
-    public static string DriverDisplay(bool isCapitalized, bool isPlural, bool isAccessText = false)
+    public static string DriverDisplay(bool isCapitalized = false, bool isPlural = false, bool isAccessText = false)
     {
         // With isAccessText, the underscore marks the WPF access key: "_Driver" uses D, while
         // "P_ilot" and "R_ider" use i. The default repeats the Driver branch.
@@ -2044,7 +2044,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display string of round type order number based on the input numbers.
     /// </summary>
-    public static string RoundTypeOrderNumberListing(long? roundTypeOrderNumber1, long? roundTypeOrderNumber2)
+    public static string RoundTypeOrderNumberListing(long? roundTypeOrderNumber1, long? roundTypeOrderNumber2 = null)
     {
         // Only both null is empty. A null first with a value second gives "(,5)".
         if ((roundTypeOrderNumber1 == null) && (roundTypeOrderNumber2 == null))
