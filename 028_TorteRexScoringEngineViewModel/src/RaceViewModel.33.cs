@@ -343,12 +343,12 @@ public partial class RaceViewModel
         {
           // The decoder start time is used only when the decoder is running and the caller asked
           // for it.
-          if ((this.ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.Running || this.ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.RunningButNoRecentData) && useDecoderStartIfAvailable)
+          if ((ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.Running || ScoringEngineGlobal.DecoderManager.DecoderWorkerStatus == DecoderWorkerStatus.RunningButNoRecentData) && useDecoderStartIfAvailable)
           {
             this._isStartOnFirstPassingTripped = false;
             this._isDragRaceStartFailure = false;
             this._isDragRaceFinished = false;
-            this.ScoringEngineGlobal.DecoderManager.StartRace();
+            ScoringEngineGlobal.DecoderManager.StartRace();
             // This blocks until the decoder reports the start time or the timeout expires. On
             // timeout no time is set and the local clock is used below.
             if (this._decoderTimeReceivedForStartRaceEvent.WaitOne(RaceViewModel.RACE_TIMEOUT_SECONDS))
@@ -372,15 +372,15 @@ public partial class RaceViewModel
         // From here on the start time is read with Value, which is sound only because every branch
         // above has set it.
         long raceMicrosecondsUtc = microsecondsUtc.Value;
-        this.ScoringEngineGlobal.OnRaceStart(raceMicrosecondsUtc);
+        ScoringEngineGlobal.OnRaceStart(raceMicrosecondsUtc);
         this.NotifyPropertyChanged("StartMicrosecondsUTC");
         microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
         this.StartMicrosecondsUTCChange = microsecondsUtc.Value;
-        this.ScoringEngineGlobal.DataManager.UpdateRace(this._currentRaceSelectionRaceViewModel.Race);
+        ScoringEngineGlobal.DataManager.UpdateRace(this._currentRaceSelectionRaceViewModel.Race);
         RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, message: "Race Start");
         this.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
-        if (this.ScoringEngineGlobal.RaceSoundsStartOfTheRace)
-          this.ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayerSelection.RaceSoundsStartOfTheRace);
+        if (ScoringEngineGlobal.RaceSoundsStartOfTheRace)
+          ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayerSelection.RaceSoundsStartOfTheRace);
         // Every entry is started before the sort, so positions are worked out from started
         // entries.
         foreach (RaceEntryLiveViewModel entryLiveViewModel in this._raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>())
@@ -395,9 +395,9 @@ public partial class RaceViewModel
         else
         {
           this._raceState = RaceState.Racing;
-          if (!this.ScoringEngineGlobal.IsChild)
+          if (!ScoringEngineGlobal.IsChild)
           {
-            TorteRex.DeviceCenter.Objects.Interfaces.IDeviceCenterManager deviceCenterManager = this.ScoringEngineGlobal.DeviceCenterManager;
+            TorteRex.DeviceCenter.Objects.Interfaces.IDeviceCenterManager deviceCenterManager = ScoringEngineGlobal.DeviceCenterManager;
             deviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
           }
         }
@@ -406,7 +406,7 @@ public partial class RaceViewModel
         this.UpdateRaceState();
         this.IsStartNextRaceEnabled = this.IsNextRaceStartable();
         this.IsFalseStartNextRaceEnabled = this.IsNextRaceFalseStartable();
-        this.ScoringEngineGlobal.OnRaceRunningChange(true);
+        ScoringEngineGlobal.OnRaceRunningChange(true);
         this.NotifyPropertyChanged("IsRaceRunning");
         if (!isChildStart)
         {
@@ -423,16 +423,16 @@ public partial class RaceViewModel
             ServiceHelper.SendChildForceFlagAddRequest(startRaceFlagType1, startRaceMicrosecondsUTC);
           }
           // Light states 1 and 2 are both raised at the start time.
-          if (PlanTypeHelper.IsLightOptionsAvailable() && this.ScoringEngineGlobal.IsStartLightForAllLanes)
+          if (PlanTypeHelper.IsLightOptionsAvailable() && ScoringEngineGlobal.IsStartLightForAllLanes)
           {
             ScoringEngineGlobal scoringEngineGlobal1 = this.ScoringEngineGlobal;
-            LightType startLightType1 = this.ScoringEngineGlobal.StartLightType;
+            LightType startLightType1 = ScoringEngineGlobal.StartLightType;
             long lightStateValue1 = 1;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long changedMicrosecondsUTC1 = microsecondsUtc.Value;
             scoringEngineGlobal1.OnLightTypeChange(startLightType1, lightStateValue1, changedMicrosecondsUTC1, true);
             ScoringEngineGlobal scoringEngineGlobal2 = this.ScoringEngineGlobal;
-            LightType startLightType2 = this.ScoringEngineGlobal.StartLightType;
+            LightType startLightType2 = ScoringEngineGlobal.StartLightType;
             long lightStateValue2 = 2;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long changedMicrosecondsUTC2 = microsecondsUtc.Value;
@@ -451,11 +451,11 @@ public partial class RaceViewModel
         microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
         DateTime localTime = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(microsecondsUtc.Value);
         raceViewModel1._broadcastLastDateTimeSent = localTime;
-        if (allowAutoStartOfBroadcasting && this.ScoringEngineGlobal.BroadcastIsAutoStart && !this.ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
+        if (allowAutoStartOfBroadcasting && ScoringEngineGlobal.BroadcastIsAutoStart && !ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
           Task.Run((Action) (() => LiveDataHelper.StartLiveData(false)));
-        if (allowAutoStartOfBroadcasting && this.ScoringEngineGlobal.AlvedorBroadcastIsAutoStart)
+        if (allowAutoStartOfBroadcasting && ScoringEngineGlobal.AlvedorBroadcastIsAutoStart)
         {
-          bool? isBroadcasting = this.ScoringEngineGlobal.AlvedorBroadcastWorker?.IsBroadcasting;
+          bool? isBroadcasting = ScoringEngineGlobal.AlvedorBroadcastWorker?.IsBroadcasting;
           bool flag = false;
           // The second broadcaster is started only when its worker exists and is not already
           // broadcasting; a null worker is skipped.
