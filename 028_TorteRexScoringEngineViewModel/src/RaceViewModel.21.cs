@@ -10,6 +10,8 @@ using TorteRex.DeviceCenter.Objects.Enums;
 using TorteRex.CalneVo.Objects.Enums;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
+using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;

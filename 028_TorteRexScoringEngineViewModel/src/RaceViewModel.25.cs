@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using TorteRex.ScoringEngine.Model.Enums;
+using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.Decoder.Objects.Enums;

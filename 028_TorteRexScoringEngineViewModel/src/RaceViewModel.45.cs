@@ -4,6 +4,7 @@ using TorteRex.Decoder.Manager;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
