@@ -458,7 +458,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         public void OnClicked()
         {
             // Only allow vehicle info panel to display if in Basic mode (i.e. not X2 Link Manager which also uses a map).
-            if (_gpsViewModel.GPSMapMode != GPSMapMode.SelectionMode)
+            if (_gpsViewModel.GPSMapMode != Enums.GPSMapMode.SelectionMode)
             {
                 return;
             }

@@ -247,7 +247,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 // RF idle is measured against the current wall clock, not against the replay
                 // position, so the age of the last record grows in real time.
-                IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(TimeHelper.MicrosecondsUTCNow - _gpsRecordViewModels.Last().TimingRecordViewModel.MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
+                IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(TimeHelper.MicrosecondsUTCNow - _gpsRecordViewModels.Last().MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
             }
         }
 

@@ -262,7 +262,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             IsGPSIdle = _gpsMatchCount > GPS_IDLE_TIMEOUT_MATCHES;
             if (_gpsRecordViewModels.Count == 0) return;
-            IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(TimeHelper.MicrosecondsUTCNow - _gpsRecordViewModels.Last().TimingRecordViewModel.MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
+            IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(TimeHelper.MicrosecondsUTCNow - _gpsRecordViewModels.Last().MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
         }
 
         /// <summary>

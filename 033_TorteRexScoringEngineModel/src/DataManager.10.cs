@@ -241,7 +241,7 @@ namespace TorteRex.ScoringEngine.Model
         /// RaceClassLID. The permanent number is a string, so leading zeros and letters are kept
         /// exactly as entered.
         /// </summary>
-        public DriverRaceClassCarInformation CreateDriverRaceClassCarInformation(long driverLID, long raceClassLID, string? permanentNumber, string? primaryColor, string? secondaryColor, long? globalManufacturerID, long? globalChassisManufacturerID, string? modelName, long? modelYear, ScoringEngineDbContext? transactionDbContext = null)
+        public DriverRaceClassCarInformation CreateDriverRaceClassCarInformation(long driverLID, long raceClassLID, string? permanentNumber, string? primaryColor, string? secondaryColor, long? globalManufacturerID = null, long? globalChassisManufacturerID = null, string? modelName = null, long? modelYear = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             DriverRaceClassCarInformation driverRaceClassCarInformation = new DriverRaceClassCarInformation
             {

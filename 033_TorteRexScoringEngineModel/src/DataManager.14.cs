@@ -477,7 +477,7 @@ namespace TorteRex.ScoringEngine.Model
         /// Creates one round for an event. OrderNumber and TypeOrderNumber are stored as given, so
         /// keeping them unique and consecutive within an event is the caller's job.
         /// </summary>
-        public Round CreateRound(bool isActive, long eventLID, RoundType type, long orderNumber, long typeOrderNumber, bool isComplete, ScoringEngineDbContext transactionDbContext = null)
+        public Round CreateRound(bool isActive, long eventLID, RoundType type, long orderNumber, long typeOrderNumber, bool isComplete = false, ScoringEngineDbContext transactionDbContext = null)
         {
             // A fresh GUID on every call means two rounds created with identical arguments are
             // still distinct records; no check for an existing round with the same event and order

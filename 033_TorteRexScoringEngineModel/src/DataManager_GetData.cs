@@ -351,7 +351,7 @@ namespace TorteRex.ScoringEngine.Model
             return eventRegistrations;
         }
 
-        public List<EventRegistration> GetEventRegistrationsIsRegisteredForEventFilterRaceClass(long eventLID, long? raceClassLID)
+        public List<EventRegistration> GetEventRegistrationsIsRegisteredForEventFilterRaceClass(long eventLID, long? raceClassLID = null)
         {
             List<EventRegistration> eventRegistrations;
 

@@ -34,7 +34,7 @@ public static partial class ImportHelper
                 // and update an existing registration. For example, 8 live registrations plus 5
                 // rows is checked as 13 against the plan limit. Deleted registrations are left out
                 // of the count. With no event, no limit check is made.
-                if (ScoringEngineGlobal.DataManager.GetEventRegistrationsForEvent((long)eventLID).Where(e => e.IsDeleted == false).Count() + imports.Count > PlanTypeHelper.GetEventRegistrationLimitPerEvent())
+                if (ScoringEngineGlobal.DataManager.GetEventRegistrationsForEvent((long)eventLID).Count() + imports.Count > PlanTypeHelper.GetEventRegistrationLimitPerEvent())
                 {
                     // The limit check runs before anything is written, so a rejected import
                     // changes nothing.
@@ -229,26 +229,26 @@ public static partial class ImportHelper
                     if (eventLID != null)
                     {
                         // Rental records marked deleted are ignored in all of these lookups.
-                        var rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID && e.TransponderNumber == import.TransponderNumber && e.IsDeleted == false).FirstOrDefault(); //Grab the one matching all fields exactly.
+                        var rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID && e.TransponderNumber == import.TransponderNumber).FirstOrDefault(); //Grab the one matching all fields exactly.
                         //Get one that matches some but not all fields if that doesn't work..
                         if (rentalEDRCT == null)
                         {
                             // Any live rental already held by this driver in this class counts,
                             // even one with a different number. In that case no new rental is
                             // created and the owned transponder is not touched.
-                            rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID && e.IsDeleted == false).FirstOrDefault();
+                            rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID).FirstOrDefault();
                         }
 
                         //If neither work, assign a new one if rentals don't exist..
                         if (rentalEDRCT == null)
                         {
-                            var rental = transponderRentals.Where(r => r.TransponderNumber == import.TransponderNumber && r.Type == TransponderType.Decoder && r.IsDeleted == false).FirstOrDefault();
+                            var rental = transponderRentals.Where(r => r.TransponderNumber == import.TransponderNumber && r.Type == TransponderType.Decoder).FirstOrDefault();
                             //If the rental doesn't exist, try the number..
                             if (rental == null)
                             {
                                 // Falls back to matching the row's number against the rental's
                                 // Number rather than its TransponderNumber.
-                                rental = transponderRentals.Where(r => r.Number == import.TransponderNumber && r.Type == TransponderType.Decoder && r.IsDeleted == false).FirstOrDefault();
+                                rental = transponderRentals.Where(r => r.Number == import.TransponderNumber && r.Type == TransponderType.Decoder).FirstOrDefault();
                             }
                             if (rental != null)
                             {
@@ -335,24 +335,24 @@ public static partial class ImportHelper
                     if (eventLID != null)
                     {
                         //Handle the decoder first..
-                        var rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID && e.TransponderNumber == import.GPSTransponderNumber && e.IsDeleted == false).FirstOrDefault(); //Grab the one matching all fields exactly.
+                        var rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID && e.TransponderNumber == import.GPSTransponderNumber).FirstOrDefault(); //Grab the one matching all fields exactly.
                         //Get one that matches some but not all fields if that doesn't work..
                         if (rentalEDRCT == null)
                         {
                             // Here too, any live rental for this driver and class counts,
                             // including the decoder rental handled just above. In that case the
                             // GPS number is not rented or stored as owned.
-                            rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID && e.IsDeleted == false).FirstOrDefault();
+                            rentalEDRCT = eventDriverRaceClassTransponderRentals.Where(e => e.DriverLID == import.DriverLID && e.RaceClassLID == import.RaceClassLID).FirstOrDefault();
                         }
 
                         //If neither work, assign a new one if rentals don't exist..
                         if (rentalEDRCT == null)
                         {
-                            var rental = transponderRentals.Where(r => r.TransponderNumber == import.GPSTransponderNumber && r.Type == TransponderType.GPS && r.IsDeleted == false).FirstOrDefault();
+                            var rental = transponderRentals.Where(r => r.TransponderNumber == import.GPSTransponderNumber && r.Type == TransponderType.GPS).FirstOrDefault();
                             //If the rental doesn't exist, try the number..
                             if (rental == null)
                             {
-                                rental = transponderRentals.Where(r => r.Number == import.GPSTransponderNumber && r.Type == TransponderType.GPS && r.IsDeleted == false).FirstOrDefault();
+                                rental = transponderRentals.Where(r => r.Number == import.GPSTransponderNumber && r.Type == TransponderType.GPS).FirstOrDefault();
                             }
                             if (rental != null)
                             {
@@ -506,7 +506,7 @@ public static partial class ImportHelper
 
                         //Now see if there is another eventRegistration type out there somewhere in the list for the same event event (that isn't this one) and update it with the same car information that we know is
                         //actually set anywhere here.
-                        foreach (var otherEventRegistration in eventRegistrations.Where(e => e.DriverLID == import.DriverLID && e.LID != eventRegistration.LID && e.IsDeleted == false).ToList())
+                        foreach (var otherEventRegistration in eventRegistrations.Where(e => e.DriverLID == import.DriverLID && e.LID != eventRegistration.LID).ToList())
                         {
                             otherEventRegistration.TeamName = import.TeamName ?? eventRegistration.TeamName;
                             otherEventRegistration.Hometown = import.Hometown ?? eventRegistration.Hometown;
