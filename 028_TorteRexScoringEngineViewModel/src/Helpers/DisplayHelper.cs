@@ -1031,7 +1031,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the converted time in seconds string.
     /// </summary>
-    public static string ToSecondsString(decimal? time, int decimalPlaces = 3, string nullReplacement = "")
+    public static string ToSecondsString(this decimal? time, int decimalPlaces = 3, string nullReplacement = "")
     {
         // Null and the decimal extremes give nullReplacement, so unset values show as blank by
         // default.
@@ -2306,7 +2306,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the smart string capitalization display used in this or in for display file details.
     /// </summary>
-    public static string? ApplySmartCapitalization(string? input)
+    public static string? ApplySmartCapitalization(this string? input)
     {
         // Works word by word on single spaces. Runs of spaces give empty words that keep their
         // spacing, so spacing is preserved. For example, "john  mcdonald" becomes "John

@@ -91,7 +91,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
         #region ConvertStringToBroadcastingString()
 
-        public static string ConvertStringToBroadcastingString(string input)
+        public static string ConvertStringToBroadcastingString(this string input)
         {
             // Null, empty and whitespace-only input all return an empty string. Whitespace is not
             // passed through.

@@ -8,7 +8,7 @@ public static class TimelineHelper
     /// Maps a passing record type to its timeline record type; any unlisted type falls back to
     /// LapCompleted.
     /// </summary>
-    public static TimelineRecordType ConvertLapTypeToTimelineRecordType(PassingRecordType lapType)
+    public static TimelineRecordType ConvertLapTypeToTimelineRecordType(this PassingRecordType lapType)
     {
         switch (lapType)
         {

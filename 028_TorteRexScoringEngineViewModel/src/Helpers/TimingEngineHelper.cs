@@ -513,7 +513,7 @@ public static class TimingEngineHelper
     /// </summary>
     /// <param name="raceEntryLiveViewModels"></param>
     /// <returns>RaceEntryViewModels</returns>
-    public static ObservableCollection<RaceEntryViewModel>? ConvertRaceEntryLiveViewModelsToRaceEntryViewModels(ObservableCollection<RaceEntryLiveViewModel>? raceEntryLiveViewModels)
+    public static ObservableCollection<RaceEntryViewModel>? ConvertRaceEntryLiveViewModelsToRaceEntryViewModels(this ObservableCollection<RaceEntryLiveViewModel>? raceEntryLiveViewModels)
     {
         if (raceEntryLiveViewModels == null)
         {

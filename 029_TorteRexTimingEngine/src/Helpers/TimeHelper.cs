@@ -35,17 +35,17 @@ namespace TorteRex.TimingEngine.Helpers
             return (DateTime.SpecifyKind(dateTimeUTC, DateTimeKind.Utc).Ticks - _unixEpochUTC.Ticks) / TICKS_PER_MICROSECOND;
         }
 
-        public static long ConvertDateTimeLocalToMicrosecondsUTC(DateTime dateTimeLocal)
+        public static long ConvertDateTimeLocalToMicrosecondsUTC(this DateTime dateTimeLocal)
         {
             return ConvertDateTimeUTCToMicrosecondsUTC(DateTime.SpecifyKind(dateTimeLocal, DateTimeKind.Local).ToUniversalTime());
         }
 
-        public static DateTime ConvertMicrosecondsUTCToDateTimeUTC(long microsecondsUTC)
+        public static DateTime ConvertMicrosecondsUTCToDateTimeUTC(this long microsecondsUTC)
         {
             return _unixEpochUTC.AddTicks(microsecondsUTC * TICKS_PER_MICROSECOND);
         }
 
-        public static DateTime? ConvertMicrosecondsUTCToDateTimeUTC(long? microsecondsUTC)
+        public static DateTime? ConvertMicrosecondsUTCToDateTimeUTC(this long? microsecondsUTC)
         {
             if (microsecondsUTC == null)
             {
@@ -55,12 +55,12 @@ namespace TorteRex.TimingEngine.Helpers
             return ConvertMicrosecondsUTCToDateTimeUTC(microsecondsUTC.Value);
         }
 
-        public static DateTime ConvertMicrosecondsUTCToDateTimeLocal(long microsecondsUTC)
+        public static DateTime ConvertMicrosecondsUTCToDateTimeLocal(this long microsecondsUTC)
         {
             return ConvertMicrosecondsUTCToDateTimeUTC(microsecondsUTC).ToLocalTime();
         }
 
-        public static DateTime? ConvertMicrosecondsUTCToDateTimeLocal(long? microsecondsUTC)
+        public static DateTime? ConvertMicrosecondsUTCToDateTimeLocal(this long? microsecondsUTC)
         {
             if (microsecondsUTC == null)
             {
@@ -89,7 +89,7 @@ namespace TorteRex.TimingEngine.Helpers
             return ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(microsecondsUTC.Value);
         }
 
-        public static decimal ConvertMicrosecondsToSeconds(long microseconds)
+        public static decimal ConvertMicrosecondsToSeconds(this long microseconds)
         {
             return microseconds / 1000000M;
         }
@@ -104,7 +104,7 @@ namespace TorteRex.TimingEngine.Helpers
             return ConvertMicrosecondsToSeconds(microseconds.Value);
         }
 
-        public static decimal ConvertMicrosecondsToMilliseconds(long microseconds)
+        public static decimal ConvertMicrosecondsToMilliseconds(this long microseconds)
         {
             return microseconds / 1000M;
         }

@@ -2,6 +2,7 @@ using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using System;
 using System.Collections.Generic;
+using static TorteRex.ScoringEngine.ViewModel.Helpers.DisplayHelper;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
 {
