@@ -22,7 +22,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     {
         get
         {
-            if (base._currentRound == null || _currentRaceSelectionRaceViewModel == null || _raceEntryLiveViewModels == null || _raceEntryLiveViewModels.Count == 0)
+            if (this._currentRound == null || _currentRaceSelectionRaceViewModel == null || _raceEntryLiveViewModels == null || _raceEntryLiveViewModels.Count == 0)
             {
                 return false;
             }
@@ -165,7 +165,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     {
         get
         {
-            if (base._currentRound == null || _currentRaceSelectionRaceViewModel == null || _raceEntryLiveViewModels == null || _raceEntryLiveViewModels.Count == 0)
+            if (this._currentRound == null || _currentRaceSelectionRaceViewModel == null || _raceEntryLiveViewModels == null || _raceEntryLiveViewModels.Count == 0)
             {
                 return false;
             }
@@ -236,7 +236,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     {
         get
         {
-            if (base._currentRound == null || _currentRaceSelectionRaceViewModel == null || _raceEntryLiveViewModels == null)
+            if (this._currentRound == null || _currentRaceSelectionRaceViewModel == null || _raceEntryLiveViewModels == null)
             {
                 return false;
             }
@@ -419,11 +419,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            switch (base._currentRound.Type)
+            switch (this._currentRound.Type)
             {
                 case RoundType.FreePractice:
                 case RoundType.QualifyingSeed:
@@ -595,7 +595,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return "No Event Selected";
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return "No Round Selected";
             }
@@ -603,7 +603,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return "No Race Selected";
             }
-            switch (base._currentRound.Type)
+            switch (this._currentRound.Type)
             {
                 // Practice rounds read the class setting's practice sorting type. When no class
                 // setting is loaded the label is "N/A" rather than "Unknown", so the two texts
@@ -731,11 +731,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            if (base._currentRound.Type == RoundType.FreePractice)
+            if (this._currentRound.Type == RoundType.FreePractice)
             {
                 if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestResult)
                 {
@@ -743,7 +743,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.QualifyingSeed)
+            if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
                 if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestResult)
                 {
@@ -751,7 +751,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestResult)
+            if (this._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestResult)
             {
                 return true;
             }
@@ -776,11 +776,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            if (base._currentRound.Type == RoundType.FreePractice)
+            if (this._currentRound.Type == RoundType.FreePractice)
             {
                 if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestTop2Consecutive)
                 {
@@ -788,7 +788,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.QualifyingSeed)
+            if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
                 if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestTop2Consecutive)
                 {
@@ -796,7 +796,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestTop2Consecutive)
+            if (this._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestTop2Consecutive)
             {
                 return true;
             }
@@ -819,11 +819,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            if (base._currentRound.Type == RoundType.FreePractice)
+            if (this._currentRound.Type == RoundType.FreePractice)
             {
                 if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestTop3Consecutive)
                 {
@@ -831,7 +831,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.QualifyingSeed)
+            if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
                 if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestTop3Consecutive)
                 {
@@ -839,7 +839,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestTop3Consecutive)
+            if (this._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestTop3Consecutive)
             {
                 return true;
             }
@@ -862,11 +862,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            if (base._currentRound.Type == RoundType.FreePractice)
+            if (this._currentRound.Type == RoundType.FreePractice)
             {
                 if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestTop5Average)
                 {
@@ -874,7 +874,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.QualifyingSeed)
+            if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
                 if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestTop5Average)
                 {
@@ -882,7 +882,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestTop5Average)
+            if (this._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestTop5Average)
             {
                 return true;
             }
@@ -905,11 +905,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            if (base._currentRound.Type == RoundType.FreePractice)
+            if (this._currentRound.Type == RoundType.FreePractice)
             {
                 if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestFastestLap)
                 {
@@ -917,7 +917,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.QualifyingSeed)
+            if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
                 if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestFastestLap)
                 {
@@ -925,7 +925,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 }
                 return false;
             }
-            if (base._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestFastestLap)
+            if (this._currentRound.Type == RoundType.Seeding && ScoringEngineGlobal.SelectedEvent.MainSeedingType == MainSeedingType.BestFastestLap)
             {
                 return true;
             }
@@ -950,11 +950,11 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             {
                 return false;
             }
-            if (base._currentRound == null)
+            if (this._currentRound == null)
             {
                 return false;
             }
-            if (base._currentRound.Type != RoundType.Seeding)
+            if (this._currentRound.Type != RoundType.Seeding)
             {
                 return false;
             }
