@@ -95,7 +95,7 @@ namespace TorteRex.ScoringEngine.Model
         /// ID, so the row's key is left to the database or model. Repeat calls with the same names
         /// create separate drivers, because nothing here checks for duplicates.
         /// </summary>
-        public Driver CreateDriver(long? pgid, long? calneVoPilotID, string firstName, string lastName, string nickName, string phoneticName, string teamName, byte[]? picture, long ability, ScoringEngineDbContext? transactionDbContext = null)
+        public Driver CreateDriver(long? pgid, long? calneVoPilotID, string firstName, string lastName, string nickName, string phoneticName, string teamName = null, byte[]? picture = null, long ability = 0, ScoringEngineDbContext? transactionDbContext = null)
         {
             // Guid.NewGuid is random, so two calls never share a GUID even with identical details.
             return CreateDriver(null, Guid.NewGuid(), pgid, calneVoPilotID, firstName, lastName, nickName, phoneticName, teamName, picture, ability, transactionDbContext);
@@ -428,7 +428,7 @@ namespace TorteRex.ScoringEngine.Model
         /// ReturnedDateTime is not tied to IsReturned, so a returned rental can have a null time,
         /// and an unreturned one can have a time.
         /// </summary>
-        public EventDriverRaceClassTransponderRental CreateEventDriverRaceClassTransponderRental(long eventLID, long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, TimingEngine.Enums.TransponderRentalColor color, long number, long transponderNumber, bool inUse, bool isPaid, bool isReturned, DateTime? returnedDateTime, ScoringEngineDbContext? transactionDbContext = null)
+        public EventDriverRaceClassTransponderRental CreateEventDriverRaceClassTransponderRental(long eventLID, long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, TimingEngine.Enums.TransponderRentalColor color, long number, long transponderNumber, bool inUse, bool isPaid, bool isReturned, DateTime? returnedDateTime = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             EventDriverRaceClassTransponderRental eventDriverRaceClassTransponderRental = new EventDriverRaceClassTransponderRental
             {

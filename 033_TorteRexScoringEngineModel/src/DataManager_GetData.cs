@@ -308,7 +308,7 @@ namespace TorteRex.ScoringEngine.Model
             return eventRegistration;
         }
 
-        public List<EventRegistration> GetEventRegistrationsIsPreRegisteredOrIsRegisteredForEventFilterRaceClass(long eventLID, long? raceClassLID)
+        public List<EventRegistration> GetEventRegistrationsIsPreRegisteredOrIsRegisteredForEventFilterRaceClass(long eventLID, long? raceClassLID = null)
         {
             List<EventRegistration> eventRegistrations;
 

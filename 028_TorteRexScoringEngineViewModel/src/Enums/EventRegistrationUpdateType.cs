@@ -6,6 +6,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Enums
     public enum EventRegistrationUpdateType
     {
         DriverAndEvent = 0,
-        EventOnly = 1
+        EventOnly = 1,
+        Connected = 2
     }
 }

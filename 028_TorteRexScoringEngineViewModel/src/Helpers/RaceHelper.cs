@@ -363,7 +363,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                         return false;
                                     }
 
-                                    Race raceB3 = racesForRoundLIDRaceClassLIDMainLetter.Where(x => x.MainNumber == 3).FirstOrDefault();
+                                    raceB3 = racesForRoundLIDRaceClassLIDMainLetter.Where(x => x.MainNumber == 3).FirstOrDefault();
 
                                     if (raceB3 == null)
                                     {

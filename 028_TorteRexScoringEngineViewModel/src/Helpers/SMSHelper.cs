@@ -140,7 +140,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 		/// Texts every entrant of a finished race, or only the driver matching driverLID when one
 		/// is given. Races with no end time are skipped because the message needs that timestamp.
 		/// </summary>
-		public static void SendRaceResult(long raceLID, long? driverLID)
+		public static void SendRaceResult(long raceLID, long? driverLID = null)
 		{
 			Race race = ScoringEngineGlobal.DataManager.GetRace(raceLID);
 
@@ -351,7 +351,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 		/// Sends each lane of a drag race its result. When driverLID is given, only the lane whose
 		/// profile belongs to that driver is texted.
 		/// </summary>
-		public static void SendDragRaceResult(long raceLID, long? driverLID)
+		public static void SendDragRaceResult(long raceLID, long? driverLID = null)
 		{
 			TorteRex.Reporting.Objects.ReportData.ReportData reportData = ReportHelper.GetDragRaceResultReportData
 			(
