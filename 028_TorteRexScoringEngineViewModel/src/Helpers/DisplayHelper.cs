@@ -117,7 +117,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display string of library variable VehicleType based on its value.
     /// </summary>
-    public static string VehicleTypeDisplay(bool isCapitalized, bool isPlural = false)
+    public static string VehicleTypeDisplay(bool isCapitalized = false, bool isPlural = false)
     {
         // Car shares its branch with default, so an unlisted vehicle type is shown as car. Callers
         // pick the case and the number, for example (true, true) gives "Drones" for Drone.

@@ -421,7 +421,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// Fills the shared header fields used by every report. A null report is ignored; a null
         /// event gives a single space for both the name and the date range.
         /// </summary>
-        private static void PopulateGlobalParameters(ReportData reportData, Event trackEvent)
+        private static void PopulateGlobalParameters(ReportData reportData, Event trackEvent = null)
         {
             if (reportData == null)
             {
