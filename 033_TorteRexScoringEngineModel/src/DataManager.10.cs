@@ -148,7 +148,7 @@ namespace TorteRex.ScoringEngine.Model
         /// be null. The driver row is not checked here, so a bad DriverLID shows up only when the
         /// save meets a foreign-key rule, if the model has one.
         /// </summary>
-        public DriverProfile CreateDriverProfile(long driverLID, string? email, string? phoneNumber, DateTime? birthday, Enums.Gender? gender, string? address1, string? address2, string? city, long? stateID, string? zipCode, long? countryID, string? emergencyContactName, string? emergencyContactPhoneNumber, string? hometown, long? yearStartedRacing, string? sponsors, string? shoutout, ScoringEngineDbContext? transactionDbContext = null)
+        public DriverProfile CreateDriverProfile(long driverLID, string? email = null, string? phoneNumber = null, DateTime? birthday = null, Enums.Gender? gender = null, string? address1 = null, string? address2 = null, string? city = null, long? stateID = null, string? zipCode = null, long? countryID = null, string? emergencyContactName = null, string? emergencyContactPhoneNumber = null, string? hometown = null, long? yearStartedRacing = null, string? sponsors = null, string? shoutout = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             // Nothing here limits a driver to one profile. Calling this twice for the same
             // DriverLID adds a second row unless the schema rejects it.

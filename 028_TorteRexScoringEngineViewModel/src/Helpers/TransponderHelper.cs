@@ -74,7 +74,7 @@ public static class TransponderHelper
     /// rental, then the transponder most recently raced in the event, then the event registration
     /// by car, then a driver class transponder with no event.
     /// </summary>
-    public static (EventRegistration? EventRegistration, DriverMembership? DriverMembership, Driver? Driver, RaceClass? RaceClass) FindDriverInformationByTransponder(long? eventLID, TransponderType? transponderType, long? transponderNumber, long? carID, long? raceClassLID)
+    public static (EventRegistration? EventRegistration, DriverMembership? DriverMembership, Driver? Driver, RaceClass? RaceClass) FindDriverInformationByTransponder(long? eventLID, TransponderType? transponderType, long? transponderNumber, long? carID, long? raceClassLID = null)
     {
         // Type, number and car are all required; eventLID and raceClassLID may be null and only
         // narrow the search.
