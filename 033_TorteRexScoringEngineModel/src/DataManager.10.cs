@@ -428,7 +428,7 @@ namespace TorteRex.ScoringEngine.Model
         /// ReturnedDateTime is not tied to IsReturned, so a returned rental can have a null time,
         /// and an unreturned one can have a time.
         /// </summary>
-        public EventDriverRaceClassTransponderRental CreateEventDriverRaceClassTransponderRental(long eventLID, long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, TimingEngine.Enums.TransponderRentalColor color, long number, long transponderNumber, bool inUse, bool isPaid, bool isReturned, DateTime? returnedDateTime = null, ScoringEngineDbContext? transactionDbContext = null)
+        public EventDriverRaceClassTransponderRental CreateEventDriverRaceClassTransponderRental(long eventLID, long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, TimingEngine.Enums.TransponderRentalColor color, long number, long transponderNumber, bool inUse, bool isPaid = false, bool isReturned = false, DateTime? returnedDateTime = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             EventDriverRaceClassTransponderRental eventDriverRaceClassTransponderRental = new EventDriverRaceClassTransponderRental
             {
