@@ -689,7 +689,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 						{
 							switch (flagType)
 							{
-								case FlagType.Purple:
+								case TorteRex.TimingEngine.Enums.FlagType.Purple:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "#B19CD9";
@@ -700,7 +700,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 										_displayText = "Purple Flag";
 									}
 									break;
-								case FlagType.Green:
+								case TorteRex.TimingEngine.Enums.FlagType.Green:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "LightGreen";
@@ -711,7 +711,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 										_displayText = "Green Flag";
 									}
 									break;
-								case FlagType.Yellow:
+								case TorteRex.TimingEngine.Enums.FlagType.Yellow:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "Yellow";
@@ -722,7 +722,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 										_displayText = "Yellow Flag";
 									}
 									break;
-								case FlagType.Red:
+								case TorteRex.TimingEngine.Enums.FlagType.Red:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "Red";
@@ -733,7 +733,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 										_displayText = "Red Flag";
 									}
 									break;
-								case FlagType.White:
+								case TorteRex.TimingEngine.Enums.FlagType.White:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "White";
@@ -744,7 +744,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 										_displayText = "White Flag";
 									}
 									break;
-								case FlagType.Checkered:
+								case TorteRex.TimingEngine.Enums.FlagType.Checkered:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "Gray";
@@ -775,7 +775,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 						{
 							switch (lightType)
 							{
-								case LightType.Yellow:
+								case TorteRex.TimingEngine.Enums.LightType.Yellow:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "Yellow";
@@ -786,7 +786,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 										_displayText = "Yellow Light" + tempText;
 									}
 									break;
-								case LightType.Green:
+								case TorteRex.TimingEngine.Enums.LightType.Green:
 									{
 										_isBackgroundColor = true;
 										_backgroundColor = "LightGreen";
@@ -946,7 +946,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
 			// The new flag goes 1 microsecond before this passing, so the passing counts under the
 			// new flag. True marks it as a new flag entry, not a re-sync.
-			ScoringEngineGlobal.OnFlagTypeChange(FlagType.Purple, MicrosecondsUTC - 1, true);
+			ScoringEngineGlobal.OnFlagTypeChange(TorteRex.TimingEngine.Enums.FlagType.Purple, MicrosecondsUTC - 1, true);
 
 			Logger.Log(String.Format("[{0}] {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), "Recalculate Race Triggered (in RaceTimelineRecordLiveViewModel): addPurpleFlagHereCommand_OnExecuting"), "WorkerLog.txt");
 
@@ -981,7 +981,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 				return;
 			}
 
-			ScoringEngineGlobal.OnFlagTypeChange(FlagType.Green, MicrosecondsUTC - 1, true);
+			ScoringEngineGlobal.OnFlagTypeChange(TorteRex.TimingEngine.Enums.FlagType.Green, MicrosecondsUTC - 1, true);
 
 			Logger.Log(String.Format("[{0}] {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), "Recalculate Race Triggered (in RaceTimelineRecordLiveViewModel): addGreenFlagHereCommand_OnExecuting"), "WorkerLog.txt");
 
@@ -1016,7 +1016,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 				return;
 			}
 
-			ScoringEngineGlobal.OnFlagTypeChange(FlagType.Yellow, MicrosecondsUTC - 1, true);
+			ScoringEngineGlobal.OnFlagTypeChange(TorteRex.TimingEngine.Enums.FlagType.Yellow, MicrosecondsUTC - 1, true);
 
 			Logger.Log(String.Format("[{0}] {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), "Recalculate Race Triggered (in RaceTimelineRecordLiveViewModel): addYellowFlagHereCommand_OnExecuting"), "WorkerLog.txt");
 
@@ -1051,7 +1051,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 				return;
 			}
 
-			ScoringEngineGlobal.OnFlagTypeChange(FlagType.Red, MicrosecondsUTC - 1, true);
+			ScoringEngineGlobal.OnFlagTypeChange(TorteRex.TimingEngine.Enums.FlagType.Red, MicrosecondsUTC - 1, true);
 
 			Logger.Log(String.Format("[{0}] {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), "Recalculate Race Triggered (in RaceTimelineRecordLiveViewModel): addRedFlagHereCommand_OnExecuting"), "WorkerLog.txt");
 
@@ -1086,7 +1086,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 				return;
 			}
 
-			ScoringEngineGlobal.OnFlagTypeChange(FlagType.White, MicrosecondsUTC - 1, true);
+			ScoringEngineGlobal.OnFlagTypeChange(TorteRex.TimingEngine.Enums.FlagType.White, MicrosecondsUTC - 1, true);
 
 			Logger.Log(String.Format("[{0}] {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), "Recalculate Race Triggered (in RaceTimelineRecordLiveViewModel): addWhiteFlagHereCommand_OnExecuting"), "WorkerLog.txt");
 
@@ -1121,7 +1121,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 				return;
 			}
 
-			ScoringEngineGlobal.OnFlagTypeChange(FlagType.Checkered, MicrosecondsUTC - 1, true);
+			ScoringEngineGlobal.OnFlagTypeChange(TorteRex.TimingEngine.Enums.FlagType.Checkered, MicrosecondsUTC - 1, true);
 
 			Logger.Log(String.Format("[{0}] {1}" + Environment.NewLine, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), "Recalculate Race Triggered (in RaceTimelineRecordLiveViewModel): addCheckeredFlagHereCommand_OnExecuting"), "WorkerLog.txt");
 
