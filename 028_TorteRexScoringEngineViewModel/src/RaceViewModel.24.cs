@@ -195,7 +195,7 @@ namespace TorteRex.ScoringEngine.ViewModel
     /// Removes unknown transponder readings. With forceClear every reading is removed; otherwise
     /// only readings whose transponder now belongs to an entry in this race are removed.
     /// </summary>
-    private void ClearUnknownTransponders(bool forceClear)
+    private void ClearUnknownTransponders(bool forceClear = false)
     {
       if (_unknownDecoderPassingRecordViewModels == null)
       {

@@ -516,7 +516,7 @@ namespace TorteRex.ScoringEngine.ViewModel {
         /// </summary>
         /// <param name="isCheckingForAllDriversFinished">A value indicating whether 
         /// the race logic should also check if all drivers have finished the race.</param>
-        public void SortAndAssignAndRefreshRaceEntryLiveViewModels(bool isCheckingForAllDriversFinished) {
+        public void SortAndAssignAndRefreshRaceEntryLiveViewModels(bool isCheckingForAllDriversFinished = false) {
             // Forced-start and broken-entry checks apply only to live or replayed racing.
             if (IsRaceRunning || _isReplaying) {
 

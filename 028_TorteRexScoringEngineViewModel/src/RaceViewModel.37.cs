@@ -366,7 +366,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     /// Sends only the entries that are new or have changed since the last send. Passing true resets
     /// the baseline so that every current entry is sent again.
     /// </summary>
-    public void BroadcastEstimatedPositionDataDriverChanges(bool isClearingLastEstimatedPositionDataDrivers)
+    public void BroadcastEstimatedPositionDataDriverChanges(bool isClearingLastEstimatedPositionDataDrivers = false)
     {
         if (ScoringEngineGlobal.BroadcastWorker.IsBroadcasting == false)
         {

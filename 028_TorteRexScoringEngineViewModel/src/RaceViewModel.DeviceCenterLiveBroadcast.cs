@@ -132,7 +132,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             DeviceCenterBroadcastLiveEstimatedPosition(false);
         }
 
-        public void DeviceCenterBroadcastLiveEstimatedPosition(bool isDelta)
+        public void DeviceCenterBroadcastLiveEstimatedPosition(bool isDelta = false)
         {
             // Broadcasts are suppressed while the race is being recalculated so that displays
             // never receive intermediate, partially rebuilt standings.
@@ -174,7 +174,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
         }
 
-        public void DeviceCenterBroadcastLiveRaceEntries(bool isDelta, RaceEntryLiveViewModel raceEntryLiveViewModel = null, bool isLapCounterTriggered = false)
+        public void DeviceCenterBroadcastLiveRaceEntries(bool isDelta = false, RaceEntryLiveViewModel raceEntryLiveViewModel = null, bool isLapCounterTriggered = false)
         {
             if (_isRecalculatingRace)
                 return;
