@@ -397,7 +397,7 @@ public partial class RaceViewModel
           this._raceState = RaceState.Racing;
           if (!ScoringEngineGlobal.IsChild)
           {
-            DeviceCenterManager deviceCenterManager = ScoringEngineGlobal.DeviceCenterManager;
+            TorteRex.DeviceCenter.Objects.Interfaces.IDeviceCenterManager deviceCenterManager = ScoringEngineGlobal.DeviceCenterManager;
             deviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
           }
         }

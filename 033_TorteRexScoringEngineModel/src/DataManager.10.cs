@@ -95,7 +95,7 @@ namespace TorteRex.ScoringEngine.Model
         /// ID, so the row's key is left to the database or model. Repeat calls with the same names
         /// create separate drivers, because nothing here checks for duplicates.
         /// </summary>
-        public Driver CreateDriver(long? pgid, long? calneVoPilotID, string firstName, string lastName, string nickName, string phoneticName, string teamName, byte[]? picture, long ability, ScoringEngineDbContext? transactionDbContext = null)
+        public Driver CreateDriver(long? pgid, long? calneVoPilotID, string firstName, string lastName, string nickName, string phoneticName, string teamName = null, byte[]? picture = null, long ability = 0, ScoringEngineDbContext? transactionDbContext = null)
         {
             // Guid.NewGuid is random, so two calls never share a GUID even with identical details.
             return CreateDriver(null, Guid.NewGuid(), pgid, calneVoPilotID, firstName, lastName, nickName, phoneticName, teamName, picture, ability, transactionDbContext);
@@ -148,7 +148,7 @@ namespace TorteRex.ScoringEngine.Model
         /// be null. The driver row is not checked here, so a bad DriverLID shows up only when the
         /// save meets a foreign-key rule, if the model has one.
         /// </summary>
-        public DriverProfile CreateDriverProfile(long driverLID, string? email, string? phoneNumber, DateTime? birthday, Enums.Gender? gender, string? address1, string? address2, string? city, long? stateID, string? zipCode, long? countryID, string? emergencyContactName, string? emergencyContactPhoneNumber, string? hometown, long? yearStartedRacing, string? sponsors, string? shoutout, ScoringEngineDbContext? transactionDbContext = null)
+        public DriverProfile CreateDriverProfile(long driverLID, string? email = null, string? phoneNumber = null, DateTime? birthday = null, Enums.Gender? gender = null, string? address1 = null, string? address2 = null, string? city = null, long? stateID = null, string? zipCode = null, long? countryID = null, string? emergencyContactName = null, string? emergencyContactPhoneNumber = null, string? hometown = null, long? yearStartedRacing = null, string? sponsors = null, string? shoutout = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             // Nothing here limits a driver to one profile. Calling this twice for the same
             // DriverLID adds a second row unless the schema rejects it.
@@ -241,7 +241,7 @@ namespace TorteRex.ScoringEngine.Model
         /// RaceClassLID. The permanent number is a string, so leading zeros and letters are kept
         /// exactly as entered.
         /// </summary>
-        public DriverRaceClassCarInformation CreateDriverRaceClassCarInformation(long driverLID, long raceClassLID, string? permanentNumber, string? primaryColor, string? secondaryColor, long? globalManufacturerID, long? globalChassisManufacturerID, string? modelName, long? modelYear, ScoringEngineDbContext? transactionDbContext = null)
+        public DriverRaceClassCarInformation CreateDriverRaceClassCarInformation(long driverLID, long raceClassLID, string? permanentNumber, string? primaryColor, string? secondaryColor, long? globalManufacturerID = null, long? globalChassisManufacturerID = null, string? modelName = null, long? modelYear = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             DriverRaceClassCarInformation driverRaceClassCarInformation = new DriverRaceClassCarInformation
             {
@@ -309,14 +309,14 @@ namespace TorteRex.ScoringEngine.Model
         /// is not checked against the end time. Qualifying counts are not checked either, so a
         /// best-of count larger than the rounds-to-complete count is stored as given.
         /// </summary>
-        public Event CreateEvent(long? onlineRegistrationEventID, long? smxRegistrationEventID, bool isSMXUsingPreEntryList, long? calneVoRaceID, Enums.CalneVoRaceType? calneVoRaceType, long trackLID, string name, DateTime startDateTime, DateTime endDateTime, Enums.EventType type, Enums.MainSeedingType mainSeedingType, long bestNumberOfQualifyingRounds, long qualifyingRoundsToComplete, Enums.MainSeedingTieBreakerRule mainSeedingTieBreakerRule, bool isUsingSuperPole, bool isUsingLastChanceQualifier, Enums.CombinedClassesTieBreakerRule combinedClassesTieBreakerRule, Enums.LetterDoubleMainResultTieBreakerRule letterDoubleMainResultTieBreakerRule, Enums.LetterTripleMainResultTieBreakerRule letterTripleMainResultTieBreakerRule, Enums.BracketLastMainResultTieBreakerRule bracketLastMainResultTieBreakerRule, bool isRequiredActiveMembership, Enums.OnlineRegistrationSyncType onlineRegistrationSyncType, bool isUsingLateRegistrationTracking, bool isUsingRegistrationNumbers, bool isUsingNumberColors, bool isUsingPermanentCarNumbers, bool isKeepSameCarNumbersByDefault, Enums.TransponderRentalDistributionType transponderRentalDistributionType, bool isRaceStationEventTransponderAddingAllowed, bool isComplete, bool isAutoIsOfficial, string? isAutoOfficialSignature, ScoringEngineDbContext? transactionDbContext = null)
+        public Event CreateEvent(long? onlineRegistrationEventID, long? SMXRegistrationEventID, bool isSMXUsingPreEntryList, long? calneVoRaceID, Enums.CalneVoRaceType? calneVoRaceType, long trackLID, string name, DateTime startDateTime, DateTime endDateTime, Enums.EventType type, Enums.MainSeedingType mainSeedingType, long bestNumberOfQualifyingRounds, long qualifyingRoundsToComplete, Enums.MainSeedingTieBreakerRule mainSeedingTieBreakerRule, bool isUsingSuperPole, bool isUsingLastChanceQualifier, Enums.CombinedClassesTieBreakerRule combinedClassesTieBreakerRule, Enums.LetterDoubleMainResultTieBreakerRule letterDoubleMainResultTieBreakerRule, Enums.LetterTripleMainResultTieBreakerRule letterTripleMainResultTieBreakerRule, Enums.BracketLastMainResultTieBreakerRule bracketLastMainResultTieBreakerRule, bool isRequiredActiveMembership, Enums.OnlineRegistrationSyncType onlineRegistrationSyncType, bool isUsingLateRegistrationTracking, bool isUsingRegistrationNumbers, bool isUsingNumberColors, bool isUsingPermanentCarNumbers, bool isKeepSameCarNumbersByDefault, Enums.TransponderRentalDistributionType transponderRentalDistributionType, bool isRaceStationEventTransponderAddingAllowed, bool isComplete, bool isAutoIsOfficial, string? isAutoOfficialSignature, ScoringEngineDbContext? transactionDbContext = null)
         {
             // @event is used because event is a reserved word in C#.
             Event @event = new Event
             {
                 GUID = Guid.NewGuid()
                 ,OnlineRegistrationEventID = onlineRegistrationEventID
-                ,SMXRegistrationEventID = smxRegistrationEventID
+                ,SMXRegistrationEventID = SMXRegistrationEventID
                 ,IsSMXUsingPreEntryList = isSMXUsingPreEntryList
                 ,CalneVoRaceID = calneVoRaceID
                 ,CalneVoRaceType = calneVoRaceType
@@ -428,7 +428,7 @@ namespace TorteRex.ScoringEngine.Model
         /// ReturnedDateTime is not tied to IsReturned, so a returned rental can have a null time,
         /// and an unreturned one can have a time.
         /// </summary>
-        public EventDriverRaceClassTransponderRental CreateEventDriverRaceClassTransponderRental(long eventLID, long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, TimingEngine.Enums.TransponderRentalColor color, long number, long transponderNumber, bool inUse, bool isPaid, bool isReturned, DateTime? returnedDateTime, ScoringEngineDbContext? transactionDbContext = null)
+        public EventDriverRaceClassTransponderRental CreateEventDriverRaceClassTransponderRental(long eventLID, long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, TimingEngine.Enums.TransponderRentalColor color, long number, long transponderNumber, bool inUse, bool isPaid = false, bool isReturned = false, DateTime? returnedDateTime = null, ScoringEngineDbContext? transactionDbContext = null)
         {
             EventDriverRaceClassTransponderRental eventDriverRaceClassTransponderRental = new EventDriverRaceClassTransponderRental
             {
