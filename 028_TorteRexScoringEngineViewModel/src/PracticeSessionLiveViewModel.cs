@@ -489,7 +489,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         public string LastValidLapPace => PracticeLapViewModels == null || PracticeLapViewModels.Count == 0 ? null : PracticeLapLiveViewModels.Where(x => x.IsValid).LastOrDefault()?.Pace;
 
-        public string Overall => DisplayHelper.RaceResult(false, PracticeLapViewModels.Count, CompletedTime);
+        public string Overall => DisplayHelper.RaceResult(false, PracticeLapViewModels.Count, CompletedTime, false, false, false);
 
         public bool IsDriverIdleClose
         {
@@ -741,7 +741,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// Creates and saves the PracticeSession row first, then copies its values into the view
         /// model. The view model starts from what was actually stored, not from the raw arguments.
         /// </summary>
-        public PracticeSessionLiveViewModel(PracticeViewModel practiceViewModel, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long microsecondsUTC, EventRegistration eventRegistration, Driver driver, RaceClass raceClass, long carNumber, long decoderOrderNumber, long? splitOrderNumberAfter, long? signalStrength, long? numberOfHits, decimal? voltage, long? temperatureCelcius)
+        public PracticeSessionLiveViewModel(PracticeViewModel practiceViewModel, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long microsecondsUTC, EventRegistration eventRegistration, Driver driver, RaceClass raceClass, long carNumber, long decoderOrderNumber, long? splitOrderNumberAfter = null, long? signalStrength = null, long? numberOfHits = null, decimal? voltage = null, long? temperatureCelcius = null)
         {
             PracticeSession practiceSession = ScoringEngineGlobal.DataManager.CreatePracticeSession(true, practiceViewModel.IsPrivatePractice, ScoringEngineGlobal.SelectedTrack.LID, ScoringEngineGlobal.SelectedEvent?.LID, transponderType, transponderNumber, carID, videoFrequency, driver?.LID, raceClass?.LID, microsecondsUTC, null, microsecondsUTC, practiceViewModel.StartType, practiceViewModel.LapMode, practiceViewModel.MinimumLapTimeSeconds, practiceViewModel.MaximumLapTimeSeconds, practiceViewModel.PaceTimeMinutes, practiceViewModel.IsLapLimit, practiceViewModel.LapLimitCount, practiceViewModel.IsSpeedTrapMaximumEnabled, practiceViewModel.SpeedTrapMaximumSpeedKPH, practiceViewModel.IsGPSSpeedDisqualifyEnabled, practiceViewModel.GPSSpeedDisqualifyKPH, false, false, false, null, null, null, null, null, null, null, 0, 0, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, voltage, temperatureCelcius, false, null);
             _practiceSession = practiceSession;
@@ -1221,8 +1221,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             _driverDataDetail.pitLaneLastEnterTime = PitLaneLastEnterTime == TimeSpan.Zero ? string.Empty : DisplayHelper.ToSecondsString(PitLaneLastEnterTime, 1, false, false);
             _driverDataDetail.primaryColor = ColorHelper.ConvertFromXAMLToWeb(PrimaryColor);
             _driverDataDetail.secondaryColor = ColorHelper.ConvertFromXAMLToWeb(SecondaryColor);
-            _driverDataDetail.fastestSpeedTrapKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestSpeedTrapKPH);
-            _driverDataDetail.fastestRaceLineKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestRaceLineKPH);
+            _driverDataDetail.fastestSpeedTrapKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestSpeedTrapKPH, MeasurementUnitType.Kph);
+            _driverDataDetail.fastestRaceLineKph = SpeedHelper.DisplayMeasurementUnitsPerHour(FastestRaceLineKPH, MeasurementUnitType.Kph);
             _driverDataDetail.dq = "0";
             _driverDataDetail.isActiveCamDriver = _isCameraFocus ? "1" : "0";
             _driverDataDetail.cameraGridOrderNumber = string.Empty;
@@ -1266,7 +1266,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             _driverDataDetail.teamName = _driver.TeamName ?? "";
             // Latest speed trap in insertion order, or empty when there is none.
             _driverDataDetail.latestSpeedTrapNumber = PracticeSpeedTrapViewModels.LastOrDefault()?.SpeedTrapNumber.ToString() ?? "";
-            _driverDataDetail.latestSpeedTrapKph = PracticeSpeedTrapViewModels.LastOrDefault()?.SpeedTrapKPH != null ? SpeedHelper.DisplayMeasurementUnitsPerHour(PracticeSpeedTrapViewModels.LastOrDefault().SpeedTrapKPH) : "";
+            _driverDataDetail.latestSpeedTrapKph = PracticeSpeedTrapViewModels.LastOrDefault()?.SpeedTrapKPH != null ? SpeedHelper.DisplayMeasurementUnitsPerHour(PracticeSpeedTrapViewModels.LastOrDefault().SpeedTrapKPH, MeasurementUnitType.Kph) : "";
             _driverDataDetail.differencePositionAboveInClass = "0";
             _driverDataDetail.differenceLeaderInClass = "0";
             _driverDataDetail.differencePositionAboveOverall = "0";
@@ -1935,7 +1935,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                             : _carNumber.ToString();
                     
                         ScoringEngineGlobal.AnnouncerWorker.SayTextToSpeakInQueue(
-                            $" {DisplayHelper.VehicleTypeDisplay()} {number} done ");
+                            $" {DisplayHelper.VehicleTypeDisplay(false, false)} {number} done ");
                     }
 
                     _isFinshedAnnouncementTriggered = true;
@@ -2287,7 +2287,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 case PracticeDriverCheckInType.CarNumber:
                     if (Number != null)
                     {
-                        return DisplayHelper.VehicleTypeDisplay() + " " + Number.ToString();
+                        return DisplayHelper.VehicleTypeDisplay(false, false) + " " + Number.ToString();
                     }
 
                     return string.Empty;
@@ -2366,7 +2366,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 case PracticeDriverAnnouncedEachLapType.CarNumber:
                     if (Number != null)
                     {
-                        return DisplayHelper.VehicleTypeDisplay() + " " + Number.ToString();
+                        return DisplayHelper.VehicleTypeDisplay(false, false) + " " + Number.ToString();
                     }
 
                     return string.Empty;
@@ -2444,7 +2444,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             if (newDriver.PhoneticName == null)
             {
                 newDriver.FirstName = "Unknown";
-                newDriver.LastName = DisplayHelper.DriverDisplay();
+                newDriver.LastName = DisplayHelper.DriverDisplay(false, false);
                 newDriver.PhoneticName = newDriver.FirstName + " " + newDriver.LastName;
             }
 
@@ -2534,22 +2534,22 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     if (ScoringEngineGlobal.IsPDFCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Pdf, ReportHelper.AddEventFolder(ScoringEngineGlobal.PDFFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Pdf, ReportHelper.AddEventFolder(ScoringEngineGlobal.PDFFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
 
                     if (ScoringEngineGlobal.IsPNGCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Png, ReportHelper.AddEventFolder(ScoringEngineGlobal.PNGFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Png, ReportHelper.AddEventFolder(ScoringEngineGlobal.PNGFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
 
                     if (ScoringEngineGlobal.IsWordCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Word, ReportHelper.AddEventFolder(ScoringEngineGlobal.WordFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Word, ReportHelper.AddEventFolder(ScoringEngineGlobal.WordFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
 
                     if (ScoringEngineGlobal.IsExcelCreated)
                     {
-                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Excel, ReportHelper.AddEventFolder(ScoringEngineGlobal.ExcelFolder), reportData.ExportFileName);
+                        RdlcReportingManager.ExportReport(reportData, ReportHelper.ConvertModelPrinterPageSizeToReportingPageSize(ScoringEngineGlobal.PrimaryPrinterPageSize), ExportType.Excel, ReportHelper.AddEventFolder(ScoringEngineGlobal.ExcelFolder, ScoringEngineGlobal.SelectedEvent), reportData.ExportFileName);
                     }
                 }
             });

@@ -362,7 +362,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 		/// _isDriverAssignedToTransponder as false and ends up true.
 		/// UpdateNumberDisplayAndDragability can later change it.
 		/// </summary>
-		public RaceTimelineRecordLiveViewModel(RaceViewModel raceViewModel, TimelineRecordType timelineRecordType, long microsecondsUTC, bool isStartTriggerOnly, bool isLapCounter, string? number, string? primaryColor, string? secondaryColor, long? manualNumber, TransponderType? transponderType, long? transponderNumber, long? carID, long? videoFrequency, long? laneNumber, bool isDriverAssignedToTransponder, string? displayText, string? raceClassColor, string? raceClassName, long? decoderOrderNumber, long? sectorOrderNumberAfter, long? completedLapsAfter)
+		public RaceTimelineRecordLiveViewModel(RaceViewModel raceViewModel, TimelineRecordType timelineRecordType, long microsecondsUTC, bool isStartTriggerOnly, bool isLapCounter, string? number = null, string? primaryColor = null, string? secondaryColor = null, long? manualNumber = null, TransponderType? transponderType = null, long? transponderNumber = null, long? carID = null, long? videoFrequency = null, long? laneNumber = null, bool isDriverAssignedToTransponder = false, string? displayText = null, string? raceClassColor = null, string? raceClassName = null, long? decoderOrderNumber = null, long? sectorOrderNumberAfter = null, long? completedLapsAfter = null)
 		{
 			_raceViewModel = raceViewModel;
 

@@ -293,8 +293,8 @@ public partial class RaceViewModel
   private async Task StartRaceAsync(
     bool useDecoderStartIfAvailable,
     bool allowAutoStartOfBroadcasting,
-    bool isChildStart,
-    long? forcedStartRaceMicrosecondsUTC)
+    bool isChildStart = false,
+    long? forcedStartRaceMicrosecondsUTC = null)
   {
     // This guard stops a second start while the countdown tones are playing, because the flag
     // stays set across the await below.
@@ -377,7 +377,7 @@ public partial class RaceViewModel
         microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
         this.StartMicrosecondsUTCChange = microsecondsUtc.Value;
         ScoringEngineGlobal.DataManager.UpdateRace(this._currentRaceSelectionRaceViewModel.Race);
-        RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, message: "Race Start");
+        RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, displayText: "Race Start");
         this.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
         if (ScoringEngineGlobal.RaceSoundsStartOfTheRace)
           ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayerSelection.RaceSoundsStartOfTheRace);

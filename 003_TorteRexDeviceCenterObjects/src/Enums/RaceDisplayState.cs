@@ -24,11 +24,11 @@ namespace TorteRex.DeviceCenter.Objects.Enums
 
         Unknown,
         NoSubscription,
+        RaceFinishedWaitingForDrivers,
+        WaitingForDriversToCheckIn,
         NoRace = NoRaceLoaded,
         RaceTimeElapsedWaitForRiders = RaceTimerFinsihedWaitingForDrivers,
         StaggeredStartAwaitAllRidersLap1 = StaggeredStartAwaitingAllToPassLoop,
         WaitingOnRiders = WaitingForDriversCrossLoop,
-        RaceFinishedWaitingForDrivers = 10,
-        WaitingForDriversToCheckIn = 11,
     }
 }

@@ -12,11 +12,11 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         Boat = 5,
         Quad = 6,
         Wing = 7,
-        Motorcycle = Bike,
         FPV = 8,
         MS = 9,
         MS_P2P = 10,
-        RC = 11,
-        RC_P2P = 12,
+        RC = 12,
+        RC_P2P = 13,
+        Motorcycle = Bike,
     }
 }

@@ -109,6 +109,11 @@ namespace TorteRex.TimingEngine.Helpers
             return microseconds / 1000M;
         }
 
+        public static decimal ConvertMillisecondsToSeconds(this decimal milliseconds)
+        {
+            return milliseconds / 1000M;
+        }
+
         public static long ConvertSecondsToMicroseconds(decimal seconds)
         {
             return (long)Math.Round(seconds * 1000000M);

@@ -114,7 +114,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Waiting = 101,
         Warmup = 102,
         WingRacing7 = 103,
-        Dragstrip = 104,
-        Qualifying30 = 105,
+        Qualifying30 = 104,
+        Dragstrip = 105,
     }
 }
