@@ -20,8 +20,6 @@ using TorteRex.TimingEngine;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
-using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
-using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel;
 

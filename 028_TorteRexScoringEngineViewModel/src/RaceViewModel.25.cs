@@ -17,7 +17,6 @@ using TorteRex.Decoder.Objects.Enums;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine;
 using TorteRex.DeviceCenter.Objects.Enums;
-using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

@@ -31,7 +31,6 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
 using Timer = System.Timers.Timer;
-using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {
