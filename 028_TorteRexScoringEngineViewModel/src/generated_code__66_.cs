@@ -731,7 +731,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 return;
             }
 
-            LiveDataHelper.StartLiveData(causedByUser: true);
+            LiveDataHelper.StartLiveData(showErrorPrompt: true);
         }
 
         private void TurnOffBroadcasting()
