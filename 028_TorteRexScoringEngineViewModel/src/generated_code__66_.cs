@@ -52,7 +52,16 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         public bool LoadKey(string encryptedRegistrationKey)
         {
-            string decryptedRegistrationKey = EncryptionHelper.AESDecryptString(CleanupKey(encryptedRegistrationKey));
+            string decryptedRegistrationKey;
+            try
+            {
+                decryptedRegistrationKey = EncryptionHelper.AESDecryptString(CleanupKey(encryptedRegistrationKey));
+            }
+            catch (Exception)
+            {
+                // A key that does not decrypt is an invalid key, as every caller reads false.
+                return false;
+            }
 
             string[] decyrptedParts;
 
