@@ -188,7 +188,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 		/// event name, e.g. "2024-05-12 Spring Race" under the given folder. An empty or blank path
 		/// comes back unchanged.
 		/// </summary>
-		public static string AddEventFolder(string folderPath, Event trackEvent)
+		public static string AddEventFolder(string folderPath, Event trackEvent = null)
         {
             if (string.IsNullOrWhiteSpace(folderPath) == true)
             {
