@@ -70,8 +70,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // are both narrowed so the class loop only sees the chosen class.
             if (raceClassFilter != null)
             {
-                eventRegistrations = eventRegistrations.Where(x => x.RaceClassLID == raceClassFilter.RaceClassLID).ToList();
-                raceEntries = raceEntries.Where(x => x.RaceClassLID == raceClassFilter.RaceClassLID).ToList();
+                eventRegistrations = eventRegistrations.Where(x => x.RaceClassLID == raceClassFilter.LID).ToList();
+                raceEntries = raceEntries.Where(x => eventRegistrations.Any(y => y.LID == x.EventRegistrationLID)).ToList();
             }
 
             // Get only what is needed for the split type
@@ -81,7 +81,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // Only splits for the requested sector number are kept. The sector number has no
                 // effect for the other sort types.
                 raceSectors = ScoringEngineGlobal.DataManager.GetRaceSectorsValidByRaceEntryLIDList(
-                    raceEntries.Select(x => x.RaceEntryLID).ToList()).Where(x => x.SectorNumber == sectorNumber).ToList();
+                    raceEntries.Select(x => x.LID).ToList()).Where(x => x.SectorNumber == sectorNumber).ToList();
             }
 
             // Get only what is needed for the split type
@@ -91,7 +91,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // Only splits for the requested segment number are kept. The segment number has no
                 // effect for the other sort types.
                 raceSegments = ScoringEngineGlobal.DataManager.GetRaceSegmentsValidByRaceEntryLIDList(
-                    raceEntries.Select(x => x.RaceEntryLID).ToList()).Where(x => x.SegmentNumber == segmentNumber).ToList();
+                    raceEntries.Select(x => x.LID).ToList()).Where(x => x.SegmentNumber == segmentNumber).ToList();
 
             }
 
@@ -100,7 +100,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (topSplitTimesSortType == TopSplitTimesSortType.SpeedTrap)
             {
                 raceSpeedTraps = ScoringEngineGlobal.DataManager.GetRaceSpeedTrapsByRaceEntryLIDList(
-                    raceEntries.Select(x => x.RaceEntryLID).ToList());
+                    raceEntries.Select(x => x.LID).ToList());
             }
 
             // Get only what is needed for the split type
@@ -108,7 +108,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (topSplitTimesSortType == TopSplitTimesSortType.PitStopTimeSeconds)
             {
                 racePitStops = ScoringEngineGlobal.DataManager.GetRacePitStopsByRaceEntryLIDList(
-                    raceEntries.Select(x => x.RaceEntryLID).ToList());
+                    raceEntries.Select(x => x.LID).ToList());
             }
 
             // Make a single list of all races related to the race entries
@@ -131,22 +131,22 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // sector splits adds three items.
                 List<(RaceEntry, decimal?)> raceEntriesAndSplitsInRaceClass = new List<(RaceEntry, decimal?)>();
 
-                List<EventRegistration> eventRegistrationsInRaceClass = eventRegistrations.Where(x => x.RaceClassLID == raceClass.RaceClassLID).ToList();
+                List<EventRegistration> eventRegistrationsInRaceClass = eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID).ToList();
 
-                foreach (RaceEntry raceEntry in raceEntries.Where(x => x.RaceClassLID == raceClass.RaceClassLID).ToList())
+                foreach (RaceEntry raceEntry in raceEntries.Where(x => eventRegistrationsInRaceClass.Any(y => y.LID == x.EventRegistrationLID)).ToList())
                 {
                     switch (topSplitTimesSortType)
                     {
                         case TopSplitTimesSortType.SectorSplitTime:
                             // Invalid splits are excluded here as well as by the validity query
                             // above.
-                            foreach (RaceSector raceSector in raceSectors.Where(x => x.RaceEntryLID == raceEntry.RaceEntryLID && !x.IsInvalid))
+                            foreach (RaceSector raceSector in raceSectors.Where(x => x.RaceEntryLID == raceEntry.LID && x.IsValid))
                             {
                                 raceEntriesAndSplitsInRaceClass.Add(new (raceEntry, raceSector.SectorTimeSeconds));
                             }
                             break;
                         case TopSplitTimesSortType.SegmentSplitTime:
-                            foreach (RaceSegment raceSegment in raceSegments.Where(x => x.RaceEntryLID == raceEntry.RaceEntryLID && !x.IsInvalid))
+                            foreach (RaceSegment raceSegment in raceSegments.Where(x => x.RaceEntryLID == raceEntry.LID && x.IsValid))
                             {
                                 raceEntriesAndSplitsInRaceClass.Add(new (raceEntry, raceSegment.SegmentTimeSeconds));
                             }
@@ -154,13 +154,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         case TopSplitTimesSortType.SpeedTrap:
                             // Speed traps and pit stops have no invalid flag in this filter, so
                             // every record for the entry counts.
-                            foreach (RaceSpeedTrap raceSpeedTrap in raceSpeedTraps.Where(x => x.RaceEntryLID == raceEntry.RaceEntryLID))
+                            foreach (RaceSpeedTrap raceSpeedTrap in raceSpeedTraps.Where(x => x.RaceEntryLID == raceEntry.LID))
                             {
                                 raceEntriesAndSplitsInRaceClass.Add(new (raceEntry, raceSpeedTrap.SpeedTrapKPH));
                             }
                             break;
                         case TopSplitTimesSortType.PitStopTimeSeconds:
-                            foreach (RacePitStop racePitStop in racePitStops.Where(x => x.RaceEntryLID == raceEntry.RaceEntryLID))
+                            foreach (RacePitStop racePitStop in racePitStops.Where(x => x.RaceEntryLID == raceEntry.LID))
                             {
                                 raceEntriesAndSplitsInRaceClass.Add(new (raceEntry, racePitStop.PitStopTimeSeconds));
                             }
@@ -184,7 +184,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // Takes every split in this class that belongs to any of the driver's
                     // registrations. A driver registered more than once in the class can therefore
                     // have splits from several registrations here.
-                    List<(RaceEntry, decimal?)> matchRegistrationToDriverClassContext = raceEntriesAndSplitsInRaceClass.Where(x => eventRegistrationsForDriverInRaceClass.Select(y => y.EventRegistrationLID).Contains(x.Item1.EventRegistrationLID)).ToList();
+                    List<(RaceEntry, decimal?)> matchRegistrationToDriverClassContext = raceEntriesAndSplitsInRaceClass.Where(x => eventRegistrationsForDriverInRaceClass.Select(y => y.LID).Contains(x.Item1.EventRegistrationLID)).ToList();
 
                     // This must use the same ordering as the class-wide sort below. Otherwise the
                     // entry kept for a driver might not be the one that ranks best in the class.
@@ -244,14 +244,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 {
                     // Rows whose registration is not in the list are skipped without using a rank
                     // number.
-                    EventRegistration eventRegistration = eventRegistrations.Where(x => x.EventRegistrationLID == raceEntrySplitInRaceClass.EventRegistrationLID).FirstOrDefault();
+                    EventRegistration eventRegistration = eventRegistrations.Where(x => x.LID == raceEntrySplitInRaceClass.EventRegistrationLID).FirstOrDefault();
 
                     if (eventRegistration == null)
                     {
                         continue;
                     }
 
-                    Race race = races.Where(x => x.RaceLID == raceEntrySplitInRaceClass.RaceLID).FirstOrDefault();
+                    Race race = races.Where(x => x.LID == raceEntrySplitInRaceClass.RaceLID).FirstOrDefault();
 
                     // Rows without a known race or race start time are skipped, because the
                     // printed date comes from the race start.
@@ -264,7 +264,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         raceResultRecordList.RaceClassName = raceClass.Name;
                         raceResultRecordList.Rank = rank;
 
-                        Driver driver = drivers.Where(x => x.DriverLID == eventRegistration.DriverLID).FirstOrDefault();
+                        Driver driver = drivers.Where(x => x.LID == eventRegistration.DriverLID).FirstOrDefault();
 
                         if (driver != null)
                         {
