@@ -100,7 +100,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         public void GoBack()
         {
-            ScoringEngineGlobal.OnReportNavigation(setIsReportNavigationVisible: false);
+            ScoringEngineGlobal.OnReportNavigation(showReportsOverlay: false);
         }
 
         public void ExportToWord()

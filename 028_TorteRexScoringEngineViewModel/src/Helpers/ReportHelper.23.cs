@@ -89,7 +89,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         {
                             if (driverProfile.CountryID is not null)
                             {
-                                country = countries.Where(p => p.LID == driverProfile.CountryID).FirstOrDefault();
+                                country = countries.Where(p => p.ID == driverProfile.CountryID).FirstOrDefault();
                             }
                         }
                     }
@@ -158,7 +158,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                 {
                                     if (driverProfile.CountryID is not null)
                                     {
-                                        country = countries.Where(p => p.LID == driverProfile.CountryID).FirstOrDefault();
+                                        country = countries.Where(p => p.ID == driverProfile.CountryID).FirstOrDefault();
                                     }
                                 }
                             }
@@ -238,7 +238,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                     {
                                         if (driverProfile.CountryID is not null)
                                         {
-                                            country = countries.Where(p => p.LID == driverProfile.CountryID).FirstOrDefault();
+                                            country = countries.Where(p => p.ID == driverProfile.CountryID).FirstOrDefault();
                                         }
                                     }
                                 }
