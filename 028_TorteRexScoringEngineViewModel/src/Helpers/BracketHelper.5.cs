@@ -202,9 +202,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// Returns the next winners position and next losers position, each as round type, round
         /// order and race order. All six values are null for a null race.
         /// </summary>
-        public static (BracketRoundType?
-                , long?
-                , long?
+        public static (BracketRoundType? BracketRoundTypeOneFrom
+                , long? BracketRoundOrderNumberOneFrom
+                , long? BracketRaceOrderNumberOneFrom
                 , BracketRoundType?
                 , long?
                 , long?) GetBracketBumpUpInfoForCurrentRace(

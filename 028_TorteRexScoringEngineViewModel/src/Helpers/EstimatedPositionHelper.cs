@@ -255,7 +255,7 @@ public static class EstimatedPositionHelper
     /// </summary>
     public static ObservableCollection<EventEstimatedPositionViewModel> SortEventEstimatedPositionViewModelsForQualifyingByRaceClass(
         ObservableCollection<EventEstimatedPositionViewModel> eventEQPViewModels, MainSeedingType mainSeedingType, RoundType roundType,
-        SortingType practiceSortingType, SortingType seedingSortingType, bool isStartingPosition)
+        SortingType practiceSortingType, SortingType seedingSortingType, bool isStartingPosition = false)
     {
         if (eventEQPViewModels is null)
         {
