@@ -502,6 +502,12 @@ public class Series {
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
 
+    /// <summary>
+    /// The widest start and end dates a series can hold, the default range of a series search.
+    /// </summary>
+    public static readonly DateTime MinDate = DateTime.MinValue;
+    public static readonly DateTime MaxDate = DateTime.MaxValue;
+
     public SeriesTieBreakerRule TieBreakerRule { get; set; }
 
     public DateTime? LastRefreshDateTime { get; set; }
