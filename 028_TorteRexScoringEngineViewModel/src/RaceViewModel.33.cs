@@ -293,8 +293,8 @@ public partial class RaceViewModel
   private async Task StartRaceAsync(
     bool useDecoderStartIfAvailable,
     bool allowAutoStartOfBroadcasting,
-    bool isChildStart,
-    long? forcedStartRaceMicrosecondsUTC)
+    bool isChildStart = false,
+    long? forcedStartRaceMicrosecondsUTC = null)
   {
     // This guard stops a second start while the countdown tones are playing, because the flag
     // stays set across the await below.
@@ -377,7 +377,7 @@ public partial class RaceViewModel
         microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
         this.StartMicrosecondsUTCChange = microsecondsUtc.Value;
         ScoringEngineGlobal.DataManager.UpdateRace(this._currentRaceSelectionRaceViewModel.Race);
-        RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, message: "Race Start");
+        RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, displayText: "Race Start");
         this.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
         if (ScoringEngineGlobal.RaceSoundsStartOfTheRace)
           ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayerSelection.RaceSoundsStartOfTheRace);
@@ -412,11 +412,10 @@ public partial class RaceViewModel
         {
           if (PlanTypeHelper.IsFlagOptionsAvailable())
           {
-            ScoringEngineGlobal scoringEngineGlobal = this.ScoringEngineGlobal;
             FlagType startRaceFlagType = this.StartRaceFlagType;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long startetRaceMicrosecondsUTC = microsecondsUtc.Value;
-            scoringEngineGlobal.OnFlagTypeChange(startRaceFlagType, startetRaceMicrosecondsUTC, true);
+            ScoringEngineGlobal.OnFlagTypeChange(startRaceFlagType, startetRaceMicrosecondsUTC, true);
             FlagType startRaceFlagType1 = this.StartRaceFlagType;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long startRaceMicrosecondsUTC = microsecondsUtc.Value;
@@ -425,18 +424,16 @@ public partial class RaceViewModel
           // Light states 1 and 2 are both raised at the start time.
           if (PlanTypeHelper.IsLightOptionsAvailable() && ScoringEngineGlobal.IsStartLightForAllLanes)
           {
-            ScoringEngineGlobal scoringEngineGlobal1 = this.ScoringEngineGlobal;
             LightType startLightType1 = ScoringEngineGlobal.StartLightType;
             long lightStateValue1 = 1;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long changedMicrosecondsUTC1 = microsecondsUtc.Value;
-            scoringEngineGlobal1.OnLightTypeChange(startLightType1, lightStateValue1, changedMicrosecondsUTC1, true);
-            ScoringEngineGlobal scoringEngineGlobal2 = this.ScoringEngineGlobal;
+            ScoringEngineGlobal.OnLightTypeChange(startLightType1, lightStateValue1, changedMicrosecondsUTC1, true);
             LightType startLightType2 = ScoringEngineGlobal.StartLightType;
             long lightStateValue2 = 2;
             microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
             long changedMicrosecondsUTC2 = microsecondsUtc.Value;
-            scoringEngineGlobal2.OnLightTypeChange(startLightType2, lightStateValue2, changedMicrosecondsUTC2, true);
+            ScoringEngineGlobal.OnLightTypeChange(startLightType2, lightStateValue2, changedMicrosecondsUTC2, true);
           }
         }
         this.UpdateDragRaceResultVisibility();

@@ -10,5 +10,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         SwitchMode,
         ContinuationTime,
         SetTime,
+        RaceSessionMode = RoundMode,
+        RaceSessionSwitchingMode = SwitchMode,
     }
 }

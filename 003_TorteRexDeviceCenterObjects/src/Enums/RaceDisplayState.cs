@@ -23,7 +23,12 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         RaceFinished,
 
         Unknown,
+        NoSubscription,
         RaceFinishedWaitingForDrivers,
         WaitingForDriversToCheckIn,
+        NoRace = NoRaceLoaded,
+        RaceTimeElapsedWaitForRiders = RaceTimerFinsihedWaitingForDrivers,
+        StaggeredStartAwaitAllRidersLap1 = StaggeredStartAwaitingAllToPassLoop,
+        WaitingOnRiders = WaitingForDriversCrossLoop,
     }
 }

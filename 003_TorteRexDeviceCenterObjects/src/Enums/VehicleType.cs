@@ -15,8 +15,8 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         FPV = 8,
         MS = 9,
         MS_P2P = 10,
-        Motorcycle = 11,
         RC = 12,
         RC_P2P = 13,
+        Motorcycle = Bike,
     }
 }

@@ -7,6 +7,7 @@ using TorteRex.Logging;
 using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
+using Round = TorteRex.ScoringEngine.Model.Round;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {

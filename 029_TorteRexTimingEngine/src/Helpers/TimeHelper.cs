@@ -94,7 +94,7 @@ namespace TorteRex.TimingEngine.Helpers
             return microseconds / 1000000M;
         }
 
-        public static decimal? ConvertMicrosecondsToSeconds(long? microseconds)
+        public static decimal? ConvertMicrosecondsToSeconds(this long? microseconds)
         {
             if (microseconds == null)
             {
@@ -107,6 +107,11 @@ namespace TorteRex.TimingEngine.Helpers
         public static decimal ConvertMicrosecondsToMilliseconds(this long microseconds)
         {
             return microseconds / 1000M;
+        }
+
+        public static decimal ConvertMillisecondsToSeconds(this decimal milliseconds)
+        {
+            return milliseconds / 1000M;
         }
 
         public static long ConvertSecondsToMicroseconds(decimal seconds)
