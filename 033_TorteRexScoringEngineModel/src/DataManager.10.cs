@@ -275,7 +275,7 @@ namespace TorteRex.ScoringEngine.Model
         /// other transponder is changed, so a caller that marks a new primary has to clear the old
         /// one in the same transaction. Otherwise two primaries can exist.
         /// </summary>
-        public DriverRaceClassTransponder CreateDriverRaceClassTransponder(long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, bool isPrimary, long transponderNumber, long carID, ScoringEngineDbContext? transactionDbContext = null)
+        public DriverRaceClassTransponder CreateDriverRaceClassTransponder(long driverLID, long raceClassLID, TimingEngine.Enums.TransponderType type, bool isPrimary, long transponderNumber, long carID = 0, ScoringEngineDbContext? transactionDbContext = null)
         {
             // CarID is required here, unlike the optional IDs elsewhere, so every transponder row
             // points at a car value.
@@ -398,7 +398,7 @@ namespace TorteRex.ScoringEngine.Model
         /// Links a driver in a race class at an event to a contingency program, by the program's ID
         /// rather than a local key. IsVerified is stored as given.
         /// </summary>
-        public EventDriverRaceClassContingencyProgram CreateEventDriverRaceClassContingencyProgram(long eventLID, long driverLID, long raceClassLID, long eventContingencyProgramID, bool isVerified, ScoringEngineDbContext? transactionDbContext = null)
+        public EventDriverRaceClassContingencyProgram CreateEventDriverRaceClassContingencyProgram(long eventLID, long driverLID, long raceClassLID, long eventContingencyProgramID, bool isVerified = false, ScoringEngineDbContext? transactionDbContext = null)
         {
             EventDriverRaceClassContingencyProgram eventDriverRaceClassContingencyProgram = new EventDriverRaceClassContingencyProgram
             {

@@ -411,7 +411,7 @@ namespace TorteRex.ScoringEngine.Model
 
         // Race Classes
 
-        public RaceClass CreateRaceClass(bool isActive, string name, string abbreviation, string color, string notes, long globalRaceClassCategoryID, long? globalRaceClassID, long? importID, ScoringEngineDbContext transactionDbContext = null)
+        public RaceClass CreateRaceClass(bool isActive, string name, string abbreviation, string color, string notes, long globalRaceClassCategoryID, long? globalRaceClassID, long? importID = null, ScoringEngineDbContext transactionDbContext = null)
         {
             // A null id lets the database assign the key, and every call gets a fresh GUID, so two
             // calls with the same name and category still make two distinct race classes.

@@ -895,7 +895,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display when formatting common.
     /// </summary>
-    public static string DateTimeDisplay(DateTime dateTime, bool isSecondsVisible, bool isMillisecondsVisible, bool isMicrosecondsAvailable)
+    public static string DateTimeDisplay(DateTime dateTime, bool isSecondsVisible = false, bool isMillisecondsVisible = false, bool isMicrosecondsAvailable = false)
     {
         // The format pattern comes from the global date and time settings. Day, month, AM/PM and
         // separators follow the current culture as DateTime.ToString does.
@@ -913,7 +913,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display when formatting common.
     /// </summary>
-    public static string TimeDisplay(DateTime dateTime, bool isSecondsVisible, bool isMillisecondsVisible, bool isMicrosecondsAvailable)
+    public static string TimeDisplay(DateTime dateTime, bool isSecondsVisible, bool isMillisecondsVisible = false, bool isMicrosecondsAvailable = false)
     {
         return dateTime.ToString(DisplayHelper.TimeFormatString(isSecondsVisible, isMillisecondsVisible, isMicrosecondsAvailable));
     }

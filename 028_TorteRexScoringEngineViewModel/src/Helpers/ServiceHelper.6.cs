@@ -4,7 +4,7 @@ using System.Linq;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.Logging;
-using TorteRex.Reporting.Objects.ReportData;
+using TorteRex.Reporting.Objects;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
 using Round = TorteRex.ScoringEngine.Model.Round;
