@@ -189,7 +189,7 @@ public partial class EventViewModel : ViewModelBase, IScoringEngineViewModel, ID
                 // this form is not linked to either.
                 var editableEvent = ScoringEngineGlobal.DataManager.CreateEvent(onlineRegistrationEventID: _editableEvent.OnlineRegistrationEventID,
                                                                                 SMXRegistrationEventID: _editableEvent.SMXRegistrationEventID,
-                                                                                isNewEventUsingPreEntryList: AccountOverrideHelper.IsNewEventUsingPreEntryList(ScoringEngineGlobal.UserName),
+                                                                                isSMXUsingPreEntryList: AccountOverrideHelper.IsNewEventUsingPreEntryList(ScoringEngineGlobal.UserName),
                                                                                 matchEventLID: null,
                                                                                 calneVoRaceType: null,
                                                                                 trackLID: _selectedTrack.LID,

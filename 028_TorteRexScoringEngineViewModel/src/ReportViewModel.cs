@@ -632,7 +632,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             // Navigation is made visible even after a caught render error, so the user can always
             // go back.
-            ScoringEngineGlobal.OnReportNavigation(setIsReportNavigationVisible: true);
+            ScoringEngineGlobal.OnReportNavigation(showReportsOverlay: true);
         }
 
         #endregion

@@ -424,7 +424,7 @@ namespace TorteRex.ScoringEngine.Model
         /// tracking that key, or when changes are saved. A null id leaves the key for the database
         /// to assign on save.
         /// </summary>
-        public RaceClass CreateRaceClass(long? id, Guid guid, bool isActive, string name, string abbreviation, string color, string notes, long globalRaceClassCategoryID, long? globalRaceClassID, long? importID, ScoringEngineDbContext transactionDbContext = null)
+        public RaceClass CreateRaceClass(long? id, Guid guid, bool isActive, string name, string abbreviation, string color, string notes, long globalRaceClassCategoryID, long? globalRaceClassID, long? importID = null, ScoringEngineDbContext transactionDbContext = null)
         {
             RaceClass raceClass = new RaceClass()
             {

@@ -434,7 +434,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     raceLineupList.DriverName = DisplayHelper.DriverNameDisplay(
                         driver,
-                        countryOfDriver: country,
+                        country: country,
                         registrationNumber: registrationNumber,
                         frameNumber: eventRegistration.FrameNumber);
                     // RaceClassLID comes from the driver's registration class, not the race class.

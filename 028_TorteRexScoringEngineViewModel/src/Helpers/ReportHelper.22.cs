@@ -61,7 +61,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // The seeding rows are built one class at a time, with the report's round type and
             // round limits. The tie-breaker rule is passed as null here. The tie-breaker text in
             // the report settings comes from the event's own rule, computed above.
-            var eventSeedingViewModels = SeedingHelper.GenerateEventMainSeedingViewModels(eventLID, Enums.ClassRaceCreationType.OnlyByClass, Enums.ClassRaceCreationGroupingType.BySingleClass, raceClassLIDsInEventLIDs, (MainSeedingType?)null, IsPracticeResultsEmphasized: false, MainSeedingBestNumberOfRoundsCount: bestNumberOfRoundsCount, MainSeedingOrderNumberMax: orderNumberMax, roundType, MainSeedingTieBreakerRule: null);
+            var eventSeedingViewModels = SeedingHelper.GenerateEventMainSeedingViewModels(eventLID, Enums.ClassRaceCreationType.OnlyByClass, Enums.ClassRaceCreationGroupingType.BySingleClass, raceClassLIDsInEventLIDs, (MainSeedingType?)null, false, bestNumberOfRoundsCount, orderNumberMax, roundType, null);
             
             
 

@@ -95,7 +95,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 liveRaceEntry.FrequencySecondaryColor = raceEntryLiveViewModel.FrequencyColor;
                 liveRaceEntry.IsTopQualifyingRunIconVisible = raceEntryLiveViewModel.IsTopQualifyingRunIconVisible;
 
-                liveRaceEntry.ManualNumber = raceEntryLiveViewModel.ManualNumber;
+                liveRaceEntry.ManualNumber = raceEntryLiveViewModel.ManualNumber.GetValueOrDefault();
                 // The number sent depends on the selected event: its permanent car number when it
                 // uses permanent numbers, otherwise the car number as a string. With no selected
                 // event, the car number is used.

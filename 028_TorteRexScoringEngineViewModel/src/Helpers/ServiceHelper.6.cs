@@ -39,7 +39,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // reportPDF is set before the null check below runs.
                 ScoringEngineGlobal.App.Dispatcher.Invoke(new Action(() =>
                 {
-                    ReportData.ReportData reportData = ReportHelper.GetPracticeSessionReportData(
+                    TorteRex.Reporting.Objects.ReportData.ReportData reportData = ReportHelper.GetPracticeSessionReportData(
                             practiceSessionReportPDFRequest.PracticeSessionLID,
                             ScoringEngineGlobal.IsDriverCountryFlagsAndAbbreviations);
 
