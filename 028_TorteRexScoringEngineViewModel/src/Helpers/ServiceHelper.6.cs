@@ -4,7 +4,6 @@ using System.Linq;
 using TorteRex.DeviceCenter.Objects.EventArguments;
 using TorteRex.DeviceCenter.Objects.Methods;
 using TorteRex.Logging;
-using TorteRex.Reporting.Objects;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
 using Round = TorteRex.ScoringEngine.Model.Round;
@@ -39,7 +38,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // reportPDF is set before the null check below runs.
                 ScoringEngineGlobal.App.Dispatcher.Invoke(new Action(() =>
                 {
-                    ReportData.ReportData reportData = ReportHelper.GetPracticeSessionReportData(
+                    TorteRex.Reporting.Objects.ReportData.ReportData reportData = ReportHelper.GetPracticeSessionReportData(
                             practiceSessionReportPDFRequest.PracticeSessionLID,
                             ScoringEngineGlobal.IsDriverCountryFlagsAndAbbreviations);
 
