@@ -44,17 +44,17 @@ namespace TorteRex.ScoringEngine.ViewModel
         public SeriesFilterViewModel(
             SeriesViewModel seriesViewModel, 
             SeriesFilter seriesFilter, 
-            RaceClass? raceClass,
-            Region? region,
-            FENNELIXSkillLevel? fennelixSkillLevel,
-            bool? booleanValue)
+            RaceClass? raceClass = null,
+            Region? region = null,
+            FENNELIXSkillLevel? fennelixSkillLevel = null,
+            bool? boolean = null)
         {
             _seriesViewModel = seriesViewModel;
             _seriesFilter = seriesFilter;
             _raceClass = raceClass;
             _region = region;
             _fennelixSkillLevel = fennelixSkillLevel;
-            _booleanValue = booleanValue;
+            _booleanValue = boolean;
         }
 
         /// <summary>
