@@ -481,7 +481,7 @@ public partial class EventSeedingViewModel : ViewModelBase
   public List<EventMainSeedingRoundResultViewModel> EventMainSeedingRoundResultViewModels { get { return _eventMainSeedingRoundResultViewModels; } }
 
   private readonly List<EventSeedingRoundResultViewModel> _eventSeedingRoundResultViewModels;
-  private readonly List<EventMainSeedingRoundResultViewModel> _eventMainSeedingRoundResultViewModels;
+  private List<EventMainSeedingRoundResultViewModel> _eventMainSeedingRoundResultViewModels;
   /// <summary>
   /// Stores the seeding entries passed to the constructor for every registration, not only this
   /// one.
