@@ -271,7 +271,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     raceEntriesCurrent,
                     mainSeedingType.Value,
                     bestRoundsCount.Value,
-                    roundsCount: null,
+                    priorPosition: null,
                     eventRoundTypePositionPoints,
                     eventRegistrations
                     );

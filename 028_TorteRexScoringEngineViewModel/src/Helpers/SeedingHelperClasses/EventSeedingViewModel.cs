@@ -497,16 +497,16 @@ public partial class EventSeedingViewModel : ViewModelBase
       Country country,
       DriverRaceClassCarInformation driverRaceClassCarInformation,
       DriverMembership driverMembership,
-      List<Round> allRounds,
-      List<Race> allRaces,
-      List<RaceEntry> allRaceEntries,
-      List<RaceEntry> seedingRaceEntriesForEventRegistrations,
+      List<Round> rounds,
+      List<Race> races,
+      List<RaceEntry> raceEntries,
+      List<RaceEntry> roundResults,
       HeatSeedingType heatSeedingType,
       MainSeedingType mainSeedingType,
       int bestRoundsCount,
-      long? priorPosition,
+      long? seedPosition,
       List<EventRoundTypePositionPoint> eventRoundTypePositionPoints,
-      List<EventRegistration> allEventRegistrations
+      List<EventRegistration> eventRegistrations
       )
   {
     _eventRegistration = eventRegistration;
@@ -520,28 +520,28 @@ public partial class EventSeedingViewModel : ViewModelBase
     // registration later does not update SortPermanentNumber.
     _sortPermanentNumber = SortingHelper.ConvertPermanentNumberToSortPermanentNumber(_eventRegistration.PermanentNumber);
 
-    _seedingRaceEntriesForEventRegistrations = seedingRaceEntriesForEventRegistrations;
+    _seedingRaceEntriesForEventRegistrations = roundResults;
 
-    _priorPosition = priorPosition;
+    _priorPosition = seedPosition;
 
     // Heat seeding initialisation runs before this competitor's race entries are filtered and
     // before any results are calculated.
     InitializeHeatSeeding();
 
-    // Only this registration's entries are kept from allRaceEntries. The per-round result view
+    // Only this registration's entries are kept from raceEntries. The per-round result view
     // models and the best-result calculation below work from this filtered list.
-    _raceEntries = FilterDriverRaceEntries(eventRegistration, allRaceEntries);
+    _raceEntries = FilterDriverRaceEntries(eventRegistration, raceEntries);
 
     // The full round, race, entry and registration lists are also passed here, alongside this
     // competitor's entries, together with the class LID taken from the registration.
-    _eventSeedingRoundResultViewModels = CreateEventSeedingRoundResultViewModels(eventRoundTypePointRule, eventRoundTypePositionPoints, mainSeedingType, _raceEntries, allRounds, allRaces, allRaceEntries, allEventRegistrations, eventRegistration.RaceClassLID);
+    _eventSeedingRoundResultViewModels = CreateEventSeedingRoundResultViewModels(eventRoundTypePointRule, eventRoundTypePositionPoints, mainSeedingType, _raceEntries, rounds, races, raceEntries, eventRegistrations, eventRegistration.RaceClassLID);
 
     // Best results are calculated only when the competitor has entries. Otherwise every
     // best-result field keeps its default: nullable times stay null, so they sort as
     // decimal.MaxValue, and non-nullable values stay zero.
     if (_raceEntries.Count > 0)
     {
-      CalculateBestResults(eventRoundTypePointRule, allRounds, allRaces, bestRoundsCount);
+      CalculateBestResults(eventRoundTypePointRule, rounds, races, bestRoundsCount);
     }
 
     // Heat seeding results are set last and run whether or not the competitor has entries, so they
