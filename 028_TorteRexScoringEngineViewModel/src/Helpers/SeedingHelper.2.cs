@@ -207,13 +207,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             foreach (EventSeedingViewModel eventSeedingViewModel in eventSeedingViewModels)
             {
                 eventSeedingViewModel.CalculateHeatSeedingTieBreakers(
-                    eventQualifyingRoundTypePointRule: eventQualifyingRoundTypePointRule,
-                    heatSeedingType: heatSeedingType,
-                    maxQualifyingPoints: maxQualifyingPoints,
-                    qualifyingRounds: rounds,
-                    qualifyingRaces: races,
-                    qualifyingRaceEntries: raceEntries,
-                    finalPositionOverrallDictatingTie: finalPositionOverrallDictatingTie);
+                    eventQualifyingRoundTypePointRule,
+                    heatSeedingType,
+                    maxQualifyingPoints,
+                    rounds,
+                    races,
+                    raceEntries,
+                    finalPositionOverrallDictatingTie);
             }
 
             return eventSeedingViewModels;
