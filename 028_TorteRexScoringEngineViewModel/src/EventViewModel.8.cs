@@ -190,7 +190,7 @@ public partial class EventViewModel : ViewModelBase, IScoringEngineViewModel, ID
                 var editableEvent = ScoringEngineGlobal.DataManager.CreateEvent(onlineRegistrationEventID: _editableEvent.OnlineRegistrationEventID,
                                                                                 SMXRegistrationEventID: _editableEvent.SMXRegistrationEventID,
                                                                                 isSMXUsingPreEntryList: AccountOverrideHelper.IsNewEventUsingPreEntryList(ScoringEngineGlobal.UserName),
-                                                                                matchEventLID: null,
+                                                                                calneVoRaceID: null,
                                                                                 calneVoRaceType: null,
                                                                                 trackLID: _selectedTrack.LID,
                                                                                 name: _editableEvent.Name,
@@ -206,7 +206,7 @@ public partial class EventViewModel : ViewModelBase, IScoringEngineViewModel, ID
                                                                                 combinedClassesTieBreakerRule: _editableEvent.CombinedClassesTieBreakerRule,
                                                                                 letterDoubleMainResultTieBreakerRule: _editableEvent.LetterDoubleMainResultTieBreakerRule,
                                                                                 letterTripleMainResultTieBreakerRule: _editableEvent.LetterTripleMainResultTieBreakerRule,
-                                                                                BracketLastMainResultTieBreakerRule: _editableEvent.BracketLastMainResultTieBreakerRule,
+                                                                                bracketLastMainResultTieBreakerRule: _editableEvent.BracketLastMainResultTieBreakerRule,
                                                                                 _editableEvent.IsRequiredActiveMembership,
                                                                                 onlineRegistrationSyncType: _editableEvent.OnlineRegistrationSyncType,
                                                                                 isUsingLateRegistrationTracking: _editableEvent.IsUsingLateRegistrationTracking,
@@ -219,7 +219,7 @@ public partial class EventViewModel : ViewModelBase, IScoringEngineViewModel, ID
                                                                                 isComplete: _editableEvent.IsComplete,
                                                                                 isAutoIsOfficial: _editableEvent.IsAutoIsOfficial,
                                                                                 isAutoOfficialSignature: _editableEvent.IsAutoOfficialSignature,
-                                                                                scoringEngineDbContext: null);
+                                                                                transactionDbContext: null);
 
                 // Create any points since it is new
                 DeletePointObjectsAndSaveNewPointObjects(editableEvent);

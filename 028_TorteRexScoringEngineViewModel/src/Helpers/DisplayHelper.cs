@@ -115,6 +115,14 @@ public static class DisplayHelper
     }
     
     /// <summary>
+    /// Returns a vehicle's number after the capitalized vehicle type, as "Car 12" or "Bike 7".
+    /// </summary>
+    public static string WithVehicleTypePrefix(string number)
+    {
+        return $"{VehicleTypeDisplay(true)} {number}";
+    }
+
+    /// <summary>
     /// Returns the display string of library variable VehicleType based on its value.
     /// </summary>
     public static string VehicleTypeDisplay(bool isCapitalized = false, bool isPlural = false)
