@@ -64,7 +64,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     {
                         // A round counts as having results once any one class has no unfinished
                         // race in it. Other classes in the same round may still be running.
-                        if (!racesForRound.Where(x => x.RaceClassLID == raceClassLIDForRound).Any(x => x!.IsFinished == false))
+                        if (!racesForRound.Where(x => x.RaceClassLID == raceClassLIDForRound).Any(x => x!.IsComplete == false))
                         {
                             RoundHasCompletedRace = true;
 
