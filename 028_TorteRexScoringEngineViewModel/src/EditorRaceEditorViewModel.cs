@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
+using System.Windows.Data;
+using TorteRex.TimingEngine.ViewModels;
+using TorteRex.ScoringEngine.ViewModel.Enums;
 using System.ComponentModel;
 
 using TorteRex.ScoringEngine.Model;

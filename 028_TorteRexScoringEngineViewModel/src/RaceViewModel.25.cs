@@ -10,13 +10,13 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using TorteRex.ScoringEngine.Model.Enums;
+using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
 using TorteRex.Decoder.Objects.Enums;
 using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine;
 using TorteRex.DeviceCenter.Objects.Enums;
-using SoftwareEdition = TorteRex.ScoringEngine.Model.Enums.SoftwareEdition;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

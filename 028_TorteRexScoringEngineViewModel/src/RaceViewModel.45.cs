@@ -4,6 +4,7 @@ using TorteRex.Decoder.Manager;
 using TorteRex.Reporting.Rdlc;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Interfaces;
@@ -30,7 +31,6 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using System.Windows.Xps.Packaging;
 using Timer = System.Timers.Timer;
-using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
 namespace TorteRex.ScoringEngine.ViewModel
 {

@@ -100,7 +100,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         public void GoBack()
         {
-            ScoringEngineGlobal.OnReportNavigation(setIsReportNavigationVisible: false);
+            ScoringEngineGlobal.OnReportNavigation(showReportsOverlay: false);
         }
 
         public void ExportToWord()
@@ -632,7 +632,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             // Navigation is made visible even after a caught render error, so the user can always
             // go back.
-            ScoringEngineGlobal.OnReportNavigation(setIsReportNavigationVisible: true);
+            ScoringEngineGlobal.OnReportNavigation(showReportsOverlay: true);
         }
 
         #endregion

@@ -11,6 +11,6 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         ContinuationTime,
         SetTime,
         RaceSessionMode = RoundMode,
-        RaceSessionSwitchingMode = SwitchMode
+        RaceSessionSwitchingMode = SwitchMode,
     }
 }

@@ -29,6 +29,6 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         NoRace = NoRaceLoaded,
         RaceTimeElapsedWaitForRiders = RaceTimerFinsihedWaitingForDrivers,
         StaggeredStartAwaitAllRidersLap1 = StaggeredStartAwaitingAllToPassLoop,
-        WaitingOnRiders = WaitingForDriversCrossLoop
+        WaitingOnRiders = WaitingForDriversCrossLoop,
     }
 }

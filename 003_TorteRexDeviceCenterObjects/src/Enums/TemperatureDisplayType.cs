@@ -7,6 +7,6 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         Fahrenheit = 1,
         Celcius = 2,
-        Celsius = Celcius
+        Celsius = Celcius,
     }
 }

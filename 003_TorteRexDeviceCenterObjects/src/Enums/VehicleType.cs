@@ -17,6 +17,6 @@ namespace TorteRex.DeviceCenter.Objects.Enums
         MS_P2P = 10,
         RC = 12,
         RC_P2P = 13,
-        Motorcycle = Bike
+        Motorcycle = Bike,
     }
 }

@@ -10,6 +10,10 @@ using TorteRex.TimingEngine.Enums;
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
     using TimeTable = TorteRex.Cloud.Objects.Methods.CloudBatch.CloudBatchObjects.TimeTable;
+    using Event = TorteRex.ScoringEngine.Model.Event;
+    using Race = TorteRex.ScoringEngine.Model.Race;
+    using RaceClass = TorteRex.ScoringEngine.Model.RaceClass;
+    using Round = TorteRex.ScoringEngine.Model.Round;
     public static partial class CloudHelper
     {
         /// <summary>
@@ -60,7 +64,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     {
                         // A round counts as having results once any one class has no unfinished
                         // race in it. Other classes in the same round may still be running.
-                        if (!racesForRound.Where(x => x.RaceClassLID == raceClassLIDForRound).Any(x => x!.IsFinished == false))
+                        if (!racesForRound.Where(x => x.RaceClassLID == raceClassLIDForRound).Any(x => x!.IsComplete == false))
                         {
                             RoundHasCompletedRace = true;
 

@@ -115,9 +115,17 @@ public static class DisplayHelper
     }
     
     /// <summary>
+    /// Returns a vehicle's number after the capitalized vehicle type, as "Car 12" or "Bike 7".
+    /// </summary>
+    public static string WithVehicleTypePrefix(string number)
+    {
+        return $"{VehicleTypeDisplay(true)} {number}";
+    }
+
+    /// <summary>
     /// Returns the display string of library variable VehicleType based on its value.
     /// </summary>
-    public static string VehicleTypeDisplay(bool isCapitalized, bool isPlural)
+    public static string VehicleTypeDisplay(bool isCapitalized = false, bool isPlural = false)
     {
         // Car shares its branch with default, so an unlisted vehicle type is shown as car. Callers
         // pick the case and the number, for example (true, true) gives "Drones" for Drone.
@@ -895,7 +903,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display when formatting common.
     /// </summary>
-    public static string DateTimeDisplay(DateTime dateTime, bool isSecondsVisible, bool isMillisecondsVisible, bool isMicrosecondsAvailable)
+    public static string DateTimeDisplay(DateTime dateTime, bool isSecondsVisible = false, bool isMillisecondsVisible = false, bool isMicrosecondsAvailable = false)
     {
         // The format pattern comes from the global date and time settings. Day, month, AM/PM and
         // separators follow the current culture as DateTime.ToString does.
@@ -913,7 +921,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display when formatting common.
     /// </summary>
-    public static string TimeDisplay(DateTime dateTime, bool isSecondsVisible, bool isMillisecondsVisible, bool isMicrosecondsAvailable)
+    public static string TimeDisplay(DateTime dateTime, bool isSecondsVisible, bool isMillisecondsVisible = false, bool isMicrosecondsAvailable = false)
     {
         return dateTime.ToString(DisplayHelper.TimeFormatString(isSecondsVisible, isMillisecondsVisible, isMicrosecondsAvailable));
     }
@@ -1031,7 +1039,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the converted time in seconds string.
     /// </summary>
-    public static string ToSecondsString(decimal? time, int decimalPlaces = 3, string nullReplacement = "")
+    public static string ToSecondsString(this decimal? time, int decimalPlaces = 3, string nullReplacement = "")
     {
         // Null and the decimal extremes give nullReplacement, so unset values show as blank by
         // default.
@@ -1490,7 +1498,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns pilot, rider, or driver depending on the local setting.
     /// </summary>
-    public static string DriverDisplay(bool isCapitalized, bool isPlural, bool isAccessText = false)
+    public static string DriverDisplay(bool isCapitalized = false, bool isPlural = false, bool isAccessText = false)
     {
         // With isAccessText, the underscore marks the WPF access key: "_Driver" uses D, while
         // "P_ilot" and "R_ider" use i. The default repeats the Driver branch.
@@ -2044,7 +2052,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the display string of round type order number based on the input numbers.
     /// </summary>
-    public static string RoundTypeOrderNumberListing(long? roundTypeOrderNumber1, long? roundTypeOrderNumber2)
+    public static string RoundTypeOrderNumberListing(long? roundTypeOrderNumber1, long? roundTypeOrderNumber2 = null)
     {
         // Only both null is empty. A null first with a value second gives "(,5)".
         if ((roundTypeOrderNumber1 == null) && (roundTypeOrderNumber2 == null))
@@ -2306,7 +2314,7 @@ public static class DisplayHelper
     /// <summary>
     /// Returns the smart string capitalization display used in this or in for display file details.
     /// </summary>
-    public static string? ApplySmartCapitalization(string? input)
+    public static string? ApplySmartCapitalization(this string? input)
     {
         // Works word by word on single spaces. Runs of spaces give empty words that keep their
         // spacing, so spacing is preserved. For example, "john  mcdonald" becomes "John

@@ -81,7 +81,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             List<long> raceEntryLIDs = raceEntries.Select(x => x.LID).ToList();
 
             List<EventRegistration> eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(
-                LID: eventLID,
+                eventLID: eventLID,
                 raceClassLIDs: raceClassLIDs);
 
             List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();
@@ -207,13 +207,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             foreach (EventSeedingViewModel eventSeedingViewModel in eventSeedingViewModels)
             {
                 eventSeedingViewModel.CalculateHeatSeedingTieBreakers(
-                    eventQualifyingRoundTypePointRule: eventQualifyingRoundTypePointRule,
-                    heatSeedingType: heatSeedingType,
-                    maxQualifyingPoints: maxQualifyingPoints,
-                    qualifyingRounds: rounds,
-                    qualifyingRaces: races,
-                    qualifyingRaceEntries: raceEntries,
-                    finalPositionOverrallDictatingTie: finalPositionOverrallDictatingTie);
+                    eventQualifyingRoundTypePointRule,
+                    heatSeedingType,
+                    maxQualifyingPoints,
+                    rounds,
+                    races,
+                    raceEntries,
+                    finalPositionOverrallDictatingTie);
             }
 
             return eventSeedingViewModels;
@@ -247,7 +247,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             List<EventRegistration> eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(
-                LID: eventLID,
+                eventLID: eventLID,
                 raceClassLIDs: raceClassLIDs);
 
             List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();

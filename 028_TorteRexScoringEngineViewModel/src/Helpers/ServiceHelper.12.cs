@@ -16,6 +16,7 @@ using Event = TorteRex.DeviceCenter.Objects.Methods.Event;
 using DriverRaceClassTransponder = TorteRex.DeviceCenter.Objects.Methods.DriverRaceClassTransponder;
 using EventDriverRaceClassTransponderRental = TorteRex.DeviceCenter.Objects.Methods.EventDriverRaceClassTransponderRental;
 using PracticeLap = TorteRex.DeviceCenter.Objects.Methods.PracticeLap;
+using Country = TorteRex.ScoringEngine.Model.Country;
 
 namespace TorteRex.ScoringEngine.ViewModel.Helpers
 {
@@ -94,7 +95,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 liveRaceEntry.FrequencySecondaryColor = raceEntryLiveViewModel.FrequencyColor;
                 liveRaceEntry.IsTopQualifyingRunIconVisible = raceEntryLiveViewModel.IsTopQualifyingRunIconVisible;
 
-                liveRaceEntry.ManualNumber = raceEntryLiveViewModel.ManualNumber;
+                liveRaceEntry.ManualNumber = raceEntryLiveViewModel.ManualNumber.GetValueOrDefault();
                 // The number sent depends on the selected event: its permanent car number when it
                 // uses permanent numbers, otherwise the car number as a string. With no selected
                 // event, the car number is used.
