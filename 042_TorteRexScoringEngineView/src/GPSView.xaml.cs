@@ -1,6 +1,5 @@
 using TorteRex.Logging;
 using TorteRex.ScoringEngine.ViewModel;
-using TorteRex.ScoringEngine.ViewModel.ViewModels.GPS;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 using System;
