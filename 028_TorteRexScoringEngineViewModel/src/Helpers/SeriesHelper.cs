@@ -483,7 +483,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 // Drops are chosen from the refreshed points, and totals are then recalculated
                 // because dropping events changes them.
-                loadedSeriesResultViewModel.SetDrops(seriesEvents, series.NumberOfDrops, series.NumberOfDropsType, refreshEventProperties: true);
+                loadedSeriesResultViewModel.SetDrops(seriesEvents, series.NumberOfDrops, series.NumberOfDropsType, true);
             }
             foreach (var loadedSeriesResultViewModel in loadedSeriesResultViewModels.ToArray())
             {
@@ -681,7 +681,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // only the events passed in.
             foreach (var generatedSeriesResultViewModel in generatedSeriesResultViewModels.ToArray())
             {
-                generatedSeriesResultViewModel.SetDrops(loadedSeriesEventViewModels, series.NumberOfDrops, series.NumberOfDropsType, refreshEventProperties: true);
+                generatedSeriesResultViewModel.SetDrops(loadedSeriesEventViewModels, series.NumberOfDrops, series.NumberOfDropsType, true);
             }
             foreach (var generatedSeriesResultViewModel in generatedSeriesResultViewModels.ToArray())
             {
