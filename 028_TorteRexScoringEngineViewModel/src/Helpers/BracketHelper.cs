@@ -243,4 +243,52 @@ public static partial class BracketHelper
 
         return r;
     }
+
+    /// <summary>
+    /// GARRITIX brackets carry each race's next winners and losers positions on the race itself
+    /// (GetBracketBumpUpInfoForCurrentRaceForGARRITIX reads them back). The races are the same as
+    /// the normal bracket main's; each is given the positions the bracket path works out for it. Bracket races
+    /// are eliminations without name, colour or main letter, as the normal bracket main makes them.
+    /// </summary>
+    public static List<SeedingRaceViewModel> GenerateSeedingRaceViewModelsRacesForRaceClassBracketMainForGARRITIX(ScheduleSeedingViewModel scheduleSeedingViewModel, long raceClassLID, EventRaceClassSetting eventRaceClassSetting, int eventRegistrationsCount)
+    {
+        var r = new List<SeedingRaceViewModel>();
+
+        foreach (SeedingRaceViewModel seedingRaceViewModel in GenerateSeedingRaceViewModelsRacesForRaceClassBracketMain(scheduleSeedingViewModel, raceClassLID, eventRaceClassSetting, eventRegistrationsCount))
+        {
+            // The path rule names the two sides Winners and Losers; the races are made as
+            // WinnersBracket and LosersBracket, so the stored positions are named as the races are.
+            BracketRoundType pathRoundType = seedingRaceViewModel.BracketRoundType == BracketRoundType.LosersBracket ? BracketRoundType.Losers : BracketRoundType.Winners;
+            var next = GetBracketBumpUpInfoForCurrentRace(eventRaceClassSetting.BracketType, eventRaceClassSetting.BracketNumberOfInitialRaces, pathRoundType, seedingRaceViewModel.BracketRoundOrderNumber, seedingRaceViewModel.BracketRaceOrderNumber);
+
+            // A round or race order number of 0 means the entry does not move on that side.
+            bool hasWinnersNext = next.Item1 != null && next.Item2 > 0 && next.Item3 > 0;
+            bool hasLosersNext = next.Item4 != null && next.Item5 > 0 && next.Item6 > 0;
+
+            r.Add(new SeedingRaceViewModel(
+                scheduleSeedingViewModel,
+                null,
+                null,
+                null,
+                raceClassLID,
+                RaceType.Elimination,
+                null,
+                null,
+                null,
+                seedingRaceViewModel.BracketRoundType,
+                seedingRaceViewModel.BracketRoundOrderNumber,
+                seedingRaceViewModel.BracketRaceOrderNumber,
+                hasWinnersNext ? (next.Item1 == BracketRoundType.Losers ? BracketRoundType.LosersBracket : BracketRoundType.WinnersBracket) : null,
+                hasWinnersNext ? next.Item2 : null,
+                hasWinnersNext ? next.Item3 : null,
+                hasLosersNext ? BracketRoundType.LosersBracket : null,
+                hasLosersNext ? next.Item5 : null,
+                hasLosersNext ? next.Item6 : null,
+                seedingRaceViewModel.SeedNumbers,
+                seedingRaceViewModel.RaceClassOrderNumber,
+                seedingRaceViewModel.DriversInRace));
+        }
+
+        return r;
+    }
 }

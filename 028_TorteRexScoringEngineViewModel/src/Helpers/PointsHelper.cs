@@ -587,5 +587,33 @@ public static partial class PointsHelper
 
         return new(eventRoundTypePointRules, eventRoundTypePositionPoints);
     }
+
+    /// <summary>
+    /// Spanish national qualifying points (AECAR). Shown where German121 is shown and built the same way: the five
+    /// qualifying and race rounds score by position from a round-points table, PointsRace keeps the Traditional rule.
+    /// The table starts at 100 for first place and runs over 100 positions.
+    /// </summary>
+    public static (List<EventRoundTypePointRule>, List<EventRoundTypePositionPoint>) GenerateQualPointsAECARRuleSet(long eventLID)
+    {
+        List<EventRoundTypePointRule> eventRoundTypePointRules = new();
+        List<EventRoundTypePositionPoint> eventRoundTypePositionPoints = new();
+
+        // Practice, Qualification, Heat, Main, ReQual: no replacement values, no adjustments.
+        foreach (RoundType roundType in new[] { RoundType.Practice, RoundType.Qualification, RoundType.RacerHeat, RoundType.Race, RoundType.ReQual })
+        {
+            eventRoundTypePointRules.Add(new EventRoundTypePointRule { EventLID = eventLID, RoundType = roundType, SortType = SortType.Position, QualPointsSortingType = SortingType.Down,
+                NoPositionPoints = 0, IsNoLapsInRaceReplacementEnabled = false, NoLapsInRaceReplacement = 0, IsDisqualificationReplacementEnabled = false, DisqualificationReplacement = 0, IsDidNotStartReplacementEnabled = false, DidNotStartReplacement = 0, IsDidNotFinishReplacementEnabled = false, DidNotFinishReplacement = 0,
+                EachValidLapAdjustment = 0, EachJokerLaneLapAdjustment = 0, EachPositionGainedAdjustment = 0, EachPositionLostAdjustment = 0 });
+            eventRoundTypePositionPoints.AddRange(GenerateEventRoundTypePositionPoints(eventLID, roundType, SortType.RoundPoints, 100, 2, 1, 100));
+        }
+
+        // PointsRace as in the Traditional and German121 presets.
+        eventRoundTypePointRules.Add(new EventRoundTypePointRule { EventLID = eventLID, RoundType = RoundType.PointsRace, SortType = SortType.Position, QualPointsSortingType = SortingType.Down,
+            NoPositionPoints = 998, IsNoLapsInRaceReplacementEnabled = false, NoLapsInRaceReplacement = 998, IsDisqualificationReplacementEnabled = false, DisqualificationReplacement = 999, IsDidNotStartReplacementEnabled = false, DidNotStartReplacement = 999, IsDidNotFinishReplacementEnabled = false, DidNotFinishReplacement = 999,
+            EachValidLapAdjustment = 0, EachJokerLaneLapAdjustment = 0, EachPositionGainedAdjustment = 0, EachPositionLostAdjustment = 0 });
+        eventRoundTypePositionPoints.AddRange(GenerateEventRoundTypePositionPoints(eventLID, RoundType.PointsRace, SortType.Position, 1, 1, 1, 50));
+
+        return new(eventRoundTypePointRules, eventRoundTypePositionPoints);
+    }
     #endregion
 }
