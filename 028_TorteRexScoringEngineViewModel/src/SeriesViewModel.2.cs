@@ -547,7 +547,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             get
             {
-                return AccountOverrideHelper.IsSMXUpdateAvailable(ScoringEngineGlobal.UserName);
+                return AccountOverrideHelper.IsLORLEVOUpdateAvailable(ScoringEngineGlobal.UserName);
             }
         }
 

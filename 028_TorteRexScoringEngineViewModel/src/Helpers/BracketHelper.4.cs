@@ -50,10 +50,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 bool hasLosersBracket = mainsRaces.Where(x => x.RaceClassLID == raceClassLID).Any();
 
                 var winnerClassRounds = mainsRaces.Where(x => x.RaceClassLID == raceClassLID && x.BracketRoundType == BracketRoundType.Winners).ToList();
-                long winnersBracketRounds = winnerClassRounds.Count == 0 ? 0 : winnerClassRounds.Max(x => x.TotalRounds);
+                long winnersBracketRounds = winnerClassRounds.Count == 0 ? 0 : winnerClassRounds.Max(x => x.BracketRoundOrderNumber ?? 0);
 
                 var realLosersClassRounds = mainsRaces.Where(x => x.RaceClassLID == raceClassLID && x.BracketRoundType == BracketRoundType.Losers).ToList();
-                long losersBracketRounds = realLosersClassRounds.Count == 0 ? 0 : realLosersClassRounds.Max(x => x.TotalRounds);
+                long losersBracketRounds = realLosersClassRounds.Count == 0 ? 0 : realLosersClassRounds.Max(x => x.BracketRoundOrderNumber ?? 0);
 
                 raceClassInformation.Add((raceClassLID, hasLosersBracket, winnersBracketRounds, losersBracketRounds));
             }
@@ -79,7 +79,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         {
                             // Descending here becomes ascending BracketRoundNumber after the
                             // Reverse.
-                            foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Winners && x.BracketRoundOrderNumber == winnersBracketRoundOrderNumber).OrderByDescending(x => x.BracketRoundNumber).ToList())
+                            foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Winners && x.BracketRoundOrderNumber == winnersBracketRoundOrderNumber).OrderByDescending(x => x.BracketRaceOrderNumber).ToList())
                             {
                                 finalMainsRaces.Add(race);
                             }
@@ -96,7 +96,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                             if (losersBracketRoundOrderNumber >= 1)
                             {
-                                foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Losers && x.BracketRoundOrderNumber == losersBracketRoundOrderNumber).OrderByDescending(x => x.BracketRoundNumber).ToList())
+                                foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Losers && x.BracketRoundOrderNumber == losersBracketRoundOrderNumber).OrderByDescending(x => x.BracketRaceOrderNumber).ToList())
                                 {
                                     finalMainsRaces.Add(race);
                                 }
@@ -149,10 +149,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 bool hasLosersBracket = mainsRaces.Where(x => x.RaceClassLID == raceClassLID).Any();
 
                 var winnerClassRounds = mainsRaces.Where(x => x.RaceClassLID == raceClassLID && x.BracketRoundType == BracketRoundType.Winners).ToList();
-                long winnersBracketRounds = winnerClassRounds.Count == 0 ? 0 : winnerClassRounds.Max(x => x.TotalRounds);
+                long winnersBracketRounds = winnerClassRounds.Count == 0 ? 0 : winnerClassRounds.Max(x => x.BracketRoundOrderNumber ?? 0);
 
                 var realLosersClassRounds = mainsRaces.Where(x => x.RaceClassLID == raceClassLID && x.BracketRoundType == BracketRoundType.Losers).ToList();
-                long losersBracketRounds = realLosersClassRounds.Count == 0 ? 0 : realLosersClassRounds.Max(x => x.TotalRounds);
+                long losersBracketRounds = realLosersClassRounds.Count == 0 ? 0 : realLosersClassRounds.Max(x => x.BracketRoundOrderNumber ?? 0);
 
                 raceClassInformation.Add((raceClassLID, hasLosersBracket, winnersBracketRounds, losersBracketRounds));
             }
@@ -176,7 +176,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // rounds 1 to 3 are placed here.
                         if (winnersBracketRoundOrderNumber < raceClassInformationInstance.winnersBracketRounds)
                         {
-                            foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Winners && x.BracketRoundOrderNumber == winnersBracketRoundOrderNumber).OrderBy(x => x.BracketRoundNumber).ToList())
+                            foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Winners && x.BracketRoundOrderNumber == winnersBracketRoundOrderNumber).OrderBy(x => x.BracketRaceOrderNumber).ToList())
                             {
                                 finalMainsRaces.Add(race);
                             }
@@ -195,7 +195,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             // Classes with fewer losers rounds simply drop out of later passes.
                             if (losersBracketRoundOrderNumber <= raceClassInformationInstance.losersBracketRounds)
                             {
-                                foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Losers && x.BracketRoundOrderNumber == losersBracketRoundOrderNumber).OrderBy(x => x.BracketRoundNumber).ToList())
+                                foreach (var race in mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Losers && x.BracketRoundOrderNumber == losersBracketRoundOrderNumber).OrderBy(x => x.BracketRaceOrderNumber).ToList())
                                 {
                                     finalMainsRaces.Add(race);
                                 }
@@ -247,7 +247,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // Picks the class race with the lowest RaceOrderNumber, from any bracket. Classes
                 // with no races add nothing.
                 Race? finalWinnersRace = mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID)
-                    .OrderBy(x => x.RaceOrderNumber)
+                    .OrderBy(x => x.OrderNumber)
                     .FirstOrDefault();
 
                 if (finalWinnersRace != null)

@@ -44,9 +44,7 @@ public static partial class BracketHelper
         // Only races that carry exactly one class setting and whose single LID equals raceClassLID
         // are kept, so races shared by several classes never count here.
         var mainRacesInRoundForRaceClass = ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDByOrderNumber(roundLID)
-            .Where(x => x.EventRaceClassSettingLIDs != null 
-                && x.EventRaceClassSettingLIDs.Count == 1
-                && x.EventRaceClassSettingLIDs.First() == raceClassLID)
+            .Where(x => x.RaceClassLID == raceClassLID)
             .ToList();
 
         if (!mainRacesInRoundForRaceClass.Any())

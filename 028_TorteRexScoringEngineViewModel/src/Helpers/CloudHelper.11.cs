@@ -81,10 +81,10 @@ public static partial class CloudHelper
 				cloudPracticeLap.is_valid = modelPracticeLapForModelPracticeSession.IsValid == true ? 1 : 0;
 				cloudPracticeLap.segments = new List<Cloud.Objects.Methods.CloudBatch.CloudBatchObjects.PracticeSessionLapSegment>();
 
-				// Sectors are matched to a lap by PracticeLapID and added in the order they appear
+				// Sectors are matched to a lap by LapNumberFinish and added in the order they appear
 				// in the list, without sorting by SectorNumber. A lap with no matching sectors is
 				// still sent, with an empty segments list.
-				var modelPracticeSectorsForPracticeLap = modelPracticeSectorsForModelPracticeSession.Where(x => x.PracticeLapID == modelPracticeLapForModelPracticeSession.ID).ToList();
+				var modelPracticeSectorsForPracticeLap = modelPracticeSectorsForModelPracticeSession.Where(x => x.LapNumberFinish == modelPracticeLapForModelPracticeSession.LapNumber).ToList();
 				foreach (PracticeSector modelPracticeSectorForPracticeLap in modelPracticeSectorsForPracticeLap) {
 					Cloud.Objects.Methods.CloudBatch.CloudBatchObjects.PracticeSessionLapSegment cloudPracticeLapSegment = new Cloud.Objects.Methods.CloudBatch.CloudBatchObjects.PracticeSessionLapSegment();
 					cloudPracticeLapSegment.segment_num = modelPracticeSectorForPracticeLap.SectorNumber;

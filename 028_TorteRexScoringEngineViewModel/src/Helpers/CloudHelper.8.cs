@@ -141,7 +141,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     // Drivers within a class are written in seeding sort order, so the position in
                     // the list matches overall_qualifying_position.
-                    foreach (EventSeedingViewModel eesvm in seedingItems.Where(x => x.RaceClassLID == raceClass.ID).ToList().OrderBy(x => x.SortOrder).ToList())
+                    foreach (EventSeedingViewModel eesvm in seedingItems.Where(x => x.RaceClassLID == raceClass.ID).ToList().OrderBy(x => x.SortPosition).ToList())
                     {
                         LeaderboardClassDriver leaderboardClassDriver = new LeaderboardClassDriver();
                         leaderboardClassDriver.driver_id = eesvm.DriverID ?? 0;
@@ -410,7 +410,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     topQualifyingListClass.drivers = new  List<TopQualifyingListClassDriver>();
 
-                    foreach (EventEstimatedPositionViewModel eesvm in eventEstimatedPositionViewModel.Where(x => x.RaceClassLID == eventRaceClassSetting.RaceClassLID).ToList())
+                    foreach (EventEstimatedPositionViewModel eesvm in eventEstimatedPositionViewModel.Where(x => x.EventRegistrationRaceClassLID == eventRaceClassSetting.RaceClassLID).ToList())
                     {
                         TopQualifyingListClassDriver topQualifyingListClassDriver = new TopQualifyingListClassDriver();
 

@@ -217,11 +217,11 @@ public static partial class CloudHelper
                                 modelRaceEntryForRace.CompletedTime + modelRaceEntryForRace.SplitTimeSinceLastLap;
                             resultDriver.fastest_lap = modelRaceEntryForRace.FastestLap;
                             resultDriver.fastest_lap_on =
-                                (int?)(raceLapsForRaceEntry.FirstOrDefault(l => l.IsFastestLap)?.LapNumber);
+                                (int?)(raceLapsForRaceEntry.FirstOrDefault(l => l.IsValid && l.LapTimeSeconds == modelRaceEntryForRace.FastestLap)?.LapNumber);
                             resultDriver.second_fastest_lap = modelRaceEntryForRace.SecondFastestLap;
                             resultDriver.third_fastest_lap = modelRaceEntryForRace.ThirdFastestLap;
                             var rdbEntryForRace =
-                                rdbEntriesForRace.Where(r => r.LID == modelRaceEntryForRace.LID).FirstOrDefault();
+                                rdbEntriesForRace.Where(r => r.RaceEntryLID == modelRaceEntryForRace.LID).FirstOrDefault();
                             // Laps and time behind are read using the same class sorting that was
                             // used to assign the gaps above.
                             resultDriver.behind_leader = DisplayHelper.ToLapsOrTimeBehind(
@@ -251,7 +251,7 @@ public static partial class CloudHelper
                             }
                             // Counts the laps on which this entry was marked leader. Zero is sent
                             // as null further down.
-                            int numLapsLed = raceLapsForRaceEntry.Where(l => l.IsLeader).Count();
+                            int numLapsLed = raceLapsForRaceEntry.Where(l => l.Position == 1).Count();
                             resultDriver.avg_lap = modelRaceEntryForRace.AverageLap;
                             resultDriver.avg_top_5 = modelRaceEntryForRace.Top5Average;
                             resultDriver.avg_top_10 = modelRaceEntryForRace.Top10Average;
@@ -321,7 +321,7 @@ public static partial class CloudHelper
                                 resultLap.segments = new();
 
                                 foreach (var raceSector in raceMinSectorsForRaceEntry.Where(r =>
-                                             r.LapLID == raceLapForRaceEntry.LID))
+                                             r.LapNumberFinish == raceLapForRaceEntry.LapNumber))
                                 {
                                     // numSectors holds the highest sector number seen across the
                                     // whole field. It sizes the fastest-sector tables built after
@@ -337,7 +337,7 @@ public static partial class CloudHelper
                                 }
 
                                 foreach (var raceSegment in raceMinSegmentsForRaceEntry.Where(r =>
-                                             r.LapLID == raceLapForRaceEntry.LID))
+                                             r.LapNumberFinish == raceLapForRaceEntry.LapNumber))
                                 {
                                     // numSegments plays the same role for segments as numSectors
                                     // does for sectors.

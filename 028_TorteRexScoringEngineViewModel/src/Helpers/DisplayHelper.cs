@@ -2030,6 +2030,49 @@ public static class DisplayHelper
     }
 
     /// <summary>
+    /// Returns the display string of a pace, laps/time. With paceOnly the pace is shown as it stands, without the DQ check.
+    /// </summary>
+    public static string? RaceResult(bool isDisqualified, long laps, decimal time, bool paceOnly = false)
+    {
+        return RaceResult(!paceOnly && isDisqualified, laps, time, false, false, false);
+    }
+
+    /// <summary>
+    /// Returns the display string of a run over a track length: DNP/DQ/DNS, else the result with (DNF), followed by the track
+    /// length reached when the run did not finish or when the full track length is asked for, for example "5.123 (660)".
+    /// </summary>
+    public static string? RaceResult(string trackLengthString, string resultString, bool isDidNotParticipate, bool isDidNotFinish, bool isDisqualified, bool isDidNotStart, string? disqualifiedReason, bool isInlcudeFullTrackLength = false)
+    {
+        if (isDidNotParticipate)
+        {
+            return "DNP";
+        }
+
+        if (isDisqualified)
+        {
+            return string.IsNullOrWhiteSpace(disqualifiedReason) ? "DQ" : $"DQ ({disqualifiedReason})";
+        }
+
+        if (isDidNotStart)
+        {
+            return "DNS";
+        }
+
+        if (string.IsNullOrWhiteSpace(resultString))
+        {
+            return null;
+        }
+
+        var result = isDidNotFinish ? $"{resultString} (DNF)" : resultString;
+        if (string.IsNullOrWhiteSpace(trackLengthString) || (!isDidNotFinish && !isInlcudeFullTrackLength))
+        {
+            return result;
+        }
+
+        return $"{result} ({trackLengthString})";
+    }
+
+    /// <summary>
     /// Returns the race number list of round race number 1 and 2.
     /// </summary>
     public static string RoundRaceNumberList(long? roundTypeOrRaceOrderNumber1, long? roundTypeOrRaceOrderNumber2)

@@ -50,7 +50,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             //Create Global Objects
             var series = ScoringEngineGlobal.DataManager.GetSeries(seriesLID);
 
-            var seriesResultViewModels = SeriesHelper.LoadSeriesResultViewModels(seriesLID).Where(p => p.IsSuppressedInResults == false).ToList();
+            var seriesResultViewModels = SeriesHelper.LoadSeriesResultViewModels(seriesLID).Where(p => p.IsActive).ToList();
             var driverLIDs = seriesResultViewModels.Select(p => p.DriverLID).ToList();
             var drivers = ScoringEngineGlobal.DataManager.GetDriversByDriverLIDList(driverLIDs);
             var driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);

@@ -82,10 +82,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 practiceResultLap.ElapsedTime = DisplayHelper.ToSecondsString(practiceLapViewModel.ElapsedTimeSeconds, 3, false);
                 practiceResultLap.Pace = DisplayHelper.RaceResult(false, practiceLapViewModel.PaceLaps, practiceLapViewModel.PaceTotalTimeSeconds);
                 string sectorDisplay = string.Empty;
-                // Sectors are matched to this lap by reference on LapViewModel, so only sector
-                // objects that hold this exact lap instance are listed, in the order they appear
-                // in PracticeSectorViewModels.
-                foreach (var sector in practiceSessionLiveViewModel.PracticeSectorViewModels.Where(sector => sector.LapViewModel == practiceLapViewModel).ToList())
+                // Sectors are matched to this lap by the lap they finish in, in the order they
+                // appear in PracticeSectorViewModels.
+                foreach (var sector in practiceSessionLiveViewModel.PracticeSectorViewModels.Where(sector => sector.LapNumberFinish == practiceLapViewModel.LapNumber).ToList())
                 {
                     sectorDisplay += string.Format("{0}/", DisplayHelper.ToSecondsString(sector.SectorTimeSeconds, 3, false));
                 }

@@ -214,8 +214,6 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                         null,
                                         null,
                                         null,
-                                        null,
-                                        null,
                                         false,
                                         null,
                                         null,
@@ -245,11 +243,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     {
                         // Reverse order puts the highest staging position first, so that entry
                         // gets staging position 1 in the new race.
-                        raceEntriesFromRoundToCopyRaceOrdered = raceEntriesFromRoundToCopyRace.OrderByDescending(x => x.StagingPosition).ToList();
+                        raceEntriesFromRoundToCopyRaceOrdered = raceEntriesFromRoundToCopyRace.OrderByDescending(x => x.OrderNumber).ToList();
                     }
                     else
                     {
-                        raceEntriesFromRoundToCopyRaceOrdered = raceEntriesFromRoundToCopyRace.OrderBy(x => x.StagingPosition).ToList();
+                        raceEntriesFromRoundToCopyRaceOrdered = raceEntriesFromRoundToCopyRace.OrderBy(x => x.OrderNumber).ToList();
                     }
                     // Car numbers, staging positions and used frequencies are tracked per race, so
                     // every new race starts numbering again and can reuse the full frequency list.

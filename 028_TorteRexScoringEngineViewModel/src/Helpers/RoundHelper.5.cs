@@ -201,7 +201,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // The filter keeps the top-times order, so entries follow best qualifying
                     // position. When at least one entrant in this race has a time, entrants
                     // without one are left out of the sorted list.
-                    List<EventHelperClasses.TopTimes> eventTopTimeRaceQualifications = eventTopTimeRaceQualificationsAll.Where(o => lastRoundRaceEntriesForRaceEventRegistrationLIDList.Contains(o.RaceEntryEventRegistrationLID)).ToList();
+                    List<EventHelperClasses.TopTimes> eventTopTimeRaceQualifications = eventTopTimeRaceQualificationsAll.Where(o => lastRoundRaceEntriesForRaceEventRegistrationLIDList.Contains(o.EventRegistrationLID)).ToList();
                     if (eventTopTimeRaceQualifications.Count > 0)
                     {
                         foreach (EventHelperClasses.TopTimes eventTopTimeForRaceOrdered in eventTopTimeRaceQualifications)
@@ -209,7 +209,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                             // If an entrant appears more than once in the race, only the first
                             // entry is used.
-                            RaceEntry raceEntry = roundToCopyRaceEntriesForRace.Where(o => o.EventRegistrationLID == eventTopTimeForRaceOrdered.RaceEntryEventRegistrationLID).FirstOrDefault();
+                            RaceEntry raceEntry = roundToCopyRaceEntriesForRace.Where(o => o.EventRegistrationLID == eventTopTimeForRaceOrdered.EventRegistrationLID).FirstOrDefault();
                             if (raceEntry != null)
                             {
                                 roundToCopyRaceEntryForRaceSortedQualifying.Add(raceEntry);
@@ -248,7 +248,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         if (eventTopTimeRaceQualificationsAll.Count > 0)
                         {
                             //it can be null if not all cars have timing start / finish
-                            eventTopTime = eventTopTimeRaceQualificationsAll.Where(o => o.RaceEntryEventRegistrationLID == roundToCopyRaceEntryForRaceSorted.EventRegistrationLID).FirstOrDefault();
+                            eventTopTime = eventTopTimeRaceQualificationsAll.Where(o => o.EventRegistrationLID == roundToCopyRaceEntryForRaceSorted.EventRegistrationLID).FirstOrDefault();
                         }
 
 

@@ -41,10 +41,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             List<EventRaceClassSetting> eventRaceClassSettings = ScoringEngineGlobal.DataManager.GetEventRaceClassSettingsByEventLIDByOrderNumber(eventLID);
             if (classRaceCreationType == ClassRaceCreationType.SingleRaceWithCombinedClasses)
             {
-                // In combined mode only the first setting flagged IsCombinedRaceClass is kept, so
-                // one set of races is built for every class. First() throws if no setting has that
-                // flag.
-                eventRaceClassSettings = new List<EventRaceClassSetting>() { eventRaceClassSettings.Where(NullableIsCombined => NullableIsCombined.IsCombinedRaceClass == true).First() };
+                // In combined mode only the first setting (by order number) is kept, so one set of
+                // races is built for every class.
+                eventRaceClassSettings = new List<EventRaceClassSetting>() { eventRaceClassSettings.First() };
             }
 
             // Create the race for each race class
@@ -304,8 +303,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         long carNumberForHeatRace = AssignCarNumber(keepSameCarNumbers, lastRoundRaceEntriesActive, eventRegistrationsForRaceClass[0].LID, eventRegistrationsForRace);
                         groupedEventRegistrationsByRace[eventRegPtr].Add(carNumberForHeatRace);
                         // We need the last round race entry to "pass" along the frequency (if not null)
-                        RaceEntry lastRoundRaceEntry = lastRoundRaceEntriesActive.Where(WhereRaceEntryPilotLIDEqualsEventRegistrationL => WhereRaceEntryPilotLIDEqualsEventRegistrationL.PilotLID == eventRegistration.PilotLID).FirstOrDefault();
-                        // The previous round's entry for the same pilot is looked up by PilotLID,
+                        RaceEntry lastRoundRaceEntry = lastRoundRaceEntriesActive.Where(WhereRaceEntryPilotLIDEqualsEventRegistrationL => WhereRaceEntryPilotLIDEqualsEventRegistrationL.EventRegistrationLID == eventRegistration.LID).FirstOrDefault();
+                        // The previous round's entry for the same pilot is looked up by registration,
                         // so it can be null for a new pilot.
                         EventFPVFrequency eventFPVFrequencyForHeatRace = AssignEventFPVFrequency(keepSameEventFPVFrequencies, lastRoundRaceEntry, eventFPVFrequenciesForRace, eventFPVFrequencies);
                         if (eventFPVFrequencyForHeatRace != null)

@@ -8,8 +8,8 @@ namespace TorteRex.TimingEngine.ViewModels
         private long _baseLinkID;
         private double _strength;
         private int? _batteryPercentage;
-        private long _decoderMicroseconds;
-        private long _decoderMicrosecondsUTCAdjustment;
+        private long? _decoderMicroseconds;
+        private long? _decoderMicrosecondsUTCAdjustment;
         private long _transponderNumber;
         private double _latitude;
         private double _longitude;
@@ -31,12 +31,12 @@ namespace TorteRex.TimingEngine.ViewModels
             get { return _batteryPercentage; }
             set { if (_batteryPercentage != value) { _batteryPercentage = value; NotifyPropertyChanged("BatteryPercentage"); } }
         }
-        public long DecoderMicroseconds
+        public long? DecoderMicroseconds
         {
             get { return _decoderMicroseconds; }
             set { if (_decoderMicroseconds != value) { _decoderMicroseconds = value; NotifyPropertyChanged("DecoderMicroseconds"); } }
         }
-        public long DecoderMicrosecondsUTCAdjustment
+        public long? DecoderMicrosecondsUTCAdjustment
         {
             get { return _decoderMicrosecondsUTCAdjustment; }
             set { if (_decoderMicrosecondsUTCAdjustment != value) { _decoderMicrosecondsUTCAdjustment = value; NotifyPropertyChanged("DecoderMicrosecondsUTCAdjustment"); } }
