@@ -468,18 +468,6 @@ public static class AccountOverrideHelper
     }
 
     /// <summary>
-    /// The SMX series update (riders made visible or hidden by the series filters) is offered to the
-    /// same account as the LORLEVO update.
-    /// </summary>
-    public static bool IsSMXUpdateAvailable(string username)
-    {
-        if (username == "lorlevo")
-            return true;
-        else
-            return false;
-    }
-
-    /// <summary>
     /// Series pushing is enabled only for the accounts listed, which include the test accounts
     /// testmx and testrc.
     /// </summary>
