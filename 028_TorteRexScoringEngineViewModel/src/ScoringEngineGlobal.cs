@@ -68,7 +68,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static string _parentIP = "";
 
-        private static Window _mainWindowView = null;
+        private static Window _mainWindowView;
         private static MainWindowViewModel _mainWindowViewModel = null;
         private static GPSViewModel _gpsViewModel = null;
         private static PracticeViewModel _practiceViewModel = null;

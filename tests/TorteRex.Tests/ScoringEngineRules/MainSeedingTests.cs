@@ -1,0 +1,99 @@
+using TorteRex.ScoringEngine.Model;
+using TorteRex.ScoringEngine.Model.Enums;
+using TorteRex.ScoringEngine.ViewModel.Enums;
+using TorteRex.ScoringEngine.ViewModel.Helpers;
+using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
+using Xunit;
+using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
+
+namespace TorteRex.Tests.ScoringEngineRules
+{
+    /// <summary>
+    /// Seeding a main from the qualifying rounds' results, as the schedule screen asks the seeding
+    /// helper for it (prior results, one combined field).
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class MainSeedingTests : ScoringEngineDatabaseFixture
+    {
+        private readonly RaceClass _raceClass;
+        private readonly Event _event;
+        private readonly List<EventRegistration> _registrations;
+        private readonly List<Round> _rounds = new List<Round>();
+
+        public MainSeedingTests()
+        {
+            this._raceClass = this.CreateRaceClass("2WD Buggy");
+            (this._event, this._registrations) = this.CreateEventWithDrivers(this._raceClass, "Ada", "Ben", "Cal");
+            for (long number = 1; number <= 3; number++)
+            {
+                this._rounds.Add(this.DataManager.CreateRound(true, this._event.LID, RoundType.Race, number, number, true));
+            }
+        }
+
+        /// <summary>One qualifying heat a round, every driver in it: (laps, seconds, fastest lap, disqualified) per driver, in registration order.</summary>
+        private void RunRound(int roundIndex, params (long Laps, decimal Time, decimal FastestLap, bool IsDisqualified)[] results)
+        {
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                Race race = new Race { IsActive = true, RoundLID = this._rounds[roundIndex].LID, RaceClassLID = this._raceClass.LID, OrderNumber = 1, Name = "Heat 1" };
+                context.Races.Add(race);
+                context.SaveChanges();
+                for (int i = 0; i < results.Length; i++)
+                {
+                    context.RaceEntries.Add(new RaceEntry
+                    {
+                        RaceLID = race.LID, EventRegistrationLID = this._registrations[i].LID, OrderNumber = i + 1, CarNumber = i + 1,
+                        CompletedLaps = results[i].Laps, CompletedTime = results[i].Time, FastestLap = results[i].FastestLap, IsDisqualified = results[i].IsDisqualified,
+                        FinalPositionOverall = i + 1, FinalPositionInClass = i + 1
+                    });
+                }
+                context.SaveChanges();
+            }
+        }
+
+        /// <summary>The seeded order as the drivers' first names (registration order is Ada, Ben, Cal).</summary>
+        private IEnumerable<string> Names(List<EventSeedingViewModel> seeded)
+        {
+            string[] firstNames = { "Ada", "Ben", "Cal" };
+            return seeded.Select(x => firstNames[this._registrations.FindIndex(r => r.LID == x.EventRegistration.LID)]);
+        }
+
+        private List<EventSeedingViewModel> Seed(MainSeedingType mainSeedingType, long bestRoundsCount)
+        {
+            return SeedingHelper.GenerateEventMainSeedingViewModels(this._event.LID, ClassRaceCreationType.SingleRaceWithCombinedClasses, ClassRaceCreationGroupingType.MixingTogether,
+                new List<long> { this._raceClass.LID }, mainSeedingType, false, bestRoundsCount, null, RoundType.Race, MainSeedingTieBreakerRule.TimeOrLaps_FasterThenMoreThenLess);
+        }
+
+        [Fact]
+        public void CombinedResultOfTheBestRoundsSeedsTheMain()
+        {
+            // Ada 11/305 + 10/300; Ben 11/299 + 11/301 (his 12 laps were disqualified); Cal 11/298 + 11/300.
+            this.RunRound(0, (10, 300m, 28m, false), (11, 301m, 26m, false), (11, 300m, 26m, false));
+            this.RunRound(1, (11, 305m, 27m, false), (11, 299m, 26m, false), (10, 290m, 27m, false));
+            this.RunRound(2, (9, 290m, 30m, false), (12, 280m, 22m, true), (11, 298m, 26m, false));
+
+            List<EventSeedingViewModel> seeded = this.Seed(MainSeedingType.CombinedTimeOrLaps, 2);
+
+            Assert.Equal(new[] { "Cal", "Ben", "Ada" }, this.Names(seeded));
+            Assert.Equal((22L, 600m), (seeded[1].SortCombinedResultsCompletedLaps, seeded[1].SortCombinedResultsCompletedTime));
+            Assert.False(seeded[1].SortCombinedTimeIsDisqualified);
+            Assert.Equal(new long[] { 2, 1 }, seeded[1].EventMainSeedingRoundResultViewModels.Where(x => x.IsBestRound).Select(x => x.Round!.TypeOrderNumber));
+        }
+
+        [Theory]
+        [InlineData(1, new[] { "Ben", "Cal", "Ada" })]
+        [InlineData(2, new[] { "Cal", "Ben", "Ada" })]
+        public void FastestLapsOfTheCountedRoundsSeedTheMainAndADisqualifiedLapDoesNotCount(long bestRoundsCount, string[] expectedOrder)
+        {
+            // Ada's 20.9 came in a disqualified round; Ben 21.0 and 23.0; Cal 21.2 and 21.3.
+            this.RunRound(0, (10, 300m, 20.9m, true), (10, 300m, 21.0m, false), (10, 300m, 21.2m, false));
+            this.RunRound(1, (10, 300m, 22.0m, false), (10, 300m, 23.0m, false), (10, 300m, 21.3m, false));
+            this.RunRound(2, (10, 300m, 22.5m, false), (10, 300m, 24.0m, false), (10, 300m, 25.0m, false));
+
+            List<EventSeedingViewModel> seeded = this.Seed(MainSeedingType.FastestSingleLapTime, bestRoundsCount);
+
+            Assert.Equal(expectedOrder, this.Names(seeded));
+            Assert.All(seeded, x => Assert.False(x.SortFastestLapIsDisqualified));
+        }
+    }
+}
