@@ -267,6 +267,26 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 return (default(BracketRoundType?), default(long?), default(long?), default(BracketRoundType?), default(long?), default(long?))!;
             }
 
+            return GetBracketBumpUpInfoForBracketPath(bracketType, bracketNumberOfInitialRaces, bracketRoundType, bracketRoundOrderNumber, bracketRaceOrderNumber);
+        }
+
+        /// <summary>
+        /// The next winners and losers positions the bracket path gives a race, whatever the
+        /// edition (GARRITIX stores them on its races when the bracket is made).
+        /// </summary>
+        private static (BracketRoundType?
+                , long?
+                , long?
+                , BracketRoundType?
+                , long?
+                , long?) GetBracketBumpUpInfoForBracketPath(
+                BracketType bracketType,
+                long bracketNumberOfInitialRaces,
+                BracketRoundType? bracketRoundType,
+                long? bracketRoundOrderNumber,
+                long? bracketRaceOrderNumber)
+        {
+
             //Check if current race round type winners or none exists.
             //Please note at this point we should never have a bracket race round type that isn't winners or losers.
             //If this happens its likely due to some race.bracketRoundType race property sloppiness.

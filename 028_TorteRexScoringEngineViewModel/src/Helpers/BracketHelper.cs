@@ -259,7 +259,7 @@ public static partial class BracketHelper
             // The path rule names the two sides Winners and Losers; the races are made as
             // WinnersBracket and LosersBracket, so the stored positions are named as the races are.
             BracketRoundType pathRoundType = seedingRaceViewModel.BracketRoundType == BracketRoundType.LosersBracket ? BracketRoundType.Losers : BracketRoundType.Winners;
-            var next = GetBracketBumpUpInfoForCurrentRace(eventRaceClassSetting.BracketType, eventRaceClassSetting.BracketNumberOfInitialRaces, pathRoundType, seedingRaceViewModel.BracketRoundOrderNumber, seedingRaceViewModel.BracketRaceOrderNumber);
+            var next = GetBracketBumpUpInfoForBracketPath(eventRaceClassSetting.BracketType, eventRaceClassSetting.BracketNumberOfInitialRaces, pathRoundType, seedingRaceViewModel.BracketRoundOrderNumber, seedingRaceViewModel.BracketRaceOrderNumber);
 
             // A round or race order number of 0 means the entry does not move on that side.
             bool hasWinnersNext = next.Item1 != null && next.Item2 > 0 && next.Item3 > 0;
