@@ -188,29 +188,5 @@ namespace TorteRex.Tests.ScoringEngineRules
             Assert.Equal(new[] { "Ada Lane", "Ben Mora" }, imports.Select(x => x.FirstName + " " + x.LastName).OrderBy(x => x));
             Assert.All(imports, x => Assert.Equal("2WD Buggy", x.RaceClassName));
         }
-
-        [Theory(Skip = "ShowErrorMessage hands the message to the WPF dispatcher (App.Dispatcher), which a test run here does not have")]
-        [InlineData(",Mora,2WD Buggy", "is missing FirstName")]
-        [InlineData("Ben,,2WD Buggy", "is missing LastName")]
-        public void RowMissingANameIsRefused(string badRow, string expectedMessage)
-        {
-            this.CreateRaceClass("2WD Buggy");
-            string path = this.WriteCsv("FirstName,LastName,ClassName", "Ada,Lane,2WD Buggy", badRow);
-            List<string> messages = new List<string>();
-            EventHandler handler = (sender, e) => messages.Add(((ModalMessageArguments)e).Message);
-            ScoringEngineGlobal.ErrorMessageRequest += handler;
-            try
-            {
-                List<ImportHelperDriverImportViewModel> imports = ImportHelper.AnalyzeGenericImport(path, null, false);
-                Assert.Empty(imports);
-            }
-            finally
-            {
-                ScoringEngineGlobal.ErrorMessageRequest -= handler;
-                File.Delete(path);
-            }
-
-            Assert.Contains(messages, x => x.Contains("Line 3 " + expectedMessage));
-        }
     }
 }
