@@ -3,6 +3,7 @@ using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses;
+using TorteRex.TimingEngine.Enums;
 using Xunit;
 using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
@@ -94,6 +95,51 @@ namespace TorteRex.Tests.ScoringEngineRules
 
             Assert.Equal(expectedOrder, this.Names(seeded));
             Assert.All(seeded, x => Assert.False(x.SortFastestLapIsDisqualified));
+        }
+
+        [Fact]
+        public void LetterMainSeededFromQualifyingResultsIsOrderedByItsTieBreakerWhenPointsTie()
+        {
+            // Qualifying by results: Cal 11/299, Ben 11/305, Ada 10/300.
+            this.RunRound(0, (10, 300m, 28m, false), (11, 305m, 27m, false), (11, 299m, 26m, false));
+            List<EventSeedingViewModel> seeded = this.Seed(MainSeedingType.Results, 1);
+            Assert.Equal(new[] { "Cal", "Ben", "Ada" }, this.Names(seeded));
+
+            // A double A main gridded in seeded order; finishes (leg 1, leg 2): Ada 1/3, Ben 3/1, Cal 2/2, points 3-2-1, so all tie on 4.
+            Round mainRound = this.DataManager.CreateRound(true, this._event.LID, RoundType.Main, 4, 1);
+            Dictionary<string, long[]> finishes = new Dictionary<string, long[]> { ["Ada"] = new long[] { 1, 3 }, ["Ben"] = new long[] { 3, 1 }, ["Cal"] = new long[] { 2, 2 } };
+            string[] seededNames = this.Names(seeded).ToArray();
+            Race secondLeg = null;
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                for (int leg = 0; leg < 2; leg++)
+                {
+                    secondLeg = new Race { IsActive = true, RoundLID = mainRound.LID, RaceClassLID = this._raceClass.LID, OrderNumber = leg + 1, Name = "A Main", Type = RaceType.Letter, MainLetter = "A", MainNumber = leg + 1, MultiMainCount = 2 };
+                    context.Races.Add(secondLeg);
+                    context.SaveChanges();
+                    for (int seed = 0; seed < seeded.Count; seed++)
+                    {
+                        long finish = finishes[seededNames[seed]][leg];
+                        context.RaceEntries.Add(new RaceEntry
+                        {
+                            RaceLID = secondLeg.LID, EventRegistrationLID = seeded[seed].EventRegistration.LID, OrderNumber = seed + 1, CarNumber = seed + 1, SeedPosition = seed + 1,
+                            CompletedLaps = 13 - finish, CompletedTime = 300m + finish, FinalPositionOverall = finish, FinalPositionInClass = finish, Points = 4 - finish
+                        });
+                    }
+                }
+                context.SaveChanges();
+            }
+
+            EventRoundTypePointRule pointRule = new EventRoundTypePointRule { EventLID = this._event.LID, RoundType = RoundType.Main, SortType = SortType.Descending };
+            List<EventMultiMainSeedingViewModel> results = RaceHelper.CalculateMultiMainResultsForRace(pointRule, new List<EventRoundTypePositionPoint>(),
+                LetterDoubleMainResultTieBreakerRule.BestFinish, LetterTripleMainResultTieBreakerRule.BestFinish, BracketLastMainResultTieBreakerRule.SingleRace, secondLeg.LID, false);
+            List<EventMultiMainSeedingViewModel> sorted = RaceHelper.SortMultiMainResultsForRace(secondLeg.Type, results, pointRule, new List<EventRoundTypePositionPoint>(), 2,
+                LetterDoubleMainResultTieBreakerRule.BestFinish, LetterTripleMainResultTieBreakerRule.BestFinish, BracketLastMainResultTieBreakerRule.SingleRace);
+
+            // Points tie; the best finish in the second main decides: Ben 1, Cal 2, Ada 3.
+            string[] firstNames = { "Ada", "Ben", "Cal" };
+            Assert.All(sorted, x => Assert.Equal(4m, x.SortTotalPoints));
+            Assert.Equal(new[] { "Ben", "Cal", "Ada" }, sorted.Select(x => firstNames[this._registrations.FindIndex(r => r.LID == x.EventRegistrationLID)]));
         }
     }
 }

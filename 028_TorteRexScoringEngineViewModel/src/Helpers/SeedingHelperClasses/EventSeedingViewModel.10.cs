@@ -12,48 +12,36 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
         /// <summary>
         /// Fills the sort fields and the result texts the main seeding type ranks on, from the
         /// round results built for this entry. The names the seeding sort and filters use for the
-        /// same measure share a case with the first names of the type.
+        /// same measure are aliases of the type's first names.
         /// </summary>
         private void CalculateMainSeeding(EventRoundTypePointRule eventRoundTypePointRule, MainSeedingType mainSeedingType, long bestNumberOfQualifyingRounds)
         {
             switch (mainSeedingType)
             {
                 case MainSeedingType.Results:
-                case MainSeedingType.TotalLapsTotalTime:
-                case MainSeedingType.CombinedTimeOrLaps:
                     CalculateMainSeedingResults(bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.FastestLap:
-                case MainSeedingType.FastestSingleLapTime:
                     CalculateMainSeedingFastestLap(bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.Top2Consecutive:
-                case MainSeedingType.FastestTop2ConsecutiveLapTime:
-                case MainSeedingType.FastestTop2ConsecutiveLapsTotalTime:
                     CalculateMainSeedingTop2Consecutive(bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.Top3Consecutive:
-                case MainSeedingType.FastestTop3ConsecutiveLapTime:
-                case MainSeedingType.FastestTop3ConsecutiveLapsTotalTime:
                     CalculateMainSeedingTop3Consecutive(bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.Top5Average:
-                case MainSeedingType.FastestTop5AverageLapTime:
-                case MainSeedingType.FastestTop5ConsecutiveLapTimeAverage:
                     CalculateMainSeedingTop5Average(bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.SecondFastestLap:
-                case MainSeedingType.SecondFastestSingleLapTime:
                 case MainSeedingType.OnlineRegistrationDatePlusFastestLap:
                     CalculateMainSeedingSecondFastestLap(bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.QualPoints:
-                case MainSeedingType.TotalPoints:
                 case MainSeedingType.QualificationPracticePoints:
                     CalculateMainSeedingQualPoints(eventRoundTypePointRule, bestNumberOfQualifyingRounds);
                     break;
                 case MainSeedingType.RacePoints:
-                case MainSeedingType.QualificationRacePoints:
                 case MainSeedingType.RoundPointsAndFastestSingleLapTime_RanksHigherThenLess:
                     CalculateMainSeedingRacePoints(eventRoundTypePointRule, bestNumberOfQualifyingRounds);
                     break;
@@ -76,7 +64,6 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                     CalculateMainSeedingActiveSeriesPosition();
                     break;
                 case MainSeedingType.OnlineRegistrationDate:
-                case MainSeedingType.OnlineRegistrationTimeStamp:
                     CalculateMainSeedingOnlineRegistrationDate();
                     break;
                 default:
