@@ -1,7 +1,8 @@
 // Stand-in for Microsoft.Reporting.WinForms.LocalReport (ReportViewer's local processing), with the members TorteRex calls.
 // It binds the data sources to the definition's data sets and renders the rows as plain pages:
 // "PDF" a PDF of text pages, "Word" RTF text, "Excel" tab-separated rows, "IMAGE" one PNG or EMF per page (GDI+, Windows only).
-// Report parameters are kept and shown where the definition names them (=Parameters!X.Value); they are not checked against the definition.
+// Report parameters must be declared by the definition (as ReportViewer refuses others) and are shown where it names them
+// (=Parameters!X.Value); the page header's textboxes head every page.
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -45,6 +46,7 @@ namespace Microsoft.Reporting.WinForms
         {
             foreach (ReportParameter parameter in parameters)
             {
+                (this._definition ?? throw new LocalProcessingException("The report definition for report 'Main Report' has not been specified.")).CheckParameter(parameter.Name);
                 this._parameters[parameter.Name] = string.Join(", ", parameter.Values);
             }
         }
@@ -81,7 +83,7 @@ namespace Microsoft.Reporting.WinForms
                 case "EXCEL":
                     mimeType = "text/tab-separated-values";
                     fileNameExtension = "xls";
-                    return Encoding.UTF8.GetBytes(string.Concat(this.LayoutRows().Select(r => string.Join("\t", r) + "\r\n")));
+                    return Encoding.UTF8.GetBytes(string.Concat(this.LayoutHeader().Concat(this.LayoutRows()).Select(r => string.Join("\t", r) + "\r\n")));
                 default:
                     throw new ArgumentOutOfRangeException(nameof(format), format, "The rendering extension is not known.");
             }
@@ -111,6 +113,11 @@ namespace Microsoft.Reporting.WinForms
 #endif
         }
 
+        internal List<string[]> LayoutHeader()
+        {
+            return this._definition?.LayoutHeader(this._parameters) ?? new List<string[]>();
+        }
+
         internal List<string[]> LayoutRows()
         {
             if (this._definition == null)
@@ -121,7 +128,7 @@ namespace Microsoft.Reporting.WinForms
             return this._definition.Layout(this.DataSources, this._parameters, this.ProcessSubreport);
         }
 
-        /// <summary> Joins each row's cells with " | ", wraps at the page's width and cuts the lines into pages. </summary>
+        /// <summary> Joins each row's cells with " | ", wraps at the page's width and cuts the lines into pages, each headed by the page header. </summary>
         internal List<List<string>> Paginate(string deviceInfo)
         {
             var (widthInches, heightInches) = this.PageSize(deviceInfo);
@@ -129,8 +136,16 @@ namespace Microsoft.Reporting.WinForms
             int charactersPerLine = Math.Max(10, (int)(((widthInches - margins[0] - margins[1]) * 72) / CHAR_WIDTH));
             int linesPerPage = Math.Max(1, (int)(((heightInches - margins[2] - margins[3]) * 72) / LINE_HEIGHT));
 
+            List<string> lines = Lines(this.LayoutRows(), charactersPerLine);
+            List<string> header = Lines(this.LayoutHeader(), charactersPerLine);
+            var pages = lines.Chunk(Math.Max(1, linesPerPage - header.Count)).Select(p => header.Concat(p).ToList()).ToList();
+            return pages.Count == 0 ? new List<List<string>> { header } : pages;
+        }
+
+        private static List<string> Lines(List<string[]> rows, int charactersPerLine)
+        {
             var lines = new List<string>();
-            foreach (string[] row in this.LayoutRows())
+            foreach (string[] row in rows)
             {
                 string line = string.Join(" | ", row);
                 while (line.Length > charactersPerLine)
@@ -145,8 +160,7 @@ namespace Microsoft.Reporting.WinForms
                 lines.Add(line);
             }
 
-            var pages = lines.Chunk(linesPerPage).Select(p => p.ToList()).ToList();
-            return pages.Count == 0 ? new List<List<string>> { new List<string>() } : pages;
+            return lines;
         }
 
         private (ReportDefinition, IList<ReportDataSource>) ProcessSubreport(string reportName)

@@ -1,5 +1,6 @@
 // Stand-in for the report processing of Microsoft.Reporting.WinForms (ReportViewer): reads an RDLC definition's data sets
-// (fields and their data fields) and body items (Textbox, Tablix, Subreport), and lays the bound rows out as plain text rows.
+// (fields and their data fields), declared parameters, page header textboxes and body items (Textbox, Tablix, Subreport),
+// and lays the bound rows out as plain text rows.
 using System.Collections;
 using System.Data;
 using System.Globalization;
@@ -20,6 +21,10 @@ namespace Microsoft.Reporting.WinForms
         private readonly Dictionary<string, Dictionary<string, string>> _dataSets = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
 
         private readonly List<XElement> _bodyItems = new List<XElement>();
+
+        private readonly List<XElement> _headerItems = new List<XElement>();
+
+        private readonly HashSet<string> _parameterNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         #endregion
 
@@ -65,8 +70,10 @@ namespace Microsoft.Reporting.WinForms
             }
 
             definition._bodyItems.AddRange(Child(body, "ReportItems")?.Elements() ?? Enumerable.Empty<XElement>());
+            definition._parameterNames.UnionWith(Children(Child(report, "ReportParameters"), "ReportParameter").Select(p => (string)p.Attribute("Name")));
 
             XElement page = report.Descendants().FirstOrDefault(e => e.Name.LocalName == "Page");
+            definition._headerItems.AddRange(Children(Child(Child(page, "PageHeader"), "ReportItems"), "Textbox"));
             definition.PageWidthInches = Inches(Child(page, "PageWidth"), definition.PageWidthInches);
             definition.PageHeightInches = Inches(Child(page, "PageHeight"), definition.PageHeightInches);
             definition.MarginsInches = new[] { "LeftMargin", "RightMargin", "TopMargin", "BottomMargin" }
@@ -75,9 +82,24 @@ namespace Microsoft.Reporting.WinForms
             return definition;
         }
 
+        /// <summary> Refuses a parameter the definition does not declare, as ReportViewer does. </summary>
+        public void CheckParameter(string name)
+        {
+            if (!this._parameterNames.Contains(name))
+            {
+                throw new LocalProcessingException($"An attempt was made to set a report parameter '{name}' that is not defined in this report.");
+            }
+        }
+
+        /// <summary> The page header: one row a Textbox, its parameters filled in (a subreport's page header is not shown). </summary>
+        public List<string[]> LayoutHeader(IReadOnlyDictionary<string, string> parameters)
+        {
+            return this._headerItems.Select(t => new[] { Text(t, null, null, parameters) }).ToList();
+        }
+
         /// <summary>
-        /// Lays the report out as rows of cells: each Textbox gives one row, each Tablix its header rows and one row per
-        /// bound record, each Subreport the rows of the subreport fed by the SubreportProcessing handler.
+        /// Lays the report out as rows of cells: each Textbox gives one row, each Tablix its header rows and its detail rows
+        /// once a record (or a group), each Subreport the rows of the subreport fed by the SubreportProcessing handler.
         /// </summary>
         public List<string[]> Layout(IList<ReportDataSource> dataSources, IReadOnlyDictionary<string, string> parameters,
             Func<string, (ReportDefinition Definition, IList<ReportDataSource> DataSources)> processSubreport)
@@ -88,22 +110,13 @@ namespace Microsoft.Reporting.WinForms
                 switch (item.Name.LocalName)
                 {
                     case "Textbox":
-                        rows.Add(new[] { Evaluate(TextOf(item), null, null, parameters) });
+                        rows.Add(new[] { Text(item, null, null, parameters) });
                         break;
                     case "Tablix":
-                        this.LayoutTablix(item, dataSources, parameters, rows);
+                        this.LayoutTablix(item, dataSources, parameters, processSubreport, rows);
                         break;
                     case "Subreport":
-                        string reportName = Child(item, "ReportName")?.Value;
-                        var subreport = processSubreport(reportName);
-                        if (subreport.Definition == null)
-                        {
-                            rows.Add(new[] { "Error: Subreport could not be shown." });
-                        }
-                        else
-                        {
-                            rows.AddRange(subreport.Definition.Layout(subreport.DataSources, parameters, processSubreport));
-                        }
+                        LayoutSubreport(item, null, null, parameters, processSubreport, rows);
                         break;
                 }
             }
@@ -111,7 +124,28 @@ namespace Microsoft.Reporting.WinForms
             return rows;
         }
 
-        private void LayoutTablix(XElement tablix, IList<ReportDataSource> dataSources, IReadOnlyDictionary<string, string> parameters, List<string[]> rows)
+        /// <summary>
+        /// A subreport gets only the parameters its Subreport element passes (evaluated on the row it stands in); the
+        /// SubreportProcessing handler is raised for each instance and fills its data sources.
+        /// </summary>
+        private static void LayoutSubreport(XElement subreport, object record, Dictionary<string, string> fields, IReadOnlyDictionary<string, string> parameters,
+            Func<string, (ReportDefinition Definition, IList<ReportDataSource> DataSources)> processSubreport, List<string[]> rows)
+        {
+            Dictionary<string, string> subreportParameters = Children(Child(subreport, "Parameters"), "Parameter")
+                .ToDictionary(p => (string)p.Attribute("Name"), p => Evaluate(Child(p, "Value")?.Value ?? string.Empty, record, fields, parameters), StringComparer.OrdinalIgnoreCase);
+            var processed = processSubreport(Child(subreport, "ReportName")?.Value);
+            if (processed.Definition == null)
+            {
+                rows.Add(new[] { "Error: Subreport could not be shown." });
+            }
+            else
+            {
+                rows.AddRange(processed.Definition.Layout(processed.DataSources, subreportParameters, processSubreport));
+            }
+        }
+
+        private void LayoutTablix(XElement tablix, IList<ReportDataSource> dataSources, IReadOnlyDictionary<string, string> parameters,
+            Func<string, (ReportDefinition Definition, IList<ReportDataSource> DataSources)> processSubreport, List<string[]> rows)
         {
             string dataSetName = Child(tablix, "DataSetName")?.Value;
             if (dataSetName == null || !this._dataSets.TryGetValue(dataSetName, out Dictionary<string, string> fields))
@@ -125,21 +159,68 @@ namespace Microsoft.Reporting.WinForms
                 throw new LocalProcessingException($"A data source instance has not been supplied for the data source '{dataSetName}'.");
             }
 
+            // The tablix's filters (Equal only) keep the records whose expression equals the value; a group with group
+            // expressions gives one instance (its first record) a distinct value, in the order they come.
             List<object> records = Records(dataSource.Value);
-            foreach (XElement tablixRow in Children(Child(Child(tablix, "TablixBody"), "TablixRows"), "TablixRow"))
+            foreach (XElement filter in Children(Child(tablix, "Filters"), "Filter"))
             {
-                string[] cells = tablixRow.Descendants().Where(e => e.Name.LocalName == "Textbox").Select(TextOf).ToArray();
-                if (!cells.Any(c => c.Contains("Fields!")))
+                if (Child(filter, "Operator")?.Value != "Equal")
                 {
-                    rows.Add(cells.Select(c => Evaluate(c, null, null, parameters)).ToArray());
-                    continue;
+                    throw new LocalProcessingException($"The tablix '{(string)tablix.Attribute("Name")}' has a filter operator the stand-in does not know.");
                 }
 
-                foreach (object record in records)
+                string expression = Child(filter, "FilterExpression")?.Value ?? string.Empty;
+                string value = Child(Child(filter, "FilterValues"), "FilterValue")?.Value ?? string.Empty;
+                records = records.Where(r => Evaluate(expression, r, fields, parameters) == Evaluate(value, r, fields, parameters)).ToList();
+            }
+
+            List<string> groupExpressions = Child(tablix, "TablixRowHierarchy")?.Descendants().Where(e => e.Name.LocalName == "GroupExpression").Select(e => e.Value).ToList() ?? new List<string>();
+            if (groupExpressions.Count > 0)
+            {
+                records = records.GroupBy(r => string.Join("\u0001", groupExpressions.Select(g => Evaluate(g, r, fields, parameters)))).Select(g => g.First()).ToList();
+            }
+
+            // The rows that read fields are the detail rows: laid out in turn for each record, after the header rows.
+            List<XElement> tablixRows = Children(Child(Child(tablix, "TablixBody"), "TablixRows"), "TablixRow").ToList();
+            Func<XElement, bool> isDetail = r => r.Descendants().Any(e => e.Name.LocalName == "Value" && e.Value.Contains("Fields!"));
+            int first = tablixRows.FindIndex(r => isDetail(r));
+            int last = tablixRows.FindLastIndex(r => isDetail(r));
+            foreach (XElement tablixRow in first < 0 ? tablixRows : tablixRows.Take(first))
+            {
+                LayoutTablixRow(tablixRow, null, null, parameters, processSubreport, rows);
+            }
+
+            if (first < 0)
+            {
+                return;
+            }
+
+            foreach (object record in records)
+            {
+                foreach (XElement tablixRow in tablixRows.GetRange(first, last - first + 1))
                 {
-                    rows.Add(cells.Select(c => Evaluate(c, record, fields, parameters)).ToArray());
+                    LayoutTablixRow(tablixRow, record, fields, parameters, processSubreport, rows);
                 }
             }
+
+            foreach (XElement tablixRow in tablixRows.Skip(last + 1))
+            {
+                LayoutTablixRow(tablixRow, null, null, parameters, processSubreport, rows);
+            }
+        }
+
+        /// <summary> A row of textbox cells, or the rows of the subreport that stands in the row's cell. </summary>
+        private static void LayoutTablixRow(XElement tablixRow, object record, Dictionary<string, string> fields, IReadOnlyDictionary<string, string> parameters,
+            Func<string, (ReportDefinition Definition, IList<ReportDataSource> DataSources)> processSubreport, List<string[]> rows)
+        {
+            XElement subreport = tablixRow.Descendants().FirstOrDefault(e => e.Name.LocalName == "Subreport");
+            if (subreport != null)
+            {
+                LayoutSubreport(subreport, record, fields, parameters, processSubreport, rows);
+                return;
+            }
+
+            rows.Add(tablixRow.Descendants().Where(e => e.Name.LocalName == "Textbox").Select(t => Text(t, record, fields, parameters)).ToArray());
         }
 
         private static string Evaluate(string expression, object record, Dictionary<string, string> fields, IReadOnlyDictionary<string, string> parameters)
@@ -203,9 +284,10 @@ namespace Microsoft.Reporting.WinForms
             }
         }
 
-        private static string TextOf(XElement textbox)
+        /// <summary> A textbox's text: each text run's value evaluated on its own. </summary>
+        private static string Text(XElement textbox, object record, Dictionary<string, string> fields, IReadOnlyDictionary<string, string> parameters)
         {
-            return string.Concat(textbox.Descendants().Where(e => e.Name.LocalName == "Value").Select(v => v.Value));
+            return string.Concat(textbox.Descendants().Where(e => e.Name.LocalName == "Value").Select(v => Evaluate(v.Value, record, fields, parameters)));
         }
 
         private static double Inches(XElement size, double fallback)
