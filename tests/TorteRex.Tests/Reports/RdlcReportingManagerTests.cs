@@ -5,6 +5,7 @@ using TorteRex.Reporting.Objects.ReportData;
 using TorteRex.Reporting.Objects.ReportObjects;
 using TorteRex.Reporting.Rdlc;
 using UglyToad.PdfPig;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace TorteRex.Tests.Reports;
@@ -21,22 +22,41 @@ public class RdlcReportingManagerTests
         return string.Join("\n", document.GetPages().Select(p => p.Text));
     }
 
-    /// <summary> The round results report as ReportHelper.17 builds it: races in the main report, entries in the RaceResultReport subreport. </summary>
+    /// <summary>
+    /// The round results report as ReportHelper.17 builds it (its race number images need WPF, so the rows are made
+    /// here): two races in the main report, every race's entries in the one list the RaceResultReport subreport gets,
+    /// each tied to its race by RaceLID and DriverRaceClassLID; the parameters the builder and PopulateGlobalParameters set.
+    /// </summary>
     private static ReportData RaceResultsReportData()
     {
         var reportData = new ReportData();
         reportData.ReportFileName = "RaceResultsReport.rdlc";
-        reportData.ReportDataSources.Add("RaceResultsRaceListDataSet", new List<RaceResultsRaceList> { new RaceResultsRaceList { RaceLID = 7, RaceClassDisplay = "Stock Buggy", RoundDisplay = "Round 1" } });
+        reportData.ReportDataSources.Add("RaceResultsRaceListDataSet", new List<RaceResultsRaceList>
+        {
+            new RaceResultsRaceList { RaceLID = 7, DriverRaceClassLID = 3, RaceClassDisplay = "Stock Buggy", RoundDisplay = "Round 1" },
+            new RaceResultsRaceList { RaceLID = 8, DriverRaceClassLID = 4, RaceClassDisplay = "Mod Truck", RoundDisplay = "Round 1" }
+        });
         reportData.SubreportName = "RaceResultReport";
         reportData.SubreportFileName = "RaceResultReport.rdlc";
         reportData.SubreportDataSources.Add("RaceResultListDataSet", new List<RaceResultList>
         {
-            new RaceResultList { RaceLID = 7, Position = 1, DriverName = "Anna Kowalski", CarNumber = "12", Result = "20/5:01.234" },
-            new RaceResultList { RaceLID = 7, Position = 2, DriverName = "Ben Okafor", CarNumber = "4", Result = "19/5:02.500" }
+            new RaceResultList { RaceLID = 7, DriverRaceClassLID = 3, Position = 1, DriverName = "Anna Kowalski", CarNumber = "12", Result = "20/5:01.234" },
+            new RaceResultList { RaceLID = 7, DriverRaceClassLID = 3, Position = 2, DriverName = "Ben Okafor", CarNumber = "4", Result = "19/5:02.500" },
+            new RaceResultList { RaceLID = 8, DriverRaceClassLID = 4, Position = 1, DriverName = "Cara Lindqvist", CarNumber = "7", Result = "18/5:00.910" },
+            new RaceResultList { RaceLID = 8, DriverRaceClassLID = 4, Position = 2, DriverName = "Dan Moreau", CarNumber = "21", Result = "18/5:03.002" }
         });
         reportData.SubreportDataSources.Add("RaceResultLapListDataSet", new List<RaceResultLapList>());
         reportData.SubreportDataSources.Add("RaceResultTQListDataSet", new List<RaceResultTQList>());
         reportData.SubreportDataSources.Add("RaceResultMultiMainListDataSet", new List<RaceResultMultiMainList>());
+        foreach (string flag in new[] { "IsShowingTopQualifiers", "IsShowingLapList", "IsShowingResult", "IsShowingFastestLap", "IsShowingAverageLap" })
+        {
+            reportData.Parameters.Add(flag, "True");
+        }
+
+        reportData.Parameters.Add("Column1StatisticType", "Fastest Lap");
+        reportData.Parameters.Add("Column2StatisticType", "Average Lap");
+        reportData.Parameters.Add("Column3StatisticType", "Consistency");
+        reportData.Parameters.Add("Column4StatisticType", "Behind Leader");
         reportData.Parameters.Add("Title", "Round 1 Results");
         reportData.IsUsingGlobalParameters = true;
         reportData.EventName = "Winter Series";
@@ -44,16 +64,19 @@ public class RdlcReportingManagerTests
         return reportData;
     }
 
+    /// <summary> The header shows the title and event name once; each race's entries stand under that race, and only there. </summary>
     [Fact]
-    public void RaceResultsPdfHoldsBothDrivers()
+    public void RaceResultsPdfShowsHeaderOnceAndEachRacesEntriesUnderIt()
     {
         byte[] pdf = RdlcReportingManager.GeneratePDFReport(RaceResultsReportData(), PageSize.Letter);
 
         Assert.NotNull(pdf);
         string text = PdfText(pdf);
-        Assert.Contains("Stock Buggy", text);
-        Assert.Contains("Anna Kowalski", text);
-        Assert.Contains("Ben Okafor", text);
+        Assert.Single(Regex.Matches(text, "Round 1 Results"));
+        Assert.Single(Regex.Matches(text, "Winter Series"));
+        string[] order = { "Stock Buggy", "Anna Kowalski", "Ben Okafor", "Mod Truck", "Cara Lindqvist", "Dan Moreau" };
+        Assert.All(order, s => Assert.Single(Regex.Matches(text, s)));
+        Assert.Equal(order, order.OrderBy(s => text.IndexOf(s)));
     }
 
     /// <summary>
