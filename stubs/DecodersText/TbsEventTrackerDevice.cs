@@ -1,7 +1,8 @@
 // Stand-in for a TBS EventTracker on TCP port 8711: one JSON object a line, ending in CR LF.
 // On connect and on each {"Ping":...} from the decoder, and every second, it sends its status
-// (eight receiver channels, read options, time stamp); it sends passings made from the receiver
-// numbers and decoder times it is given, with the channel that receiver is set to.
+// (eight receiver channels, read options, State, time stamp); it sends passings made from the
+// receiver numbers and decoder times it is given, with the channel that receiver is set to. A
+// channel or option change is answered with State "Busy" while it is applied, then "Ready".
 using System.Globalization;
 using System.Text;
 
@@ -17,6 +18,7 @@ namespace TorteRex.Stubs.DecodersText
         #region Variables
         private readonly string[] _frequencies = new string[] { "R1", "R2", "R3", "R4", "R5", "R6", "R7", "R8" };
         private readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
+        private bool _isApplyingChange;
         #endregion
 
         #region Constructors
@@ -80,8 +82,11 @@ namespace TorteRex.Stubs.DecodersText
             {
                 this.SendStatus();
             }
-            else if (request.Contains("\"RXCh"))
+            else if (request.Contains("\":\""))
             {
+                // Any other object with values is a channel (RXCh1..8) or option change.
+                this._isApplyingChange = true;
+                this.SendStatus();
                 for (int receiver = 1; receiver <= 8; receiver++)
                 {
                     string key = "\"RXCh" + receiver + "\":\"";
@@ -93,6 +98,7 @@ namespace TorteRex.Stubs.DecodersText
                     }
                 }
 
+                this._isApplyingChange = false;
                 this.SendStatus();
             }
         }
@@ -108,6 +114,7 @@ namespace TorteRex.Stubs.DecodersText
             }
 
             status.Append(",\"RssiMode\":\"1\",\"SRSValue\":\"70\",\"SRSConnexValue\":\"70\",\"FastReadMode\":\"1\",\"FastReadValue\":\"20\",\"RssiSelection\":\"1\",\"RssiManualValue\":\"250\",\"RssiConnexManualValue\":\"250\"");
+            status.Append(",\"State\":\"" + (this._isApplyingChange ? "Busy" : "Ready") + "\"");
             status.Append(",\"TimeStamp\":\"" + FormatTimeStamp(this._clock.Elapsed) + "\"}");
             this.Send(status + EOR);
         }

@@ -55,12 +55,18 @@ namespace TorteRex.Tests.Decoders
                 passings.Select(x => x.DecoderMicroseconds));
         }
 
+        /// <summary>
+        /// The decoder takes no record for 2 s after it is made and after a channel change, until
+        /// the device's status State says it is ready again; the changed receiver's passings then
+        /// carry the new channel.
+        /// </summary>
         [Fact]
         public void TBSEventTrackerPassingsReachTheManagerWithTheReceiversFrequency()
         {
             using var device = new TbsEventTrackerDevice();
-            using var run = new TextDecoderRun(new TBSEventTrackerDecoder(null));
-            Assert.True(device.WaitForConnection(TextDecoderRun.Timeout));
+            var decoder = new TBSEventTrackerDecoder(null);
+            using var run = new TextDecoderRun(decoder);
+            Assert.True(TextDecoderRun.WaitUntil(() => decoder.FirmwareVersion == "1.0", TextDecoderRun.Timeout));
 
             device.SendPassing(1, 3.1m);
             device.SendPassing(2, 4.2m);
@@ -69,6 +75,13 @@ namespace TorteRex.Tests.Decoders
             Assert.Equal(new long?[] { 5658, 5695 }, passings.Select(x => x.VideoFrequency));
             Assert.Equal(new long?[] { 1, 2 }, passings.Select(x => x.Channel));
             Assert.Equal(new long?[] { 3100000, 4200000 }, passings.Select(x => x.DecoderMicroseconds));
+
+            decoder.Frq1 = "F1";
+            Assert.True(device.WaitForRequest("\"RXCh1\":\"F1\"", TextDecoderRun.Timeout));
+            Assert.True(TextDecoderRun.WaitUntil(() => decoder.IsSettingChangeAvailable, TextDecoderRun.Timeout));
+            device.SendPassing(1, 5.3m);
+
+            Assert.Equal(5740, run.WaitForPassings(3)[2].VideoFrequency);
         }
 
         [Fact]
