@@ -1665,7 +1665,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 return;
             }
 
-            if (ValidateProperty("Login") != string.Empty || string.IsNullOrWhiteSpace(_passwordBoxView.Password))
+            if (ValidateProperty("UserName") != string.Empty || string.IsNullOrWhiteSpace(_passwordBoxView.Password))
             {
                 ScoringEngineGlobal.ShowErrorMessage("Login Error", "Required fields are missing or invalid.  Please review the login screen for anything marked in red and try again.");
                 return;
