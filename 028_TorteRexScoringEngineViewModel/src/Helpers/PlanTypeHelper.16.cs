@@ -136,13 +136,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 			{
 				case PlanType.RCExpired:
 					return null;
-				// RCBasic cannot use MostlyProTiming, so its default differs from the higher RC
-				// plans; each default here must also pass IsDecoderTypeAllowed for the same plan.
+				// Each default here must also pass IsDecoderTypeAllowed for the same plan and be a
+				// type DecoderHelper.CreateDecoder builds.
 				case PlanType.RCBasic:
-					return DecoderType.MYLAPS;
+					return DecoderType.MYLAPSX2;
 				case PlanType.RCStandard:
 				case PlanType.RCPremium:
-					return DecoderType.MostlyProTiming;
+					return DecoderType.MYLAPSX2;
 				case PlanType.FPVExpired:
 					return null;
 				case PlanType.FPVBasic:
@@ -152,35 +152,33 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 				case PlanType.FPVBroadcastNoDeviceCenter:
 					// All FPV plans, broadcast variants included, share one default and one
 					// allowed list.
-					return DecoderType.RotorHazard;
+					return DecoderType.ChorusRFLaptimer;
 				case PlanType.MXExpired:
 					return null;
 				case PlanType.MXStandard:
 				case PlanType.MXPremium:
-					return DecoderType.Alfano;
+					return DecoderType.MYLAPSX2;
 				case PlanType.KARTExpired:
 					return null;
 				case PlanType.KARTStandard:
 				case PlanType.KARTPremium:
-					return DecoderType.Alfano;
+					return DecoderType.MYLAPSX2;
 				case PlanType.MSExpired:
 					return null;
 				case PlanType.MSBasic:
 				case PlanType.MSStandard:
 				case PlanType.MSPremium:
-					return DecoderType.Alfano;
+					return DecoderType.MYLAPSX2;
 				case PlanType.SCALEDRAGExpired:
 					return null;
-				// MYLAPS2016 is allowed only on the scale drag plans, so this default is unique to
-				// them.
 				case PlanType.SCALEDRAGStandard:
 				case PlanType.SCALEDRAGPremium:
-					return DecoderType.MYLAPS2016;
+					return DecoderType.MYLAPSX2;
 				case PlanType.DRAGExpired:
 					return null;
 				case PlanType.DRAGStandard:
 				case PlanType.DRAGPremium:
-					return DecoderType.Alfano;
+					return DecoderType.MYLAPSX2;
 				default:
 					return null;
 			}
