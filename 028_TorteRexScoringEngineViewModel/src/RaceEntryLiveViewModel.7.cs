@@ -398,7 +398,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         {
             // The race-relative time uses the currently selected race's start, not this race's
             // StartMicrosecondsUTC, and stays 0 when that start is null; the value is in
-            // milliseconds here and converted to seconds for the RMonitor call below.
+            // milliseconds here and rounded to the millisecond for the RMonitor call below.
             raceMicroseconds = (passingRecordViewModel.MicrosecondsUTC - _raceViewModel.CurrentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value).ConvertMicrosecondsToMilliseconds();
         }
 
@@ -411,8 +411,8 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
 
         _raceViewModel.DeviceCenterRMonitorPassingInformation(
             Number,
-            SortLapTime == -1m ? TimeSpan.Zero : TimeSpan.FromSeconds((double)SortLapTime),
-            TimeSpan.FromSeconds((double)raceMicroseconds.ConvertMillisecondsToSeconds()));
+            SortLapTime == -1m ? TimeSpan.Zero : TimeSpan.FromMilliseconds((long)Math.Round(SortLapTime * 1000m, MidpointRounding.AwayFromZero)),
+            TimeSpan.FromMilliseconds((long)Math.Round(raceMicroseconds, MidpointRounding.AwayFromZero)));
     }
 
     public void UpdateFinalPositionOverallChangeSinceLastLap()

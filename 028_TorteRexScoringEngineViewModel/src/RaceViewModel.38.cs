@@ -686,9 +686,9 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                 foreach (var raceEntryLiveViewModel in _raceEntryLiveViewModels.ToArray())
                 {
-                    // The completed time in decimal seconds goes through double, so 83.456 becomes
-                    // a TimeSpan of 1:23.456.
-                    ScoringEngineGlobal.DeviceCenterManager.RMonitorModule.RaceInformation(raceEntryLiveViewModel.StackingPosition, raceEntryLiveViewModel.Number, raceEntryLiveViewModel.SortCompletedLaps, TimeSpan.FromSeconds((double)raceEntryLiveViewModel.SortCompletedTime));
+                    // The completed time in decimal seconds is rounded to the millisecond, so 83.456
+                    // becomes a TimeSpan of exactly 1:23.456 (double seconds would give 1:23.455).
+                    ScoringEngineGlobal.DeviceCenterManager.RMonitorModule.RaceInformation(raceEntryLiveViewModel.StackingPosition, raceEntryLiveViewModel.Number, raceEntryLiveViewModel.SortCompletedLaps, TimeSpan.FromMilliseconds((long)Math.Round(raceEntryLiveViewModel.SortCompletedTime * 1000m, MidpointRounding.AwayFromZero)));
                 }
             }
             catch (Exception ex)
@@ -719,9 +719,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                 foreach (var raceEntryLiveViewModel in _raceEntryLiveViewModels.ToArray())
                 {
                     // decimal.MaxValue marks an entry with no fastest lap, and it is sent as a
-                    // zero lap time. Converting it to double seconds would overflow
-                    // TimeSpan.FromSeconds.
-                    ScoringEngineGlobal.DeviceCenterManager.RMonitorModule.PracticeQualifyingInformation(raceEntryLiveViewModel.StackingPosition, raceEntryLiveViewModel.Number, raceEntryLiveViewModel.SortCompletedLaps, raceEntryLiveViewModel.SortFastestLap == decimal.MaxValue ? TimeSpan.Zero : TimeSpan.FromSeconds((double)raceEntryLiveViewModel.SortFastestLap));
+                    // zero lap time. Converting it to milliseconds would overflow.
+                    ScoringEngineGlobal.DeviceCenterManager.RMonitorModule.PracticeQualifyingInformation(raceEntryLiveViewModel.StackingPosition, raceEntryLiveViewModel.Number, raceEntryLiveViewModel.SortCompletedLaps, raceEntryLiveViewModel.SortFastestLap == decimal.MaxValue ? TimeSpan.Zero : TimeSpan.FromMilliseconds((long)Math.Round(raceEntryLiveViewModel.SortFastestLap * 1000m, MidpointRounding.AwayFromZero)));
                 }
             }
             catch (Exception ex)
