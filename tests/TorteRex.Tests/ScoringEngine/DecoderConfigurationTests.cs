@@ -1,0 +1,54 @@
+using System.Reflection;
+using TorteRex.Decoder.Objects.Interfaces;
+using TorteRex.ScoringEngine.Model;
+using TorteRex.ScoringEngine.ViewModel;
+using TorteRex.ScoringEngine.ViewModel.Enums;
+using TorteRex.ScoringEngine.ViewModel.Helpers;
+using TorteRex.Tests.ScoringEngineRules;
+using Xunit;
+using DecoderType = TorteRex.Decoder.Objects.Enums.DecoderType;
+
+namespace TorteRex.Tests.ScoringEngine
+{
+    /// <summary>
+    /// The decoder screen on a track with no decoder adds the start/finish line itself
+    /// (DecoderConfigurationViewModel's add path), of the plan's default decoder type.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class DecoderConfigurationTests : ScoringEngineDatabaseFixture
+    {
+        private static void SetGlobal(string fieldName, object value)
+        {
+            typeof(ScoringEngineGlobal).GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, value);
+        }
+
+        [Theory]
+        [InlineData(PlanType.RCStandard, DecoderType.MYLAPSX2)]
+        [InlineData(PlanType.FPVBasic, DecoderType.ChorusRFLaptimer)]
+        public void DecoderScreenAddsTheStartFinishLineOfThePlansDefaultType(PlanType planType, DecoderType expectedDecoderType)
+        {
+            Track track = this.DataManager.CreateTrack(true, "Home Raceway", "America/Chicago", null, new DateTime(2026, 1, 1), 400m);
+            Decoder.Manager.DecoderManager decoderManager = new Decoder.Manager.DecoderManager();
+            SetGlobal("_planType", planType);
+            SetGlobal("_selectedTrack", track);
+            SetGlobal("_decoderManager", decoderManager);
+            try
+            {
+                new DecoderConfigurationViewModel();
+
+                IDecoder decoder = Assert.Single(decoderManager.Decoders);
+                Assert.Equal(expectedDecoderType, decoder.Type);
+                Assert.True(PlanTypeHelper.IsDecoderTypeAllowed(decoder.Type));
+                TrackDecoder trackDecoder = Assert.Single(this.DataManager.GetTrackDecodersByTrackLID(track.LID));
+                Assert.Equal(("Start/Finish Line", 1L, true), (trackDecoder.Name, trackDecoder.OrderNumber, trackDecoder.IsPrimary));
+            }
+            finally
+            {
+                decoderManager.Shutdown();
+                SetGlobal("_decoderManager", null);
+                SetGlobal("_selectedTrack", null);
+                SetGlobal("_planType", PlanType.NotDefined);
+            }
+        }
+    }
+}
