@@ -1,0 +1,55 @@
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using TorteRex.DeviceCenter.RMonitor.Module;
+using TorteRex.ScoringEngine.Model;
+using TorteRex.ScoringEngine.ViewModel;
+using TorteRex.TimingEngine.ViewModels;
+using Xunit;
+
+namespace TorteRex.Tests.DeviceCenterModules
+{
+    /// <summary>
+    /// The race screen (028 RaceViewModel) answers a scoreboard's refresh as RaceViewModel.19
+    /// subscribes it: its entries' fastest laps, kept in decimal seconds, reach RMonitor's $H.
+    /// The screen is made without its constructor (which builds a WPF CollectionViewSource), and
+    /// so is its entry; only the fields the refresh reads are set.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public class RaceScoreboardTests
+    {
+        private const BindingFlags PRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        [Fact]
+        public void FastestLapReachesRMonitorToTheMillisecond()
+        {
+            RaceEntryLiveViewModel raceEntryLiveViewModel = (RaceEntryLiveViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceEntryLiveViewModel));
+            typeof(RaceEntryLiveViewModel).GetField("_raceEntry", PRIVATE)!.SetValue(raceEntryLiveViewModel, new RaceEntry { CarNumber = 12 });
+            raceEntryLiveViewModel.StackingPosition = 1;
+            raceEntryLiveViewModel.CompletedLaps = 10;
+            raceEntryLiveViewModel.IsRacingStarted = true;
+            ((RaceEntryViewModel)raceEntryLiveViewModel).FastestLap = 20.455m;
+
+            RaceViewModel raceViewModel = (RaceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceViewModel));
+            typeof(RaceViewModel).GetField("_raceEntryLiveViewModels", PRIVATE)!.SetValue(raceViewModel, new ObservableCollection<RaceEntryLiveViewModel> { raceEntryLiveViewModel });
+
+            int port = DeviceCenterHost.FreePort();
+            using DeviceCenterHost host = new DeviceCenterHost();
+            FieldInfo deviceCenterManagerField = typeof(ScoringEngineGlobal).GetField("_deviceCenterManager", BindingFlags.NonPublic | BindingFlags.Static)!;
+            deviceCenterManagerField.SetValue(null, host.Manager);
+            try
+            {
+                host.Manager.RefreshRequested += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), raceViewModel, "DeviceCenterManager_RefreshRequested");
+                RMonitorModuleWorker module = new RMonitorModuleWorker(host.Manager) { PortNumber = port };
+                host.Start(module);
+
+                using ScoreboardClient scoreboard = new ScoreboardClient(port);
+                Assert.NotNull(scoreboard.WaitForRecord(r => r == "$H,1,\"12\",10,\"00:00:20.455\""));
+            }
+            finally
+            {
+                deviceCenterManagerField.SetValue(null, null);
+            }
+        }
+    }
+}
