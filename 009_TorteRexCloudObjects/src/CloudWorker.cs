@@ -150,7 +150,8 @@ namespace TorteRex.Cloud
                     _syncSpeed = value;
                     ChangeSyncSpeed(value);
                     OnSyncSpeedUpdate();
-                    ResetAllAutoResetEvents();
+                    // Ends the pause only; a batch is released by SupplyBatch alone.
+                    _batchDelayEvent.Set();
                 }
             }
         }
@@ -163,7 +164,7 @@ namespace TorteRex.Cloud
                 if (_isOffForRacing != value)
                 {
                     _isOffForRacing = value;
-                    ResetAllAutoResetEvents();
+                    _batchDelayEvent.Set();
                 }
             }
         }

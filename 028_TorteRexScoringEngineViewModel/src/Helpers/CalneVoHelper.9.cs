@@ -75,7 +75,7 @@ public static partial class CalneVoHelper
     }
 
     /// <summary>
-    /// Only seeding and results syncs have a service equivalent; any other value throws.
+    /// Seeding, results and slot-and-score syncs have a service equivalent; any other value throws.
     /// </summary>
     private static TorteRex.CalneVo.Objects.Enums.CalneVoSyncType ConvertFromModelCalneVoSyncTypeToCalneVoCalneVoSyncType(CalneVoSyncType calneVoSyncType)
     {
@@ -86,6 +86,9 @@ public static partial class CalneVoHelper
 
             case CalneVoSyncType.RaceResults:
                 return CalneVo.Objects.Enums.CalneVoSyncType.RaceResults;
+
+            case CalneVoSyncType.AssignSlotAndScore:
+                return CalneVo.Objects.Enums.CalneVoSyncType.AssignSlotAndScore;
 
             default:
                 throw new ArgumentOutOfRangeException(nameof(calneVoSyncType));

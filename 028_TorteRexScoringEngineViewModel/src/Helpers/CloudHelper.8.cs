@@ -404,7 +404,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 {
                     TopQualifyingListClass topQualifyingListClass = new TopQualifyingListClass();
 
-                    RaceClass raceClass = raceClasses.Where(x => x.ID == eventRaceClassSetting.RaceClassLID).FirstOrDefault()!;
+                    RaceClass raceClass = raceClasses.Where(x => x.LID == eventRaceClassSetting.RaceClassLID).FirstOrDefault()!;
 
                     topQualifyingListClass.class_id = raceClass.ID ?? 0;
 
