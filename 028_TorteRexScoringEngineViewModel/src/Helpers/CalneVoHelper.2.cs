@@ -194,16 +194,18 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // with 2 completed uses 2.
                     if (roundsToUse > maxRoundsForRaceClass) { roundsToUse = maxRoundsForRaceClass; }
 
+                    // The seeding screen's main seeding by the fastest 3 consecutive laps: its
+                    // totals are the counted rounds' best 3 laps, sorted per class.
                     List<EventSeedingViewModel> eventSeedingViewModels = SeedingHelper.GenerateEventMainSeedingViewModels(eventLID,
                                                                                                                           ClassRaceCreationType.Standard,
                                                                                                                           ClassRaceCreationGroupingType.ClassByGroup,
                                                                                                                           raceClassLIDsInOrder,
-                                                                                                                          null,
+                                                                                                                          MainSeedingType.Top3Consecutive,
                                                                                                                           false,
                                                                                                                           roundsToUse,
                                                                                                                           maxRoundsForRaceClass,
                                                                                                                           RoundType.Qualifying,
-                                                                                                                          null,
+                                                                                                                          MainSeedingTieBreakerRule.TimeOrLaps_FasterThenMoreThenLess,
                                                                                                                           null,
                                                                                                                           null);
 
@@ -223,20 +225,22 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     foreach (model.RaceClass raceClass in orderdRaceClasses)
                     {
                         var eventRaceClassSetting = eventRaceClassSettings.Where(x => x.RaceClassLID == raceClass.LID).FirstOrDefault();
-                        // Within a class, pilots are sent in seeding order.
-                        foreach (EventSeedingViewModel eventSeedingViewModel in eventSeedingViewModels.Where(x => x.RaceClassLID == raceClass.LID).ToList().OrderBy(x => x.SortPosition).ToList())
+                        // Within a class, pilots are sent in seeding order and ranked 1..n by it.
+                        int orderNumber = 0;
+                        foreach (EventSeedingViewModel eventSeedingViewModel in eventSeedingViewModels.Where(x => x.RaceClassLID == raceClass.LID).ToList())
                         {
                             CaptureRegionalRaceResultResult captureRegionalRaceResultResult = new CaptureRegionalRaceResultResult();
-                            captureRegionalRaceResultResult.orderNumber = (int)eventSeedingViewModel.SortPosition;
+                            captureRegionalRaceResultResult.orderNumber = ++orderNumber;
                             // Pilot ID 0 is sent when the seed has no local driver or the driver
                             // has no CalneVo pilot ID.
                             captureRegionalRaceResultResult.pilotId = eventSeedingViewModel.DriverID != null && eventSeedingViewModel.DriverCalneVoPilotID != null ? (int)eventSeedingViewModel.DriverCalneVoPilotID : 0;
 
-                            // -1 means no value. The best available measure is reported: 3
+                            // -1 (not worked out) or decimal.MaxValue (no such laps) means no
+                            // value. The best available measure is reported: 3
                             // consecutive laps, then 2, then the single fastest lap. totalLaps
                             // tells CalneVo which measure totalTime holds, and 0/0 means no valid
                             // lap.
-                            if (eventSeedingViewModel.SortFastestTop3Consecutive != -1)
+                            if (eventSeedingViewModel.SortFastestTop3Consecutive != -1 && eventSeedingViewModel.SortFastestTop3Consecutive != decimal.MaxValue)
                             {
                                 captureRegionalRaceResultResult.totalLaps = 3;
                                 captureRegionalRaceResultResult.totalTime = (double)eventSeedingViewModel.SortFastestTop3Consecutive;

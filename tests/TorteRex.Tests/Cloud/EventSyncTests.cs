@@ -1,8 +1,10 @@
 using System.Reflection;
+using TorteRex.CalneVo.Win32;
 using TorteRex.Cloud;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel;
+using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.Stubs.CloudServers;
 using TorteRex.Tests.ScoringEngineRules;
@@ -14,7 +16,7 @@ namespace TorteRex.Tests.Cloud
     /// <summary>
     /// An event as a new user makes it: two classes, each with its event class setting, four drivers
     /// (two a class) and a qualifying round, one heat a class. Its syncs go out through
-    /// ScoringEngineGlobal's own worker launch and handlers against the stand-ins.
+    /// ScoringEngineGlobal's own worker launches and handlers against the stand-ins.
     /// </summary>
     [Collection("ScoringEngineGlobal")]
     public sealed class EventSyncTests : ScoringEngineDatabaseFixture
@@ -70,9 +72,22 @@ namespace TorteRex.Tests.Cloud
             }
         }
 
-        private static void SetGlobal(string fieldName, object value)
+        private readonly Dictionary<string, object> _replacedGlobals = new Dictionary<string, object>();
+
+        /// <summary>Sets a field the way LoadApplication/LoadTorteRex set it; RestoreGlobals puts the old value back.</summary>
+        private void SetGlobal(string fieldName, object value)
         {
-            typeof(ScoringEngineGlobal).GetField(fieldName, Private)!.SetValue(null, value);
+            FieldInfo field = typeof(ScoringEngineGlobal).GetField(fieldName, Private)!;
+            this._replacedGlobals.TryAdd(fieldName, field.GetValue(null));
+            field.SetValue(null, value);
+        }
+
+        private void RestoreGlobals()
+        {
+            foreach (KeyValuePair<string, object> replaced in this._replacedGlobals)
+            {
+                typeof(ScoringEngineGlobal).GetField(replaced.Key, Private)!.SetValue(null, replaced.Value);
+            }
         }
 
         [Fact]
@@ -80,8 +95,8 @@ namespace TorteRex.Tests.Cloud
         {
             using CloudApiStandIn server = new CloudApiStandIn();
             server.Start();
-            CloudWorker worker = new CloudWorker(TorteRex.Cloud.Objects.Enums.SoftwareEdition.TorteRexSE, "TorteRex SE", 300000, 0) { CloudURI = server.BaseAddress };
-            SetGlobal("_cloudWorker", worker);
+            CloudWorker worker = new CloudWorker(TorteRex.Cloud.Objects.Enums.SoftwareEdition.TorteRexSE, "TorteRex SE", 300000, 300000) { CloudURI = server.BaseAddress };
+            this.SetGlobal("_cloudWorker", worker);
             CloudHelper.ResyncEventItems(this.DataManager, this._event.LID);
 
             // StartBackgroundThreads at sync speed 10; a race start and stop toggle IsOffForRacing.
@@ -117,7 +132,83 @@ namespace TorteRex.Tests.Cloud
             {
                 worker.Shutdown();
                 await loop.WaitAsync(Timeout);
+                this.RestoreGlobals();
             }
+        }
+
+        [Fact]
+        public async Task CalneVoRoundSlotsAndRankedRegionalResultsReachCalneVo()
+        {
+            using CalneVoStandIn server = new CalneVoStandIn();
+            server.Start();
+            server.Chapters["key-7"] = (7, "Seven Hills FPV");
+
+            // The event as the cloud sync left it (cloud ids) and imported from CalneVo race 2; a
+            // CalneVo round whose one heat has all four pilots in slots 1 to 4.
+            Round calneVoRound = this.DataManager.CreateRound(true, this._event.LID, RoundType.RACE, 2, 1, true);
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                Event trackEvent = context.Events.Single(x => x.LID == this._event.LID);
+                context.Races.Single(x => x.LID == this._races[0].LID).ID = 701;
+                context.Races.Single(x => x.LID == this._races[1].LID).ID = 702;
+                (trackEvent.ID, trackEvent.CalneVoRaceID, trackEvent.CalneVoRaceType, trackEvent.BestNumberOfQualifyingRounds) = (900, 2, CalneVoRaceType.Standard, 1);
+                Race heat = new Race { ID = 700, IsActive = true, IsComplete = true, RoundLID = calneVoRound.LID, RaceClassLID = this._registrations[0].RaceClassLID, OrderNumber = 1, Name = "Heat 1" };
+                context.Races.Add(heat);
+                context.SaveChanges();
+                for (int i = 0; i < 4; i++)
+                {
+                    Driver driver = context.Drivers.Single(x => x.LID == this._registrations[i].DriverLID);
+                    (driver.ID, driver.CalneVoPilotID) = (100 + i, 500 + i);
+                    context.RaceEntries.Add(new RaceEntry { RaceLID = heat.LID, EventRegistrationLID = this._registrations[i].LID, OrderNumber = i + 1, CarNumber = i + 1, CompletedLaps = 5, CompletedTime = 100m + i });
+                }
+                context.SaveChanges();
+            }
+
+            // LoadTorteRex's account, plan and CalneVo setting, then the CalneVo screen's re-sync
+            // and StartBackgroundThreads' CalneVo worker launch.
+            this.SetGlobal("_account", this.DataManager.GetAccount(41));
+            this.SetGlobal("_planType", PlanType.FPVBasic);
+            CalneVoSetting calneVoSetting = this.DataManager.GetCalneVoSetting()!;
+            (calneVoSetting.APIKey, calneVoSetting.IsIntegrationOn) = ("key-7", true);
+            this.SetGlobal("_calneVoSetting", calneVoSetting);
+            CalneVoWorker worker = new CalneVoWorker { CalneVoAPIURI = server.BaseAddress };
+            this.SetGlobal("_calneVoWorker", worker);
+            CalneVoHelper.QueueEventToCalneVo(this._event.LID);
+            typeof(ScoringEngineGlobal).GetMethod("LaunchCalneVoWorkerThread", Private)!.Invoke(null, new object[] { 5 });
+            Task loop = (Task)typeof(ScoringEngineGlobal).GetField("_calneVoWorkerTask", Private)!.GetValue(null)!;
+            try
+            {
+                DateTime deadline = DateTime.UtcNow + Timeout;
+                while (this.DataManager.GetCalneVoSyncsCount() > 0 && DateTime.UtcNow < deadline)
+                {
+                    await Task.Delay(50);
+                }
+
+                Assert.Equal(new[] { "2/1/1/1:500", "2/1/1/2:501", "2/1/1/3:502", "2/1/1/4:503" },
+                    server.AssignedSlots.Select(x => $"{x["id"]}/{x["cycle"]}/{x["heat"]}/{x["slot"]}:{x["data"]!["pilotId"]}").Distinct().OrderBy(x => x));
+
+                // The results screen's Report Final Results to CalneVo.
+                try
+                {
+                    CalneVoHelper.ReportFinalResults(this._event.LID);
+                }
+                catch (FileNotFoundException)
+                {
+                    // Its closing message box needs WPF, which does not load here.
+                }
+            }
+            finally
+            {
+                worker.Shutdown();
+                await loop.WaitAsync(Timeout);
+                this.RestoreGlobals();
+            }
+
+            // Per class by the fastest 3 consecutive laps: Ada 61.2, Ben 62.5; Dee 64.4, Cal 66.0.
+            Assert.True(server.RegionalResults.TryDequeue(out var regionalResult));
+            Assert.Equal("2", (string)regionalResult["id"]!);
+            Assert.Equal(new[] { "1:500:3:61.2", "2:501:3:62.5", "1:503:3:64.4", "2:502:3:66.0" },
+                regionalResult["data"]!["results"]!.AsArray().Select(x => $"{x!["orderNumber"]}:{x["pilotId"]}:{x["totalLaps"]}:{x["totalTime"]}"));
         }
     }
 }
