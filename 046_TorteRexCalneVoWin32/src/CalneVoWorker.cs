@@ -113,9 +113,9 @@ namespace TorteRex.CalneVo.Win32
                     _syncSpeed = value;
 
                     ChangeSyncSpeed(value);
-                    // The new size and pause take effect on the next request, and the events are
-                    // set so the current pause ends at once.
-                    ResetAllAutoResetEvents();
+                    // The new size and pause take effect on the next request, and the pause
+                    // ends at once; a batch is released by SupplyBatch alone.
+                    _batchDelayEvent.Set();
                 }
             }
         }
@@ -132,7 +132,7 @@ namespace TorteRex.CalneVo.Win32
                 if (_isOffForRacing != value)
                 {
                     _isOffForRacing = value;
-                    ResetAllAutoResetEvents();
+                    _batchDelayEvent.Set();
                 }
             }
         }
@@ -151,7 +151,7 @@ namespace TorteRex.CalneVo.Win32
                 if (_isAPIKeyVerified != value)
                 {
                     _isAPIKeyVerified = value;
-                    ResetAllAutoResetEvents();
+                    _batchDelayEvent.Set();
                 }
             }
         }

@@ -122,7 +122,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // leaderboard.
                 foreach (EventRaceClassSetting eventRaceClassSetting in eventRaceClassSettings)
                 {
-                    RaceClass? raceClass = raceClasses.Where(x => x.ID == eventRaceClassSetting.RaceClassLID).FirstOrDefault();
+                    RaceClass? raceClass = raceClasses.Where(x => x.LID == eventRaceClassSetting.RaceClassLID).FirstOrDefault();
 
                     if (raceClass != null)
                     {
@@ -137,11 +137,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     leaderboardClass.drivers = new  List<LeaderboardClassDriver>();
 
-                    EventRaceClassSetting? eventRaceClassSetting = eventRaceClassSettings.Where(x => x.RaceClassLID == raceClass.ID).FirstOrDefault();
+                    EventRaceClassSetting? eventRaceClassSetting = eventRaceClassSettings.Where(x => x.RaceClassLID == raceClass.LID).FirstOrDefault();
 
                     // Drivers within a class are written in seeding sort order, so the position in
                     // the list matches overall_qualifying_position.
-                    foreach (EventSeedingViewModel eesvm in seedingItems.Where(x => x.RaceClassLID == raceClass.ID).ToList().OrderBy(x => x.SortPosition).ToList())
+                    foreach (EventSeedingViewModel eesvm in seedingItems.Where(x => x.RaceClassLID == raceClass.LID).ToList().OrderBy(x => x.SortPosition).ToList())
                     {
                         LeaderboardClassDriver leaderboardClassDriver = new LeaderboardClassDriver();
                         leaderboardClassDriver.driver_id = eesvm.DriverID ?? 0;

@@ -185,7 +185,7 @@ namespace TorteRex.Tests.Cloud
                 }
 
                 Assert.Equal(new[] { "2/1/1/1:500", "2/1/1/2:501", "2/1/1/3:502", "2/1/1/4:503" },
-                    server.AssignedSlots.Select(x => $"{x["id"]}/{x["cycle"]}/{x["heat"]}/{x["slot"]}:{x["data"]!["pilotId"]}").Distinct().OrderBy(x => x));
+                    server.AssignedSlots.Select(x => $"{x["id"]}/{x["cycle"]}/{x["heat"]}/{x["slot"]}:{x["data"]!["pilotId"]}").OrderBy(x => x));
 
                 // The results screen's Report Final Results to CalneVo.
                 try
