@@ -49,6 +49,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         break;
 
                     case HeatSeedingType.BestPointsInRoundLevel:
+                    case HeatSeedingType.SeedByBestSinglePointTieBreakerLapsTimeOfThatRound:
+                    case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
+                    case HeatSeedingType.SeedByBestSinglePointTieBreakerMostWinsInHighestPosition:
                         filteredOutEventSeedingViewModels = eventSeedingViewModels.Where(x => x.SortBestPointsInRound.HasValue == false).ToList();
                         break;
 
@@ -74,6 +77,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         break;
 
                     case HeatSeedingType.TotalBestPointsInRoundsLevelTwo:
+                    case HeatSeedingType.SeedByBestTotalPointsTieBreakerFastestTop3Consecutive:
+                    case HeatSeedingType.SeedByBestTotalPointsTieBreakerBestCombinedLapsTime:
+                    case HeatSeedingType.SeedByBestTotalPointsTieBreakerIFMARAllClasses:
                         filteredOutEventSeedingViewModels = eventSeedingViewModels.Where(x => x.SortBestPointsInRounds.HasValue == false).ToList();
                         break;
 
@@ -161,6 +167,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     break;
 
                 case HeatSeedingType.BestPointsInRoundLevel:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerLapsTimeOfThatRound:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerMostWinsInHighestPosition:
                     filteredOutIsDidNotFinishEventSeedingViewModels = eventSeedingViewModels.Where(x => x.SortBestPointsInRoundIsDidNotFinish).ToList();
                     break;
 

@@ -35,6 +35,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case HeatSeedingType.FastestSingleLap:
                     return eventSeedingViewModels.OrderBy(x => x.SortFastestSingleLapIsDisqualified).ThenBy(x => x.SortFastestSingleLapTime).ToList();
                 case HeatSeedingType.BestPointsInRound:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
                     return eventSeedingViewModels.OrderBy(x => x.SortBestPointsInRound * incrementMultiplier).ThenBy(x => x.SortTieBreaker1IsDisqualified).ThenByDescending(x => x.SortTieBreaker1CompletedLaps).ThenBy(x => x.SortTieBreaker1CompletedTime).ToList();
                 // This method orders BestPointsInRoundPlusNext by the same keys as
                 // BestPointsInRound.
@@ -79,10 +80,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // random seed.
                     return eventSeedingViewModels.OrderByDescending(x => x.PillNumber.HasValue).ThenBy(x => x.PillNumber).ThenBy(x => x.SortRandomSeed).ToList();
                 case HeatSeedingType.PriorPosition:
-                    return eventSeedingViewModels.OrderBy(x => x.PriorPosition).ToList();
-                case HeatSeedingType.PriorEventPosition:
-                    // This method orders PriorEventPosition by the same PriorPosition key as
-                    // PriorPosition.
+                case HeatSeedingType.ActiveSeriesPosition:
                     return eventSeedingViewModels.OrderBy(x => x.PriorPosition).ToList();
                 case HeatSeedingType.OnlineRegistration:
                     return eventSeedingViewModels.OrderBy(x => x.OnlineRegistrationDateTime).ToList();

@@ -53,6 +53,17 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case HeatSeedingType.PracticeAverageLapsRun:
                 case HeatSeedingType.Heat1Qualifying1LapsCompletedPriorHeat:
                 case HeatSeedingType.Heat1Qualifying2LapsCompletedPriorHeat:
+                case HeatSeedingType.SeedByFastestTop2Consecutive:
+                case HeatSeedingType.SeedByFastestTop3Consecutive:
+                case HeatSeedingType.SeedByFastestTop5Average:
+                case HeatSeedingType.SeedByFastestLapsTime:
+                case HeatSeedingType.SeedByFastestLap:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerLapsTimeOfThatRound:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerMostWinsInHighestPosition:
+                case HeatSeedingType.SeedByTotalPoints:
+                case HeatSeedingType.SeedByTotalPointsTieBreakerBestSinglePointThenBestSeedingTop3Consecutive:
+                case HeatSeedingType.SeedByTotalPointsTieBreakerBestSinglePointThenBestSeedingTop5Average:
                     eventSeedingViewModels = GenerateEventSeedingViewModelsFromPriorRoundsByRoundType(
                         eventLID, 
                         roundLID, 
@@ -65,6 +76,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case HeatSeedingType.Heat1PipelineAverageBestLapsRun:
                 case HeatSeedingType.Heat1AverageBestLapsRun2Rounds:
                 case HeatSeedingType.QualifyingBestLapsRun:
+                case HeatSeedingType.SeedByBestTotalPointsTieBreakerFastestTop3Consecutive:
+                case HeatSeedingType.SeedByBestTotalPointsTieBreakerBestCombinedLapsTime:
+                case HeatSeedingType.SeedByBestTotalPointsTieBreakerIFMARAllClasses:
                     eventSeedingViewModels = GenerateEventSeedingViewModelsFromBestRoundsByRoundType(
                         eventLID, 
                         roundLID, 

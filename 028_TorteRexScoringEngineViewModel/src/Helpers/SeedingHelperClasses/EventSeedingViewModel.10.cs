@@ -212,49 +212,35 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
             switch (heatSeedingType)
             {
                 case HeatSeedingType.SeedByFastestTop2Consecutive:
-                case HeatSeedingType.Top2Consecutive:
-                case HeatSeedingType.ConsecutiveTime:
                     _results = Top2ConsecutiveTime;
                     break;
                 case HeatSeedingType.SeedByFastestTop3Consecutive:
-                case HeatSeedingType.Top3Consecutive:
-                case HeatSeedingType.ThreeConsecutiveTime:
-                case HeatSeedingType.FastestTop3Consecutive:
                     _results = Top3ConsecutiveTime;
                     break;
                 case HeatSeedingType.SeedByFastestTop5Average:
-                case HeatSeedingType.Top5Average:
-                case HeatSeedingType.FiveLapAverage:
                     _results = Top5AverageTime;
                     break;
                 case HeatSeedingType.SeedByFastestLapsTime:
-                case HeatSeedingType.FastestSingleRound:
-                case HeatSeedingType.Results:
                 case HeatSeedingType.DuplicateRoundStartByBestQualifyingRoundLapsTime:
                     _results = FastestSingleRound;
                     break;
                 case HeatSeedingType.SeedByFastestLap:
-                case HeatSeedingType.FastestLap:
-                case HeatSeedingType.FastestSingleLap:
                     _results = FastestSingleLap;
                     break;
                 case HeatSeedingType.SeedByBestSinglePointTieBreakerLapsTimeOfThatRound:
                 case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
                 case HeatSeedingType.SeedByBestSinglePointTieBreakerMostWinsInHighestPosition:
-                case HeatSeedingType.BestPointsInRound:
                     // Points come from the event's point rule; without one no points were worked out.
                     _results = eventRoundTypePointRule != null ? BestPointsInRound : null;
                     break;
                 case HeatSeedingType.SeedByTotalPoints:
                 case HeatSeedingType.SeedByTotalPointsTieBreakerBestSinglePointThenBestSeedingTop3Consecutive:
                 case HeatSeedingType.SeedByTotalPointsTieBreakerBestSinglePointThenBestSeedingTop5Average:
-                case HeatSeedingType.TotalPoints:
                     _results = eventRoundTypePointRule != null ? TotalPoints : null;
                     break;
                 case HeatSeedingType.SeedByBestTotalPointsTieBreakerFastestTop3Consecutive:
                 case HeatSeedingType.SeedByBestTotalPointsTieBreakerBestCombinedLapsTime:
                 case HeatSeedingType.SeedByBestTotalPointsTieBreakerIFMARAllClasses:
-                case HeatSeedingType.BestPointsInRounds:
                     // The best rounds total, e.g. "10 [3,5,2]" for the best 3 rounds.
                     _results = eventRoundTypePointRule != null && bestRoundsCount > 0 ? BestPointsInRounds : null;
                     break;
@@ -269,18 +255,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                     break;
                 case HeatSeedingType.CompletedEventFinalResults:
                 case HeatSeedingType.ActiveSeriesPosition:
-                case HeatSeedingType.PriorPosition:
-                case HeatSeedingType.PriorEventPosition:
-                case HeatSeedingType.PriorSeriesPosition:
                     _results = _priorPosition?.ToString();
                     break;
                 case HeatSeedingType.OnlineRegistrationDate:
-                case HeatSeedingType.OnlineRegistration:
                     _results = _eventRegistration.OnlineRegisteredDateTime?.ToString(ScoringEngineGlobal.DateTimeFormatString);
                     break;
                 case HeatSeedingType.LocalRegistrationDate:
-                case HeatSeedingType.LocalRegistration:
-                case HeatSeedingType.LocalRegisteredDate:
                     _results = _eventRegistration.LocalRegisteredDateTime?.ToString(ScoringEngineGlobal.DateTimeFormatString);
                     break;
                 case HeatSeedingType.FENNELIXFormulaGradeDriverAbility:

@@ -103,7 +103,7 @@ public partial class EventSeedingViewModel : ViewModelBase
                 );
                 break;
 
-            case HeatSeedingType.FastestSingleRound:
+            case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
                 CalculateHeatSeedingTieBreakersFastestSingleRound();
                 break;
 
@@ -120,7 +120,7 @@ public partial class EventSeedingViewModel : ViewModelBase
                 CalculateHeatSeedingTieBreakerBestSinglePointThenBestSeedingTop5Average(rounds);
                 break;
 
-            case HeatSeedingType.FastestTop3Consecutive:
+            case HeatSeedingType.SeedByBestTotalPointsTieBreakerFastestTop3Consecutive:
                 CalculateHeatSeedingTieBreakersFastestTop3Consecutive();
                 break;
 
