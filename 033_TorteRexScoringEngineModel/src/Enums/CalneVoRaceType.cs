@@ -13,7 +13,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Lap = 6,
         RaceClass = 7,
         RegionalQualifier = 8,
-        StandardRace = 9,
+        StandardRace = Standard,
         Time = 10,
     }
 }

@@ -14,7 +14,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         EarliestQualifyingRace = 7,
         QualifyingOrder = 8,
         SeedingPosition = 9,
-        SurfaceOffRoad = 10,
-        SurfaceOnRoad = 11,
+        SurfaceOffRoad = OffRoad,
+        SurfaceOnRoad = OnRoad,
     }
 }

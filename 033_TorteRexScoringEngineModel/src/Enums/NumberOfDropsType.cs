@@ -7,9 +7,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         FromAllEvents = 1,
         FromEachTrack = 2,
-        AllEvents = 3,
+        AllEvents = FromAllEvents,
         HIGHEST = 4,
-        Overall = 5,
-        PerTrack = 6,
+        Overall = FromAllEvents,
+        PerTrack = FromEachTrack,
     }
 }

@@ -15,6 +15,6 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Analysis = 5,
         Announcements = 9,
         Overview = 10,
-        RaceAdjustment = 11,
+        RaceAdjustment = RaceAdjustments,
     }
 }

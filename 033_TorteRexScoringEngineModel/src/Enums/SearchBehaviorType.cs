@@ -7,7 +7,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Find = 1,
         Filter = 2,
-        FilterResults = 3,
-        FindFirstMatch = 4,
+        FilterResults = Filter,
+        FindFirstMatch = Find,
     }
 }

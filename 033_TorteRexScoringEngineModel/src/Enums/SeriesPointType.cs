@@ -7,9 +7,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Qualifying = 1,
         FinalResults = 2,
-        FinalResult = 3,
-        FinalResultsPoints = 4,
-        QualifyingPoints = 5,
-        QualifyingResult = 6,
+        FinalResult = FinalResults,
+        FinalResultsPoints = FinalResults,
+        QualifyingPoints = Qualifying,
+        QualifyingResult = Qualifying,
     }
 }

@@ -7,7 +7,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         SameRace = 1,
         FirstRace = 2,
-        GoToFirstRace = 3,
+        GoToFirstRace = FirstRace,
         RandomRoundUpdateRace = 4,
     }
 }

@@ -7,6 +7,6 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         Fahrenheit = 1,
         Celcius = 2,
-        Celsius = 3,
+        Celsius = Celcius,
     }
 }

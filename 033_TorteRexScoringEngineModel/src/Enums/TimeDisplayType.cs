@@ -7,8 +7,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         AMPM = 1,
         Military = 2,
-        Alternate24Hour = 3,
-        Default12HourAmPm = 4,
+        Alternate24Hour = Military,
+        Default12HourAmPm = AMPM,
         Millisecond = 5,
     }
 }
