@@ -7,8 +7,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         CountdownSoundEffect = 1,
         AnnouncerNumber = 2,
-        Announcer = 3,
+        Announcer = AnnouncerNumber,
         Country = 4,
-        Sounds = 5,
+        Sounds = CountdownSoundEffect,
     }
 }

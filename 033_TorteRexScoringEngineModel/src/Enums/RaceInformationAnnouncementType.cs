@@ -8,9 +8,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
         RaceNumberClassNameHeatNumber = 1,
         RaceNumber = 2,
         Marshals = 3,
-        RaceNumberAndDivisionName = 4,
-        RaceNumberOnly = 5,
-        RaceOrderNumberOnly = 6,
-        RaceOrderNumber_RaceNameGenerated = 7,
+        RaceNumberAndDivisionName = RaceNumberClassNameHeatNumber,
+        RaceNumberOnly = RaceNumber,
+        RaceOrderNumberOnly = RaceNumber,
+        RaceOrderNumber_RaceNameGenerated = RaceNumberClassNameHeatNumber,
     }
 }

@@ -8,9 +8,9 @@ namespace TorteRex.ScoringEngine.Model.Enums
         SoundEffectLapCrossed = 1,
         AnnouncementPhoneticName = 2,
         AnnouncementCarNumber = 3,
-        PlayHorn = 4,
-        SayDriverFirstLastName = 5,
-        SayVehicleNumber = 6,
+        PlayHorn = SoundEffectLapCrossed,
+        SayDriverFirstLastName = AnnouncementPhoneticName,
+        SayVehicleNumber = AnnouncementCarNumber,
         TheNumber = 7,
     }
 }

@@ -7,8 +7,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         PhoneticName = 1,
         CarNumber = 2,
-        DriverName = 3,
+        DriverName = PhoneticName,
         TheNumber = 4,
-        VehicleType = 5,
+        VehicleType = CarNumber,
     }
 }

@@ -8,10 +8,10 @@ namespace TorteRex.ScoringEngine.Model.Enums
         USBSerial = 1,
         Ethernet = 2,
         URL = 3,
-        EthernetHTTP = 4,
-        EthernetURL = 5,
+        EthernetHTTP = Ethernet,
+        EthernetURL = URL,
         SIOData = 6,
-        SerialPort = 7,
-        USB = 8,
+        SerialPort = USBSerial,
+        USB = USBSerial,
     }
 }
