@@ -19,8 +19,8 @@ public enum EventTimeTableItemType : long
     DriverIntroductions = 10,
     Comment = 11,
     DefaultRaceRound = 12,
-    DriverIntroduction = 13,
-    DriverMeeting = 14,
+    DriverIntroduction = DriverIntroductions,
+    DriverMeeting = DriversMeeting,
     Round = 15,
     WarmUp = 16,
 }

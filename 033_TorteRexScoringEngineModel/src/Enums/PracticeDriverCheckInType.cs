@@ -9,12 +9,12 @@ namespace TorteRex.ScoringEngine.Model.Enums
         PhoneticNameOrTransponderVideoFrequency = 2,
         TransponderVideoFrequency = 3,
         CarNumber = 4,
-        DriverName = 5,
-        DriverNameOrTransponder = 6,
+        DriverName = PhoneticNameOrUnknown,
+        DriverNameOrTransponder = PhoneticNameOrTransponderVideoFrequency,
         DriversName = 7,
         DriversNameAndPilotNumber = 8,
         None = 9,
-        Transponder = 10,
+        Transponder = TransponderVideoFrequency,
         VehicleNumberAndPilotNumber = 11,
     }
 }

@@ -7,7 +7,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         PhoneticName = 1,
         CarNumber = 2,
-        Driver = 3,
-        LongFormName = 4,
+        Driver = PhoneticName,
+        LongFormName = PhoneticName,
     }
 }

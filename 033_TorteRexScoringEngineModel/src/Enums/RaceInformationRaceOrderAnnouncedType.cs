@@ -12,14 +12,14 @@ namespace TorteRex.ScoringEngine.Model.Enums
         // HIDDEN - cannot test
         CarNumbersOnly = 2,
         PhoneticNamesOnly = 3,
-        Driver = 5,
-        DriverName = 6,
+        Driver = PhoneticNamesOnly,
+        DriverName = PhoneticNamesOnly,
         Long = 7,
-        TransponderLapNumberDriver = 8,
-        VehicleNumber = 9,
-        VehicleNumber_DriverName = 10,
-        VehicleNumber_FPVFrequency_TransceiverFrequencyIdentifier_DriverName = 11,
-        VehicleTypeLapNumber = 12,
-        VehicleTypeLapNumberDriver = 13,
+        TransponderLapNumberDriver = TransponderVideoFrequencyAndPhoneticNames,
+        VehicleNumber = CarNumbersOnly,
+        VehicleNumber_DriverName = CarNumbersAndPhoneticNames,
+        VehicleNumber_FPVFrequency_TransceiverFrequencyIdentifier_DriverName = TransponderVideoFrequencyAndPhoneticNames,
+        VehicleTypeLapNumber = CarNumbersOnly,
+        VehicleTypeLapNumberDriver = CarNumbersAndPhoneticNames,
     }
 }
