@@ -7,7 +7,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         OddEven = 1,
         AB = 2,
-        ABC = 3,
+        ABC = AB,
         Series = 4,
     }
 }

@@ -17,7 +17,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Final = 10,
         GlobalMainAndLCQ = 11,
         LadderSplit = 12,
-        LetterMain = 13,
+        LetterMain = Letter,
         Main = 14,
         Multi = 15,
         Single = 16,
