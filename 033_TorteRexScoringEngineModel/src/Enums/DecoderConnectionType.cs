@@ -10,6 +10,6 @@ namespace TorteRex.ScoringEngine.Model.Enums
         BluetoothSmart = 3,
         USBDirect = 4,
         SimulatedDecoder = 5,
-        USB = 6,
+        USB = USBSerial,
     }
 }
