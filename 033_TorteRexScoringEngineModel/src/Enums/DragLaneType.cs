@@ -7,8 +7,8 @@ namespace TorteRex.ScoringEngine.Model.Enums
     {
         LeftRight = 1,
         InsideOutside = 2,
-        Center = 3,
-        Inside = 4,
+        Center = LeftRight,
+        Inside = InsideOutside,
         LaneAscending = 5,
         LeftLane = 6,
         RightLane = 7,
