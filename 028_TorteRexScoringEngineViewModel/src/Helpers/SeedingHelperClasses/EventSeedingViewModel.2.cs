@@ -129,6 +129,7 @@ public partial class EventSeedingViewModel : ViewModelBase
                 break;
 
             case HeatSeedingType.IFMARAllClasses:
+                if(eventRoundTypePointRule == null) return;
                 CalculateHeatSeedingTieBreakersIFMARAllClasses(
                     eventRoundTypePointRule.SortType,
                     highPointValueMilliseconds
