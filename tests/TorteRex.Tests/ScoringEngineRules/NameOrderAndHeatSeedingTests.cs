@@ -46,8 +46,8 @@ namespace TorteRex.Tests.ScoringEngineRules
         private static readonly string[] FirstNames = { "Ada", "Ben", "Cal" };
 
         [Theory]
-        [InlineData(HeatSeedingType.SeedByFastestLap, new[] { "Ada", "Cal", "Ben" }, new[] { "25.900", "26.000", "27.000" })]
-        [InlineData(HeatSeedingType.SeedByFastestLapsTime, new[] { "Cal", "Ada", "Ben" }, new[] { "12/5:10.000", "11/4:58.000", "11/5:05.000" })]
+        [InlineData(HeatSeedingType.SeedByFastestLap, new[] { "Ada", "Cal", "Ben" }, new[] { "25.900 (2)", "26.000 (2)", "27.000 (1)" })]
+        [InlineData(HeatSeedingType.SeedByFastestLapsTime, new[] { "Cal", "Ada", "Ben" }, new[] { "12/5:10.000 (2)", "11/4:58.000 (2)", "11/5:05.000 (1)" })]
         [InlineData(HeatSeedingType.LocalRegistrationDate, new[] { "Ben", "Cal", "Ada" }, null)]
         public void HeatRoundIsSeededSortedAndShowsWhatItSeedsBy(HeatSeedingType heatSeedingType, string[] expectedOrder, string[] expectedResults)
         {
@@ -90,9 +90,9 @@ namespace TorteRex.Tests.ScoringEngineRules
                 ClassRaceCreationGroupingType.MixingTogether, new List<long> { raceClass.LID }, heatSeedingType, false, RoundType.Qualifying, 2, 2, null, null, false, null, null, null, null);
 
             Assert.Equal(expectedOrder, seeded.Select(x => FirstNames[registrations.FindIndex(r => r.LID == x.EventRegistration.LID)]));
-            // Each entry's result text begins with the measure it was seeded by.
+            // Each entry's result text is the measure it was seeded by, with the round it comes from.
             expectedResults ??= seeded.Select(x => x.EventRegistration.LocalRegisteredDateTime!.Value.ToString(ScoringEngineGlobal.DateTimeFormatString)).ToArray();
-            Assert.All(seeded.Zip(expectedResults), x => Assert.StartsWith(x.Second, x.First.Results));
+            Assert.Equal(expectedResults, seeded.Select(x => x.Results));
         }
     }
 }

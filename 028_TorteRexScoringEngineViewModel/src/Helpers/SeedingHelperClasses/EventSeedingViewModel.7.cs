@@ -37,7 +37,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 // The text is added onto whatever _tieBreakerDisplay already holds, with no
                 // separator in front of this first entry. _sortTieBreaker1RoundTypeOrderNumber2 is
                 // passed with whatever value it already has.
-                _tieBreakerDisplay = _tieBreakerDisplay + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+                _tieBreakerDisplay = _tieBreakerDisplay + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
             }
             if (_eventMainSeedingRoundResultViewModels.Count >= 3)
             {
@@ -48,7 +48,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker2IsFalseStart = _eventMainSeedingRoundResultViewModels[2].IsFalseStart;
                 _sortTieBreaker2IsDidNotFinish = _eventMainSeedingRoundResultViewModels[2].IsDidNotFinish;
                 _sortTieBreaker2RoundTypeOrderNumber1 = _eventMainSeedingRoundResultViewModels[2].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
             }
         }
 
@@ -121,7 +121,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker1IsFalseStart = eventMainRoundSeedingResultSortViewModels[0].IsFalseStart;
                 _sortTieBreaker1IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[0].IsDidNotFinish;
                 _sortTieBreaker1RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[0].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
             }
             if (eventMainRoundSeedingResultSortViewModels.Count >= 2)
             {
@@ -132,7 +132,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker2IsFalseStart = eventMainRoundSeedingResultSortViewModels[1].IsFalseStart;
                 _sortTieBreaker2IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[1].IsDidNotFinish;
                 _sortTieBreaker2RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[1].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
             }
         }
 
@@ -199,7 +199,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker1IsFalseStart = eventMainRoundSeedingResultSortViewModels[0].IsFalseStart;
                 _sortTieBreaker1IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[0].IsDidNotFinish;
                 _sortTieBreaker1RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[0].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
             }
             if (eventMainRoundSeedingResultSortViewModels.Count >= 2)
             {
@@ -210,7 +210,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker2IsFalseStart = eventMainRoundSeedingResultSortViewModels[1].IsFalseStart;
                 _sortTieBreaker2IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[1].IsDidNotFinish;
                 _sortTieBreaker2RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[1].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
             }
         }
 
@@ -256,7 +256,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker1RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[0].Round.TypeOrderNumber;
                 // No space is added before this text, so it joins directly onto the existing
                 // display.
-                _tieBreakerDisplay = _tieBreakerDisplay + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+                _tieBreakerDisplay = _tieBreakerDisplay + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
             }
             if (eventMainRoundSeedingResultSortViewModels.Count >= 2)
             {
@@ -272,7 +272,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker1IsDidNotFinish = false;
                 _sortTieBreaker1RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[0].Round.TypeOrderNumber;
                 _sortTieBreaker1RoundTypeOrderNumber2 = eventMainRoundSeedingResultSortViewModels[1].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+                _tieBreakerDisplay = _tieBreakerDisplay + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
             }
 
             // Tie-breaker 2 comes from all rounds, best or not, sorted by race result only. So it
@@ -288,7 +288,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker2IsFalseStart = eventMainRoundSeedingResultSortViewModels[0].IsFalseStart;
                 _sortTieBreaker2IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[0].IsDidNotFinish;
                 _sortTieBreaker2RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[0].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
             }
         }
 
@@ -357,7 +357,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker1IsFalseStart = eventMainRoundSeedingResultSortViewModels[0].IsFalseStart;
                 _sortTieBreaker1IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[0].IsDidNotFinish;
                 _sortTieBreaker1RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[0].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
             }
             if (eventMainRoundSeedingResultSortViewModels.Count >= 2)
             {
@@ -368,7 +368,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortTieBreaker2IsFalseStart = eventMainRoundSeedingResultSortViewModels[1].IsFalseStart;
                 _sortTieBreaker2IsDidNotFinish = eventMainRoundSeedingResultSortViewModels[1].IsDidNotFinish;
                 _sortTieBreaker2RoundTypeOrderNumber1 = eventMainRoundSeedingResultSortViewModels[1].Round.TypeOrderNumber;
-                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+                _tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
             }
         }
     }

@@ -62,7 +62,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker1RoundTypeOrderNumber1 = list[0].Round.TypeOrderNumber;
 			// Tie-breaker 1's listing also passes _sortTieBreaker1RoundTypeOrderNumber2, which
 			// this method never sets, so the value left over from an earlier calculation is used.
-			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
 		}
 		if (list.Count >= 2)
 		{
@@ -73,7 +73,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker2IsFalseStart = list[1].IsFalseStart;
 			_sortTieBreaker2IsDidNotFinish = list[1].IsDidNotFinish;
 			_sortTieBreaker2RoundTypeOrderNumber1 = list[1].Round.TypeOrderNumber;
-			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
 		}
 	}
 
@@ -205,7 +205,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker1RoundTypeOrderNumber1 = list[0].Round.TypeOrderNumber;
 			// No separating space is added, so this text joins straight onto any text already in
 			// _tieBreakerDisplay.
-			_tieBreakerDisplay += DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+			_tieBreakerDisplay += DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
 		}
 		// With two or more best rounds, tie-breaker 1 becomes the combined laps and time of the
 		// top two, with status flags cleared. Example: 10 laps in 300.5 s plus 9 laps in 290.0 s
@@ -220,7 +220,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker1IsDidNotFinish = false;
 			_sortTieBreaker1RoundTypeOrderNumber1 = list[0].Round.TypeOrderNumber;
 			_sortTieBreaker1RoundTypeOrderNumber2 = list[1].Round.TypeOrderNumber;
-			_tieBreakerDisplay += DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+			_tieBreakerDisplay += DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
 		}
 		// Tie-breaker 2 is always the single top best round by points, including when it is also
 		// part of the combined figure above.
@@ -233,7 +233,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker2IsFalseStart = list[0].IsFalseStart;
 			_sortTieBreaker2IsDidNotFinish = list[0].IsDidNotFinish;
 			_sortTieBreaker2RoundTypeOrderNumber1 = list[0].Round.TypeOrderNumber;
-			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
 		}
 	}
 
@@ -299,7 +299,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker1IsFalseStart = _eventMainSeedingRoundResultViewModels[0].IsFalseStart;
 			_sortTieBreaker1IsDidNotFinish = _eventMainSeedingRoundResultViewModels[0].IsDidNotFinish;
 			_sortTieBreaker1RoundTypeOrderNumber1 = _eventMainSeedingRoundResultViewModels[0].Round.TypeOrderNumber;
-			_tieBreakerDisplay += DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2));
+			_tieBreakerDisplay += DisplayHelper.RaceResult(_sortTieBreaker1IsDisqualified, _sortTieBreaker1CompletedLaps, _sortTieBreaker1CompletedTime, _sortTieBreaker1IsDidNotStart, _sortTieBreaker1IsFalseStart, _sortTieBreaker1IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker1RoundTypeOrderNumber1, _sortTieBreaker1RoundTypeOrderNumber2), false);
 		}
 		if (_eventMainSeedingRoundResultViewModels.Count >= 2)
 		{
@@ -310,7 +310,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 			_sortTieBreaker2IsFalseStart = _eventMainSeedingRoundResultViewModels[1].IsFalseStart;
 			_sortTieBreaker2IsDidNotFinish = _eventMainSeedingRoundResultViewModels[1].IsDidNotFinish;
 			_sortTieBreaker2RoundTypeOrderNumber1 = _eventMainSeedingRoundResultViewModels[1].Round.TypeOrderNumber;
-			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1));
+			_tieBreakerDisplay = _tieBreakerDisplay + " " + DisplayHelper.RaceResult(_sortTieBreaker2IsDisqualified, _sortTieBreaker2CompletedLaps, _sortTieBreaker2CompletedTime, _sortTieBreaker2IsDidNotStart, _sortTieBreaker2IsFalseStart, _sortTieBreaker2IsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortTieBreaker2RoundTypeOrderNumber1), false);
 		}
 	}
 

@@ -127,7 +127,7 @@ public partial class EventSeedingViewModel : ViewModelBase
     {
       // Zero laps together with zero time counts as "no round recorded" and shows an empty string.
       // A round with laps but zero time, or time but zero laps, is still formatted.
-      return _sortFastestSingleRoundCompletedLaps == 0 && _sortFastestSingleRoundCompletedTime == 0.0M ? string.Empty : DisplayHelper.RaceResult(_sortFastestSingleRoundIsDisqualified, _sortFastestSingleRoundCompletedLaps, _sortFastestSingleRoundCompletedTime, _sortFastestSingleRoundIsDidNotStart, _sortFastestSingleRoundIsFalseStart, _sortFastestSingleRoundIsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortFastestSingleRoundTypeOrderNumber));
+      return _sortFastestSingleRoundCompletedLaps == 0 && _sortFastestSingleRoundCompletedTime == 0.0M ? string.Empty : DisplayHelper.RaceResult(_sortFastestSingleRoundIsDisqualified, _sortFastestSingleRoundCompletedLaps, _sortFastestSingleRoundCompletedTime, _sortFastestSingleRoundIsDidNotStart, _sortFastestSingleRoundIsFalseStart, _sortFastestSingleRoundIsDidNotFinish, DisplayHelper.RoundTypeOrderNumberListing(_sortFastestSingleRoundTypeOrderNumber), false);
     }
   }
 
