@@ -306,6 +306,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             return "N/A";
                         }
                     }
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerLapsTimeOfThatRound:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerSingleBestLapsTime:
+                case HeatSeedingType.SeedByBestSinglePointTieBreakerMostWinsInHighestPosition:
                 case HeatSeedingType.BestPoints:
                     {
                         // The three best-points variants share one display: the best points in the
@@ -324,6 +327,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     {
                         return eventSeedingViewModel.TotalPoints;
                     }
+                case HeatSeedingType.SeedByTotalPointsTieBreakerBestSinglePointThenBestSeedingTop3Consecutive:
+                case HeatSeedingType.SeedByTotalPointsTieBreakerBestSinglePointThenBestSeedingTop5Average:
                 case HeatSeedingType.TotalPointsAndFastestLap:
                     {
                         return eventSeedingViewModel.TotalPoints + " " + eventSeedingViewModel.TieBreakerDisplay;
@@ -332,6 +337,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     {
                         return eventSeedingViewModel.TotalPoints + " " + eventSeedingViewModel.TieBreakerDisplay;
                     }
+                case HeatSeedingType.SeedByBestTotalPointsTieBreakerFastestTop3Consecutive:
+                case HeatSeedingType.SeedByBestTotalPointsTieBreakerBestCombinedLapsTime:
+                case HeatSeedingType.SeedByBestTotalPointsTieBreakerIFMARAllClasses:
                 case HeatSeedingType.BestPointsFinal:
                     {
                         return eventSeedingViewModel.BestPointsInRounds + " " + eventSeedingViewModel.TieBreakerDisplay;
