@@ -217,9 +217,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             continue;
                         if (!modelRace.ID.HasValue)
                             continue;
-                        // Syncs for non-RACE rounds or for pilots without a CalneVo pilot ID can
-                        // never be sent, so they are deleted rather than left to fill every batch.
-                        if (modelRound.Type != RoundType.RACE)
+                        // Syncs for rounds of a type the CalneVo import does not make (a local practice
+                        // or qualifying round) or for pilots without a CalneVo pilot ID can never be
+                        // sent, so they are deleted rather than left to fill every batch.
+                        if (modelRound.Type is not (RoundType.Qualifier or RoundType.Knockout or RoundType.Final))
                         {
                             ScoringEngineGlobal.DataManager.BulkDeleteCalneVoSync(calneVoSync);
                             continue;

@@ -144,8 +144,9 @@ namespace TorteRex.Tests.Cloud
             server.Chapters["key-7"] = (7, "Seven Hills FPV");
 
             // The event as the cloud sync left it (cloud ids) and imported from CalneVo race 2; a
-            // CalneVo round whose one heat has all four pilots in slots 1 to 4.
-            Round calneVoRound = this.DataManager.CreateRound(true, this._event.LID, RoundType.RACE, 2, 1, true);
+            // CalneVo round, typed as the import types it, whose one heat has all four pilots in
+            // slots 1 to 4. The qualifying round's slots are deleted unsent.
+            Round calneVoRound = this.DataManager.CreateRound(true, this._event.LID, CalneVoHelper.ConvertCalneVoRoundTypeToModelRoundType(2), 2, 1, true);
             using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
             {
                 Event trackEvent = context.Events.Single(x => x.LID == this._event.LID);
