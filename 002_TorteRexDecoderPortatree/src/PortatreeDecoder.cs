@@ -7,6 +7,7 @@ using TorteRex.TimingEngine.Helpers;
 using TorteRex.TimingEngine.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Ports;
 using System.Linq;
 using System.Text;
@@ -256,12 +257,13 @@ namespace TorteRex.Decoder.Portatree
                 _serialPort.DataReceived += _serialPort_DataReceived;
 
                 // This holds the start loop's thread while data arrives through events. The
-                // finally block closes the port once _isActive is cleared.
+                // finally block closes the port once _isActive is cleared or the port is gone
+                // (Windows lists COM names; on Unix the port is a device path or a link to one).
                 do
                 {
                     Thread.Sleep(500);
                 }
-                while (_isActive);
+                while (_isActive && _serialPort.IsOpen && (SerialPort.GetPortNames().Contains(_portName) || (System.IO.File.Exists(_portName) && new System.IO.FileInfo(_portName).ResolveLinkTarget(true)?.Exists != false)));
             }
             finally
             {
@@ -278,7 +280,15 @@ namespace TorteRex.Decoder.Portatree
 
             // A single read takes whatever is buffered, up to 8192 bytes. It may end in the middle
             // of a line, which BuildPortatreeMessage carries over in _message.
-            var bytesToRead = _serialPort.BaseStream.Read(buffer, 0, buffer.Length);
+            int bytesToRead;
+            try
+            {
+                bytesToRead = _serialPort.BaseStream.Read(buffer, 0, buffer.Length);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             if (bytesToRead > 0)
             {
                 SerialDataReceived(buffer, bytesToRead);
@@ -446,7 +456,7 @@ namespace TorteRex.Decoder.Portatree
             // Portatree reaction time.
             decimal reactionTimeSeconds;
 
-            if (!Decimal.TryParse(rawPortatreeValue, out reactionTimeSeconds))
+            if (!Decimal.TryParse(rawPortatreeValue, NumberStyles.Number, CultureInfo.InvariantCulture, out reactionTimeSeconds))
                 return;
 
             // Set record value.
@@ -482,7 +492,7 @@ namespace TorteRex.Decoder.Portatree
             // Portatree sixty foot line time.
             decimal sixtyFootLineTime;
 
-            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), out sixtyFootLineTime))
+            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), NumberStyles.Number, CultureInfo.InvariantCulture, out sixtyFootLineTime))
                 return;
 
             // Get record value.
@@ -506,7 +516,7 @@ namespace TorteRex.Decoder.Portatree
             // Portatree mid line time.
             decimal midLineTime;
 
-            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), out midLineTime))
+            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), NumberStyles.Number, CultureInfo.InvariantCulture, out midLineTime))
                 return;
 
             // Get record value.
@@ -530,7 +540,7 @@ namespace TorteRex.Decoder.Portatree
             // Portatree finish time.
             decimal finishLineTime;
 
-            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), out finishLineTime))
+            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), NumberStyles.Number, CultureInfo.InvariantCulture, out finishLineTime))
                 return;
 
             // Get record value.
@@ -552,7 +562,7 @@ namespace TorteRex.Decoder.Portatree
             // Portatree miles per hour.
             decimal milesPerHour;
 
-            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), out milesPerHour))
+            if (!Decimal.TryParse(Encoding.ASCII.GetString(byteline.ToArray()), NumberStyles.Number, CultureInfo.InvariantCulture, out milesPerHour))
                 return;
 
             // NOTE: Portatree does not provide the time at the speed trap entry... we calculate this!

@@ -68,5 +68,17 @@ namespace TorteRex.Tests.DecodersBinary
             Thread.Sleep(300);
             Assert.All(probe.Passings, x => Assert.Equal(2, x.LaneNumber));
         }
+
+        [Fact]
+        public void An_unplugged_port_shows_disconnected()
+        {
+            using PortatreeDevice device = new PortatreeDevice();
+            PortatreeDecoder decoder = CreateDecoder(device.DecoderPortName);
+            using ManagerProbe probe = new ManagerProbe(decoder);
+            ManagerProbe.WaitFor(() => decoder.DecoderStatus == DecoderStatus.Connected, "the port to open");
+
+            device.Unplug();
+            ManagerProbe.WaitFor(() => decoder.DecoderStatus == DecoderStatus.Disconnected, "status Disconnected");
+        }
     }
 }
