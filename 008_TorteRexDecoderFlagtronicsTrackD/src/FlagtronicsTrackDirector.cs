@@ -807,7 +807,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
                 RemoveBytes(byteline, 4);
 
                 //Numeric unsigned Values
-                var spd = (decimal)byteline[0];  //speed * 4 (track miles per hour)
+                var spd = (decimal)byteline[0] / 4;  //speed * 4 (track miles per hour)
                 RemoveBytes(byteline, 1);
                 var convertedSpeed = SpeedHelper.ConvertMilesPerHourToMeasurementUnitsPerHour((decimal)spd, TimingEngine.Enums.MeasurementUnitType.Metric);
 

@@ -91,7 +91,7 @@ namespace TorteRex.Tests.DecodersServer
             Assert.Equal(new[] { 1001L, 1002L }, records.Select(x => x.TransponderNumber));
             Assert.Equal(new[] { 52.25, -33.75 }, records.Select(x => x.Latitude));
             Assert.Equal(new[] { 4.5, 151.25 }, records.Select(x => x.Longitude));
-            Assert.Equal(new[] { 64.37376, 0 }, records.Select(x => x.SpeedKPH));
+            Assert.Equal(new[] { 16.09344, 0 }, records.Select(x => x.SpeedKPH));
             Assert.All(records, x => Assert.Equal(time, x.MicrosecondsUTC));
         }
 
