@@ -717,12 +717,19 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
             finally
             {
                 // Re-arming in finally keeps accepting even after one failed accept. After
-                // Shutdown the listener is null or closed, and any exception this throws on that
-                // path goes uncaught.
+                // Shutdown the listener is null or closed, and re-arming is then skipped.
                 if (_isActive)
                 {
                     //Prepare to receive another connection
-                    _rMonitorServerSocket.BeginAccept(NewConnectionCallback, _rMonitorServerSocket);
+                    Socket server = _rMonitorServerSocket;
+                    try
+                    {
+                        server?.BeginAccept(NewConnectionCallback, server);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        //The listener was closed by Shutdown.
+                    }
                 }
             }
         }
