@@ -503,8 +503,15 @@ public class TrackmateDecoder : DecoderBase, IDecoder
             // process CRC on first message
             if (_firstCRCCheckPassed == false && ValidateTrackmateCRC(byteline) == false)
             {
-                // This always closes the serial port, even on a network connection.
-                _serialPort!.Close();
+                // This closes whichever connection is in use.
+                if (_connectionType == DecoderConnectionType.Ethernet)
+                {
+                    CloseEthernetConnection();
+                }
+                else
+                {
+                    _serialPort!.Close();
+                }
                 _decoderManager!.OnErrorOccurred("Trackmate Protocol Error", "The hardware you are connected to does not seem compatible with the protocol selected.  Please check your settings and try again.");
                 return;
             }
