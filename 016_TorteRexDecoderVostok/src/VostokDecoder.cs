@@ -651,14 +651,6 @@ namespace TorteRex.Decoder.Vostok
 			data.Add(VostokEOR2);
 
 			SendBytesToDecoder(data, 0);
-
-			// This sets the offset from a zero time and marks it complete as soon as the request
-			// is sent. A time record with time 0 and the request text is then forwarded.
-			DecoderMicrosecondsUTCAdjustment = TimeHelper.CalculateDecoderMicrosecondsUTCAdjustment(0);
-			IsUTCAdjustmentCompleted = true;
-
-			var result = Encoding.ASCII.GetString(data.ToArray(), 0, data.Count);
-			SendTimeDecoderRecord(0, result);
 		}
 
 		#endregion

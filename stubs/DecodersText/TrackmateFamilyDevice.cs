@@ -222,7 +222,7 @@ namespace TorteRex.Stubs.DecodersText
 
         private string Seconds()
         {
-            return ((decimal)this._clock.ElapsedMilliseconds / 1000m).ToString("0.000000", CultureInfo.InvariantCulture);
+            return ((decimal)this._clock.Elapsed.Ticks / TimeSpan.TicksPerSecond).ToString("0.000000", CultureInfo.InvariantCulture);
         }
 
         private static int IndexOfEOR(List<byte> bytes)

@@ -121,6 +121,22 @@ namespace TorteRex.Tests.Decoders
             Assert.Empty(run.Passings);
         }
 
+        /// <summary>
+        /// The UTC adjustment comes from the device's time reply, not from a zero time when the
+        /// request is sent.
+        /// </summary>
+        [Fact]
+        public void VostokUTCAdjustmentComesFromTheTimeReply()
+        {
+            using var device = new TrackmateFamilyDevice(TrackmateFamily.Vostok);
+            Thread.Sleep(1000);
+            using var run = new TextDecoderRun(new VostokDecoder(null));
+            Assert.True(device.WaitForRequest("10", TextDecoderRun.Timeout));
+
+            Assert.True(TextDecoderRun.WaitUntil(() => run.Decoder.IsUTCAdjustmentCompleted, TextDecoderRun.Timeout));
+            Assert.InRange(TimeHelper.MicrosecondsUTCNow - run.Decoder.DecoderMicrosecondsUTCAdjustment, 1_000_000, 10_000_000);
+        }
+
         [Fact]
         public void VostokPassingWithBadCRCIsDroppedAndReported()
         {
