@@ -606,7 +606,7 @@ namespace TorteRex.Broadcasting
 
                 // Any emit failure tears the whole socket down; the broadcast then stays stopped
                 // until BroadcastStart is called again.
-                CloseSocket();
+                if (eventName != "leaveTrack") CloseSocket();
 
             }
 
@@ -630,8 +630,8 @@ namespace TorteRex.Broadcasting
             }
 
             // leaveTrack is emitted before teardown, because Emit needs the socket still connected
-            // and the status still broadcasting. A failure here calls CloseSocket again, which
-            // finds the socket connected, so this can repeat.
+            // and the status still broadcasting. A failure here is only logged, since this method
+            // goes on to tear the socket down.
             Emit("leaveTrack", t);
 
             //Close and remove socket
