@@ -1307,7 +1307,7 @@ public class MYLAPSX2LinkServer : IMYLAPSX2LinkServer, INotifyPropertyChanged
     private void SendMessageSendAuthenticate(string? user, string? password, string token, string clientname)
     {
         UTF8Encoding encoder = new UTF8Encoding();
-        byte[] encodedPassword = encoder.GetBytes(password);
+        byte[] encodedPassword = encoder.GetBytes(password ?? string.Empty);
 
         string hashedValue = string.Empty;
 
