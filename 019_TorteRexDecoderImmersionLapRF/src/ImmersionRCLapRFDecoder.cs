@@ -299,7 +299,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
         }
 
         /// <summary>
-        /// The frame writes field 0x21 with a declared size of 1 but appends a 2-byte Int16 value.
+        /// The frame writes field 0x21 with a declared size of 2 and appends a 2-byte Int16 value.
         /// </summary>
         public void SetIsGPSTimeSyncEnabled(bool isGPSTimeSyncEnabled)
         {
@@ -310,7 +310,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             serialMessage.AddRange(packetDestination);
             var targetField = 0x21;
             serialMessage.Add((byte)targetField);
-            serialMessage.Add(0x01);
+            serialMessage.Add(0x02);
             serialMessage.AddRange(BitConverter.GetBytes((Int16)(isGPSTimeSyncEnabled == true ? 1 : 0)));
             serialMessage.Add(ImmersionRCLapRFEOR);
             // Length is taken after EOR is appended and before escaping. It counts SOR and EOR, so
@@ -396,7 +396,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             serialMessage.AddRange(packetDestination);
             var targetField = 0x22;
             serialMessage.Add((byte)targetField);
-            serialMessage.Add(0x01);
+            serialMessage.Add(0x02);
             serialMessage.AddRange(BitConverter.GetBytes((UInt16)intervalMilliseconds));
             serialMessage.Add(ImmersionRCLapRFEOR);
             var length = BitConverter.GetBytes((ushort)serialMessage.Count());
