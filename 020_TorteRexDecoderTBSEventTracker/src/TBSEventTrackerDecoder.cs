@@ -948,9 +948,9 @@ namespace TorteRex.Decoder.TBSEventTracker
                         }
 
                         // This gate runs before the record type is worked out. While settings are
-                        // unavailable, status, time and passing records on this line are all
-                        // skipped.
-                        if(!DetermineIfSettingChangeAvailable(tBSIncoming))
+                        // unavailable, a record carrying a State stops the rest of this line, and
+                        // records without a State are still processed.
+                        if(!DetermineIfSettingChangeAvailable(tBSIncoming) && !string.IsNullOrWhiteSpace(tBSIncoming.State))
                         { break; }
 
                         // determine the type of record this is
@@ -1638,13 +1638,13 @@ namespace TorteRex.Decoder.TBSEventTracker
                 case 5621:
                     return "L8";
                 case 5180:
-                    return "Col1";
+                    return "Co1";
                 case 5200:
-                    return "Col2";
+                    return "Co2";
                 case 5220:
-                    return "Col3";
+                    return "Co3";
                 case 5240:
-                    return "Col4";
+                    return "Co4";
                 default:
                     return null;
             }
@@ -1659,15 +1659,15 @@ namespace TorteRex.Decoder.TBSEventTracker
             switch (videoFrequency)
             {
                 case 5745:
-                    return "Col5";
+                    return "Co5";
                 case 5765:
-                    return "Col6";
+                    return "Co6";
                 case 5785:
-                    return "Col7";
+                    return "Co7";
                 case 5805:
-                    return "Col8";
+                    return "Co8";
                 case 5825:
-                    return "Col9";
+                    return "Co9";
                 case 5880:
                     return "R7";
                 default:

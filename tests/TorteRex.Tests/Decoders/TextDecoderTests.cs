@@ -56,9 +56,9 @@ namespace TorteRex.Tests.Decoders
         }
 
         /// <summary>
-        /// The decoder takes no record for 2 s after it is made and after a channel change, until
-        /// the device's status State says it is ready again; the changed receiver's passings then
-        /// carry the new channel.
+        /// The decoder takes no record carrying a State for 2 s after it is made and after a
+        /// channel change, until the device's status State says it is ready again; the changed
+        /// receiver's passings then carry the new channel.
         /// </summary>
         [Fact]
         public void TBSEventTrackerPassingsReachTheManagerWithTheReceiversFrequency()
@@ -82,6 +82,26 @@ namespace TorteRex.Tests.Decoders
             device.SendPassing(1, 5.3m);
 
             Assert.Equal(5740, run.WaitForPassings(3)[2].VideoFrequency);
+        }
+
+        /// <summary>
+        /// A passing carries no State, so one that arrives while a channel change is applied is
+        /// still taken.
+        /// </summary>
+        [Fact]
+        public void TBSEventTrackerPassingDuringAChannelChangeIsKept()
+        {
+            using var device = new TbsEventTrackerDevice();
+            var decoder = new TBSEventTrackerDecoder(null);
+            using var run = new TextDecoderRun(decoder);
+            Thread.Sleep(2000);
+            Assert.True(TextDecoderRun.WaitUntil(() => decoder.FirmwareVersion == "1.0" && decoder.IsSettingChangeAvailable, TextDecoderRun.Timeout));
+
+            decoder.Frq1 = "F1";
+            Assert.True(device.WaitForRequest("\"RXCh1\":\"F1\"", TextDecoderRun.Timeout));
+            device.SendPassing(2, 4.2m);
+
+            Assert.Equal(new long?[] { 4200000 }, run.WaitForPassings(1).Select(x => x.DecoderMicroseconds));
         }
 
         [Fact]
