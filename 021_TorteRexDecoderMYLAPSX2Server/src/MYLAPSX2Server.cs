@@ -471,7 +471,7 @@ namespace TorteRex.Decoder.MYLAPSX2Server
                 // report Ready.
                 _isUTCAdjustmentCompleted = false;
 
-                using (SDK sdk = _sdk = SDK.CreateSDK("TorteRex.ScoringEngine"))
+                _sdk = SDK.CreateSDK("TorteRex.ScoringEngine");
                 {
                     _mta = _sdk.CreateMTA();
                     _mta.NotifyConnectHandlers += _mta_NotifyConnectHandlers;
@@ -586,21 +586,36 @@ namespace TorteRex.Decoder.MYLAPSX2Server
                             _eventDataResend.PassingContainer.NotifyHandlers -= _eventDataResend_PassingContainer_NotifyHandlers;
                             _eventDataResend.UnsubscribeFromEventData(MTAEVENTDATA.MTAEVENTDATA_PASSINGS);
                             _eventDataResend.CommitChanges();
+                            _mta.ClearEventData(_eventDataResend);
+                            _eventDataResend.Dispose();
+                            _eventDataResend = null!;
                         }
 
                         _mta.ClearEventData(_eventData);
                         _eventData.Dispose();
-
-                        _sdk.ClearMTA(_mta);
-                        _ = _mta.Disconnect();
-                        _mta.Dispose();
                     }
                     finally
                     {
-                        // _mta is cleared even if teardown throws, so later callers see no
-                        // connection instead of a disposed object.
-                        _mta = null;
+                        try
+                        {
+                            _ = _mta.Disconnect();
+                            _sdk.ClearMTA(_mta);
+                            _mta.Dispose();
+                        }
+                        finally
+                        {
+                            // _mta is cleared even if teardown throws, so later callers see no
+                            // connection instead of a disposed object.
+                            _mta = null;
+                            _sdk.Dispose();
+                            _sdk = null!;
+                        }
                     }
+                }
+                else
+                {
+                    _sdk?.Dispose();
+                    _sdk = null!;
                 }
 
                 ServerStatus = ServerStatus.Faulted;
