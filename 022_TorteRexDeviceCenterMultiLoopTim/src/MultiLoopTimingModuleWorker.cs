@@ -1322,7 +1322,7 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
 
                     if (multiLoopTimingEntry.StartPosition > 255)
                     {
-                        multiLoopTimingEntry.UniqueIdentifier = 0;
+                        multiLoopTimingEntry.StartPosition = 0;
                     }
 
                     if (multiLoopTimingEntry.Fields == null)
