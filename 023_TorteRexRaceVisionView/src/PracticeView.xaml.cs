@@ -27,6 +27,8 @@ public partial class PracticeView : Page, IRaceVisionFrameView
 
     public void NavigateTo()
     {
+        _practiceViewModel.NextRaceAnimationChange -= _raceViewModel_NextRaceAnimationChange;
+        _practiceViewModel.NextRaceAnimationChange += _raceViewModel_NextRaceAnimationChange;
         _practiceViewModel.NavigateTo();
     }
 
