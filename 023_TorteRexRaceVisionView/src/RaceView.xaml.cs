@@ -27,6 +27,8 @@ public partial class RaceView : Page, IRaceVisionFrameView
 
     public void NavigateTo()
     {
+        _raceViewModel.NextRaceAnimationChange -= _raceViewModel_NextRaceAnimationChange;
+        _raceViewModel.NextRaceAnimationChange += _raceViewModel_NextRaceAnimationChange;
         _raceViewModel.NavigateTo();
     }
 
