@@ -380,7 +380,11 @@ namespace TorteRex.Decoder.EasyLAP
             {
                 // Runs on every exit, including early returns, so the HID handle is closed and the
                 // status goes back to Initializing before Start retries.
-                SLABHIDTOUART.HidUart_Close(_easyLAPDevice);
+                if (_easyLAPDevice != IntPtr.Zero)
+                {
+                    SLABHIDTOUART.HidUart_Close(_easyLAPDevice);
+                    _easyLAPDevice = IntPtr.Zero;
+                }
                 ChangeStatus(DecoderStatus.Initializing);
             }
         }
