@@ -403,6 +403,11 @@ namespace TorteRex.Decoder.CalraTia
 
             // The timer starts before any port is open; until a connection exists, each tick's
             // sends depend on how SendStringToDecoder handles a port that is not open.
+            if (_statusTimer != null)
+            {
+                _statusTimer.Stop();
+                _statusTimer.Dispose();
+            }
             _statusTimer = new System.Timers.Timer();
             _statusTimer.Elapsed += new ElapsedEventHandler(_statusTimer_Elapsed);
             _statusTimer.Interval = STATUS_CHECK;
@@ -452,6 +457,12 @@ namespace TorteRex.Decoder.CalraTia
         public void Shutdown()
         {
             _isActive = false;
+            if (_statusTimer != null)
+            {
+                _statusTimer.Stop();
+                _statusTimer.Dispose();
+                _statusTimer = null;
+            }
             CloseUSBSerialConnection();
             _retryConnectionEvent.Set();
         }
