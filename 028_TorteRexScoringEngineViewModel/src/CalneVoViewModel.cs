@@ -113,8 +113,7 @@ public class CalneVoViewModel : ViewModelBase, IScoringEngineViewModel, IDataErr
     {
         get
         {
-            // Hides a negative interim value from bindings and from the check in
-            // CalculateCalneVoSyncsWidth.
+            // Hides a negative interim value from bindings.
             if (_calneVoSyncsCompleted < 0)
             {
                 return 0;
@@ -323,9 +322,9 @@ public class CalneVoViewModel : ViewModelBase, IScoringEngineViewModel, IDataErr
         // was taken (for example, a re-queued event), this goes negative, and the baseline is
         // re-read below.
         CalneVoSyncsCompleted = _calneVoSyncsInitially - _calneVoSyncsLeft;
-        // Reads through the getter, which clamps at zero, so this branch only fires when a new
-        // baseline would have to be taken and the getter already hides the negative value.
-        if (CalneVoSyncsCompleted < 0)
+        // Reads the backing field, because the getter clamps at zero, so this branch fires when a
+        // new baseline has to be taken.
+        if (_calneVoSyncsCompleted < 0)
         {
             // Resets the baseline to the current remaining count, which makes completed zero when
             // the live count matches it.
