@@ -379,6 +379,7 @@ public class DecoderConfigurationViewModel : ViewModelBase, IScoringEngineTabVie
                 }
 
                 _selectedDecoder = value;
+                _selectedBluetoothSmartDevice = null;
                 // UnSelectAll walks _decoders, so Decoders must already be set before any
                 // selection. LoadDecoders and AddDecoder both assign Decoders before
                 // SelectedDecoder.
