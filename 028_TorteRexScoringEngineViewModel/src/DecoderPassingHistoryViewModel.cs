@@ -659,9 +659,9 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             if(IsFilteringByVideoFrequency)
             {
-                // The frequency is read from the selected item. The VideoFrequency check above
-                // ensures a selection exists, because the two are kept in step.
-                videoFrequency = _selectedFPVFreqeuncy.Frequency;
+                // The frequency is read from VideoFrequency, which the check above ensures has a
+                // value. It matches the selected item whenever one is selected.
+                videoFrequency = _videoFrequency;
             }
 
             List<PassingRecord> passingRecords = new List<PassingRecord>();

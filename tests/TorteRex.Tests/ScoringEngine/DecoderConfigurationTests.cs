@@ -50,5 +50,25 @@ namespace TorteRex.Tests.ScoringEngine
                 SetGlobal("_planType", PlanType.NotDefined);
             }
         }
+
+        [Fact]
+        public void PassingHistorySearchesByATypedVideoFrequencyThatMatchesNoListItem()
+        {
+            foreach ((long videoFrequency, long passingNumber) in new[] { (1234L, 1L), (5800L, 2L) })
+            {
+                this.DataManager.CreatePassingRecord(TorteRex.TimingEngine.Enums.PassingRecordType.Passing, 1, false, false, false, false, false, true, true, 0, 0, 0, 0, null, null, false, null, null, null, null, null, null, null, null, 0, DateTime.UtcNow, null, false, null, null, null, videoFrequency, null, passingNumber, null, null, null, null, string.Empty);
+            }
+            DecoderPassingHistoryViewModel viewModel = new DecoderPassingHistoryViewModel();
+            viewModel.FPVFrequencies = new System.Collections.ObjectModel.ObservableCollection<FPVFrequency>(this.DataManager.GetFPVFrequenciesOrderByFrequency());
+            viewModel.VideoFrequency = 1234;
+            viewModel.IsFilteringByVideoFrequency = true;
+            viewModel.DecoderPassingRecordRangeSelectionType = DecoderPassingRecordRangeSelectionType.PassingNumber;
+            viewModel.EndPassingNumber = 2;
+
+            viewModel.SearchCommand.Execute(null);
+
+            Assert.Null(viewModel.SelectedFPVFrequency);
+            Assert.Equal(1234L, Assert.Single(viewModel.PassingRecords).VideoFrequency);
+        }
     }
 }
