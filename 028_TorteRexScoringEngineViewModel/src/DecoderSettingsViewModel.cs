@@ -84,7 +84,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         }
 
         /// <summary>
-        /// Unlike its Seconds-named validation key, this value is stored in milliseconds.
+        /// This value is stored in milliseconds, and its validation key uses the same name.
         /// </summary>
         public long LiveRecalculationOutOfOrderTriggerLimitMilliseconds
         {
@@ -434,8 +434,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                         returnValue = string.Format("You can not set the heartbeat to anything less than 250 milliseconds.");
                     }
                     break;
-                case "LiveRecalculationOutOfOrderTriggerLimitSeconds":
-                    if (this.DeletePastDecoderPassingsDays < 1)
+                case "LiveRecalculationOutOfOrderTriggerLimitMilliseconds":
+                    if (this.LiveRecalculationOutOfOrderTriggerLimitMilliseconds < 1000)
                     {
                         returnValue = string.Format("You can not set the live recalculation out of order trigger limit to anything less than 1 second.");
                     }
