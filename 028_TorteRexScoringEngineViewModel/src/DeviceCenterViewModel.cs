@@ -624,7 +624,8 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                 // The port is stored in the setting and also pushed to the running race light
                 // module.
-                ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.SerialPortName = value;
+                if (ScoringEngineGlobal.DeviceCenterManager.RaceLightModule != null)
+                    ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.SerialPortName = value;
             }
         }
 
@@ -640,7 +641,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                 NotifyPropertyChanged("RaceLightDelayMilliseconds");
                 // Each race light timing value is stored and also copied to the live module, so
                 // the next light command uses it.
-                ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.DelayMilliseconds = value;
+                if (ScoringEngineGlobal.DeviceCenterManager.RaceLightModule != null)
+                    ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.DelayMilliseconds = value;
             }
         }
 
@@ -654,7 +656,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 ScoringEngineGlobal.RaceLightModuleStartMilliseconds = value;
                 NotifyPropertyChanged("RaceLightStartMilliseconds");
-                ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.StartMilliseconds = value;
+                if (ScoringEngineGlobal.DeviceCenterManager.RaceLightModule != null)
+                    ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.StartMilliseconds = value;
             }
         }
 
@@ -668,7 +671,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 ScoringEngineGlobal.RaceLightModuleFinishMilliseconds = value;
                 NotifyPropertyChanged("RaceLightFinishMilliseconds");
-                ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.FinishMilliseconds = value;
+                if (ScoringEngineGlobal.DeviceCenterManager.RaceLightModule != null)
+                    ScoringEngineGlobal.DeviceCenterManager.RaceLightModule.FinishMilliseconds = value;
             }
         }
 
