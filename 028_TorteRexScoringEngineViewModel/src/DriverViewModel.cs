@@ -1058,20 +1058,21 @@ namespace TorteRex.ScoringEngine.ViewModel
         }
 
         /// <summary>
-        /// The mapping used here is 0 for name, 1 for transponder and car ID, and 2 for permanent
-        /// car number. Any other index does nothing.
+        /// The mapping used here is 0 for name, 1 for nickname, 2 for transponder and car ID, and 3
+        /// for permanent car number. Any other index does nothing.
         /// </summary>
         private void SearchDrivers()
         {
             switch (_driverSearchTabIndex)
             {
                 case 0:
+                case 1:
                     SearchDriverByName(_searchDriverFirstName, _searchDriverLastName, _searchDriverNickName);
                     break;
-                case 1:
+                case 2:
                     SearchDriverByTransponderNumber(_searchDriverTransponderNumber, _searchDriverCarID);
                     break;
-                case 2:
+                case 3:
                     SearchDriverByPermanentCarNumber(_searchDriverPermanentCarNumber);
                     break;
             }
