@@ -1331,12 +1331,15 @@ namespace TorteRex.ScoringEngine.ViewModel
                 foreach (EditorPracticeSessionViewModel editorPracticeSessionViewModel in _editorPracticeSessionViewModels.Where(x => x.IsDirty))
                 {
                     editorPracticeSessionViewModel.Save(scoringEngineDbContext);
-                    // IsDirty is cleared as each session is queued into the context, before
-                    // SaveChanges runs.
-                    editorPracticeSessionViewModel.IsDirty = false;
                 }
 
                 scoringEngineDbContext.SaveChanges();
+
+                // IsDirty is cleared only after SaveChanges has written all sessions.
+                foreach (EditorPracticeSessionViewModel editorPracticeSessionViewModel in _editorPracticeSessionViewModels.Where(x => x.IsDirty))
+                {
+                    editorPracticeSessionViewModel.IsDirty = false;
+                }
             }
 
             if (ScoringEngineGlobal.IsAutomaticSMSOnPracticeSessionEditSave)

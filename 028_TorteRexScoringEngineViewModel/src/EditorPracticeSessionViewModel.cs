@@ -505,10 +505,6 @@ namespace TorteRex.ScoringEngine.ViewModel
                                                                               , transactionDbContext
                                                                               );
             }
-
-            // Cleared only after every write succeeds. If any call throws, the session stays dirty
-            // and can be saved again.
-            _isDirty = false;
         }
 
         /// <summary>
