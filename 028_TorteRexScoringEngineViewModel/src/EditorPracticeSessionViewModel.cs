@@ -43,6 +43,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_practiceSession.IsPrivate != value)
                 {
                     _isDirty = true;
+                    base.IsEdited = true;
                     _practiceSession.IsEdited = true;
                     _practiceSession.IsPrivate = value;
                     NotifyPropertyChanged("IsPrivate");
