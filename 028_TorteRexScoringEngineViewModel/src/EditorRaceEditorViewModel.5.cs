@@ -27,6 +27,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 this.EditorRaceLapViewModels = new();
                 this.EditorRaceSectorViewModels = new();
+                this.EditorRaceSegmentViewModels = new();
                 this.RacePitStopViewModels = new();
                 this.RaceSpeedTrapViewModels = new();
                 this.RaceJokerLaneViewModels = new();
