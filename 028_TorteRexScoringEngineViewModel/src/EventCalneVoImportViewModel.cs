@@ -592,6 +592,12 @@ namespace TorteRex.ScoringEngine.ViewModel
                 return;
             }
 
+            if (_calneVoDriverViewModels == null || _calneVoEventFPVFrequencyViewModels == null || _calneVoRoundViewModels == null)
+            {
+                ScoringEngineGlobal.ShowErrorMessage("Import Error", "An event must be selected before importing.");
+                return;
+            }
+
             ScoringEngineGlobal.OnWaitingRequest();
 
             TorteRex.ScoringEngine.Model.Event importedEvent = CalneVoHelper.ImportCalneVoEvent(_selectedCalneVoEventViewModel, _calneVoDriverViewModels.ToList(), _calneVoEventFPVFrequencyViewModels.ToList(), _selectedRaceClass, _calneVoRoundViewModels.ToList(), _isAutoIsOfficial, _isAutoOfficialSignature);
