@@ -129,6 +129,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             // Puts the application into its waiting state before any data work starts.
             // OnAvailableRequest at the end ends that state.
             ScoringEngineGlobal.OnWaitingRequest();
+            try
+            {
 
             // Looked up by event and class together, which is what makes repeated adds return the
             // same record.
@@ -386,11 +388,13 @@ namespace TorteRex.ScoringEngine.ViewModel
             // shows a half-built class.
             _eventClassesViewModel.ReloadEventClassSelectionSettings();
 
-            // Ends the waiting state started at the top of this method on the path that creates a
-            // new setting.
-            ScoringEngineGlobal.OnAvailableRequest();
-
             return eventRaceClassSetting;
+            }
+            finally
+            {
+                // Ends the waiting state started at the top of this method on every path.
+                ScoringEngineGlobal.OnAvailableRequest();
+            }
         }
 
         #endregion Add EventClass Methods
