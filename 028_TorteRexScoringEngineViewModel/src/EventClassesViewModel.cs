@@ -4602,7 +4602,10 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // disappears and the next-main label is recalculated.
                 LoadEventClassSettingsMains();
 
-                ScoringEngineGlobal.OnEventRaceClassMainSettingChange(eventRaceClassMainSetting.LID);
+                if (eventRaceClassMainSetting != null)
+                {
+                    ScoringEngineGlobal.OnEventRaceClassMainSettingChange(eventRaceClassMainSetting.LID);
+                }
             }
         }
 
