@@ -577,9 +577,9 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         public void RefreshCountry()
         {
-            // The profile is reloaded from storage by its LID, so a country change saved through
-            // another row of the same driver shows up here.
-            _driverProfile = ScoringEngineGlobal.DataManager.GetDriverProfileByDriverLID(_driverProfile.LID);
+            // The profile is reloaded from storage by the driver's LID, so a country change saved
+            // through another row of the same driver shows up here.
+            _driverProfile = ScoringEngineGlobal.DataManager.GetDriverProfileByDriverLID(_driver.LID);
 
             LoadCountrySelected();
         }
