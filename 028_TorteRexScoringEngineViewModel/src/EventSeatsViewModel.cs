@@ -227,7 +227,8 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             // The frequency the seat is giving up goes back to the available list, and the newly
             // chosen one is taken out.
-            FPVFrequencyViewModelsAvailable.Add(new FPVFrequencyViewModel(this, availableFPVFrequency));
+            if (availableFPVFrequency != null)
+                FPVFrequencyViewModelsAvailable.Add(new FPVFrequencyViewModel(this, availableFPVFrequency));
             FPVFrequencyViewModelsAvailable.Remove(fpvFrequencyViewModel);
 
             // The existing stored record is edited in place, so the seat keeps its order number,
