@@ -101,6 +101,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     _eventTimeTableDetailedItem.DurationSeconds = value;
                     NotifyPropertyChanged(nameof(DurationSeconds));
+                    NotifyPropertyChanged(nameof(Duration));
 
                     // Update Database
                     ScoringEngineGlobal.DataManager.UpdateEventTimeTableDetailedItem(_eventTimeTableDetailedItem);
