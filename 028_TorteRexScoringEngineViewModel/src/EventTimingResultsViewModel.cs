@@ -183,6 +183,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 			// The setter only refreshes RoundTypeTopTimesLastNumberOfRounds when the type actually
 			// changes from its current value.
 			RoundTypeTopTimesSelectedRoundType = ScoringEngine.Enums.RoundType.Practice;
+			RoundTypeTopTimesLastNumberOfRounds = _actualTotalNumberOfPracticeRounds;
 		}
 
 		private void Initialize()
@@ -219,10 +220,14 @@ namespace TorteRex.ScoringEngine.ViewModel
 				// Only active races, in order-number order, so the first race is the default.
 				RaceTopTimesRacesForRound = new ObservableCollection<ScoringEngine.Race>(ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDByOrderNumber(_raceTopTimesSelectedRound.LID));
 
-				// If the round has no races, the previous race selection is left as it was.
+				// If the round has no races, the race selection is cleared.
 				if (_raceTopTimesRacesForRound.Count > 0)
 				{
 					RaceTopTimesSelectedRace = _raceTopTimesRacesForRound[0];
+				}
+				else
+				{
+					RaceTopTimesSelectedRace = null;
 				}
 			}
 		}
@@ -2001,9 +2006,8 @@ namespace TorteRex.ScoringEngine.ViewModel
 					break;
 
 				case "LineupContingenciesSelectedRound":
-					// This case checks LineupSponsorSheetsSelectedRound, not
-					// LineupContingenciesSelectedRound.
-					if (LineupSponsorSheetsSelectedRound == null)
+					// This case checks LineupContingenciesSelectedRound.
+					if (LineupContingenciesSelectedRound == null)
 						validationMessage = "A round must be available and selected";
 					break;
 
@@ -2092,7 +2096,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
 				case "RaceTopTimesSelectedRace":
 					// Fails when the chosen round has no active races, because the selection is
-					// left null or stale.
+					// then null.
 					if (RaceTopTimesSelectedRace == null)
 						validationMessage = "A race must be available and selected";
 					break;
