@@ -244,7 +244,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         public void RemoveFromGPSMap()
         {
             // Remove GPS course and location information to the map
-            GPSMapHelper.RemoveGPSCourseAsync(_gpsViewModel.LiveMap, _trackGPSObject.LID);
+            GPSMapHelper.RemoveGPSFenceAsync(_gpsViewModel.LiveMap, _trackGPSObject.LID);
         }
 
         /// <summary>

@@ -27,12 +27,12 @@ namespace TorteRex.ScoringEngine.ViewModel
         }
 
         /// <summary>
-        /// Removal goes through the course removal call with the same LID that the fence was added
+        /// Removal goes through the fence removal call with the same LID that the fence was added
         /// under.
         /// </summary>
         public void RemoveFromGPSMap()
         {
-            GPSMapHelper.RemoveGPSCourseAsync(_gpsViewModel.ReplayMap, _trackGPSObject.LID);
+            GPSMapHelper.RemoveGPSFenceAsync(_gpsViewModel.ReplayMap, _trackGPSObject.LID);
         }
     }
 }
