@@ -364,7 +364,10 @@ namespace TorteRex.ScoringEngine.ViewModel
                     // keep their value.
                     ScoringEngineGlobal.DecoderManager.MYLAPSX2LinkServer.SendRacelinkFlag((int)_trackGPSObject.TransponderNumber.Value, flagType);
                 }
-                catch { }
+                catch (System.Exception ex)
+                {
+                    ScoringEngineGlobal.ShowErrorMessage("Set Flag Error", ex.Message);
+                }
             }
         }
 
