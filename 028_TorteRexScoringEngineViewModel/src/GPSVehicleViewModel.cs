@@ -416,8 +416,8 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         /// <summary>
         /// A null flagType clears the flag on the vehicle. The transponder number is narrowed to
-        /// int for sending, and any exception from the send is swallowed, so a failed send leaves
-        /// no trace here. The FlagType property is not changed by this method.
+        /// int for sending, and any exception from the send is caught and shown to the
+        /// operator. The FlagType property is not changed by this method.
         /// </summary>
         public void SetFlag(FlagType? flagType)
         {
@@ -427,8 +427,9 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     ScoringEngineGlobal.DecoderManager.MYLAPSX2LinkServer.SendRacelinkFlag((int)_transponderNumber, flagType);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    ScoringEngineGlobal.ShowErrorMessage("Set Flag Error", ex.Message);
                 }
             }
         }
