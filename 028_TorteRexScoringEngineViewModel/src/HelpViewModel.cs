@@ -211,22 +211,27 @@ namespace TorteRex.ScoringEngine.ViewModel
             // With "Timer froze" the sent text starts "Timer froze", followed by an empty line.
             string detailedMessage = _issueText + Environment.NewLine + Environment.NewLine;
 
-            using (StreamReader streamReader = new StreamReader(errorLogPath))
+            try
             {
-                detailedMessage += streamReader.ReadToEnd();
+                using (StreamReader streamReader = new StreamReader(errorLogPath))
+                {
+                    detailedMessage += streamReader.ReadToEnd();
+                }
+
+                // The account, workstation and database file name are sent along with the text so the
+                // log can be matched to its source.
+                Logger.Send("Send Error Log", detailedMessage, ScoringEngineGlobal.Account.ID, ScoringEngineGlobal.Workstation.ID, ScoringEngineGlobal.DataManager.DatabaseFileName);
+
+                ScoringEngineGlobal.ShowInformationMessage("Send Error Log", "Error log has been sent.");
+
+                // Clearing the text makes the field invalid again, so the same description can't be
+                // sent twice by accident.
+                IssueText = string.Empty;
             }
-
-            // The account, workstation and database file name are sent along with the text so the
-            // log can be matched to its source.
-            Logger.Send("Send Error Log", detailedMessage, ScoringEngineGlobal.Account.ID, ScoringEngineGlobal.Workstation.ID, ScoringEngineGlobal.DataManager.DatabaseFileName);
-
-            ScoringEngineGlobal.ShowInformationMessage("Send Error Log", "Error log has been sent.");
-
-            // Clearing the text makes the field invalid again, so the same description can't be
-            // sent twice by accident.
-            IssueText = string.Empty;
-
-            ScoringEngineGlobal.OnAvailableRequest();
+            finally
+            {
+                ScoringEngineGlobal.OnAvailableRequest();
+            }
         }
 
 
