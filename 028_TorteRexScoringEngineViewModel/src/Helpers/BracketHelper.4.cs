@@ -244,9 +244,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // front-loaded rounds.
             foreach (var raceClassInformationInstance in raceClassInformation)
             {
-                // Picks the class race with the lowest RaceOrderNumber, from any bracket. Classes
-                // with no races add nothing.
-                Race? finalWinnersRace = mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID)
+                // Picks the class's last winners round race with the lowest RaceOrderNumber.
+                // Classes with no such race add nothing.
+                Race? finalWinnersRace = mainsRaces.Where(x => x.RaceClassLID == raceClassInformationInstance.raceClassLID && x.BracketRoundType == BracketRoundType.Winners && x.BracketRoundOrderNumber == raceClassInformationInstance.winnersBracketRounds)
                     .OrderBy(x => x.OrderNumber)
                     .FirstOrDefault();
 
