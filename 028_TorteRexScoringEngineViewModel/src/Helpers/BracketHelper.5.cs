@@ -137,9 +137,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     if (scheduleBracketRaceViewModels.Count != 0)
                     {
-                        // Every round is tagged as a winners round, even when the round type being
-                        // built is losers.
-                        var scheduleBracketRoundViewModel = new ScheduleBracketRoundViewModel(BracketRoundType.Winners, roundsIndex, scheduleBracketRaceViewModels);
+                        // Every round is tagged with the round type being built.
+                        var scheduleBracketRoundViewModel = new ScheduleBracketRoundViewModel(bracketRoundType, roundsIndex, scheduleBracketRaceViewModels);
 
                         scheduleBracketRoundViewModelsTemp.Add(scheduleBracketRoundViewModel);
                     }
