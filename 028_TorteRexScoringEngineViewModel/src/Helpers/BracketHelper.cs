@@ -126,10 +126,10 @@ public static partial class BracketHelper
             return r;
         }
 
-        // Winners-bracket rounds are log2 of the initial race count plus one, rounded to the
-        // nearest whole number. With 8 initial races that gives 3 + 1 = 4 rounds (8, 4, 2, 1
+        // Winners-bracket rounds are log2 of the initial race count plus one, rounded up to the
+        // next whole number. With 8 initial races that gives 3 + 1 = 4 rounds (8, 4, 2, 1
         // races).
-        long numberOfWinnersBracketRounds = (long)Math.Round(Math.Log2(eventRaceClassSetting.BracketNumberOfInitialRaces)) + 1;
+        long numberOfWinnersBracketRounds = (long)Math.Ceiling(Math.Log2(eventRaceClassSetting.BracketNumberOfInitialRaces)) + 1;
         if (eventRaceClassSetting.BracketType == TorteRex.ScoringEngine.Model.Enums.BracketType.DoubleElimination)
         {
             // Double elimination adds one more winners-bracket round after the final. With 8
@@ -139,7 +139,7 @@ public static partial class BracketHelper
 
         // The losers bracket gets two rounds per halving. With 8 initial races that gives 6
         // rounds.
-        long numberOfLosersBracketRounds = (long)Math.Round(Math.Log2(eventRaceClassSetting.BracketNumberOfInitialRaces)) * 2;
+        long numberOfLosersBracketRounds = (long)Math.Ceiling(Math.Log2(eventRaceClassSetting.BracketNumberOfInitialRaces)) * 2;
 
         // A single running id spans winners then losers races, so ids are unique within the
         // returned list and follow the generation order.
