@@ -357,14 +357,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // and last name, or on nickname.
                     driver = drivers.Where(x => x.IsActive &&
                                                ((x.FirstName?.ToUpper() == calneVoDriverViewModel.FirstName?.ToUpper() && x.LastName?.ToUpper() == calneVoDriverViewModel.LastName?.ToUpper()) ||
-                                               (x.IsActive && x.NickName?.ToUpper() == calneVoDriverViewModel.NickName?.ToUpper())))
+                                               (x.IsActive && calneVoDriverViewModel.NickName != null && x.NickName?.ToUpper() == calneVoDriverViewModel.NickName?.ToUpper())))
                                         .FirstOrDefault();
                 }
                 if (driver == null)
                 {
                     // Last, inactive drivers are allowed too, using the same name rules.
                     driver = drivers.Where(x => (x.FirstName?.ToUpper() == calneVoDriverViewModel.FirstName?.ToUpper() && x.LastName?.ToUpper() == calneVoDriverViewModel.LastName?.ToUpper()) ||
-                                                (x.NickName?.ToUpper() == calneVoDriverViewModel.NickName?.ToUpper()))
+                                                (calneVoDriverViewModel.NickName != null && x.NickName?.ToUpper() == calneVoDriverViewModel.NickName?.ToUpper()))
                                             .FirstOrDefault();
                 }
 
