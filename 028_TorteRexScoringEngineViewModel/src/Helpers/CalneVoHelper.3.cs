@@ -195,10 +195,10 @@ public static partial class CalneVoHelper
 
 		foreach (GetAdditionalRoundsResponseDataRound getAdditionalRoundsResponseDataRound in getAdditionalRoundsResponseDataRounds)
 		{
-			foreach (GetAdditionalRoundsResponseDataRoundHeat heat in getAdditionalRoundsResponseDataRound.heats)
+			foreach (GetAdditionalRoundsResponseDataRoundHeat heat in getAdditionalRoundsResponseDataRound.heats ?? [])
 			{
 				// Entries without a user name are left out before deduplication.
-				foreach (GetAdditionalRoundsResponseDataRoundHeatEntry heatEntry in heat?.entries!)
+				foreach (GetAdditionalRoundsResponseDataRoundHeatEntry heatEntry in heat?.entries ?? [])
 				{
 					if (heatEntry.userName != null)
 						getAdditionalRoundsResponseDataRoundHeatEntries.Add(heatEntry);

@@ -1,4 +1,5 @@
 using System.Reflection;
+using TorteRex.CalneVo.Objects.Methods.Race.GetAdditionalRounds;
 using TorteRex.CalneVo.Win32;
 using TorteRex.Cloud;
 using TorteRex.ScoringEngine.Model;
@@ -134,6 +135,27 @@ namespace TorteRex.Tests.Cloud
                 await loop.WaitAsync(Timeout);
                 this.RestoreGlobals();
             }
+        }
+
+        [Fact]
+        public void AdditionalRoundsWithAnEmptyHeatStillGiveTheirPilots()
+        {
+            List<GetAdditionalRoundsResponseDataRound> rounds = new List<GetAdditionalRoundsResponseDataRound>
+            {
+                new GetAdditionalRoundsResponseDataRound
+                {
+                    heats = new List<GetAdditionalRoundsResponseDataRoundHeat>
+                    {
+                        new GetAdditionalRoundsResponseDataRoundHeat { name = "Heat 1" },
+                        new GetAdditionalRoundsResponseDataRoundHeat { name = "Heat 2", entries = new List<GetAdditionalRoundsResponseDataRoundHeatEntry>
+                        {
+                            new GetAdditionalRoundsResponseDataRoundHeatEntry { pilotId = 600, userName = "Eve", firstName = "Eve", lastName = "Lane" }
+                        } }
+                    }
+                }
+            };
+
+            Assert.Equal(new[] { "Eve" }, CalneVoHelper.ConvertGetAdditionalRoundsResponseDataRoundsToCalneVoDriverViewModels(null!, rounds).Select(x => x.NickName));
         }
 
         [Fact]
