@@ -127,7 +127,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             false, null, false, true, null, DateTime.Now, false, false, null, null, null, null, false, false, false, null,
                             null, null, driver.TeamName, classCar.PermanentNumber, classCar.PrimaryColor, classCar.SecondaryColor,
                             classCar.GlobalManufacturerID, classCar.GlobalChassisManufacturerID, classCar.ModelName, classCar.ModelYear,
-                            driverProfile.Hometown, driverProfile.Sponsors);
+                            driverProfile?.Hometown, driverProfile?.Sponsors);
                 }
                 else if (!eventRegistration.IsRegistered)
                 {

@@ -159,6 +159,20 @@ namespace TorteRex.Tests.Cloud
         }
 
         [Fact]
+        public void AnExistingDriverWithoutAProfileIsRegisteredFromCalneVo()
+        {
+            RaceClass open = this.DataManager.CreateRaceClass(true, "Open", "OP", "#0000FF", null, 12, null, null);
+            CalneVoDriverViewModel pilot = new CalneVoDriverViewModel(null!, new GetAdditionalRoundsResponseDataRoundHeatEntry { pilotId = 500, userName = "Ada", firstName = "Ada", lastName = "Lane" })
+            {
+                DriverLID = this._registrations[0].DriverLID
+            };
+
+            CalneVoHelper.AddPilotsToCalneVoEvent(this._event, new List<CalneVoDriverViewModel> { pilot }, open);
+
+            Assert.Equal(open.LID, this.DataManager.GetEventRegistrationsForEvent(this._event.LID).Single(x => x.LID == pilot.EventRegistrationLID).RaceClassLID);
+        }
+
+        [Fact]
         public async Task CalneVoRoundSlotsAndRankedRegionalResultsReachCalneVo()
         {
             using CalneVoStandIn server = new CalneVoStandIn();
