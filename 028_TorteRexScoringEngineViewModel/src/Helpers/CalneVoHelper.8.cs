@@ -683,7 +683,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // also logged.
                 ScoringEngineGlobal.ShowErrorMessage("RefreshRaceFromCalneVoEvent Error", String.Format("An error occurred while refreshing race:{0}{1}", Environment.NewLine, ex.ToString()));
                 TorteRex.Logging.Logger.LogAndSend("RefreshRaceFromCalneVoEvent Error", ex.ToString(), "ErrorLog.txt");
-                return true;
+                return false;
             }
         }
 
