@@ -179,10 +179,10 @@ public static partial class CloudHelper
                                 .Where(l => l.RaceEntryLID == modelRaceEntryForRace.LID)
                                 .ToList();
                             var resultDriver = new RaceResultDriver();
-                            // Casting the nullable final positions throws when they are null. The
-                            // catch below handles that, leaving the driver list cut short.
-                            resultDriver.position = (long)modelRaceEntryForRace.FinalPositionOverall;
-                            resultDriver.position_in_class = (long)modelRaceEntryForRace.FinalPositionInClass;
+                            // A missing final position is sent as the default value rather than
+                            // stopping the driver list.
+                            resultDriver.position = (long)modelRaceEntryForRace.FinalPositionOverall.GetValueOrDefault();
+                            resultDriver.position_in_class = (long)modelRaceEntryForRace.FinalPositionInClass.GetValueOrDefault();
                             resultDriver.driver_id = driver.ID ?? 0;
                             resultDriver.class_id = raceClass.ID ?? 0;
                             resultDriver.qualifying_number = modelRaceEntryForRace.OrderNumber;
@@ -480,11 +480,11 @@ public static partial class CloudHelper
                 }
             }
 
-            // This holds the field-wide fastest time for each sector number 1 to numSectors, taken
+            // This holds the field-wide fastest time for each sector number 0 to numSectors, taken
             // across every driver's laps including lap 0 and placeholder laps. A number nobody
             // recorded maps to null.
             Dictionary<long, decimal?> fastestSectors = new();
-            for (var i = 1; i <= numSectors; i++)
+            for (var i = 0; i <= numSectors; i++)
             {
                 decimal? val = null;
                 if (raceResult.drivers.SelectMany(d => d.laps).SelectMany(l => l.sectors).Where(s => s.sector_num == i)
@@ -499,7 +499,7 @@ public static partial class CloudHelper
 
             // The same field-wide minimum, computed per segment number.
             Dictionary<long, decimal?> fastestSegments = new();
-            for (var i = 1; i <= numSegments; i++)
+            for (var i = 0; i <= numSegments; i++)
             {
                 decimal? val = null;
                 if (raceResult.drivers.SelectMany(d => d.laps).SelectMany(l => l.segments)
@@ -515,9 +515,9 @@ public static partial class CloudHelper
             foreach (var driver in raceResult.drivers)
             {
                 // This holds the per-driver minimum for each sector number, using the same
-                // 1..numSectors keys as the field table.
+                // 0..numSectors keys as the field table.
                 Dictionary<long, decimal?> driverSectors = new();
-                for (var i = 1; i <= numSectors; i++)
+                for (var i = 0; i <= numSectors; i++)
                 {
                     decimal? val = null;
                     if (driver.laps.SelectMany(l => l.sectors).Where(s => s.sector_num == i).Count() > 0)
@@ -543,7 +543,7 @@ public static partial class CloudHelper
 
                 // The same per-driver minimum, computed per segment number.
                 Dictionary<long, decimal?> driverSegments = new();
-                for (var i = 1; i <= numSegments; i++)
+                for (var i = 0; i <= numSegments; i++)
                 {
                     decimal? val = null;
                     if (driver.laps.SelectMany(l => l.segments).Where(s => s.segment_num == i).Count() > 0)
