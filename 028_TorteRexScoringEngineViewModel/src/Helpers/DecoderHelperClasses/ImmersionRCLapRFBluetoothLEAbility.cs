@@ -227,18 +227,18 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.DecoderHelperClasses
         {
             try
             {
-                // Notifications are turned off first. On timeout or failure the method returns
-                // early, and the fields below are left as they were.
+                // Notifications are turned off first. On timeout or failure the cleanup below
+                // still runs.
                 if (this._rxCharacteristic != null)
                 {
                     var gattCommunicationStatusResultTask = this._rxCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(
                         Windows.Devices.Bluetooth.GenericAttributeProfile.GattClientCharacteristicConfigurationDescriptorValue.None).AsTask();
 
-                    if (!gattCommunicationStatusResultTask.Wait(CONNECT_READSYNC_TIMEOUT))
-                        return;
-
-                    if (gattCommunicationStatusResultTask.Result != Windows.Devices.Bluetooth.GenericAttributeProfile.GattCommunicationStatus.Success)
-                        return;
+                    if (gattCommunicationStatusResultTask.Wait(CONNECT_READSYNC_TIMEOUT)
+                        && gattCommunicationStatusResultTask.Result != Windows.Devices.Bluetooth.GenericAttributeProfile.GattCommunicationStatus.Success)
+                    {
+                        /* Do nothing */
+                    }
                 }
             }
             catch { /* Do nothing */ }
@@ -258,16 +258,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.DecoderHelperClasses
             {
                 if (this._bluetoothLEDevice is not null)
                 {
-                    // If this call times out, the method returns before the device is disposed and
-                    // cleared.
+                    // If this call times out, the device is still disposed and cleared below.
                     var pairingRequest = this._bluetoothLEDevice.DeviceInformation.Pairing.Custom.PairAsync(
                         Windows.Devices.Enumeration.DevicePairingKinds.ConfirmOnly,
                         Windows.Devices.Enumeration.DevicePairingProtectionLevel.None).AsTask();
 
-                    if (!pairingRequest.Wait(CONNECT_READSYNC_TIMEOUT))
-                        return;
-
-                    var pairingResult = pairingRequest.Result;
+                    pairingRequest.Wait(CONNECT_READSYNC_TIMEOUT);
                 }
             }
             catch { /* Do nothing */ }
