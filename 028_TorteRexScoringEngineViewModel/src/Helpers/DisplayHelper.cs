@@ -1137,7 +1137,7 @@ public static class DisplayHelper
         // Rounds up at the requested number of places before formatting, so a displayed time is
         // never less than the measured one. For example, 12.3441 s at 3 places shows as 12.345.
         // For negatives the ceiling moves toward zero, so -1.2345 becomes -1.234.
-        timeSpan = TimeSpan.FromSeconds(Math.Ceiling((timeSpan.TotalSeconds * Math.Pow(10, decimalPlaces))) / Math.Pow(10, decimalPlaces));
+        timeSpan = TimeSpan.FromSeconds((double)(Math.Ceiling((decimal)timeSpan.TotalSeconds * (decimal)Math.Pow(10, decimalPlaces)) / (decimal)Math.Pow(10, decimalPlaces)));
 
         // The sign is decided on the rounded value before Duration() removes it. A threshold above
         // 0 also puts a minus on small positive values below it. For example, with a threshold of

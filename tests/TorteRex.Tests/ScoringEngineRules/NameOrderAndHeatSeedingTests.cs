@@ -36,6 +36,16 @@ namespace TorteRex.Tests.ScoringEngineRules
         }
     }
 
+    /// <summary>A lap time as the screens and reports write it, rounded up at the shown places.</summary>
+    public sealed class TimeDisplayTests
+    {
+        [Fact]
+        public void AnExactTimeIsShownAsItIs()
+        {
+            Assert.Equal("16.010", DisplayHelper.ToSecondsString(16.01m));
+        }
+    }
+
     /// <summary>
     /// A heat round seeded as the schedule screen previews it (prior results, one combined
     /// field), by the first commit's heat seeding types.
