@@ -120,11 +120,10 @@ public static class EstimatedPositionHelper
                             {
                                 return [];
                             }
-                            // The count is taken from the selected round's order number. Example:
-                            // with rounds numbered 1 to 5 and round 2 selected, 5 - 2 = 3, so the
-                            // last three rounds (5, 4, 3) are kept and the selected round is not
-                            // included.
-                            var amountOfRoundsToAdd = rounds.Count - upToRound.TypeOrderNumber;
+                            // The count is the number of rounds from the selected round onward.
+                            // Example: with rounds numbered 1 to 5 and round 2 selected, rounds 5,
+                            // 4, 3 and 2 are kept, so the selected round is included.
+                            var amountOfRoundsToAdd = rounds.Count(x => x.TypeOrderNumber >= upToRound.TypeOrderNumber);
                             roundsFiltered = rounds.OrderByDescending(x => x.TypeOrderNumber).Take((int)amountOfRoundsToAdd).ToList();
                         }
                         else
@@ -1145,6 +1144,9 @@ public static class EstimatedPositionHelper
                                     eventEstimatedPositionViewModels = eventEstimatedPositionViewModels
                                         .OrderBy(x => x.SortPoints * incrementMultiplier)
                                         .ThenBy(x => x.SortTieBreakerBestFinish * incrementMultiplier)
+                                        .ThenBy(x => x.SortTieBreakerIsDisqualified)
+                                        .ThenByDescending(x => x.SortTieBreakerLaps)
+                                        .ThenBy(x => x.SortTieBreakerTime)
                                         .ToList();
                                     SetPositionNumbersForFinalsSortedByDoubleMainOlympic(eventEstimatedPositionViewModels, isStartingPosition);
                                     break;
