@@ -868,7 +868,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                     {
                         if (_raceEntryLiveViewModel.SortCompletedLaps > _sortBestResultCompletedLaps)
                         {
-                            return _raceEntryLiveViewModel.SortPaceLaps;
+                            return _raceEntryLiveViewModel.SortCompletedLaps;
                         }
                         else
                         {
@@ -913,11 +913,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                     {
                         if (_raceEntryLiveViewModel.SortCompletedLaps > _sortBestResultCompletedLaps)
                         {
-                            return _raceEntryLiveViewModel.SortPaceTotalTimeSeconds;
+                            return _raceEntryLiveViewModel.SortCompletedTime;
                         }
                         else if (_raceEntryLiveViewModel.SortCompletedLaps == _sortBestResultCompletedLaps && _raceEntryLiveViewModel.SortCompletedTime < _sortBestResultCompletedTime)
                         {
-                            return _raceEntryLiveViewModel.SortPaceTotalTimeSeconds;
+                            return _raceEntryLiveViewModel.SortCompletedTime;
                         }
                         else
                         {
