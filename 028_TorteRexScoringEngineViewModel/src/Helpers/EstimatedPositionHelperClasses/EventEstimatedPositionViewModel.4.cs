@@ -452,7 +452,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                                     // tie-breaker uses the best finishing position rather than the
                                     // best points.
                                     raceEntriesForSorting = raceEntriesForSorting
-                                        .OrderBy(x => x.FinalPositionOverall)
+                                        .OrderBy(x => x.FinalPositionOverall ?? long.MaxValue)
                                         .ThenBy(x => x.IsDisqualified)
                                         .ThenByDescending(x => x.CompletedLaps)
                                         .ThenBy(x => x.CompletedTime)
@@ -469,7 +469,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                                     this._sortTieBreakerIsFalseStart = raceEntriesForSorting[0].IsFalseStart;
                                     this._sortTieBreakerIsDidNotFinish = raceEntriesForSorting[0].IsDidNotFinish;
 
-                                    this._sortTieBreakerBestFinish = raceEntriesForSorting[0].FinalPositionOverall!.Value;
+                                    this._sortTieBreakerBestFinish = raceEntriesForSorting[0].FinalPositionOverall ?? long.MaxValue;
                                     this._tieBreaker = "[" + this._sortTieBreakerBestFinish.ToString() + "] " + DisplayHelper.RaceResult(this._sortTieBreakerIsDisqualified,
                                         raceEntriesForSorting[0].CompletedLaps,
                                         raceEntriesForSorting[0].CompletedTime,
@@ -843,8 +843,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                             this._tieBreaker = string.Format("{0} (1st Places)", this._sortAmountOfFirstPlaceFinishes);
                             break;
                         case CombinedClassesTieBreakerRule.AmountOfFirstPlaceFinishesThenSecondThenThird:
-                            // Nothing is set under this rule, so the tie-breaker text and keys
-                            // keep the values they already had.
+                            // First, second and third place counts are stored as sort keys and
+                            // all three are shown.
+                            this._sortAmountOfFirstPlaceFinishes = raceEntriesForSorting.Where(x => x.FinalPositionOverall == 1).Count();
+                            this._sortAmountOfSecondPlaceFinishes = raceEntriesForSorting.Where(x => x.FinalPositionOverall == 2).Count();
+                            this._sortAmountOfThirdPlaceFinishes = raceEntriesForSorting.Where(x => x.FinalPositionOverall == 3).Count();
+
+                            this._tieBreaker = string.Format("{0} (1st Places), {1} (2nd Places), {2} (3rd Places)", this._sortAmountOfFirstPlaceFinishes, this._sortAmountOfSecondPlaceFinishes, this._sortAmountOfThirdPlaceFinishes);
                             break;
                     }
                     break;
