@@ -426,7 +426,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                         break;
 
                         case MainSeedingType.ConsolationRoundTypeFastestLap:
-                        Result = BestResult ?? "N/A";
+                        Result = BestFastestLap ?? "N/A";
                         break;
 
                         // Manual, Swiss system and the Misc types have no qualifying figure to
