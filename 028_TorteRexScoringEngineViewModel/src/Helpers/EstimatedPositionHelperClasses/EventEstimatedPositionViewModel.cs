@@ -433,8 +433,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                 else
                 {
                     // With no live entry, a null disqualified flag counts as not disqualified. The
-                    // other three flags still need values or .Value throws.
-                    return DisplayHelper.RaceResult((this._sortBestResultIsDisqualified.HasValue && this._sortBestResultIsDisqualified.Value), this._bestResultCompletedLaps, this._bestResultCompletedTime, this._sortBestResultIsDidNotStart.Value, this._sortBestResultIsFalseStart.Value, this._sortBestResultIsDidNotFinish.Value, null, true);
+                    // other three flags also count as false when null.
+                    return DisplayHelper.RaceResult((this._sortBestResultIsDisqualified.HasValue && this._sortBestResultIsDisqualified.Value), this._bestResultCompletedLaps, this._bestResultCompletedTime, this._sortBestResultIsDidNotStart.GetValueOrDefault(), this._sortBestResultIsFalseStart.GetValueOrDefault(), this._sortBestResultIsDidNotFinish.GetValueOrDefault(), null, true);
                 }
             }
         }
@@ -524,7 +524,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                 }
                 else
                 {
-                    // Unlike BestResult, every null status flag counts as false here, so a row
+                    // As in BestResult, every null status flag counts as false here, so a row
                     // with no earlier round does not throw.
                     return DisplayHelper.RaceResult(this._sortBestResultIsDisqualified.GetValueOrDefault(), this._bestResultCompletedLaps, this._bestResultCompletedTime, this._sortBestResultIsDidNotStart.GetValueOrDefault(), this._sortBestResultIsFalseStart.GetValueOrDefault(), this._sortBestResultIsDidNotFinish.GetValueOrDefault(), this._bestResultRoundTypeOrderNumber, true);
                 }
