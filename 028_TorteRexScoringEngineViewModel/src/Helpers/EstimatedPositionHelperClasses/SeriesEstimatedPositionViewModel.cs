@@ -177,7 +177,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
             {
                 finalResult = SeriesHelper.ConvertEventEstimatedPositionViewModelToFinalResult(_eventEstimatedPositionViewModel, track, trackEvent, race, _driver);
                 //Need to also include the TorteRexScoringSeriesPoints on the FinalResult if they apply
-                if (seriesEvent.PointSourceType == SeriesEventPointSourceType.TorteRexScoring)
+                if (finalResult != null && seriesEvent.PointSourceType == SeriesEventPointSourceType.TorteRexScoring)
                 {
                     finalResult.MainTotalPoints = _eventEstimatedPositionViewModel.SortPoints;
                 }
@@ -186,7 +186,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
             {
                 finalResult = SeriesHelper.ConvertRaceEntryLiveViewModelToFinalResult(_raceEntryLiveViewModel, track, trackEvent, race, _driver);
                 //Need to also include the TorteRexScoringSeriesPoints on the FinalResult if they apply
-                if (seriesEvent.PointSourceType == SeriesEventPointSourceType.TorteRexScoring)
+                if (finalResult != null && seriesEvent.PointSourceType == SeriesEventPointSourceType.TorteRexScoring)
                 {
                     // Race points are only computed once the race has a start time; before that
                     // the converted result keeps its own MainTotalPoints.
