@@ -947,7 +947,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             long orderNumber = 1;
             // Day start is the selected date plus the time of day of the start time. For example,
             // 2024-05-04 and 09:30 give 2024-05-04 09:30.
-            DateTime startDateTime = _eventTimeTableDate.Add(_eventTimeTableStartTime.TimeOfDay);
+            DateTime startDateTime = _eventTimeTableDate.Date.Add(_eventTimeTableStartTime.TimeOfDay);
 
             if (EventTimeTableDetailedItemViewModels.Count > 0)
             {
@@ -1053,7 +1053,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
 
             long orderNumber = 0;
-            DateTime startDateTime = _eventTimeTableDate.Add(_eventTimeTableStartTime.TimeOfDay);
+            DateTime startDateTime = _eventTimeTableDate.Date.Add(_eventTimeTableStartTime.TimeOfDay);
             EventTimeTableDetailedItem eventTimeTableDetailedItem = null;
 
             // if a selected row, insert the new row below

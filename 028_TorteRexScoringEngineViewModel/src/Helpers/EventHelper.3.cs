@@ -25,7 +25,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 var currentOrderNumber = 1L;
                 // Only the time of day is taken from eventTimeTableStartTime; its date part is
                 // ignored.
-                var currentStartTime = eventTimeTableDate.Add(eventTimeTableStartTime.TimeOfDay);
+                var currentStartTime = eventTimeTableDate.Date.Add(eventTimeTableStartTime.TimeOfDay);
 
                 using (var context = ScoringEngineGlobal.DataManager.CreateScoringEngineDBContext())
                 {
