@@ -515,7 +515,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
               }
               List<TorteRex.ScoringEngine.Model.Race> bracketRaces = new List<TorteRex.ScoringEngine.Model.Race>();
               // Single elimination ranks the earlier eliminator rounds. Double elimination ranks
-              // the winners-side rounds. Any other bracket type leaves bracketRaces empty, so only
+              // the losers-side rounds. Any other bracket type leaves bracketRaces empty, so only
               // the final round is ranked.
               switch (eventRaceClassSetting.BracketType)
               {
@@ -523,7 +523,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                   bracketRaces = Enumerable.ToList<TorteRex.ScoringEngine.Model.Race>(Enumerable.OrderByDescending<TorteRex.ScoringEngine.Model.Race, long?>(Enumerable.Where<TorteRex.ScoringEngine.Model.Race>((IEnumerable<TorteRex.ScoringEngine.Model.Race>) raceClassRaces, (Func<TorteRex.ScoringEngine.Model.Race, bool>) (x => x.BracketRoundType.GetValueOrDefault() == BracketRoundType.Eliminator && x.BracketRoundOrderNumber.HasValue)), (Func<TorteRex.ScoringEngine.Model.Race, long?>) (x => x.BracketRoundOrderNumber)));
                   break;
                 case BracketType.DoubleElimination:
-                  bracketRaces = Enumerable.ToList<TorteRex.ScoringEngine.Model.Race>(Enumerable.OrderByDescending<TorteRex.ScoringEngine.Model.Race, long?>(Enumerable.Where<TorteRex.ScoringEngine.Model.Race>((IEnumerable<TorteRex.ScoringEngine.Model.Race>) raceClassRaces, (Func<TorteRex.ScoringEngine.Model.Race, bool>) (x => x.BracketRoundType.GetValueOrDefault() == BracketRoundType.Winners && x.BracketRoundOrderNumber.HasValue)), (Func<TorteRex.ScoringEngine.Model.Race, long?>) (x => x.BracketRoundOrderNumber)));
+                  bracketRaces = Enumerable.ToList<TorteRex.ScoringEngine.Model.Race>(Enumerable.OrderByDescending<TorteRex.ScoringEngine.Model.Race, long?>(Enumerable.Where<TorteRex.ScoringEngine.Model.Race>((IEnumerable<TorteRex.ScoringEngine.Model.Race>) raceClassRaces, (Func<TorteRex.ScoringEngine.Model.Race, bool>) (x => x.BracketRoundType.GetValueOrDefault() == BracketRoundType.Losers && x.BracketRoundOrderNumber.HasValue)), (Func<TorteRex.ScoringEngine.Model.Race, long?>) (x => x.BracketRoundOrderNumber)));
                   break;
               }
               // The final-round races are removed so they are not ranked twice. Except uses the
