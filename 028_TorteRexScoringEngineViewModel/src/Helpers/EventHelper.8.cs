@@ -258,6 +258,10 @@ public static partial class EventHelper
                             }
                         }
                     }
+                    else if (i < trimCount)
+                    {
+                        result.OverallScore += resultsForRaceClass[i].Points;
+                    }
                 }
 
                 foreach (BestQualifierCombinedClassesRoundResult uniqueResult in resultsForRaceClass)
@@ -265,7 +269,7 @@ public static partial class EventHelper
                     if (uniqueResult.IsComplete == true && uniqueResult.IsDropped == false)
                     {
                         // Only counted rounds add to the finishing place tallies that break ties.
-                        result.FinishingPositionTotals[uniqueResult.FinalPositionOverall] += 1;
+                        result.FinishingPositionTotals[uniqueResult.FinalPositionOverall] = result.FinishingPositionTotals.GetValueOrDefault(uniqueResult.FinalPositionOverall) + 1;
 
                         if (result.RaceClassBestLaps.ContainsKey(uniqueRaceClassLIDForDriver))
                         {

@@ -8,6 +8,7 @@ using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.EventArguments;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
+using TorteRex.ScoringEngine.ViewModel.Helpers.EventHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.ImportHelperClasses;
 using TorteRex.TimingEngine.Enums;
 using Xunit;
@@ -159,6 +160,49 @@ namespace TorteRex.Tests.ScoringEngineRules
                 Assert.Equal(2, context.RaceEntries.Count(x => x.RaceLID == keptRaceLID));
                 Assert.Equal(2, context.RaceLaps.Count());
             }
+        }
+    }
+
+    /// <summary>
+    /// Best qualifier results over combined classes: a round run as several heats gives overall
+    /// places beyond the biggest heat, and a missed round counts as a last place.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class BestQualifierCombinedClassesTests : ScoringEngineDatabaseFixture
+    {
+        [Fact]
+        public void SplitRoundsAreRankedAndAMissedRoundScoresLast()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            var (trackEvent, registrations) = this.CreateEventWithDrivers(raceClass, "Ada", "Ben", "Cy", "Dee");
+            trackEvent.Type = EventType.Qualifying;
+            this.DataManager.UpdateEvent(trackEvent);
+            Round round1 = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Qualifying, 1, 1, true);
+            Round round2 = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Qualifying, 2, 2, true);
+
+            List<EventRegistration> ordered = registrations.OrderBy(x => x.LID).ToList();
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                // Round 1 runs as two heats of two, overall places 1 to 4; Dee misses round 2.
+                var heats = new[] { (round1, new[] { 0, 1 }, 0), (round1, new[] { 2, 3 }, 2), (round2, new[] { 0, 1, 2 }, 0) };
+                foreach (var (round, drivers, firstPlace) in heats)
+                {
+                    Race race = new Race { IsActive = true, RoundLID = round.LID, RaceClassLID = raceClass.LID, OrderNumber = firstPlace + 1, Name = "Heat" };
+                    context.Races.Add(race);
+                    context.SaveChanges();
+                    for (int i = 0; i < drivers.Length; i++)
+                    {
+                        long place = firstPlace + i + 1;
+                        context.RaceEntries.Add(new RaceEntry { RaceLID = race.LID, EventRegistrationLID = ordered[drivers[i]].LID, OrderNumber = i + 1, CarNumber = i + 1, CompletedLaps = 10, FinalPositionOverall = place, FinalPositionInClass = place, Points = place });
+                    }
+                }
+                context.SaveChanges();
+            }
+
+            List<BestQualifierCombinedClassesResult> results = EventHelper.GenerateBestQualifierCombinedClassesResultsForEvent(trackEvent.LID, 2, 2, CombinedClassesTieBreakerRule.AllRounds);
+
+            Assert.Equal(ordered.Select(x => x.DriverLID), results.Select(x => x.DriverLID));
+            Assert.Equal(new decimal[] { 2, 4, 6, 7 }, results.Select(x => x.OverallScore));
         }
     }
 
