@@ -586,6 +586,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             // OpenRound, RaceZSchweiz and Final are capped at one round each by
                             // the rules above, so their type order number is always 1.
                             round.TypeOrderNumber = 1;
+                            ScoringEngineGlobal.DataManager.UpdateRound(round, context);
                             break;
                     }
                 }
