@@ -85,7 +85,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         }
                         else
                         {
-                            newLine += $",,,";
+                            newLine += $",,,,,";
                         }
 
                         // Columns from EventRegistration or Driver/RaceClass object
@@ -189,7 +189,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // Columns from DriverProfile object
                         if (driverProfile == null)
                         {
-                            newLine += $",,,,,,,,,,,";
+                            newLine += $",,,,,,,,,,,,";
                         }
                         else
                         {
@@ -277,7 +277,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         var driverMembership = driverMemeberships.Where(x => x.DriverLID == eventRegistration.DriverLID).FirstOrDefault();
                         if (driverMembership == null)
                         {
-                            newLine += $",,,,,,,,,,";
+                            newLine += $",,,,,,,,,,,,,,,,,,,,";
                         }
                         else
                         {
@@ -399,6 +399,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             {
                                 newLine += $"{driverMembership.ExpirationDate.Value.ToString(ScoringEngineGlobal.DateTimeSecondsFormatString, CultureInfo.InvariantCulture)}";
                             }
+                        }
                             if (AccountOverrideHelper.IsTeamNameAvailable(ScoringEngineGlobal.UserName))
                             {
                                 // The team name on the registration is used whenever a
@@ -432,7 +433,6 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             // header columns.
                             newLine += $",\"{eventRegistration.ModelName}\"";
                             newLine += $",{eventRegistration.ModelYear}";
-                        }
 
                         rsw.WriteLine(newLine);
                     }
@@ -474,7 +474,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 // Get all transponder rentals and add to view models
                 var eventDriverRaceClassTransponderRentalViewModels = new List<EventDriverRaceClassTransponderRentalViewModel>();
-                var eventDriverRaceClassTransponderRentals = ScoringEngineGlobal.DataManager.GetEventDriverRaceClassTransponderRentalsByEventLID(ScoringEngineGlobal.SelectedEvent.LID);
+                var eventDriverRaceClassTransponderRentals = ScoringEngineGlobal.DataManager.GetEventDriverRaceClassTransponderRentalsByEventLID(eventLID);
                 // Drivers, profiles and classes are loaded in bulk from the rental list before the
                 // rentals are sorted. Sorting does not change which IDs are present, so these
                 // lookups stay valid.
@@ -762,11 +762,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         newLine += $",";
                         newLine += $"{gpsRecord.MicrosecondsUTC}";
                         newLine += $",";
-                        newLine += $"{gpsRecord.Latitude}";
+                        newLine += $"{gpsRecord.Latitude.ToString(CultureInfo.InvariantCulture)}";
                         newLine += $",";
-                        newLine += $"{gpsRecord.Longitude}";
+                        newLine += $"{gpsRecord.Longitude.ToString(CultureInfo.InvariantCulture)}";
                         newLine += $",";
-                        newLine += $"{gpsRecord.SpeedKPH}";
+                        newLine += $"{gpsRecord.SpeedKPH.ToString(CultureInfo.InvariantCulture)}";
                         newLine += $",";
                         rsw.WriteLine(newLine);
                     }
@@ -822,7 +822,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             // Each point row repeats its object's name, so a shape with N points
                             // gives N rows sharing one Name.
                             newLine += $"{trackGPSObject.Name.Replace("\"", "\"\"")},";
-                            newLine += $"{trackGPSObjectPoint.Latitude.ToString()},{trackGPSObjectPoint.Longitude.ToString()}";
+                            newLine += $"{trackGPSObjectPoint.Latitude.ToString(CultureInfo.InvariantCulture)},{trackGPSObjectPoint.Longitude.ToString(CultureInfo.InvariantCulture)}";
                             rsw.WriteLine(newLine);
                         }
                     }
