@@ -2,6 +2,7 @@ using TorteRex.ScoringEngine.ViewModel.Helpers.GPSMapHelperClasses;
 using Microsoft.Web.WebView2.Wpf;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
@@ -53,11 +54,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             var neLon = centerPointLong + 1;
 
             var stringBuilder = new StringBuilder();
-            // Doubles are formatted with the current culture. Under a culture that uses a decimal
-            // comma, these lines would produce invalid or altered JavaScript. The same applies to
-            // every number written into a script in this class.
-            stringBuilder.AppendLine($"var centerPointLat = {centerPointLat};");
-            stringBuilder.AppendLine($"var centerPointLong = {centerPointLong};");
+            // The centre coordinates are formatted with the invariant culture, so a culture that
+            // uses a decimal comma cannot alter these lines. The same applies to every number
+            // written into a script in this class.
+            stringBuilder.AppendLine($"var centerPointLat = {centerPointLat.ToString(CultureInfo.InvariantCulture)};");
+            stringBuilder.AppendLine($"var centerPointLong = {centerPointLong.ToString(CultureInfo.InvariantCulture)};");
             stringBuilder.AppendLine("var zoomLevel = 18;");
             stringBuilder.AppendLine("var minZoomLevel = 1;");
             stringBuilder.AppendLine("var maxZoomLevel = 21;");
@@ -67,7 +68,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // otherwise both stay false.
             stringBuilder.AppendLine("if (window.chromakey)");
             stringBuilder.AppendLine("{");
-            stringBuilder.AppendLine($"overlayBounds = {{'sw' : [{swLat}, {swLon}], 'ne' : [{neLat}, {neLon}]}};");
+            stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"overlayBounds = {{'sw' : [{swLat}, {swLon}], 'ne' : [{neLat}, {neLon}]}};");
             stringBuilder.AppendLine("overlayImage = '/images_account/lorlevo/track_maps/chroma.jpg';");
             stringBuilder.AppendLine("}");
 
@@ -82,12 +83,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 {
                     // Each entry ends with a trailing comma, which JavaScript array and object
                     // literals accept.
-                    stringBuilder.AppendLine($"{{lat: {trackGPSObjectPoint.Latitude}, lng: {trackGPSObjectPoint.Longitude} }},");
+                    stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"{{lat: {trackGPSObjectPoint.Latitude}, lng: {trackGPSObjectPoint.Longitude} }},");
                 }
                 stringBuilder.AppendLine("],");
                 stringBuilder.AppendLine($"strokeColor : '{ColorHelper.ConvertFromXAMLToWebWithHash(gpsCourseViewModel.Color)}',");
-                stringBuilder.AppendLine($"strokeOpacity : {gpsCourseViewModel.Opacity},");
-                stringBuilder.AppendLine($"strokeWeight : {gpsCourseViewModel.Thickness},");
+                stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"strokeOpacity : {gpsCourseViewModel.Opacity},");
+                stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"strokeWeight : {gpsCourseViewModel.Thickness},");
                 stringBuilder.AppendLine("},");
             }
             stringBuilder.AppendLine("]");
@@ -109,18 +110,18 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 stringBuilder.AppendLine("[");
                 foreach (var trackGPSObjectPoint in gpsTimelineViewModel.TrackGPSObjectPoints)
                 {
-                    stringBuilder.AppendLine($"{{lat: {trackGPSObjectPoint.Latitude}, lng: {trackGPSObjectPoint.Longitude} }},");
+                    stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"{{lat: {trackGPSObjectPoint.Latitude}, lng: {trackGPSObjectPoint.Longitude} }},");
                 }
                 stringBuilder.AppendLine("],");
                 // The name is escaped so that quotes and line breaks cannot end the single-quoted
                 // literal early.
                 stringBuilder.AppendLine($"name : '{HttpUtility.JavaScriptStringEncode(gpsTimelineViewModel.Name)}',");
                 stringBuilder.AppendLine($"strokeColor : '{ColorHelper.ConvertFromXAMLToWebWithHash(gpsTimelineViewModel.Color)}',");
-                stringBuilder.AppendLine($"strokeOpacity : {gpsTimelineViewModel.Opacity},");
-                stringBuilder.AppendLine($"strokeWeight : {gpsTimelineViewModel.Thickness},");
+                stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"strokeOpacity : {gpsTimelineViewModel.Opacity},");
+                stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"strokeWeight : {gpsTimelineViewModel.Thickness},");
                 // The label is anchored at the second of the two points.
-                stringBuilder.AppendLine($"labelLatitude : {gpsTimelineViewModel.TrackGPSObjectPoints.Last().Latitude},");
-                stringBuilder.AppendLine($"labelLongitude : {gpsTimelineViewModel.TrackGPSObjectPoints.Last().Longitude},");
+                stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"labelLatitude : {gpsTimelineViewModel.TrackGPSObjectPoints.Last().Latitude},");
+                stringBuilder.AppendLine(CultureInfo.InvariantCulture, $"labelLongitude : {gpsTimelineViewModel.TrackGPSObjectPoints.Last().Longitude},");
                 stringBuilder.AppendLine("},");
             }
             stringBuilder.AppendLine("]");
@@ -134,9 +135,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 return new GPSMapHelperResult() { IsValid = false, Message = "webView2CompositionControl.CoreWebView2 not initialized" };
             }
 
-            // string.Format also uses the current culture for the doubles, so the same
-            // decimal-separator rule as the generated script applies.
-            var command = string.Format("setCenterMap({0}, {1});", latitude, longitude);
+            // string.Format is given the invariant culture for the doubles, as in the generated
+            // script.
+            var command = string.Format(CultureInfo.InvariantCulture, "setCenterMap({0}, {1});", latitude, longitude);
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
@@ -198,7 +199,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // The JSON array is placed as a raw argument, while the colour goes inside single
             // quotes and is not escaped. The colour converter's output is therefore trusted to
             // contain no quote characters.
-            var command = string.Format("addUpdateGPSCourse({0}, {1}, '{2}', {3}, {4});", lid, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
+            var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSCourse({0}, {1}, '{2}', {3}, {4});", lid, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
@@ -222,7 +223,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var json = ConvertTrackGPSObjectPointsToJSON(trackGPSObjectPoints);
-            var command = string.Format("addUpdateGPSTimeline({0}, {1}, '{2}', {3}, {4});", id, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
+            var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSTimeline({0}, {1}, '{2}', {3}, {4});", id, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
@@ -245,7 +246,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 return new GPSMapHelperResult() { IsValid = false, Message = "webView2CompositionControl.CoreWebView2 not initialized" };
             }
 
-            var command = string.Format("addUpdateGPSDevice({0}, {1}, {2}, {3});", id, latitude, longitude, isVisible ? "true" : "false");
+            var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSDevice({0}, {1}, {2}, {3});", id, latitude, longitude, isVisible ? "true" : "false");
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
@@ -269,7 +270,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var json = ConvertTrackGPSObjectPointsToJSON(trackGPSObjectPoints);
-            var command = string.Format("addUpdateGPSFence({0}, {1}, '{2}', {3}, {4});", lid, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
+            var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSFence({0}, {1}, '{2}', {3}, {4});", lid, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
@@ -294,7 +295,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             // A null transponderNumber formats as an empty string, which leaves an empty first
             // argument in the call.
-            var command = string.Format("addUpdateGPSObject({0}, {1}, {2}, '{3}', '{4}', {5}, {6});", transponderNumber, latitude, longitude, HttpUtility.JavaScriptStringEncode(name), ColorHelper.ConvertFromXAMLToWebWithHash(color), opacity, isVisible ? "true" : "false");
+            var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSObject({0}, {1}, {2}, '{3}', '{4}', {5}, {6});", transponderNumber, latitude, longitude, HttpUtility.JavaScriptStringEncode(name), ColorHelper.ConvertFromXAMLToWebWithHash(color), opacity, isVisible ? "true" : "false");
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
@@ -320,7 +321,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // When the number is null, the vehicle is labelled "?". The fallback colours apply
             // only when the converter returns null; an empty string still passes through
             // unchanged.
-            var command = string.Format("addUpdateGPSVehicle({0}, {1}, {2}, '{3}', '{4}', '{5}', {6});", transponderNumber, latitude, longitude, HttpUtility.JavaScriptStringEncode(permanentNumber ?? "?"), ColorHelper.ConvertFromXAMLToWebWithHash(primaryColor) ?? "#000000", ColorHelper.ConvertFromXAMLToWebWithHash(secondaryColor) ?? "#FFFFFF", isVisible ? "true" : "false");
+            var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSVehicle({0}, {1}, {2}, '{3}', '{4}', '{5}', {6});", transponderNumber, latitude, longitude, HttpUtility.JavaScriptStringEncode(permanentNumber ?? "?"), ColorHelper.ConvertFromXAMLToWebWithHash(primaryColor) ?? "#000000", ColorHelper.ConvertFromXAMLToWebWithHash(secondaryColor) ?? "#FFFFFF", isVisible ? "true" : "false");
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
