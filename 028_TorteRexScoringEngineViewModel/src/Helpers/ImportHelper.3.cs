@@ -282,9 +282,9 @@ public static partial class ImportHelper
                         var correctIsPrimaryDriverRaceClassTransponder = driverRaceClassTransponders.Where(d => d.TransponderNumber == (import.TransponderNumber)).FirstOrDefault();
                         if (correctIsPrimaryDriverRaceClassTransponder != null)
                         {
-                            // Every listed transponder whose number differs from this row's number
-                            // loses its primary flag, whichever imported driver it belongs to.
-                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.TransponderNumber != (import.TransponderNumber)).ToList())
+                            // Every listed transponder of this row's driver and class other than the
+                            // matching one loses its primary flag.
+                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.DriverLID == import.DriverLID && d.RaceClassLID == import.RaceClassLID).ToList())
                             {
                                 if (falseIsPrimaryDriverRaceClassTransponder.TransponderNumber == import.TransponderNumber && falseIsPrimaryDriverRaceClassTransponder.CarID == import.CarID)
                                 {
@@ -307,7 +307,7 @@ public static partial class ImportHelper
                         else
                         {
                             //Setup to update these IsPrimaries..
-                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.IsPrimary == true).ToList())
+                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.DriverLID == import.DriverLID && d.RaceClassLID == import.RaceClassLID && d.IsPrimary == true).ToList())
                             {
                                 if (falseIsPrimaryDriverRaceClassTransponder.IsPrimary == true)
                                 {
@@ -382,7 +382,7 @@ public static partial class ImportHelper
                         var correctIsPrimaryDriverRaceClassTransponder = driverRaceClassTransponders.Where(d => d.TransponderNumber == (import.GPSTransponderNumber)).FirstOrDefault();
                         if (correctIsPrimaryDriverRaceClassTransponder != null)
                         {
-                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.TransponderNumber != (import.GPSTransponderNumber)).ToList())
+                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.DriverLID == import.DriverLID && d.RaceClassLID == import.RaceClassLID && d.Type == TransponderType.GPS).ToList())
                             {
                                 if (falseIsPrimaryDriverRaceClassTransponder.TransponderNumber == import.GPSTransponderNumber && falseIsPrimaryDriverRaceClassTransponder.CarID == import.CarID)
                                 {
@@ -405,7 +405,7 @@ public static partial class ImportHelper
                         else
                         {
                             //Setup to update these IsPrimaries..
-                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.IsPrimary == true).ToList())
+                            foreach (var falseIsPrimaryDriverRaceClassTransponder in driverRaceClassTransponders.Where(d => d.DriverLID == import.DriverLID && d.RaceClassLID == import.RaceClassLID && d.Type == TransponderType.GPS && d.IsPrimary == true).ToList())
                             {
                                 if (falseIsPrimaryDriverRaceClassTransponder.IsPrimary == true)
                                 {
@@ -415,7 +415,7 @@ public static partial class ImportHelper
                             }
 
                             // The owned GPS transponder is created as primary. Primary flags on
-                            // decoder records in the list were cleared just before.
+                            // this driver's other GPS records in the class were cleared just before.
                             var correctPrimaryDriverRacClassTransponder = ScoringEngineGlobal.DataManager.CreateDriverRaceClassTransponder((long)import.DriverLID, import.RaceClassLID, TransponderType.GPS, true, (long)import.GPSTransponderNumber, import.CarID);
                             driverRaceClassTransponders.Add(correctPrimaryDriverRacClassTransponder);
                         }
