@@ -195,10 +195,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             }
                             if (headerDictionary.ContainsKey("Latitude"))
                             {
-                                // double.TryParse without a culture argument uses the current
-                                // culture. The reader itself was set up with
-                                // ScoringEngineGlobal.CultureInfo.
-                                if (double.TryParse(fields[headerDictionary["Latitude"]].Trim(), out double latitudeValue))
+                                // The coordinate and speed values are parsed with the invariant
+                                // culture, so a point is always the decimal separator. The reader
+                                // itself was set up with ScoringEngineGlobal.CultureInfo.
+                                if (double.TryParse(fields[headerDictionary["Latitude"]].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double latitudeValue))
                                 {
                                     myGPSRecord.Latitude = latitudeValue;
                                 }
@@ -210,7 +210,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             }
                             if (headerDictionary.ContainsKey("Longitude"))
                             {
-                                if (double.TryParse(fields[headerDictionary["Longitude"]].Trim(), out double longitudeValue))
+                                if (double.TryParse(fields[headerDictionary["Longitude"]].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double longitudeValue))
                                 {
                                     myGPSRecord.Longitude = longitudeValue;
                                 }
@@ -222,7 +222,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             }
                             if (headerDictionary.ContainsKey("SpeedKPH"))
                             {
-                                if (double.TryParse(fields[headerDictionary["SpeedKPH"]].Trim(), out double speedKPHValue))
+                                if (double.TryParse(fields[headerDictionary["SpeedKPH"]].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double speedKPHValue))
                                 {
                                     myGPSRecord.SpeedKPH = speedKPHValue;
                                 }
@@ -381,15 +381,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                 }
 
                                 TransponderType myType;
-                                // Unlike the other fields, a bad type stops the whole import at
-                                // once with its own message. The issues collected so far are not
-                                // shown, and the returned list holds only the records added before
-                                // this line.
+                                // Like the other fields, a bad type is logged as an issue and the
+                                // line is skipped.
                                 if (!Enum.TryParse<TransponderType>(transponderType, out myType))
                                 {
-                                    ScoringEngineGlobal.ShowErrorMessage("Analyze Generic", "Data missing/incorrect on line " + lineCounter.ToString() + "." + Environment.NewLine + "Format of TransponderType must be Standard or GPS." + Environment.NewLine + "Please adjust the file and try again.");
-
-                                    return importedPassingRecordViewModelList;
+                                    importIssues.Add(string.Format("Line {0} invalid TransponderType {1}. Format of TransponderType must be Standard or GPS.", lineCounter, transponderType));
+                                    continue;
                                 }
                                 myPassingRecordViewModel.TransponderType = myType;
                             }
