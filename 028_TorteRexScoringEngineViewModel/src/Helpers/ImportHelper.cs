@@ -713,6 +713,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                             genericDriverImport.LocalMembershipType = myHeaderKeyValuePairs.ContainsKey("LocalMembershipType") ? lineData[myHeaderKeyValuePairs["LocalMembershipType"]].Trim() : null;
                             genericDriverImport.LocalMembershipCode = myHeaderKeyValuePairs.ContainsKey("LocalMembershipCode") ? lineData[myHeaderKeyValuePairs["LocalMembershipCode"]].Trim() : null;
+                            genericDriverImport.HAMCallSign = myHeaderKeyValuePairs.ContainsKey("HAMCallSign") ? lineData[myHeaderKeyValuePairs["HAMCallSign"]].Trim() : null;
+                            genericDriverImport.FAANumber = myHeaderKeyValuePairs.ContainsKey("FAANumber") ? lineData[myHeaderKeyValuePairs["FAANumber"]].Trim() : null;
+                            genericDriverImport.IJSBANumber = myHeaderKeyValuePairs.ContainsKey("IJSBANumber") ? lineData[myHeaderKeyValuePairs["IJSBANumber"]].Trim() : null;
 
                             if (myHeaderKeyValuePairs.ContainsKey("LocalMembershipExpirationDate"))
                             {
