@@ -525,7 +525,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 + driverDataDetail.s15FastestTimeToSectorPersonal + "/"
                 + driverDataDetail.s16Time + "~"
                 + driverDataDetail.s16ElapsedTime + "~"
-                + driverDataDetail.s16DateTime + "/"
+                + driverDataDetail.s16DateTime + "~"
                 + driverDataDetail.s16PositionOverall + "~"
                 + driverDataDetail.s16PositionInClass + "~"
                 + driverDataDetail.s16TimeBehindLeaderOverall + "~"
