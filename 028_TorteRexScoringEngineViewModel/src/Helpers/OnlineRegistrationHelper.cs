@@ -180,6 +180,15 @@ public static class OnlineRegistrationHelper
       return;
     }
 
+    if (registrationGetEventRegistrationsResponse?.error?.code == 2)
+    {
+      CloudHelper.ReLogin();
+
+      ScoringEngineGlobal.ShowErrorMessage("Online Registration Sync Error", "No result was returned due to having to re-login.  Please try again.");
+
+      return;
+    }
+
     Debug.Assert(registrationGetEventRegistrationsResponse?.data is not null);
     ImportEventRegistrations(eventLID, onlineRegistrationEventID, registrationGetEventRegistrationsResponse.data, importEventClassesOnly);
   }
@@ -257,9 +266,18 @@ public static class OnlineRegistrationHelper
       return;
     }
 
+    if (registrationGetEventRegistrationsResponse?.error?.code == 2)
+    {
+      CloudHelper.ReLogin();
+
+      ScoringEngineGlobal.ShowErrorMessage("Online Registration Sync Error", "No result was returned due to having to re-login.  Please try again.");
+
+      return;
+    }
+
     Debug.Assert(registrationGetEventRegistrationsResponse?.data is not null);
     // This updates classes only. Event dates, sponsor programs and participants are not touched.
-    ImportEventRegistrationsClasses(eventLID, registrationGetEventRegistrationsResponse.data.classes, false);
+    ImportEventRegistrationsClasses(eventLID, registrationGetEventRegistrationsResponse?.data?.classes, false);
   }
 
   #endregion
@@ -340,15 +358,16 @@ public static class OnlineRegistrationHelper
         continue;
       }
 
-      // An existing rental is matched by rental number only, within the same driver and class.
-      EventDriverRaceClassTransponderRental? eventDriverRaceClassTransponderRentalFromDatabase = eventDriverRaceClassTransponderRentalList.Where(x => x.DriverLID == driver.LID && x.RaceClassLID == raceClass.LID && x.Number == rental.rental_transponder_number).FirstOrDefault();
+      // An existing rental is matched by rental number only, within the same driver, class and type.
+      EventDriverRaceClassTransponderRental? eventDriverRaceClassTransponderRentalFromDatabase = eventDriverRaceClassTransponderRentalList.Where(x => x.DriverLID == driver.LID && x.RaceClassLID == raceClass.LID && x.Type == transponderType && x.Number == rental.rental_transponder_number).FirstOrDefault();
       if (eventDriverRaceClassTransponderRentalFromDatabase is not null)
       {
         // A rental already in use is left as it is. Otherwise it becomes the driver's only rental
-        // in use. This covers all of the driver's rentals in the event, across every class.
+        // of this type in use. This covers all of the driver's rentals of this type in the event,
+        // across every class.
         if (!eventDriverRaceClassTransponderRentalFromDatabase.InUse)
         {
-          List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentalToSaveList = [.. eventDriverRaceClassTransponderRentalList.Where(x => x.DriverLID == driver.LID)];
+          List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentalToSaveList = [.. eventDriverRaceClassTransponderRentalList.Where(x => x.DriverLID == driver.LID && x.Type == transponderType)];
 
           eventDriverRaceClassTransponderRentalToSaveList.Remove(eventDriverRaceClassTransponderRentalFromDatabase);
 
@@ -368,9 +387,9 @@ public static class OnlineRegistrationHelper
         TransponderRental? databaseTransponderRental = transponderRentalList.Where(x => x.Number == rental.rental_transponder_number).FirstOrDefault();
         if (databaseTransponderRental is not null)
         {
-          // All of the driver's rentals in the event, in any class, are set to not in use before
-          // the new in-use rental is created.
-          List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentalToSaveList = [.. eventDriverRaceClassTransponderRentalList.Where(x => x.DriverLID == driver.LID)];
+          // All of the driver's rentals of this type in the event, in any class, are set to not in
+          // use before the new in-use rental is created.
+          List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentalToSaveList = [.. eventDriverRaceClassTransponderRentalList.Where(x => x.DriverLID == driver.LID && x.Type == transponderType)];
 
           foreach (EventDriverRaceClassTransponderRental eventDriverRaceClassTransponderRentalToSave in eventDriverRaceClassTransponderRentalToSaveList)
           {
@@ -378,7 +397,9 @@ public static class OnlineRegistrationHelper
             ScoringEngineGlobal.DataManager.UpdateEventDriverRaceClassTransponderRental(eventDriverRaceClassTransponderRentalToSave);
           }
 
-          ScoringEngineGlobal.DataManager.CreateEventDriverRaceClassTransponderRental(eventLID, driver.LID, raceClass.LID, transponderType, databaseTransponderRental.Color, databaseTransponderRental.Number, databaseTransponderRental.TransponderNumber, true, false, false, null);
+          EventDriverRaceClassTransponderRental createdTransponderRental = ScoringEngineGlobal.DataManager.CreateEventDriverRaceClassTransponderRental(eventLID, driver.LID, raceClass.LID, transponderType, databaseTransponderRental.Color, databaseTransponderRental.Number, databaseTransponderRental.TransponderNumber, true, false, false, null);
+
+          eventDriverRaceClassTransponderRentalList.Add(createdTransponderRental);
         }
       }
     }
@@ -662,6 +683,13 @@ public static class OnlineRegistrationHelper
         // instead of creating a second one. Drivers already linked to another participant are
         // never matched this way.
         driver = driverList.Where(x => x.PGID == null && x.FirstName.Equals(cloudParticipant.participant_first_name, StringComparison.InvariantCultureIgnoreCase) && x.LastName.Equals(cloudParticipant.participant_last_name, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+
+        if (driver is not null)
+        {
+          driver.PGID = cloudParticipant.id;
+
+          ScoringEngineGlobal.DataManager.UpdateDriver(driver);
+        }
       }
       if (driver is null)
       {
