@@ -38,7 +38,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByEventRegistrationLIDList(raceEntries.Select(x => x.EventRegistrationLID).ToList());
             if (raceClasses.Count == 0) return editorRaceEntryViewModels;
 
-            List<EventRaceClassSetting> eventRaceClassSettings = ScoringEngineGlobal.DataManager.GetEventRaceClassSettingsByEventLIDByOrderNumber(ScoringEngineGlobal.SelectedEvent.LID);
+            List<EventRaceClassSetting> eventRaceClassSettings = ScoringEngineGlobal.DataManager.GetEventRaceClassSettingsByEventLIDByOrderNumber(round.EventLID);
             if (eventRaceClassSettings.Count == 0) return editorRaceEntryViewModels;
 
             List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByEventRegistrationLIDList(eventRegistrations.Select(x => x.LID).ToList());
