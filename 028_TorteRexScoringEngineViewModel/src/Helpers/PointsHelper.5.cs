@@ -244,7 +244,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 position = position + 1;
 
-                if (lastTop2Consecutive == null)
+                if (position == 1)
                 {
                     lastTop2Consecutive = editorRaceEntryViewModel.Top2Consecutive;
                 }
@@ -290,7 +290,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 position = position + 1;
 
-                if (lastTop3Consecutive == null)
+                if (position == 1)
                 {
                     lastTop3Consecutive = editorRaceEntryViewModel.Top3Consecutive;
                 }

@@ -53,7 +53,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // when the value changes, which is what lets ties share a position.
                 countCount++;
 
-                if (pointValue is null)
+                if (countCount == 1)
                 {
                     pointValue = editorRaceEntryViewModel.Top5Average;
                 }
@@ -111,7 +111,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 countCount++;
 
-                if (pointValue is null)
+                if (countCount == 1)
                 {
                     pointValue = editorRaceEntryViewModel.FastestLap;
                 }
@@ -463,7 +463,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 countCount++;
 
-                if (pointValue is null)
+                if (countCount == 1)
                 {
                     pointValue = raceEntry.Top2Consecutive;
                 }
@@ -522,7 +522,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 countCount++;
 
-                if (pointValue is null)
+                if (countCount == 1)
                 {
                     pointValue = raceEntry.Top3Consecutive;
                 }
