@@ -49,6 +49,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // that has a value.
                 if (previousValue.HasValue == false)
                 {
+                    if (raceEntry.Top5Average.HasValue == true)
+                    {
+                        pointPosition = position;
+                    }
                     previousValue = raceEntry.Top5Average;
                 }
                 else
@@ -109,6 +113,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                 if (previousValue.HasValue == false)
                 {
+                    if (raceEntry.FastestLap.HasValue == true)
+                    {
+                        pointPosition = position;
+                    }
                     previousValue = raceEntry.FastestLap;
                 }
                 else

@@ -207,6 +207,50 @@ namespace TorteRex.Tests.ScoringEngineRules
     }
 
     /// <summary>
+    /// Qualifying points by best-five average over a whole round: each entry takes the place its
+    /// average earns, ties aside.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class QualifyingTimePointsTests : ScoringEngineDatabaseFixture
+    {
+        [Fact]
+        public void DisqualifiedEntryAfterAnUntimedOneTakesItsOwnPlace()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            var (trackEvent, registrations) = this.CreateEventWithDrivers(raceClass, "Ada", "Ben", "Cy");
+            trackEvent.MainSeedingType = MainSeedingType.Times10Laps;
+            this.DataManager.UpdateEvent(trackEvent);
+            Round round = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Qualifying, 1, 1, true);
+            var (pointRules, positionPoints) = PointsHelper.GenerateEventPointObjectsFromPointsRuleSet(trackEvent.LID, PointsRuleSet.RacePointsDualMoto);
+            EventRoundTypePointRule rule = pointRules.Single(x => x.RoundType == RoundType.Qualifying);
+            rule.QualPointsSortingType = SortingType.BestTop5Average;
+            rule.IsDisqualificationReplacementEnabled = false;
+            List<EventRoundTypePositionPoint> table = positionPoints.Where(x => x.RoundType == RoundType.Qualifying).ToList();
+
+            List<RaceEntry> entries;
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                context.EventRoundTypePointRules.Add(rule);
+                context.EventRoundTypePositionPoints.AddRange(table);
+                Race race = new Race { IsActive = true, IsComplete = true, RoundLID = round.LID, RaceClassLID = raceClass.LID, OrderNumber = 1, Name = "Heat 1" };
+                context.Races.Add(race);
+                context.SaveChanges();
+                // Ada has an average, Ben has none, Cy is disqualified with an average.
+                entries = registrations.OrderBy(x => x.LID).Select((x, i) => new RaceEntry { RaceLID = race.LID, EventRegistrationLID = x.LID, OrderNumber = i + 1, CarNumber = i + 1, CompletedLaps = 8, Top5Average = i == 1 ? null : 30m + i, IsDisqualified = i == 2 }).ToList();
+                context.RaceEntries.AddRange(entries);
+                context.SaveChanges();
+            }
+
+            PointsHelper.UpdateRound(trackEvent, round);
+
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                Assert.Equal(table.Single(x => x.Position == 3).Points + 8 * rule.EachValidLapAdjustment, context.RaceEntries.Single(x => x.LID == entries[2].LID).Points);
+            }
+        }
+    }
+
+    /// <summary>
     /// The generic CSV driver import as the import screen reads a file: rows become drivers with
     /// their class; a row without a first name stops the import and nothing is taken.
     /// </summary>
