@@ -95,7 +95,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     long laps = 0;
                     // Each round type reads its own length type and lap count from the class
                     // setting. Round types not listed leave timed false and laps 0, so their
-                    // sheets show no lap figure.
+                    // sheets show a lap figure of 0.
                     switch (currentRound.Type)
                     {
                         case RoundType.PRACTICE:
@@ -149,7 +149,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         HeatNumber = currentRound.Type == RoundType.MAIN ? string.Empty : race.OrderNumber.ToString(),
                         MainNumber = currentRound.Type == RoundType.MAIN ? race.OrderNumber.ToString() : string.Empty,
                         RaceClassName = currentRaceClass.Name,
-                        Laps = timed ? laps.ToString() : string.Empty,
+                        Laps = timed ? string.Empty : laps.ToString(),
                         Driver1Name = GetDriverInOrderNumberForScoreSheet(driverData, eventRegistration, raceEntryForRace, 1),
                         Driver2Name = GetDriverInOrderNumberForScoreSheet(driverData, eventRegistration, raceEntryForRace, 2),
                         Driver3Name = GetDriverInOrderNumberForScoreSheet(driverData, eventRegistration, raceEntryForRace, 3),
