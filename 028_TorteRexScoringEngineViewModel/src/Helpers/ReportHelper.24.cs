@@ -495,7 +495,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     return eventEstimatedPositionViewModel.BestTop3ConsecutiveWithRoundTypeOrderNumber;
 
                 case SortingType.Top3ConsecutiveForward:
-                    return eventEstimatedPositionViewModel.BestFastestLapWithRoundTypeOrderNumber;
+                    return eventEstimatedPositionViewModel.BestTop3ConsecutiveWithRoundTypeOrderNumber;
 
                 case SortingType.AverageLapTimeBack:
                     return string.Empty;
