@@ -128,10 +128,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             var raceEntries = ScoringEngineGlobal.DataManager.GetRaceEntriesByRaceLIDListByOrderNumber(races.Select(x => x.LID).ToList());
             var eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsByEventRegistrationLIDList(raceEntries.Select(x => x.EventRegistrationLID).ToList());
             var drivers = ScoringEngineGlobal.DataManager.GetDriversByDriverLIDList(eventRegistrations.Select(x => x.DriverLID).ToList());
-            // Classes are loaded for the globally selected event rather than the eventLID
-            // argument; this requires a selected event, and class lookups only match when the two
-            // refer to the same event.
-            var raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesInEventInOrder(ScoringEngineGlobal.SelectedEvent!.LID);
+            // Classes are loaded for the eventLID argument, the same event the rounds come from.
+            var raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesInEventInOrder(eventLID);
 
             foreach (var raceEntry in raceEntries)
             {
