@@ -176,7 +176,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 						itemSource = itemSource.OrderBy(x => x.NickName).ToList();
 						break;
 					case EventRegistrationSortType.RegistrationNumber:
-						itemSource = itemSource.OrderBy(x => SortingHelper.ConvertPermanentNumberToSortPermanentNumber(x.PermanentCarNumber)).ToList();
+						itemSource = itemSource.OrderBy(x => SortingHelper.ConvertPermanentNumberToSortPermanentNumber(x.RegistrationNumber)).ToList();
 						break;
 					default:
 						break;
