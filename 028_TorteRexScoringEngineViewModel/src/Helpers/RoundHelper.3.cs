@@ -21,7 +21,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             List<Race> races = new List<Race>();
             // Races already in the destination round are kept in the list so new races are
-            // numbered after them and entries can be matched against every race in the round.
+            // numbered after them.
             List<Race> racesGetRaceDest = ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDByOrderNumber(roundLID);
             races.AddRange(racesGetRaceDest);
 
@@ -130,8 +130,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         racesFromTheSameRaceClass[i].BracketLosersNextBracketRoundOrderNumber = null;
                         racesFromTheSameRaceClass[i].BracketLosersNextBracketRaceOrderNumber = null;
 
-                        // RaceClassOrderNumber is rewritten here, and the entry loop later finds
-                        // the destination race by this number.
+                        // RaceClassOrderNumber is rewritten here and carried into the copied
+                        // race.
                         racesFromTheSameRaceClass[i].RaceClassOrderNumber = maxNrOfRaces - i;
                     }
                 }
@@ -141,6 +141,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // New races are numbered after the existing destination races. Example: with 3 races
             // already there, the copies get 4, 5, 6 in the order of racesGetRaceOri.
             long nooocxxx = races.Count() + 1;
+            Dictionary<long, Race> copiedRaces = new Dictionary<long, Race>();
 
             foreach (Race roundToCopyRace in racesGetRaceOri)
             {
@@ -241,8 +242,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     default,
                     db);
 
-                // Adding the new race lets the entry loop find it by RaceClassOrderNumber.
+                // The new race is recorded against its source race so the entry loop can find it.
                 races.Add(race);
+                copiedRaces[roundToCopyRace.LID] = race;
                 nooocxxx++;
 
             }
@@ -273,11 +275,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 List<EventFPVFrequency> eventFPVFrequenciesAlreadyUsed = new List<EventFPVFrequency>();
                 foreach (RaceEntry roundRaceEntryToCopy in raceEntriesFromRound)
                 {
-                    // This takes the first race in the round with the same RaceClassOrderNumber,
-                    // existing races included and regardless of class. When several races share
-                    // that number they all land in the same race, and when none match First()
-                    // throws.
-                    Race raceToAddTo = races.Where(x => x.RaceClassOrderNumber == roundToCopyRace.RaceClassOrderNumber).First();
+                    // This takes the race created above as the copy of this source race.
+                    Race raceToAddTo = copiedRaces[roundToCopyRace.LID];
                     long? FPVFrequency = null;
 
                     nr++;
