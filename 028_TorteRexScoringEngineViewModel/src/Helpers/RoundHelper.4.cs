@@ -72,11 +72,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         racesForEventRegistrationLID = racesForEventRegistrationLID.OrderBy(y => y.Name).ThenByDescending(y => y.LID).ToList();
                         for (int i = 0; i < racesForEventRegistrationLID.Count; i++)
                         {
-                            // Removing by race LID drops every entry of that later race, including
-                            // entries of other registrations in the same race.
+                            // Only this registration's entries in the later race are dropped; other
+                            // registrations in the same race keep theirs.
                             if (i != 0)
                             {
-                                var raceEntriesToRemove = raceEntriesWithoutDeletedAndFinishPlaceRaceParentLIDNullFinished.Where(y => y.RaceLID == racesForEventRegistrationLID[i].LID).ToList();
+                                var raceEntriesToRemove = raceEntriesWithoutDeletedAndFinishPlaceRaceParentLIDNullFinished.Where(y => y.RaceLID == racesForEventRegistrationLID[i].LID && y.EventRegistrationLID == eventRegistrationLID).ToList();
                                 foreach (var raceEntryToRemove in raceEntriesToRemove)
                                 {
                                     raceEntriesWithoutDeletedAndFinishPlaceRaceParentLIDNullFinished.Remove(raceEntryToRemove);
@@ -260,7 +260,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     foreach (var raceEntryFromRoundToCopyRace in raceEntriesFromRoundToCopyRaceOrdered)
                     {
-                        var nextMainRace = racesForNewRoundSelection.First(x => x.RaceClassLID == roundToCopyRace.RaceClassLID);
+                        var nextMainRace = racesForNewRoundSelection[racesForNewRoundSelection.Count - racesForRoundToCopy.Count + racesForRoundToCopy.IndexOf(roundToCopyRace)];
 
                         long? eventFrequencyToSet = null;
 
