@@ -237,9 +237,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     foreach (RaceEntry roundToCopyRaceEntryForRaceSorted in roundToCopyRaceEntryForRaceSortedQualifying)
                     {
-                        // Finds the new race that corresponds to the race being copied. First()
-                        // throws when none matches.
-                        Race raceRoundCreated = racesForRound.Where(o => o.RaceClassLID == roundToCopyRace.RaceClassLID && o.BracketRaceOrderNumber == roundToCopyRace.BracketRaceOrderNumber && o.Type == roundToCopyRace.Type && o.MainLetter == roundToCopyRace.MainLetter && (roundToCopyRace.MainNumber != null && o.MainNumber == roundToCopyRace.MainNumber)).First();
+                        // The new race that corresponds to the race being copied: copies follow
+                        // the target round's existing races in the order of racesForRoundToCopy.
+                        Race raceRoundCreated = racesForRound[qualifyingAndOrNewlyCreatedRaces.Count + racesForRoundToCopy.IndexOf(roundToCopyRace)];
 
                         long newCarNumber = 0;
                         EventHelperClasses.TopTimes eventTopTime = null;
