@@ -65,10 +65,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 					typeOrderNumber = model_MaxTypeOrderNumber == null ? 0 : model_MaxTypeOrderNumber.TypeOrderNumber;
 					break;
 				default:
-					// Other types start their counter at 0 here, but this method returns null for
-					// them further down.
+					// Other types start their counter at 0 here, and this method returns null for
+					// them before any round is created.
 					typeOrderNumber = 0;
-					break;
+					return null;
 			}
 
 			var roundModelNew = ScoringEngineGlobal.DataManager.CreateRound(true, ScoringEngineGlobal.SelectedEvent.LID, model.Type, (orderNumber + 1), (typeOrderNumber + 1));
@@ -104,8 +104,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 					TorteRex.ScoringEngine.ViewModel.Helpers.RoundHelper.SeedHeatRoundRaces(eventModel.LID, roundModelNew.LID, model.LID, roundModelNew.Type, TorteRex.ScoringEngine.ViewModel.Enums.ClassRaceCreationType.RacesPerClass, raceClasses, HeatSeedingType.CopyByRandomPreviousStartGrid, HeatOrderingType.LowestToHighest, HeatGroupingType.TopDriversGroupedTogether, false, 1, new List<EventSeedingViewModel>(), new List<SeedingRaceViewModel>(), true, true, AreTransponderRentalRoundAssignmentsAllowed, assignTransponderRentalsType); //currently the HeatGroupingType.TopDriversGroupedTogether because few race per heat, want to group drivers to be able to watch the times close
 					break;
 				default:
-					// This is reached only for types other than the three above. By then the round
-					// has already been created and mains renumbered.
+					// Types other than the three above have already returned null before the round
+					// was created.
 					return null;
 			}
 
