@@ -244,11 +244,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers;
                                 .ThenBy(x => x.PillNumber)
                                 .ToList();
                         case MainSeedingTieBreakerRule.HeatNumberThenPillNumber:
-                            // Among equal points, the lower heat number ranks higher. This branch
-                            // orders by heat only.
+                            // Among equal points, the lower heat number ranks higher. Among equal
+                            // heats, the lower pill number ranks higher.
                             return eventSeedingViewModels
                                 .OrderBy(x => x.SortTotalPoints *racePointsSortTypeMultiplier)
                                 .ThenBy(x => x.HeatNumber)
+                                .ThenBy(x => x.PillNumber)
                                 .ToList();
                         case MainSeedingTieBreakerRule.LapPointsThenTieBreakerRound:
                             return eventSeedingViewModels
