@@ -96,6 +96,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
 			_isDidNotStart = false;
 			_isFalseStart = false;
 			_isDidNotFinish = false;
+			_sortTotalFinish = long.MaxValue;
 			_sortFinalElapsedTime = decimal.MaxValue;
 			// Total points start at 0, not a sentinel, so a racer with no loaded final sorts as
 			// having scored nothing.
