@@ -636,19 +636,19 @@ public partial class EventSeedingViewModel : ViewModelBase
                 eventSeedingRoundResultViewModel.RaceLeaderIsDisqualified       = false;
                 eventSeedingRoundResultViewModel.RaceLeaderCompletedLaps        = 0;
                 eventSeedingRoundResultViewModel.RaceLeaderCompletedTime        = 0;
-                // These assignments overwrite the status flags set earlier in this loop.
-                eventSeedingRoundResultViewModel.IsDidNotStart                  = false;
-                eventSeedingRoundResultViewModel.IsFalseStart                   = false;
-                eventSeedingRoundResultViewModel.IsDidNotFinish                 = false;
+                // These assignments keep the driver's own status flags set earlier in this loop.
+                eventSeedingRoundResultViewModel.IsDidNotStart                  = eventSeedingRoundResultViewModel.RaceEntry?.IsDidNotStart ?? false;
+                eventSeedingRoundResultViewModel.IsFalseStart                   = eventSeedingRoundResultViewModel.RaceEntry?.IsFalseStart ?? false;
+                eventSeedingRoundResultViewModel.IsDidNotFinish                 = eventSeedingRoundResultViewModel.RaceEntry?.IsDidNotFinish ?? false;
             }
             else
             {
                 eventSeedingRoundResultViewModel.RaceLeaderIsDisqualified       = raceLeaderRaceEntry.IsDisqualified;
                 eventSeedingRoundResultViewModel.RaceLeaderCompletedLaps        = raceLeaderRaceEntry.CompletedLaps;
                 eventSeedingRoundResultViewModel.RaceLeaderCompletedTime        = raceLeaderRaceEntry.CompletedTime;
-                eventSeedingRoundResultViewModel.IsDidNotStart                  = raceLeaderRaceEntry.IsDidNotStart;
-                eventSeedingRoundResultViewModel.IsFalseStart                   = raceLeaderRaceEntry.IsFalseStart;
-                eventSeedingRoundResultViewModel.IsDidNotFinish                 = raceLeaderRaceEntry.IsDidNotFinish;
+                eventSeedingRoundResultViewModel.IsDidNotStart                  = eventSeedingRoundResultViewModel.RaceEntry?.IsDidNotStart ?? false;
+                eventSeedingRoundResultViewModel.IsFalseStart                   = eventSeedingRoundResultViewModel.RaceEntry?.IsFalseStart ?? false;
+                eventSeedingRoundResultViewModel.IsDidNotFinish                 = eventSeedingRoundResultViewModel.RaceEntry?.IsDidNotFinish ?? false;
             }
             
             // Records are added in the same order as allRounds.
