@@ -104,5 +104,36 @@ namespace TorteRex.Tests.ScoringEngineRules
             expectedResults ??= seeded.Select(x => x.EventRegistration.LocalRegisteredDateTime!.Value.ToString(ScoringEngineGlobal.DateTimeFormatString)).ToArray();
             Assert.Equal(expectedResults, seeded.Select(x => x.Results));
         }
+
+        [Fact]
+        public void ARoundWithoutALapTimeDoesNotHideTheFastestLapOfAnother()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            var (trackEvent, registrations) = this.CreateEventWithDrivers(raceClass, "Ada", "Ben");
+
+            // Fastest laps per round for Ada and Ben; Ada has no lap time in the second round.
+            decimal?[][] fastestLaps = { new decimal?[] { 26.0m, 27.0m }, new decimal?[] { null, 27.5m } };
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                for (int r = 0; r < fastestLaps.Length; r++)
+                {
+                    Round round = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Qualifying, r + 1, r + 1, true);
+                    Race race = new Race { IsActive = true, RoundLID = round.LID, RaceClassLID = raceClass.LID, OrderNumber = 1, Name = "Heat 1" };
+                    context.Races.Add(race);
+                    context.SaveChanges();
+                    for (int i = 0; i < registrations.Count; i++)
+                    {
+                        context.RaceEntries.Add(new RaceEntry { RaceLID = race.LID, EventRegistrationLID = registrations[i].LID, OrderNumber = i + 1, CarNumber = i + 1, CompletedLaps = 10, CompletedTime = 300m, FastestLap = fastestLaps[r][i], FinalPositionOverall = i + 1, FinalPositionInClass = i + 1 });
+                    }
+                }
+                context.SaveChanges();
+            }
+
+            List<EventSeedingViewModel> seeded = SeedingHelper.GenerateEventSeedingViewModels(trackEvent.LID, null, ClassRaceCreationType.SingleRaceWithCombinedClasses,
+                ClassRaceCreationGroupingType.MixingTogether, new List<long> { raceClass.LID }, HeatSeedingType.SeedByFastestLap, false, RoundType.Qualifying, 2, 2, null, null, false, null, null, null, null);
+
+            Assert.Equal(new[] { registrations[0].LID, registrations[1].LID }, seeded.Select(x => x.EventRegistration.LID));
+            Assert.Equal("26.000 (1)", seeded[0].Results);
+        }
     }
 }

@@ -29,7 +29,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
 
                 // false sorts before true, so a non-disqualified entry is chosen whenever one
                 // exists. Only after that is the lap time compared.
-                RaceEntry fastestLapRaceEntry = raceEntriesFileByFastestLap.OrderBy(x => x.IsDisqualified).ThenBy(x => x.FastestLap).First();
+                RaceEntry fastestLapRaceEntry = raceEntriesFileByFastestLap.OrderBy(x => x.IsDisqualified).ThenBy(x => x.FastestLap == -1.0M).ThenBy(x => x.FastestLap).First();
 
                 _sortFastestSingleLapIsDisqualified = fastestLapRaceEntry.IsDisqualified;
                 // A did-not-start entry is also flagged as did-not-finish, so the did-not-start
@@ -84,7 +84,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                     }
                 }
 
-                RaceEntry raceEntryTop2ConsecutiveResults = raceEntriesTop2ConsecutiveResults.OrderBy(x => x.IsDisqualified).ThenBy(x => x.Top2Consecutive).First();
+                RaceEntry raceEntryTop2ConsecutiveResults = raceEntriesTop2ConsecutiveResults.OrderBy(x => x.IsDisqualified).ThenBy(x => x.Top2Consecutive == -1.0M).ThenBy(x => x.Top2Consecutive).First();
 
                 _sortTop2ConsecutiveIsDisqualified = raceEntryTop2ConsecutiveResults.IsDisqualified;
                 _sortTop2ConsecutiveIsDidNotFinish = raceEntryTop2ConsecutiveResults.IsDidNotFinish && !raceEntryTop2ConsecutiveResults.IsDidNotStart;
@@ -117,7 +117,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                     }
                 }
 
-                RaceEntry raceEntryTop3ConsecutiveResults = raceEntriesTop3ConsecutiveResults.OrderBy(x => x.IsDisqualified).ThenBy(x => x.Top3Consecutive).First();
+                RaceEntry raceEntryTop3ConsecutiveResults = raceEntriesTop3ConsecutiveResults.OrderBy(x => x.IsDisqualified).ThenBy(x => x.Top3Consecutive == -1.0M).ThenBy(x => x.Top3Consecutive).First();
 
                 _sortTop3ConsecutiveIsDisqualified = raceEntryTop3ConsecutiveResults.IsDisqualified;
                 _sortTop3ConsecutiveIsDidNotFinish = raceEntryTop3ConsecutiveResults.IsDidNotFinish && !raceEntryTop3ConsecutiveResults.IsDidNotStart;
@@ -135,6 +135,15 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 Round round = allRounds.Where(x => x.LID == race.RoundLID).First();
 
                 _sortTop3ConsecutiveTimeRoundTypeOrderNumber = round.TypeOrderNumber;
+
+                // Put the null values back so the shared entries keep their original state.
+                foreach (RaceEntry raceEntry in raceEntriesTop3ConsecutiveResults)
+                {
+                    if (raceEntry.Top3Consecutive == -1.0M)
+                    {
+                        raceEntry.Top3Consecutive = null;
+                    }
+                }
             }
 
             // SORT - Top5Average
@@ -149,7 +158,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                     }
                 }
 
-                RaceEntry raceEntryTop5AverageResults = raceEntriesTop5AverageResults.OrderBy(x => x.IsDisqualified).ThenBy(x => x.Top5Average).First();
+                RaceEntry raceEntryTop5AverageResults = raceEntriesTop5AverageResults.OrderBy(x => x.IsDisqualified).ThenBy(x => x.Top5Average == -1.0M).ThenBy(x => x.Top5Average).First();
 
                 _sortTop5AverageIsDisqualified = raceEntryTop5AverageResults.IsDisqualified;
                 _sortTop5AverageIsDidNotFinish = raceEntryTop5AverageResults.IsDidNotFinish && !raceEntryTop5AverageResults.IsDidNotStart;
