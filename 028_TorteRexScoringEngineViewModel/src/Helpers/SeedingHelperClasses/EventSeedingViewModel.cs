@@ -15,10 +15,10 @@ public partial class EventSeedingViewModel : ViewModelBase
   public long RaceClassLID { get { return _raceClass.LID; } }
   public string RaceClassName { get { return _raceClass.Name; } }
   public Region? Region { get { return _eventRegistration.Region; } }
-  public FENNELIXSkillLevel? FENNELIXSkillLevel { get { return _driverMembership.FENNELIXSkillLevel; } }
-  public bool FENNELIXIsYoungJunior { get { return _driverMembership.FENNELIXIsYoungJunior; } }
-  public bool FENNELIXIsJunior { get { return _driverMembership.FENNELIXIsJunior; } }
-  public bool FENNELIXIsMasters { get { return _driverMembership.FENNELIXIsMasters; } }
+  public FENNELIXSkillLevel? FENNELIXSkillLevel { get { return _driverMembership?.FENNELIXSkillLevel; } }
+  public bool FENNELIXIsYoungJunior { get { return _driverMembership?.FENNELIXIsYoungJunior ?? false; } }
+  public bool FENNELIXIsJunior { get { return _driverMembership?.FENNELIXIsJunior ?? false; } }
+  public bool FENNELIXIsMasters { get { return _driverMembership?.FENNELIXIsMasters ?? false; } }
 
   /// <summary>
   /// Marks whether this record is the one shown in the sorted display. Setting it raises a change
@@ -454,8 +454,8 @@ public partial class EventSeedingViewModel : ViewModelBase
   public DateTime? LocalRegisteredDateTime { get { return _eventRegistration.LocalRegisteredDateTime; } }
 
   /// <summary>
-  /// Membership may be absent. In that case the grade and ranking are null, but the FENNELIX flags
-  /// above read _driverMembership directly.
+  /// Membership may be absent. In that case the grade, ranking and skill level are null, and the
+  /// FENNELIX flags above are false.
   /// </summary>
   public FENNELIXFormulaGrade? FENNELIXFormulaGrade { get { return _driverMembership?.FENNELIXFormulaGrade; } }
 
