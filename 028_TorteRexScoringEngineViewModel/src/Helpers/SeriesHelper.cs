@@ -173,6 +173,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// </summary>
         public static List<SeriesResultViewModel> RefreshSeriesResultViewModels(long seriesLID, List<SeriesResultViewModel> loadedSeriesResultViewModels)
         {
+            if (loadedSeriesResultViewModels == null)
+            {
+                loadedSeriesResultViewModels = new List<SeriesResultViewModel>();
+            }
             // Only one row may exist per driver and race class. The first of each group is kept
             // and the rest are deleted, so the matching further down by DriverLID and RaceClassLID
             // finds a single row.
@@ -830,9 +834,12 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 generatedSeriesResultViewModel.IsSetToFilter = null;
             }
             // Positions and points are computed for active rows, then totals are recalculated.
-            // Drops are not set again after this step, so they stay based on the state before the
-            // points were recalculated.
+            // Drops are set again after this step, so they are based on the recalculated points.
             RefreshSeriesResultViewModelPositionsAndPoints(series, isEventIsCompleteRequired: true, seriesResultViewModels: generatedSeriesResultViewModels);
+            foreach (var generatedSeriesResultViewModel in generatedSeriesResultViewModels.ToArray())
+            {
+                generatedSeriesResultViewModel.SetDrops(loadedSeriesEventViewModels, series.NumberOfDrops, series.NumberOfDropsType, true);
+            }
             foreach (var generatedSeriesResultViewModel in generatedSeriesResultViewModels.ToArray())
             {
                 generatedSeriesResultViewModel.CalculatePointsEventsTotalAfterAdjustmentsAndInMemoryTotals(series.ParticipationPoints, series.AttendancePointsAfterNumberOfEvents, series.AttendancePoints);
@@ -1224,7 +1231,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                             };
                                             seriesResultViewModel = new SeriesResultViewModel(seriesResult, driver, raceClass, globalManufacturer, globalChassisManufacturer);
                                             generatedSeriesResultViewModels.Add(seriesResultViewModel);
-                                            var seriesEventResultViewModel = new SeriesEventResultViewModel(seriesResultViewModel, seriesEvent, seriesEventResult, track, trackEvent, globalManufacturer, globalChassisManufacturer);
+                                            var globalManufacturerForEventRegistration = globalManufacturers.Where(x => x.ID == eventRegistration?.GlobalManufacturerID).FirstOrDefault();
+                                            var globalChassisManufacturerForEventRegistration = globalChassisManufacturers.Where(x => x.ID == eventRegistration?.GlobalChassisManufacturerID).FirstOrDefault();
+                                            var seriesEventResultViewModel = new SeriesEventResultViewModel(seriesResultViewModel, seriesEvent, seriesEventResult, track, trackEvent, globalManufacturerForEventRegistration, globalChassisManufacturerForEventRegistration);
                                             seriesEventResultViewModel.SetMultiMainInMemoryProperties(finalResult.MultiMainCount, finalResult.SingleMainRaceID, finalResult.SingleMainRaceLID, finalResult.SingleMainPosition, finalResult.SingleMainPoints, finalResult.DoubleMainRaceID, finalResult.DoubleMainRaceLID, finalResult.DoubleMainPosition, finalResult.DoubleMainPoints, finalResult.TripleMainRaceID, finalResult.TripleMainRaceLID, finalResult.TripleMainPosition, finalResult.TripleMainPoints);
                                             foreach (var seriesEventRoundResultForFinalResultSeriesEventResult in seriesEventRoundResultsFromFinalResult)
                                             {
@@ -1642,11 +1651,15 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             var distinctGlobalChassisManufacturers = seriesResultViewModels.Where(x => raceClassesToUse.Select(a => a.LID).Contains(x.RaceClassLID)).Select(x => x.GlobalChassisManufacturer).Distinct().ToList();
             foreach (var distinctGlobalChassisManufacturer in distinctGlobalChassisManufacturers)
             {
+                if (distinctGlobalChassisManufacturer == null)
+                {
+                    continue;
+                }
                 var seriesManufacturerResultViewModel = new SeriesManufacturerResultViewModel(globalManufacturer: null, globalChassisManufacturer: distinctGlobalChassisManufacturer);
                 foreach (var seriesEventResultViewModel in seriesResultViewModels.Where(x => x.IsActive && raceClassesToUse.Select(a => a.LID).Contains(x.RaceClassLID)).SelectMany(x => x.SeriesEventResultViewModels).Where(x => !x.IsInvalid && x.GlobalChassisManufacturer?.ID == distinctGlobalChassisManufacturer.ID).ToList())
                 {
-                    // The driver row is found again by SeriesResultLID.
-                    var seriesResultViewModel = seriesResultViewModels.Where(x => x.IsActive).Where(x => x.SeriesResultLID == seriesEventResultViewModel.SeriesResultLID).FirstOrDefault();
+                    // The driver row is the one that holds the event result.
+                    var seriesResultViewModel = seriesResultViewModels.Where(x => x.IsActive).Where(x => x.SeriesEventResultViewModels.Contains(seriesEventResultViewModel)).FirstOrDefault();
                     if (seriesResultViewModel != null)
                     {
                         var seriesManufacturerEventResultViewModel = new SeriesManufacturerEventResultViewModel(seriesManufacturerResultViewModel, seriesEventResultViewModel, seriesResultViewModel.RaceClass, seriesResultViewModel.PermanentNumber, seriesResultViewModel.PrimaryColor, seriesResultViewModel.SecondaryColor, seriesResultViewModel.Driver);
@@ -1658,6 +1671,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 seriesManufacturerResultViewModel.SetDrops(isUsedPerEventPerClassCount);
                 seriesManufacturerResultViewModel.CalculatePointsAndInMemoryTotals();
                 seriesManufacturerResultViewModels.Add(seriesManufacturerResultViewModel);
+            }
+            if (seriesManufacturerResultViewModels.Count == 0)
+            {
+                return seriesManufacturerResultViewModels;
             }
             var largestPositionFinishInSeries = seriesManufacturerResultViewModels.Max(x => x.GetLargestPositionFinish());
             foreach (var seriesManufacturerResultViewModel in seriesManufacturerResultViewModels)
@@ -1710,6 +1727,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     seriesManufacturerResultViewModel.CalculatePointsAndInMemoryTotals();
                     seriesManufacturerResultViewModels.Add(seriesManufacturerResultViewModel);
                 }
+            }
+            if (seriesManufacturerResultViewModels.Count == 0)
+            {
+                return seriesManufacturerResultViewModels;
             }
             var largestPositionFinishInSeries = seriesManufacturerResultViewModels.Max(x => x.GetLargestPositionFinish());
             foreach (var seriesManufacturerResultViewModel in seriesManufacturerResultViewModels)
