@@ -191,15 +191,15 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 TorteRex.ScoringEngine.Model.RaceClass? modelRaceClass = modelRaceClasses.Where(x => x.LID == modelRace.RaceClassLID).FirstOrDefault();
                 EventRaceClassSetting? modelEventRaceClassSetting = modelEventRaceClassSettings.Where(x => x.RaceClassLID == modelRace.RaceClassLID).FirstOrDefault();
-                // A main setting matches on either the letter or the ladder fraction, and must
+                // A main setting matches on both the letter and the ladder fraction, and must
                 // belong to this race's class setting; the first match is taken. The class setting
                 // is dereferenced without a check, so a race whose class has no setting for the
                 // event throws here.
                 EventRaceClassMainSetting? modelEventRaceClassMainSetting =
                     modelEventRaceClassMainSettings
                     .Where(x =>
-                        (x.Letter == modelRace.MainLetter ||
-                        x.LadderFraction == modelRace.MainLadderFraction) &&
+                        x.Letter == modelRace.MainLetter &&
+                        x.LadderFraction == modelRace.MainLadderFraction &&
                         x.EventRaceClassSettingLID == modelEventRaceClassSetting!.LID).FirstOrDefault();
 
                 TorteRex.DeviceCenter.Objects.Methods.Race race = ConvertModelRaceToServiceRace(
@@ -252,13 +252,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             TorteRex.ScoringEngine.Model.RaceClass? modelRaceClass = modelRaceClasses.Where(x => x.LID == modelRace.RaceClassLID).FirstOrDefault();
             EventRaceClassSetting? modelEventRaceClassSetting = modelEventRaceClassSettings.Where(x => x.RaceClassLID == modelRace.RaceClassLID).FirstOrDefault();
-            // Same matching as for a round's races: letter or ladder fraction, limited to this
+            // Same matching as for a round's races: letter and ladder fraction, limited to this
             // race class's event setting, first match taken.
             EventRaceClassMainSetting? modelEventRaceClassMainSetting =
                 modelEventRaceClassMainSettings
                 .Where(x =>
-                    (x.Letter == modelRace.MainLetter ||
-                    x.LadderFraction == modelRace.MainLadderFraction) &&
+                    x.Letter == modelRace.MainLetter &&
+                    x.LadderFraction == modelRace.MainLadderFraction &&
                     x.EventRaceClassSettingLID == modelEventRaceClassSetting!.LID).FirstOrDefault();
 
             TorteRex.DeviceCenter.Objects.Methods.Race race = ConvertModelRaceToServiceRace(

@@ -55,11 +55,11 @@ public static partial class ServiceHelper
             Round modelRound = modelRounds.Where(x => x.LID == modelRace.RoundLID).FirstOrDefault();
             RaceClass modelRaceClass = modelRaceClasses.Where(x => x.LID == modelRace.RaceClassLID).FirstOrDefault();
             EventRaceClassSetting modelEventRaceClassSetting = modelEventRaceClassSettings.Where(x => x.RaceClassLID == modelRace.RaceClassLID).FirstOrDefault();
-            // A main setting matches on either the letter or the ladder fraction, as long as it
+            // A main setting matches on both the letter and the ladder fraction, as long as it
             // belongs to this class's event setting. When several settings qualify, the first in
             // list order is used. This line reads modelEventRaceClassSetting.LID, so the race's
             // class must have a setting for this event or the lookup throws.
-            EventRaceClassMainSetting modelEventRaceClassMainSetting = modelEventRaceClassMainSettings.Where(x => (x.Letter == modelRace.MainLetter || x.LadderFraction == modelRace.MainLadderFraction) && x.EventRaceClassSettingLID == modelEventRaceClassSetting.LID).FirstOrDefault();
+            EventRaceClassMainSetting modelEventRaceClassMainSetting = modelEventRaceClassMainSettings.Where(x => x.Letter == modelRace.MainLetter && x.LadderFraction == modelRace.MainLadderFraction && x.EventRaceClassSettingLID == modelEventRaceClassSetting.LID).FirstOrDefault();
             DeviceCenter.Objects.Methods.Race serviceRace = ConvertModelRaceToServiceRace(modelRace, modelRound, modelRaceClass, modelEventRaceClassSetting, modelEventRaceClassMainSetting, modelEventTimeTableDetailedItems);
             serviceRaces.Add(serviceRace);
         }
