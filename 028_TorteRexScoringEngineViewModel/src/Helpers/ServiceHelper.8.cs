@@ -125,7 +125,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 TorteRex.DeviceCenter.Objects.Methods.RaceEntry? raceEntry = ConvertModelRaceEntryToServiceRaceEntry(modelRaceEntry, modelEvent, modelRound, modelRace, modelRaceClass1, driver, modelRaceClass, country, modelDriverRaceClassCarInformation, modelEventRegistration, modelEventFPVFrequenciesToReturn, modelDriverRaceClassTransponderPrimary, modelEventDriverRaceClassTransponderRentalPrimary, modelDriverRaceClassTransponderSecondary, modelEventDriverRaceClassTransponderRentalSecondary);
 
                 if (raceEntry == null)
-                    return;
+                    continue;
 
                 raceEntryList.Add(raceEntry);
             }
