@@ -583,8 +583,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         }
 
         /// <summary>
-        /// The isDelta argument is not used; IsDelta is always false here, so every live race entry
-        /// broadcast is marked as a full list.
+        /// isDelta is passed to clients so they can tell a partial live race entry update from a
+        /// full list.
         /// </summary>
         public static void BroadcastLiveRaceEntryResponse(bool isDelta, System.Collections.ObjectModel.ObservableCollection<RaceEntryLiveViewModel> raceEntryLiveViewModels)
         {
@@ -596,7 +596,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 IsOK = true,
                 Error = String.Empty,
 
-                IsDelta = false,
+                IsDelta = isDelta,
 
                 LiveRaceEntries = ConvertRaceEntryLiveViewModelsToLiveRaceEntries(raceEntryLiveViewModels)
             };
