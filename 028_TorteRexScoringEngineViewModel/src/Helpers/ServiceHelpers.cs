@@ -40,10 +40,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 List<Race> races = ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDByOrderNumber(priorRace.RoundLID);
                 // The races are in order-number order, so the race after the prior one is the next
                 // element. ElementAtOrDefault returns null when the prior race is last, and the
-                // response then carries no race and an empty entry list. First() throws if the
+                // response then carries no race and an empty entry list. The same happens if the
                 // prior race is missing from the active list, for example when it is no longer
                 // active.
-                race = races.ElementAtOrDefault(races.IndexOf(races.Where(x => x.LID == priorRace.LID).First()) + 1);
+                int priorIndex = races.FindIndex(x => x.LID == priorRace.LID);
+                race = priorIndex < 0 ? null : races.ElementAtOrDefault(priorIndex + 1);
             }
             if (race != null)
             {
