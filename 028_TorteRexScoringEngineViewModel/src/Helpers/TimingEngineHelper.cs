@@ -171,12 +171,12 @@ public static class TimingEngineHelper
     public static PassingRecord ConvertPassingRecordViewModelIntoPassingRecord(PassingRecordViewModel passingRecordViewModel)
     {
         // IsEdited, IsFlagsPreset, the validity flags and IsBreakout belong only to the screen
-        // model and are dropped here. IsStagingLine is not copied, so a staging-line flag does not
-        // survive this conversion.
+        // model and are dropped here.
         PassingRecord passingRecord = new PassingRecord
         {
             Type = passingRecordViewModel.Type,
             DecoderOrderNumber = passingRecordViewModel.DecoderOrderNumber,
+            IsStagingLine = passingRecordViewModel.IsStagingLine,
             IsStartTrigger = passingRecordViewModel.IsStartTrigger,
             IsSixtyFootLine = passingRecordViewModel.IsSixtyFootLine,
             IsMidLine = passingRecordViewModel.IsMidLine,
