@@ -2179,7 +2179,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 dataManager.CreateWorkstation(workstationID, workstationName, _selectedMACAddressCode);
 
                 //Settings
-                DatabaseHelper.EnsureSettingsCreated(dataManager, _softwareEdition, _isLoginAsChildWorkstation, planType.GetDefaultDriverDisplayType());
+                DatabaseHelper.EnsureSettingsCreated(dataManager, planType.SoftwareEditionFromPlanType(), _isLoginAsChildWorkstation, planType.GetDefaultDriverDisplayType());
 
                 return true;
             }
@@ -3493,9 +3493,17 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
         }
 
-        private void loginCommand_OnExecuting(object parameter)
+        private async void loginCommand_OnExecuting(object parameter)
         {
-            LoginAsync();
+            try
+            {
+                await LoginAsync();
+            }
+            catch (Exception ex)
+            {
+                ScoringEngineGlobal.ShowErrorMessage("Login Error", ex.ToString());
+                OnAvailableRequest();
+            }
         }
 
         #endregion
