@@ -169,6 +169,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     _practiceCameraSwitchSetting.SectorNumber = value;
                     NotifyPropertyChanged("SectorNumber");
+
+                    ScoringEngineGlobal.DataManager.UpdatePracticeCameraSwitchSetting(_practiceCameraSwitchSetting);
                 }
             }
         }
