@@ -440,7 +440,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 if (_progressBarMaximum == 0)
                 {
-                    return (TimeHelper.MicrosecondsUTCNow - StartMicrosecondsUTC) / _practiceViewModel.SeedLapSeconds * 100000;
+                    return (decimal)(TimeHelper.MicrosecondsUTCNow - StartMicrosecondsUTC) / _practiceViewModel.SeedLapSeconds / 10000;
                 }
 
                 return (decimal)_progressBarTime.TotalSeconds / (decimal)_progressBarMaximum * 100;
@@ -484,10 +484,10 @@ namespace TorteRex.ScoringEngine.ViewModel
         public decimal? LastValidLapTimeSeconds => PracticeLapViewModels?.Where(x => x.IsValid).LastOrDefault()?.LapTimeSeconds;
 
         /// <summary>
-        /// PracticeLapLiveViewModels is newest first, so LastOrDefault here picks the oldest valid
-        /// lap, not the newest.
+        /// PracticeLapLiveViewModels is newest first, so FirstOrDefault here picks the newest valid
+        /// lap.
         /// </summary>
-        public string LastValidLapPace => PracticeLapViewModels == null || PracticeLapViewModels.Count == 0 ? null : PracticeLapLiveViewModels.Where(x => x.IsValid).LastOrDefault()?.Pace;
+        public string LastValidLapPace => PracticeLapViewModels == null || PracticeLapViewModels.Count == 0 ? null : PracticeLapLiveViewModels.Where(x => x.IsValid).FirstOrDefault()?.Pace;
 
         public string Overall => DisplayHelper.RaceResult(false, PracticeLapViewModels.Count, CompletedTime, false, false, false);
 
@@ -1716,6 +1716,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                     NumberOfHits = passingRecordViewModel.NumberOfHits;
                 }
 
+                bool wasInPitLane = PitLaneOrderNumberActive.HasValue;
+
                 // Limits come from the parent practice, not from the values saved on this session.
                 // A copy of the timeline is passed.
                 var (newPracticeLapViewModel, newPracticeSectorViewModel, newPracticePitStopViewModel, newPracticeSpeedTrapViewModel, newPracticeJokerLaneViewModel) = TimingEngineManager.ProcessPassingRecord(this, passingRecordViewModel, ScoringEngineGlobal.SelectedTrack.LengthMeters, _practiceViewModel.StartType, _practiceViewModel.LapMode, _practiceViewModel.MinimumLapTimeSeconds, _practiceViewModel.MaximumLapTimeSeconds, _practiceViewModel.IsSpeedTrapMaximumEnabled, _practiceViewModel.SpeedTrapMaximumSpeedKPH, _practiceViewModel.PaceTimeMinutes, _practiceViewModel.IsLapLimit, _practiceViewModel.LapLimitCount, PracticeSessionTimelineRecordViewModels.ToList());
@@ -1916,6 +1918,12 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                 if (passingRecordViewModel.PitLaneOrderNumberBefore != passingRecordViewModel.PitLaneOrderNumberAfter)
                 {
+                    if (!wasInPitLane && PitLaneOrderNumberActive.HasValue)
+                    {
+                        _pitLaneInDateTime = DateTime.Now;
+                        _pitLaneTimeElapsed = TimeSpan.Zero;
+                    }
+
                     NotifyPropertyChanged("PitLaneTime");
                 }
 
@@ -1928,10 +1936,10 @@ namespace TorteRex.ScoringEngine.ViewModel
                     }
                     else
                     {
-                        // This branch reads SelectedEvent and the driver's class car information
-                        // without a null check.
-                        var number = ScoringEngineGlobal.SelectedEvent.IsUsingPermanentCarNumbers
-                            ? _eventRegistration != null ? _eventRegistration.PermanentNumber : _driverRaceClassCarInformation.PermanentNumber
+                        // This branch reads SelectedEvent and the driver's class car information;
+                        // either may be null.
+                        var number = ScoringEngineGlobal.SelectedEvent?.IsUsingPermanentCarNumbers == true
+                            ? _eventRegistration != null ? _eventRegistration.PermanentNumber : _driverRaceClassCarInformation?.PermanentNumber
                             : _carNumber.ToString();
                     
                         ScoringEngineGlobal.AnnouncerWorker.SayTextToSpeakInQueue(
