@@ -290,19 +290,24 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         /// <summary>
         /// This runs on the calling thread between the waiting and available requests. If report
-        /// building or printing throws, OnAvailableRequest is never reached.
+        /// building or printing throws, OnAvailableRequest is still reached.
         /// </summary>
         private void printResultsCommand_OnExecuting(object parameter)
         {
             ScoringEngineGlobal.OnWaitingRequest();
 
+            try
+            {
             var reportData = Helpers.ReportHelper.GetDragRacePracticeSessionsReportData(
                 _practiceSessionLiveViewModels.Where(x => x.ManualNumber == 1).FirstOrDefault()?.PracticeSessionLID,
                 _practiceSessionLiveViewModels.Where(x => x.ManualNumber == 2).FirstOrDefault()?.PracticeSessionLID,
                 ScoringEngineGlobal.DragRaceResultFirstRowDisplayType);
             RdlcReportingManager.PrintReport(reportData, ScoringEngineGlobal.ReceiptPrinter, TorteRex.Reporting.Objects.Enums.PageSize.Receipt_80_Millimeter, 1, ScoringEngineGlobal.IsUsingMinimumInk);
-
-            ScoringEngineGlobal.OnAvailableRequest();
+            }
+            finally
+            {
+                ScoringEngineGlobal.OnAvailableRequest();
+            }
         }
 
         public ICommand SMSResultsCommand
@@ -321,16 +326,21 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         /// <summary>
         /// This works like printing: the waiting and available requests bracket the send, and an
-        /// exception from the send skips OnAvailableRequest.
+        /// exception from the send still reaches OnAvailableRequest.
         /// </summary>
         private void smsResultsCommand_OnExecuting(object parameter)
         {
             ScoringEngineGlobal.OnWaitingRequest();
 
+            try
+            {
             Helpers.SMSHelper.SendDragRacePracticeSession(_practiceSessionLiveViewModels.Where(x => x.ManualNumber == 1).FirstOrDefault()?.PracticeSessionLID,
                 _practiceSessionLiveViewModels.Where(x => x.ManualNumber == 2).FirstOrDefault()?.PracticeSessionLID);
-
-            ScoringEngineGlobal.OnAvailableRequest();
+            }
+            finally
+            {
+                ScoringEngineGlobal.OnAvailableRequest();
+            }
         }
 
         /// <summary>
