@@ -13,6 +13,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         private PracticeCameraSwitchSetting             _practiceCameraSwitchSetting;
         private bool                                    _isFromPercentEnabled;
         private bool                                    _isToPercentEnabled;
+        private bool                                    _isAdjustingPercents;
 
         #region - Public Properties -
         public long OrderNumber
@@ -76,12 +77,20 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (_practiceCameraSwitchSetting.FromPercent != value)
                 {
                     // Raise ToPercent before storing FromPercent so From never exceeds To. For
-                    // example, setting From to 80 while To is 50 first moves To to 80. ToPercent's
-                    // own check compares against the old From, so the two setters do not call each
-                    // other in a loop.
-                    if (value > _practiceCameraSwitchSetting.ToPercent)
+                    // example, setting From to 80 while To is 50 first moves To to 80. While one
+                    // setter moves the other, the other does not move it back, so the two setters
+                    // do not call each other in a loop.
+                    if (value > _practiceCameraSwitchSetting.ToPercent && !_isAdjustingPercents)
                     {
-                        ToPercent = value;
+                        _isAdjustingPercents = true;
+                        try
+                        {
+                            ToPercent = value;
+                        }
+                        finally
+                        {
+                            _isAdjustingPercents = false;
+                        }
                     }
 
                     _practiceCameraSwitchSetting.FromPercent = value;
@@ -131,9 +140,17 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     // This mirrors FromPercent: From drops to the new To first, so From stays at
                     // or below To.
-                    if (value < _practiceCameraSwitchSetting.FromPercent)
+                    if (value < _practiceCameraSwitchSetting.FromPercent && !_isAdjustingPercents)
                     {
-                        FromPercent = value;
+                        _isAdjustingPercents = true;
+                        try
+                        {
+                            FromPercent = value;
+                        }
+                        finally
+                        {
+                            _isAdjustingPercents = false;
+                        }
                     }
 
                     _practiceCameraSwitchSetting.ToPercent = value;

@@ -16,6 +16,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         private RaceCameraSwitchSetting _raceCameraSwitchSetting;
         private bool _isFromPercentEnabled;
         private bool _isToPercentEnabled;
+        private bool _isAdjustingPercents;
 
         #endregion // Private Fields
 
@@ -85,9 +86,17 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     // Raising From above To drags To up first, so From never exceeds To; that
                     // nested call can itself persist and notify the race when To is enabled.
-                    if (value > _raceCameraSwitchSetting.ToPercent)
+                    if (value > _raceCameraSwitchSetting.ToPercent && !_isAdjustingPercents)
                     {
-                        ToPercent = value;
+                        _isAdjustingPercents = true;
+                        try
+                        {
+                            ToPercent = value;
+                        }
+                        finally
+                        {
+                            _isAdjustingPercents = false;
+                        }
                     }
                     _raceCameraSwitchSetting.FromPercent = value;
                     NotifyPropertyChanged("FromPercent");
@@ -138,9 +147,17 @@ namespace TorteRex.ScoringEngine.ViewModel
                 {
                     // Lowering To below From pulls From down first, keeping From at or below To;
                     // example: From 40, To set to 30 gives From 30, To 30.
-                    if (value < _raceCameraSwitchSetting.FromPercent)
+                    if (value < _raceCameraSwitchSetting.FromPercent && !_isAdjustingPercents)
                     {
-                        FromPercent = value;
+                        _isAdjustingPercents = true;
+                        try
+                        {
+                            FromPercent = value;
+                        }
+                        finally
+                        {
+                            _isAdjustingPercents = false;
+                        }
                     }
                     _raceCameraSwitchSetting.ToPercent = value;
                     NotifyPropertyChanged("ToPercent");
