@@ -1087,6 +1087,10 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             // A new sector is numbered one above the current highest, and gaps are not refilled.
             // With sectors 1, 2 and 4 the new one is 5. With an empty list it is 1.
+            // With no class loaded there is no split collection and no stored setting to add to.
+            if (_raceClassDefaultSplitSettingViewModels == null)
+                return;
+
             long maxSectorNumber = 0;
             if (_raceClassDefaultSplitSettingViewModels.Count > 0)
             {
@@ -1122,7 +1126,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             // Nothing to remove when there are no sectors. This also keeps the ordering below from
             // running on an empty list.
-            if (_raceClassDefaultSplitSettingViewModels.Count == 0)
+            if (_raceClassDefaultSplitSettingViewModels == null || _raceClassDefaultSplitSettingViewModels.Count == 0)
                 return;
 
             // The row with the highest sector number is removed, not the selected row. This keeps
