@@ -92,11 +92,16 @@ namespace TorteRex.ScoringEngine.ViewModel
             // Takes the latest lap strictly before the cut-off; a lap exactly at the cut-off is
             // left out.
             RaceLapLiveViewModel lastRaceLap = _raceEntryLiveViewModel.RaceLapLiveViewModels.OrderByDescending(x => x.MicrosecondsUTC).Where(x => x.MicrosecondsUTC < microsecondsUTC).FirstOrDefault();
-            // With no earlier lap the current Laps and ElapsedTime are kept, not reset to zero.
+            // With no earlier lap, Laps and ElapsedTime are reset to zero.
             if (lastRaceLap != null)
             {
                 Laps = lastRaceLap.LapNumber;
                 ElapsedTime = lastRaceLap.ElapsedTimeSeconds;
+            }
+            else
+            {
+                Laps = 0;
+                ElapsedTime = 0;
             }
         }
 
