@@ -399,7 +399,7 @@ namespace TorteRex.ScoringEngine.ViewModel {
 							if (_raceViewModel.IsClockPausedUnderCaution) {
 								// While the clock is paused under caution, the total caution time
 								// is added to the race length before the comparison.
-								if (_staggeredRaceTimeElapsed >= TimeSpan.FromSeconds(_raceViewModel.LengthSeconds).Add(TimeSpan.FromSeconds((double)_raceViewModel.TotalCautionMicroseconds)) && !base.IsBroken) {
+								if (_staggeredRaceTimeElapsed >= TimeSpan.FromSeconds(_raceViewModel.LengthSeconds).Add(TimeSpan.FromMilliseconds((double)_raceViewModel.TotalCautionMicroseconds / 1000d)) && !base.IsBroken) {
 									BackgroundColor = _raceViewModel.ColorFinalLap;
 								}
 								else {
