@@ -422,10 +422,10 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         #region Age
         /// <summary>
-        /// The age helper is called twice, once to test for null and once for the value. This
-        /// property expects a driver profile to be present.
+        /// The age helper is called twice, once to test for null and once for the value. A
+        /// missing driver profile gives no age.
         /// </summary>
-        public long? Age { get { if (DisplayHelper.GetAgeFromBirthday(_driverProfile.Birthday) != null) return (long)DisplayHelper.GetAgeFromBirthday(_driverProfile.Birthday); return null; } }
+        public long? Age { get { if (_driverProfile != null && DisplayHelper.GetAgeFromBirthday(_driverProfile.Birthday) != null) return (long)DisplayHelper.GetAgeFromBirthday(_driverProfile.Birthday); return null; } }
         #endregion Age
 
         #endregion EventRegistration
@@ -434,10 +434,9 @@ namespace TorteRex.ScoringEngine.ViewModel
         #region City
         public string AnalysisCityDisplay { get { return _driverProfile?.City; } }
         /// <summary>
-        /// This property expects a driver profile, unlike AnalysisCityDisplay, which allows a
-        /// missing one.
+        /// Like AnalysisCityDisplay, this property allows a missing driver profile.
         /// </summary>
-        public string AnalysisCityColor { get { if (string.IsNullOrWhiteSpace(_driverProfile.City)) { return "LightGray"; } return "Black"; } }
+        public string AnalysisCityColor { get { if (string.IsNullOrWhiteSpace(_driverProfile?.City)) { return "LightGray"; } return "Black"; } }
         #endregion City
 
         #region State
