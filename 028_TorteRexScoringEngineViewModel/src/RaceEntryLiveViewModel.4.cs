@@ -34,11 +34,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // The start time defaults to this entry's own staggered start, formatted as local
                 // "yyyy-MM-dd HH:mm:ss", or empty when the conversion yields null.
                 string driverStaggeredStartTimeString = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(this.StaggeredStartMicrosecondsUTC)?.ToString("yyyy-MM-dd HH:mm:ss") ?? string.Empty;
-                // For Staggered and ET start types the race-wide start replaces the entry's own
-                // value, so every entry in such a race reports the same start time.
+                // For the Staggered start type the entry keeps its own value. For the ET start type
+                // the race-wide start replaces it, so every entry in such a race reports the same start time.
                 if (this._raceViewModel.StartType == StartType.Staggered)
                 {
-                    driverStaggeredStartTimeString = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(this._raceViewModel.StartMicrosecondsUTC)?.ToString("yyyy-MM-dd HH:mm:ss") ?? string.Empty;
+                    driverStaggeredStartTimeString = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(this.StaggeredStartMicrosecondsUTC)?.ToString("yyyy-MM-dd HH:mm:ss") ?? string.Empty;
                 }
                 if (this._raceViewModel.StartType == StartType.ET)
                 {
