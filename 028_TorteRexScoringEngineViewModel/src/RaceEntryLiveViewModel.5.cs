@@ -106,12 +106,12 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             get
             {
-                // Takes the ten highest lap numbers among laps that are both valid and breakout,
+                // Takes the ten highest lap numbers among valid laps,
                 // then reverses them so the list reads oldest to newest. Fewer than ten matching
                 // laps gives a shorter list, and none gives an empty one.
                 return new ObservableCollection<RaceLapLiveViewModel>(
                     this.RaceLapViewModels
-                    .Where(x => x.IsValid && x.IsBreakout)
+                    .Where(x => x.IsValid)
                     .OrderByDescending(x => x.LapNumber)
                     .Take(10)
                     .Reverse()
