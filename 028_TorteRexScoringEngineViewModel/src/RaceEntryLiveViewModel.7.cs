@@ -608,9 +608,9 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
             return;
         }
 
-        // Only the last lap that is both breakout and valid is deleted; ordinary laps are not
-        // targeted here.
-        var raceLapViewModel = RaceLapViewModels.Where((x) => x.IsBreakout && x.IsValid).LastOrDefault();
+        // Only the last valid lap is deleted, whether it is a breakout lap or an ordinary
+        // lap.
+        var raceLapViewModel = RaceLapViewModels.Where((x) => x.IsValid).LastOrDefault();
         if (raceLapViewModel == null)
         {
             // If no last lap and there is a wait time

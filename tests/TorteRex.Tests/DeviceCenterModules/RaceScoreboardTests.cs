@@ -1,9 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using TorteRex.Broadcasting;
 using TorteRex.DeviceCenter.RMonitor.Module;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel;
+using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using Xunit;
 
@@ -50,6 +52,40 @@ namespace TorteRex.Tests.DeviceCenterModules
             {
                 deviceCenterManagerField.SetValue(null, null);
             }
+        }
+
+        /// <summary>
+        /// The race screen's delete-last-lap (RaceEntryLiveViewModel.7) marks the entry's last
+        /// valid lap invalid, an ordinary lap as well as any other.
+        /// </summary>
+        [Fact]
+        public void DeleteLastLapInvalidatesTheLastOrdinaryLap()
+        {
+            RaceSelectionRaceViewModel raceSelectionRaceViewModel = (RaceSelectionRaceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceSelectionRaceViewModel));
+            typeof(RaceSelectionRaceViewModel).GetField("_race", PRIVATE)!.SetValue(raceSelectionRaceViewModel, new Race { StartMicrosecondsUTC = 1_000_000 });
+            RaceViewModel raceViewModel = (RaceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceViewModel));
+            typeof(RaceViewModel).GetField("_currentRaceSelectionRaceViewModel", PRIVATE)!.SetValue(raceViewModel, raceSelectionRaceViewModel);
+            typeof(RaceViewModel).GetField("_raceState", PRIVATE)!.SetValue(raceViewModel, RaceState.Racing);
+
+            RaceEntryLiveViewModel raceEntryLiveViewModel = (RaceEntryLiveViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceEntryLiveViewModel));
+            typeof(RaceEntryLiveViewModel).GetField("_raceViewModel", PRIVATE)!.SetValue(raceEntryLiveViewModel, raceViewModel);
+            RaceLapViewModel firstLap = new RaceLapViewModel { IsValid = true, LapNumber = 1, MicrosecondsUTC = 21_000_000 };
+            RaceLapViewModel secondLap = new RaceLapViewModel { IsValid = true, LapNumber = 2, MicrosecondsUTC = 41_000_000 };
+            raceEntryLiveViewModel.RaceLapViewModels = new ObservableCollection<RaceLapViewModel> { firstLap, secondLap };
+
+            FieldInfo broadcastWorkerField = typeof(ScoringEngineGlobal).GetField("_broadcastWorker", BindingFlags.NonPublic | BindingFlags.Static)!;
+            broadcastWorkerField.SetValue(null, new BroadcastWorker(null));
+            try
+            {
+                raceEntryLiveViewModel.DeleteLastLap();
+            }
+            finally
+            {
+                broadcastWorkerField.SetValue(null, null);
+            }
+
+            Assert.True(firstLap.IsValid);
+            Assert.False(secondLap.IsValid);
         }
     }
 }
