@@ -180,6 +180,8 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
 
       RefreshAdjustmentInfluencedSavedStatistics();
 
+      CheckForComplete();
+
       _raceViewModel.SortAndAssignAndRefreshRaceEntryLiveViewModels();
 
       _raceViewModel.BroadcastDriverDataChanges();
