@@ -1207,11 +1207,14 @@ namespace TorteRex.ScoringEngine.ViewModel
 
 						_raceViewModel.RemoveRaceTimelineRecordLiveViewModel(this);
 
-						// The null-forgiving operator assumes a flag-change record with a flag
-						// type is still present after the removal.
-						var flagRecord = _raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TimelineRecordType.FlagChange && x.FlagType != null).OrderBy(x => x.MicrosecondsUTC).LastOrDefault()!;
+						// When no flag-change record with a flag type remains after the removal,
+						// no flag is re-announced.
+						var flagRecord = _raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TimelineRecordType.FlagChange && x.FlagType != null).OrderBy(x => x.MicrosecondsUTC).LastOrDefault();
 
-						ScoringEngineGlobal.OnFlagTypeChange(flagRecord.FlagType!.Value, flagRecord.MicrosecondsUTC, false);
+						if (flagRecord != null)
+						{
+							ScoringEngineGlobal.OnFlagTypeChange(flagRecord.FlagType!.Value, flagRecord.MicrosecondsUTC, false);
+						}
 
 						NotifyPropertyChanged(nameof(FlagType));
 					}
