@@ -715,9 +715,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
     /// <summary>
     /// Shows the best-result ranking column. PointsChampionship events never show it. Practice and
     /// qualifying-seed rounds follow the class setting's practice or seeding sorting type. Seeding
-    /// rounds follow the event's main seeding type. Every other round hides it. These getters read
-    /// _eventRaceClassSetting without a null test once a practice or qualifying-seed round is
-    /// current.
+    /// rounds follow the event's main seeding type. Every other round hides it. With no class
+    /// setting loaded, practice and qualifying-seed rounds hide it.
     /// </summary>
     public bool IsBestResultVisible
     {
@@ -737,7 +736,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.FreePractice)
             {
-                if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestResult)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.PracticeSortingType == SortingType.BestResult)
                 {
                     return true;
                 }
@@ -745,7 +744,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
-                if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestResult)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.SeedingSortingType == SortingType.BestResult)
                 {
                     return true;
                 }
@@ -782,7 +781,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.FreePractice)
             {
-                if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestTop2Consecutive)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.PracticeSortingType == SortingType.BestTop2Consecutive)
                 {
                     return true;
                 }
@@ -790,7 +789,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
-                if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestTop2Consecutive)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.SeedingSortingType == SortingType.BestTop2Consecutive)
                 {
                     return true;
                 }
@@ -825,7 +824,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.FreePractice)
             {
-                if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestTop3Consecutive)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.PracticeSortingType == SortingType.BestTop3Consecutive)
                 {
                     return true;
                 }
@@ -833,7 +832,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
-                if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestTop3Consecutive)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.SeedingSortingType == SortingType.BestTop3Consecutive)
                 {
                     return true;
                 }
@@ -868,7 +867,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.FreePractice)
             {
-                if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestTop5Average)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.PracticeSortingType == SortingType.BestTop5Average)
                 {
                     return true;
                 }
@@ -876,7 +875,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
-                if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestTop5Average)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.SeedingSortingType == SortingType.BestTop5Average)
                 {
                     return true;
                 }
@@ -911,7 +910,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.FreePractice)
             {
-                if (_eventRaceClassSetting.PracticeSortingType == SortingType.BestFastestLap)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.PracticeSortingType == SortingType.BestFastestLap)
                 {
                     return true;
                 }
@@ -919,7 +918,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             }
             if (this._currentRound.Type == RoundType.QualifyingSeed)
             {
-                if (_eventRaceClassSetting.SeedingSortingType == SortingType.BestFastestLap)
+                if (_eventRaceClassSetting != null && _eventRaceClassSetting.SeedingSortingType == SortingType.BestFastestLap)
                 {
                     return true;
                 }
