@@ -345,8 +345,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             return;
         }
 
-        // Compares against the first element so that IndexOf - 1 below stays in range.
-        if (_currentRound != _rounds[0])
+        // Requires an index above zero so that IndexOf - 1 below stays in range.
+        if (_rounds.IndexOf(_currentRound) > 0)
         {
             ScoringEngineGlobal.OnWaitingRequest();
 
