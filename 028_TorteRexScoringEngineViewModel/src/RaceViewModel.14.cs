@@ -950,6 +950,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         private void announceRaceInformationCommand_OnExecuting(object parameter)
         {
             // This reads RaceLID from the current race, so a current race must be selected.
+            if (_currentRaceSelectionRaceViewModel == null) return;
             TextToSpeechHelper.AnnounceRaceInformation("Currently up", true, ScoringEngineGlobal.RaceInformationAnnouncementType, ScoringEngineGlobal.IsRaceInformationRaceOrderAnnounced, ScoringEngineGlobal.RaceInformationRaceOrderAnnouncedType, _currentRaceSelectionRaceViewModel.RaceLID);
         }
 
