@@ -44,11 +44,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                     Copy = false;
                 }
 
-                // MainNumber must have a value here, or .Value throws. The new race takes the next
-                // number after the selected race, and the sibling count becomes that number. For
-                // example, adding after main 2 gives number 3 and a count of 3. This assumes the
-                // selected race is the highest-numbered sibling.
-                var NewMultiMainNumber = CurrentRaceSelectionRaceViewModel.MainNumber.Value + 1;
+                // The new race takes the next number after the highest main number among the
+                // selected race's siblings, and the sibling count becomes that number. For
+                // example, with mains 1 to 3 loaded, adding after any of them gives number 4 and
+                // a count of 4.
+                var NewMultiMainNumber = RaceSelectionRaceViewModels.Where(x => x.Type == RaceType.Main && x.RaceClassLID == CurrentRaceSelectionRaceViewModel.RaceClassLID && x.MainLetter == CurrentRaceSelectionRaceViewModel.MainLetter && x.MainNumber.HasValue).Max(x => x.MainNumber.Value) + 1;
                 var NewMultiMainCount = NewMultiMainNumber;
 
                 // The overall order number comes after every loaded race. For example, if the
@@ -187,15 +187,15 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 // In this branch both MainNumber and BracketRoundOrderNumber must have values. The
                 // numbering follows the same rule as the main branch.
-                var NewMultiMainNumber = CurrentRaceSelectionRaceViewModel.MainNumber.Value + 1;
+                var NewMultiMainNumber = RaceSelectionRaceViewModels.Where(x => x.Type == RaceType.Bracket && x.RaceClassLID == CurrentRaceSelectionRaceViewModel.RaceClassLID && x.BracketRoundType == CurrentRaceSelectionRaceViewModel.BracketRoundType && x.BracketRoundOrderNumber == CurrentRaceSelectionRaceViewModel.BracketRoundOrderNumber && x.BracketRaceOrderNumber == CurrentRaceSelectionRaceViewModel.BracketRaceOrderNumber && x.MainNumber.HasValue).Max(x => x.MainNumber.Value) + 1;
                 var NewMultiMainCount = NewMultiMainNumber;
 
                 var NewOrderNumber = RaceSelectionRaceViewModels.Max(x => x.RaceOrderNumber) + 1;
                 var NewTimedOrderNumber = RaceSelectionRaceViewModels.Where(x => x.RaceClassLID == CurrentRaceSelectionRaceViewModel.RaceClassLID).Max(x => x.RaceOrderNumber) + 1;
                 var NewStagingOrderNumber = RaceSelectionRaceViewModels.Where(x => x.RaceClassLID == CurrentRaceSelectionRaceViewModel.RaceClassLID).Count() + 1;
 
-                // Bracket races get no main letter. They inherit the bracket round type and round
-                // order number, and their bracket race order number is fixed at 1.
+                // Bracket races get no main letter. They inherit the bracket round type, round
+                // order number and bracket race order number.
                 var Race = ScoringEngineGlobal.DataManager.CreateRace(
                     true,
                     null,
@@ -214,7 +214,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     null,
                     CurrentRaceSelectionRaceViewModel.BracketRoundType,
                     CurrentRaceSelectionRaceViewModel.BracketRoundOrderNumber.Value,
-                    1,
+                    CurrentRaceSelectionRaceViewModel.BracketRaceOrderNumber.Value,
                     null, null, null, null, null, null,
                     ScoringEngineGlobal.SelectedRound.LID,
                     CurrentRaceSelectionRaceViewModel.RaceClassLID,
@@ -293,8 +293,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // Now that entries have been applied, update the count on the other multi main races
 				var races = ScoringEngineGlobal.DataManager.GetRacesActiveForRoundLIDRaceClassLIDMainBracketRoundTypeBracketRoundOrderNumberBracketRaceOrderNumber(ScoringEngineGlobal.SelectedRound.LID, CurrentRaceSelectionRaceViewModel.RaceClassLID, CurrentRaceSelectionRaceViewModel.BracketRoundType, CurrentRaceSelectionRaceViewModel.BracketRoundOrderNumber.Value, CurrentRaceSelectionRaceViewModel.BracketRaceOrderNumber.Value);
 				// Siblings are matched by the selected race's BracketRaceOrderNumber, which must
-				// have a value. The new race was created with 1 there, so it is only updated here
-				// when the selected race's value is also 1.
+				// have a value. The new race was created with the same value, so it is updated here
+				// too.
 				foreach (var r in races)
 				{
 					r.MultiMainCount = NewMultiMainCount;
