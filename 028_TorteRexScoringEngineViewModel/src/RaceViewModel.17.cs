@@ -190,10 +190,10 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                 _replayTask = new Task(() =>
                 {
-                    // The loop runs until the shifted recorded end has passed, or until
+                    // The loop runs until a window has covered the shifted recorded end, or until
                     // cancellation is requested. The loop polls once per heartbeat interval, so
                     // records are released up to one interval late.
-                    while (TimeHelper.MicrosecondsUTCNow <= endMicrosecondUTCWithOffset)
+                    while (fromMicrosecondsUTCCheck <= endMicrosecondUTCWithOffset)
                     {
                         if (_replayCancellationToken.IsCancellationRequested == true)
                         {
