@@ -542,11 +542,10 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             ShowRaceTool(_raceSetting!.ToolWhenRaceStarted);
 
-            // Both retrievals run without being awaited, so passings missed while the desk was
-            // down are pulled in the background. Each one that stores records sets the
-            // recalculation flag again.
-            _ = RetrieveDecoderPassingRecordsForInProgressRaceAsync(null, true);
-            _ = RetrieveX2ServerPassingRecordsForInProgressRaceAsync(null, true);
+            // Both retrievals run one after the other without being awaited, so passings missed
+            // while the desk was down are pulled in the background. Each one that stores records
+            // sets the recalculation flag again.
+            _ = RetrieveDecoderPassingRecordsForInProgressRaceAsync(null, true).ContinueWith(t => RetrieveX2ServerPassingRecordsForInProgressRaceAsync(null, true)).Unwrap();
 
             Logger.Log($"[{DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")}] {"Recalculate Race Triggered: StartInProgressRace"}{Environment.NewLine}", "WorkerLog.txt");
             _isRecalculateRaceTriggered = true;
