@@ -63,6 +63,11 @@ namespace TorteRex.ScoringEngine.ViewModel
         false);
 
       List<EventEstimatedPositionViewModel> driverRaceEntries = _eventEQPViewModels.Where(x => x.EventRegistration.RaceClassLID == _currentRaceSelectionRaceViewModel.RaceClassLID).ToList();
+      if (driverRaceEntries.Count == 0)
+      {
+        ClearTopQualifier();
+        return;
+      }
       if (driverRaceEntries.Count > 0)
       {
         // A leader with zero completed laps means nobody in the class has a result yet, so no top
@@ -173,8 +178,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         }
       }
 
-      // This is also reached when the class has no entries, and the fields then keep their
-      // previous values.
+      // This is only reached when the class has entries and the fields were set above.
       NotifyPropertyChanged(nameof(IsTopQualifierVisible));
       NotifyPropertyChanged(nameof(TopQualifierDisplay));
     }
