@@ -336,6 +336,21 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // The manufacturer view also lists the drivers of the raced class, using the same
                 // build-and-attach steps as the driver branch.
                 var seriesResultViewModels = liveSecondSeriesResultViewModels.Where(x => x.RaceClassLID == ScoringEngineGlobal.SelectedRace?.RaceClassLID).ToList();
+                foreach (SeriesResultViewModel secondSeriesResultViewModel in seriesResultViewModels)
+                {
+                    SeriesEventResultViewModel seriesEventResultViewModel = secondSeriesResultViewModel.SeriesEventResultViewModels
+                        .Where(x => x.EventLID == ScoringEngineGlobal.SelectedEvent?.LID)
+                        .FirstOrDefault();
+                    if (seriesEventResultViewModel != null)
+                    {
+                        secondSeriesResultViewModel.SeriesEventResultViewModels.Remove(seriesEventResultViewModel);
+                        secondSeriesResultViewModel.CalculatePointsEventsTotalAfterAdjustmentsAndInMemoryTotals(
+                            _secondSeriesEstimatedPositionSeries.ParticipationPoints,
+                            _secondSeriesEstimatedPositionSeries.AttendancePointsAfterNumberOfEvents,
+                            _secondSeriesEstimatedPositionSeries.AttendancePoints
+                            );
+                    }
+                }
                 var drivers = ScoringEngineGlobal.DataManager.GetDriversByDriverLIDList(seriesResultViewModels.Select(x => x.DriverLID).ToList());
                 List<SeriesEstimatedPositionViewModel> viewModels = [];
                 foreach (var liveSecondSeriesResultViewModel in seriesResultViewModels)
