@@ -79,8 +79,6 @@ namespace TorteRex.ScoringEngine.ViewModel
                     currentOrderNumber == raceEntryLiveViewModel.OrderNumber
                 )
                 {
-                    number++;
-
                     // A new class restarts both counters even inside a tie branch, so the first
                     // entry of each class is placed 1.
                     if (raceClassSortingType == RaceClassSortingType.Class)
@@ -353,13 +351,13 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 if (_eventRaceClassSetting.MainLadderFinalSeedingOrder == MainLadderFinalSeedingOrder.ByCompletedLapsThenCurrentPositionThenTime)
                 {
-                    // Current position comes first, so laps and time only separate entries that
-                    // share a position.
+                    // Completed laps come first, then current position, then time separates
+                    // entries that share both.
                     _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(
                         _raceEntryLiveViewModels
-                            .OrderBy(x => x.Position)
-                            .ThenBy(x => x.IsDisqualified)
+                            .OrderBy(x => x.IsDisqualified)
                             .ThenByDescending(x => x.SortCompletedLaps)
+                            .ThenBy(x => x.Position)
                             .ThenBy(x => x.SortCompletedTime)
                             .ToList());
                 }

@@ -6,6 +6,7 @@ using TorteRex.DeviceCenter.RMonitor.Module;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.ScoringEngine.ViewModel.Enums;
+using TorteRex.TimingEngine.Enums;
 using TorteRex.TimingEngine.ViewModels;
 using Xunit;
 
@@ -86,6 +87,22 @@ namespace TorteRex.Tests.DeviceCenterModules
 
             Assert.True(firstLap.IsValid);
             Assert.False(secondLap.IsValid);
+        }
+
+        [Fact]
+        public void PaceTieLeavesTheNextPlaceFree()
+        {
+            List<RaceEntryLiveViewModel> raceEntryLiveViewModels = new long[] { 1, 1, 2 }.Select(orderNumber =>
+            {
+                RaceEntryLiveViewModel raceEntryLiveViewModel = (RaceEntryLiveViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceEntryLiveViewModel));
+                raceEntryLiveViewModel.OrderNumber = orderNumber;
+                return raceEntryLiveViewModel;
+            }).ToList();
+
+            RaceViewModel raceViewModel = (RaceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceViewModel));
+            typeof(RaceViewModel).GetMethod("AssignRaceEntryLiveViewModelPositionsByPace", PRIVATE)!.Invoke(raceViewModel, new object[] { raceEntryLiveViewModels, RaceClassSortingType.All });
+
+            Assert.Equal(new long?[] { 1, 1, 3 }, raceEntryLiveViewModels.Select(x => x.FinalPositionOverall));
         }
     }
 }
