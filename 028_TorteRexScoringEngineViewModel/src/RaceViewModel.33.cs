@@ -134,7 +134,7 @@ public partial class RaceViewModel
         }
         RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>((Func<RaceEntryLiveViewModel, bool>) (x =>
         {
-          long? num = x.Driver.LID;
+          long? num = x.Driver?.LID;
           long? nullable = raceLapsToolDriverLid;
           // This matches lifted nullable equality: two nulls count as equal, so with no driver
           // remembered a row whose driver LID is null can be picked again.
@@ -153,7 +153,7 @@ public partial class RaceViewModel
       }
       RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>((Func<RaceEntryLiveViewModel, bool>) (x =>
       {
-        long? num = x.Driver.LID;
+        long? num = x.Driver?.LID;
         long? nullable = raceLapsToolDriverLid;
         return num.GetValueOrDefault() == nullable.GetValueOrDefault() && num.HasValue == nullable.HasValue;
       })).FirstOrDefault<RaceEntryLiveViewModel>();
