@@ -335,13 +335,14 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                     LoadRacesIntoRaceBrowserRaceViewModels();
 
-                    // On an exception this line is skipped, and the waiting state raised above is
-                    // not cleared here.
+                    // On an exception this line is skipped, and the catch below clears the waiting
+                    // state raised above.
                     ScoringEngineGlobal.OnAvailableRequest();
                 }
                 catch (Exception ex)
                 {
                     Logger.LogAndSend("FinishRace Error", $"{ex}", "ErrorLog.txt");
+                    ScoringEngineGlobal.OnAvailableRequest();
                 }
                 finally
                 {
