@@ -96,7 +96,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                             // before formatting.
                             ObjectGPSData objectGPSData = new()
                             {
-                                raceLID = _currentRaceSelectionRaceViewModel.RaceLID.ToString(),
+                                raceLID = _currentRaceSelectionRaceViewModel == null ? string.Empty : _currentRaceSelectionRaceViewModel.RaceLID.ToString(),
                                 latitude = (Math.Floor(lastLatitude.Value * 10000000) / 10000000).ToString(),
                                 longitude = (Math.Floor(lastLongitude.Value * 10000000) / 10000000).ToString(),
                                 speedKPH = gpsObjectViewModel.SpeedKPH.ToString(),
