@@ -163,32 +163,32 @@ namespace TorteRex.ScoringEngine.ViewModel
                         finishMicrosecondsUTC = TimingEngineManager.CalculateFinishMicrosecondsUTC(raceEntryLiveViewModel, StartType, _currentRaceSelectionRaceViewModel.StartMicrosecondsUTC);
 
                     // For each sector number from 1 to 20, this takes the sector record with the
-                    // earliest MicrosecondsUTC. The raw RaceSectorViewModels list is used, not the
+                    // latest MicrosecondsUTC. The raw RaceSectorViewModels list is used, not the
                     // IsValid-filtered RaceSectorLiveViewModels. So the position and elapsed time
-                    // reported per sector come from the first crossing of that sector, not the
-                    // latest one. If there is no crossing, the result is null, and the matching
+                    // reported per sector come from the latest crossing of that sector. If there
+                    // is no crossing, the result is null, and the matching
                     // s-fields below become null as well. Sectors above 20 are never reported in
                     // these fields.
-                    var s1RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 1).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s2RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 2).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s3RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 3).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s4RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 4).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s5RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 5).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s6RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 6).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s7RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 7).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s8RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 8).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s9RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 9).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s10RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 10).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s11RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 11).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s12RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 12).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s13RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 13).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s14RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 14).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s15RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 15).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s16RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 16).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s17RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 17).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s18RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 18).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s19RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 19).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
-                    var s20RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 20).OrderBy(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s1RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 1).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s2RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 2).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s3RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 3).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s4RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 4).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s5RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 5).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s6RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 6).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s7RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 7).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s8RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 8).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s9RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 9).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s10RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 10).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s11RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 11).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s12RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 12).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s13RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 13).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s14RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 14).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s15RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 15).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s16RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 16).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s17RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 17).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s18RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 18).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s19RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 19).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
+                    var s20RaceSectorViewModel = raceEntryLiveViewModel.RaceSectorViewModels.Where(x => x.SectorNumber == 20).OrderByDescending(x => x.MicrosecondsUTC).FirstOrDefault();
 
                     // Each position falls back to the initial position when no final position is
                     // set yet. For example, if FinalPositionOverall is null and
