@@ -49,6 +49,8 @@ namespace TorteRex.ScoringEngine.ViewModel
     {
         #region "GlobalManager Events"
 
+        private readonly object _heartbeatClockProcessingLock = new object();
+
         /// <summary>
         /// Runs on every heartbeat. The clock broadcast and time announcements go to a pool thread
         /// before any guard below, so they keep running while a race finish, an earlier heartbeat
@@ -63,13 +65,30 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                 // Skips this clock update if the last one is still running. Without it, slow clock
                 // broadcasts would pile up one more task each heartbeat.
-                if (!_isHeartbeatClockProcessing)
+                bool isClockUpdateStarted = false;
+                lock (_heartbeatClockProcessingLock)
                 {
-                    _isHeartbeatClockProcessing = true;
-                    AlvedorBroadcastJSONClockUpdate();
-                    // Reset right after the call, so if the clock update throws, the flag stays
-                    // set and later clock updates are skipped.
-                    _isHeartbeatClockProcessing = false;
+                    if (!_isHeartbeatClockProcessing)
+                    {
+                        _isHeartbeatClockProcessing = true;
+                        isClockUpdateStarted = true;
+                    }
+                }
+
+                if (isClockUpdateStarted)
+                {
+                    try
+                    {
+                        AlvedorBroadcastJSONClockUpdate();
+                    }
+                    finally
+                    {
+                        // Reset in finally, so a clock update that throws doesn't block later ones.
+                        lock (_heartbeatClockProcessingLock)
+                        {
+                            _isHeartbeatClockProcessing = false;
+                        }
+                    }
                 }
             });
 
