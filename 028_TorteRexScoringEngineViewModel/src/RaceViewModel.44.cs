@@ -167,7 +167,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             // second race with 45 seconds remaining reports 255 seconds elapsed.
             TimeSpan raceElapsed = TimeSpan.FromSeconds(LengthSeconds).Subtract(_raceTimeRemaining);
 
-            ServiceHelper.SendLiveRaceTimeSync(e, LengthType, TimeTableWorker.IsTimerRunning, TimeTableWorker.ClockTimeSpan, raceLength, raceElapsed, _lapsLeft, FlagType, IsInCaution, TimeSpan.FromSeconds(TotalCautionMicroseconds), IsClockPausedUnderCaution);
+            ServiceHelper.SendLiveRaceTimeSync(e, LengthType, TimeTableWorker.IsTimerRunning, TimeTableWorker.ClockTimeSpan, raceLength, raceElapsed, _lapsLeft, FlagType, IsInCaution, TimeSpan.FromMilliseconds(TotalCautionMicroseconds / 1000.0), IsClockPausedUnderCaution);
         }
 
         private void ServiceModule_ManualPassingRequest(object sender, EventArgs e)
