@@ -208,10 +208,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                     raceData.isMultipleSeries = AccountOverrideHelper.IsRaceLORLEVOEastWestShowdown(ScoringEngineGlobal.UserName, ScoringEngineGlobal.SelectedEvent?.LID, _currentRound?.Type, _currentRaceSelectionRaceViewModel?.RaceClassLID) ? "1" : "0";
                     raceData.segmentCount = ScoringEngineGlobal.DecoderManager.SegmentCount.ToString();
                     raceData.segmentNames = segmentNames;
-                    // SelectedTrack is read here without a null check, unlike the other track
-                    // reads; a null track throws and the whole record is dropped, since the send
-                    // below is never reached.
-                    raceData.ianaTimeZone = TorteRex.ScoringEngine.Model.Helpers.TimeZoneHelper.ConvertWindowsTimeZoneIdToIanaTimeZoneId(ScoringEngineGlobal.SelectedTrack.TimeZoneID); // Example: America/New_York
+                    // With no selected track, the time zone is sent as an empty string.
+                    raceData.ianaTimeZone = ScoringEngineGlobal.SelectedTrack == null ? string.Empty : TorteRex.ScoringEngine.Model.Helpers.TimeZoneHelper.ConvertWindowsTimeZoneIdToIanaTimeZoneId(ScoringEngineGlobal.SelectedTrack.TimeZoneID); // Example: America/New_York
                     // The record is kept before sending, so it holds the last built data even if
                     // SendRaceData throws and the error is logged.
                     _lastRaceData = raceData;
