@@ -516,23 +516,24 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
         }
 
+        private long _reportsBestQualifierCombinedClassesBestNumberOfRoundsValue;
+
         /// <summary>
-        /// This public property has the same name as the field it wraps and notifies under that
-        /// name. Bindings must use this exact name.
+        /// This public property notifies under its own name. Bindings must use this exact name.
         /// </summary>
         public long _reportsBestQualifierCombinedClassesBestNumberOfRounds
         {
             get
             {
-                return _reportsBestQualifierCombinedClassesBestNumberOfRounds;
+                return _reportsBestQualifierCombinedClassesBestNumberOfRoundsValue;
 
             }
 
             set
             {
-                if (this._reportsBestQualifierCombinedClassesBestNumberOfRounds != value)
+                if (this._reportsBestQualifierCombinedClassesBestNumberOfRoundsValue != value)
                 {
-                    this._reportsBestQualifierCombinedClassesBestNumberOfRounds = value;
+                    this._reportsBestQualifierCombinedClassesBestNumberOfRoundsValue = value;
 
                     this.NotifyPropertyChanged("_reportsBestQualifierCombinedClassesBestNumberOfRounds");
                 }
