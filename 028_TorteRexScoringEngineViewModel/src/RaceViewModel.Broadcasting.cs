@@ -155,9 +155,9 @@ namespace TorteRex.ScoringEngine.ViewModel
 
 				// Calculate the fastest sectors and segments for all riders
 				decimal? fastestOverallLap = null;
-				// The overall fastest lap is the minimum ElapsedTimeSeconds over valid laps only,
+				// The overall fastest lap is the minimum LapTimeSeconds over valid laps only,
 				// and it stays null when there are none.
-				if (_raceEntryLiveViewModels.SelectMany(x => x.RaceLapViewModels).Where(x => x.IsValid == true).Count() > 0) { fastestOverallLap = _raceEntryLiveViewModels.SelectMany(x => x.RaceLapViewModels).Where(x => x.IsValid == true).Min(x => x.ElapsedTimeSeconds); }
+				if (_raceEntryLiveViewModels.SelectMany(x => x.RaceLapViewModels).Where(x => x.IsValid == true).Count() > 0) { fastestOverallLap = _raceEntryLiveViewModels.SelectMany(x => x.RaceLapViewModels).Where(x => x.IsValid == true).Min(x => x.LapTimeSeconds); }
 				Dictionary<long, decimal?> sectorsFastestOverall = new Dictionary<long, decimal?>();
 				// Keys run from 1 to the sector count. The value is null when no rider has a valid
 				// time for that sector number.
