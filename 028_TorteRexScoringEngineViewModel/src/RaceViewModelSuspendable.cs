@@ -84,11 +84,12 @@ namespace TorteRex.ScoringEngine.ViewModel
             ServiceHelper.SendChildForceFlagRemoveRequest(raceTimelineRecordLiveViewModel.FlagType.Value,
                 raceTimelineRecordLiveViewModel.MicrosecondsUTC);
 
-            // After the removal, the first manual record that still carries a flag sets the
+            // After the removal, the latest manual record that still carries a flag sets the
             // current flag state. If none is left, the flag goes back to NONE at the race start
             // time.
             var raceTimelineRecord = _raceTimelineRecordLiveViewModels
-                .Where(x => x.TimelineRecordType == TimelineRecordType.Manual && x.FlagType != null).FirstOrDefault();
+                .Where(x => x.TimelineRecordType == TimelineRecordType.Manual && x.FlagType != null)
+                .OrderBy(x => x.MicrosecondsUTC).LastOrDefault();
 
             if (raceTimelineRecord != null)
             {
