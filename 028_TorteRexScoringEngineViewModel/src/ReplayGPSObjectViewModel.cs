@@ -274,8 +274,8 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         public void RemoveFromGPSMap()
         {
-            // TransponderNumber is nullable here and .Value throws if it has no value.
-            GPSMapHelper.RemoveGPSObjectAsync(_gpsViewModel.ReplayMap, _trackGPSObject.TransponderNumber.Value);
+            // TransponderNumber is nullable here and is passed as is, matching the key used when drawing.
+            GPSMapHelper.RemoveGPSObjectAsync(_gpsViewModel.ReplayMap, _trackGPSObject.TransponderNumber);
         }
 
         /// <summary>

@@ -299,7 +299,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             var result = await ExecuteScriptAsync(webView2CompositionControl, command);
             return result;
         }
-        public async static Task<GPSMapHelperResult> RemoveGPSObjectAsync(WebView2CompositionControl webView2CompositionControl, long transponderNumber)
+        public async static Task<GPSMapHelperResult> RemoveGPSObjectAsync(WebView2CompositionControl webView2CompositionControl, long? transponderNumber)
         {
             if (!CheckCoreWebView2Initialization(webView2CompositionControl))
             {
