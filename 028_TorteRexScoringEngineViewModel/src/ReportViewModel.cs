@@ -121,8 +121,8 @@ namespace TorteRex.ScoringEngine.ViewModel
             // null and skips the export entirely.
             if (saveFileDialog.ShowDialog() == true)
             {
-                // The waiting state wraps only the export call. If ExportReport throws,
-                // OnAvailableRequest is never reached and the current directory is not restored.
+                // The waiting state wraps only the export call. If ExportReport throws, the waiting
+                // state is still cleared and the current directory restored before it propagates.
                 ScoringEngineGlobal.OnWaitingRequest();
                 string fileName = saveFileDialog.FileName;
                 // The folder is remembered before exporting, so it is stored even if the export
@@ -131,8 +131,15 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // The manager takes the folder and the bare file name separately and presumably
                 // appends its own extension. For example C:\Out\Race.doc becomes folder C:\Out and
                 // name Race.
-                RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.WORD, Path.GetDirectoryName(fileName)!, Path.GetFileNameWithoutExtension(fileName));
-                ScoringEngineGlobal.OnAvailableRequest();
+                try
+                {
+                    RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.WORD, Path.GetDirectoryName(fileName)!, Path.GetFileNameWithoutExtension(fileName));
+                }
+                finally
+                {
+                    ScoringEngineGlobal.OnAvailableRequest();
+                    Environment.CurrentDirectory = originalCurrentDirectory;
+                }
                 ScoringEngineGlobal.ShowInformationMessage(title: "Export to Word", message: "Word export completed");
             }
             // Runs on both the confirm and cancel paths.
@@ -155,8 +162,15 @@ namespace TorteRex.ScoringEngine.ViewModel
                 ScoringEngineGlobal.OnWaitingRequest();
                 string fileName = saveFileDialog.FileName;
                 _lastExportInitialDirectory = Path.GetDirectoryName(fileName);
-                RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.EXCEL, Path.GetDirectoryName(fileName)!, Path.GetFileNameWithoutExtension(fileName));
-                ScoringEngineGlobal.OnAvailableRequest();
+                try
+                {
+                    RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.EXCEL, Path.GetDirectoryName(fileName)!, Path.GetFileNameWithoutExtension(fileName));
+                }
+                finally
+                {
+                    ScoringEngineGlobal.OnAvailableRequest();
+                    Environment.CurrentDirectory = originalCurrentDirectory;
+                }
                 ScoringEngineGlobal.ShowInformationMessage(title: "Export to Excel", message: "Excel export completed");
             }
             Environment.CurrentDirectory = originalCurrentDirectory;
@@ -178,8 +192,15 @@ namespace TorteRex.ScoringEngine.ViewModel
                 ScoringEngineGlobal.OnWaitingRequest(); 
                 string fileName = saveFileDialog.FileName;
                 _lastExportInitialDirectory = Path.GetDirectoryName(fileName);
-                RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.PDF, Path.GetDirectoryName(fileName)!, Path.GetFileNameWithoutExtension(fileName));
-                ScoringEngineGlobal.OnAvailableRequest();
+                try
+                {
+                    RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.PDF, Path.GetDirectoryName(fileName)!, Path.GetFileNameWithoutExtension(fileName));
+                }
+                finally
+                {
+                    ScoringEngineGlobal.OnAvailableRequest();
+                    Environment.CurrentDirectory = originalCurrentDirectory;
+                }
                 ScoringEngineGlobal.ShowInformationMessage(title: "Export to PDF", message: "PDF export completed");
             }
             Environment.CurrentDirectory = originalCurrentDirectory;
@@ -205,8 +226,14 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // Path.GetFileNameWithoutExtension drops everything after the last dot in
                 // ExportFileName, so a name like "Race 1.5" becomes "Race 1". _reportData has no
                 // null-forgiving operator here, unlike the other exports.
-                RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.PNG, folderBrowserDialog.SelectedPath, Path.GetFileNameWithoutExtension(_reportData.ExportFileName)!);
-                ScoringEngineGlobal.OnAvailableRequest();
+                try
+                {
+                    RdlcReportingManager.ExportReport(_reportData, _pageSize, ExportType.PNG, folderBrowserDialog.SelectedPath, Path.GetFileNameWithoutExtension(_reportData.ExportFileName)!);
+                }
+                finally
+                {
+                    ScoringEngineGlobal.OnAvailableRequest();
+                }
                 ScoringEngineGlobal.ShowInformationMessage(title: "Export to PNG", message: "PNG image export completed");
             }
         }
