@@ -622,7 +622,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             {
                 return;
             }
-            if (IsDriverFromUnseededDriverListAlreadyInRaceInSameClass(scheduleRaceEntryViewModel.DriverLID, scheduleRaceEntryViewModel.RaceClassLID))
+            if (_race.LID != scheduleRaceEntryViewModel.RaceLID && IsDriverFromUnseededDriverListAlreadyInRaceInSameClass(scheduleRaceEntryViewModel.DriverLID, scheduleRaceEntryViewModel.RaceClassLID))
             {
                 return;
             }
