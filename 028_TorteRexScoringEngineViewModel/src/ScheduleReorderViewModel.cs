@@ -618,7 +618,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 .ThenByDescending(x => x.MainLadderFraction)
                 .ThenBy(x => eventRaceClasSettings
                                .Where(y => y.RaceClassLID == x.RaceClassLID)
-                               .First()
+                               .FirstOrDefault()?
                                .OrderNumber)
                 .ThenBy(x => x.MainLadderIsOdd)
                 );
@@ -658,7 +658,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 .ThenByDescending(x => x.MainLadderFraction)
                 .ThenBy(x => eventRaceClasSettings
                                .Where(y => y.RaceClassLID == x.RaceClassLID)
-                               .First()
+                               .FirstOrDefault()?
                                .OrderNumber)
                 .ThenBy(x => x.MainLadderIsOdd)
                 );
