@@ -159,7 +159,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             // The up arrow does nothing when the list is empty or the first class is already
             // selected, so IndexOf - 1 never goes below zero.
-            if (PreviewSeedingRaceClassViewModels.Count > 0 && _selectedPreviewSeedingRaceClassViewModel != PreviewSeedingRaceClassViewModels[0])
+            if (PreviewSeedingRaceClassViewModels.Count > 0 && PreviewSeedingRaceClassViewModels.IndexOf(_selectedPreviewSeedingRaceClassViewModel) > 0)
             {
                 SelectedPreviewSeedingRaceClassViewModel = PreviewSeedingRaceClassViewModels[PreviewSeedingRaceClassViewModels.IndexOf(_selectedPreviewSeedingRaceClassViewModel) - 1];
             }
@@ -226,7 +226,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // For mains the first race depends on the class main type: a global main starts at
                 // letter "A", a ladder main starts at fraction 1 with isOdd false, and single or
                 // consolation-bracket mains get no added race.
-                switch (SelectedPreviewSeedingRaceClassViewModel.EventRaceClassSetting.MainType)
+                switch (SelectedPreviewSeedingRaceClassViewModel.EventRaceClassSetting?.MainType)
                 {
                     case MainType.ConsolationBracketMain:
                     case MainType.SingleMain:
@@ -262,7 +262,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 RefreshSeedingRaceViewModels();
                 return;
             }
-            switch (SelectedPreviewSeedingRaceClassViewModel.EventRaceClassSetting.MainType)
+            switch (SelectedPreviewSeedingRaceClassViewModel.EventRaceClassSetting?.MainType)
             {
                 case MainType.ConsolationBracketMain:
                 case MainType.SingleMain:
