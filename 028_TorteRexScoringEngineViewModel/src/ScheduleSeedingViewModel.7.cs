@@ -576,11 +576,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                 message += $"The number of drivers available ({_eventSeedingViewModels.Count}) does not equal the number of drivers assigned to the race ({_seedingRaceViewModels[0].DriversInRace}).{Environment.NewLine}";
             }
 
-            foreach (var seedingRaceClassViewModel in _seedingRaceClassViewModels)
+            foreach (var seedingRaceClassViewModel in _seedingRaceClassViewModels.Where(x => x.IsSelected == true))
             {
                 // This check runs once per class, so when main types differ the same line is added
                 // once for every selected class.
-                if (_seedingRaceClassViewModels.Where(x => x.EventRaceClassSetting.MainType != seedingRaceClassViewModel.EventRaceClassSetting.MainType).Any())
+                if (_seedingRaceClassViewModels.Where(x => x.IsSelected == true && x.EventRaceClassSetting.MainType != seedingRaceClassViewModel.EventRaceClassSetting.MainType).Any())
                 {
                     message += $"The Main types are not all the same for all the classes selected.{Environment.NewLine}";
                 }
