@@ -60,7 +60,10 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             // With no class selected, nothing is seeded.
             if (raceClassLIDs.Count == 0)
+            {
+                ScoringEngineGlobal.OnAvailableRequest();
                 return;
+            }
 
             // Practice, Seeding, Qualifying, Major and Heat all use heat seeding, which can copy
             // from _duplicateRound when it is set. Mains uses its own seeding with main splitting.
