@@ -343,9 +343,10 @@ if (_alvedorBroadcastWorkerTask != null)
     {
         // ConcurrentStack
         PassingRecordViewModel[] manualPassingRecordViewModels = new PassingRecordViewModel[_manualPassingRecordViewModelsStackToSave.Count];
-        if (_manualPassingRecordViewModelsStackToSave.Count > 0)
+        if (manualPassingRecordViewModels.Length > 0)
         {
-            _manualPassingRecordViewModelsStackToSave.TryPopRange(manualPassingRecordViewModels, 0, _manualPassingRecordViewModelsStackToSave.Count);
+            int poppedCount = _manualPassingRecordViewModelsStackToSave.TryPopRange(manualPassingRecordViewModels, 0, manualPassingRecordViewModels.Length);
+            return manualPassingRecordViewModels.Take(poppedCount).ToList();
         }
         return manualPassingRecordViewModels.ToList();
     }
