@@ -180,6 +180,24 @@ namespace TorteRex.ScoringEngine.ViewModel
         _seriesEventResult.QualifyingPosition = seriesEventResultViewModel.QualifyingPosition;
         _seriesEventResult.QualifyingPositionInSeries = seriesEventResultViewModel.QualifyingPositionInSeries;
         _seriesEventResult.FinalResultRaceDisplay = seriesEventResultViewModel.FinalResultRaceDisplay;
+
+        NotifyPropertyChanged("IsInvalid");
+        NotifyPropertyChanged("IsDropped");
+        NotifyPropertyChanged("PointMultiplier");
+        NotifyPropertyChanged("FinalPosition");
+        NotifyPropertyChanged("FinalPositionInSeries");
+        NotifyPropertyChanged("IsInMainRound");
+        NotifyPropertyChanged("MainIsDisqualified");
+        NotifyPropertyChanged("MainIsDidNotStart");
+        NotifyPropertyChanged("MainIsDidNotFinish");
+        NotifyPropertyChanged("MainLapsInFirst");
+        NotifyPropertyChanged("MainLapsInSecond");
+        NotifyPropertyChanged("MainLapsInThird");
+        NotifyPropertyChanged("MainLaps");
+        NotifyPropertyChanged("MainTimeAheadOfNext");
+        NotifyPropertyChanged("QualifyingPosition");
+        NotifyPropertyChanged("QualifyingPositionInSeries");
+        NotifyPropertyChanged("FinalResultRaceDisplay");
       }
     }
 
