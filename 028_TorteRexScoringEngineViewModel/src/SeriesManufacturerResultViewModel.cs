@@ -228,10 +228,10 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             this._positionCountList = string.Empty;
             string positionCountDisplayList = "[";
-            // Each count is zero-padded to the digit width of the largest position, so the strings
-            // have equal length and compare in order. With largest position 12 and counts P1=3,
-            // P2=0, the string starts "0300".
-            int padding = largestPositionFinish.ToString().Length;
+            // Each count is zero-padded to the digit width of long.MaxValue, so the strings
+            // have equal length and compare in order. With counts P1=3, P2=0, each position
+            // takes that many characters, e.g. "...03" then "...00".
+            int padding = long.MaxValue.ToString().Length;
             
             for (long i = 1; i <= largestPositionFinish; i++)
             {

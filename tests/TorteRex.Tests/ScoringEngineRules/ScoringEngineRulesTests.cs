@@ -277,4 +277,50 @@ namespace TorteRex.Tests.ScoringEngineRules
             Assert.All(imports, x => Assert.Equal("2WD Buggy", x.RaceClassName));
         }
     }
+
+    /// <summary>
+    /// Series standings worked out in memory as the series screen does: drops, countback order and
+    /// the position range of the tie-breaker strings.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class SeriesStandingsTests : ScoringEngineDatabaseFixture
+    {
+        private static SeriesEventResultViewModel Result(SeriesResultViewModel driver, Event trackEvent, long finalPosition, decimal points = 10)
+        {
+            SeriesEventResultViewModel result = new SeriesEventResultViewModel(driver, new SeriesEvent { EventLID = trackEvent.LID, PositionsCountedType = SeriesEventPositionsCountedType.Overall },
+                new SeriesEventResult { EventLID = trackEvent.LID, FinalPosition = finalPosition, PointsAfterAdjustment = points }, new Track { LID = trackEvent.TrackLID }, trackEvent, null, null);
+            driver.SeriesEventResultViewModels.Add(result);
+            return result;
+        }
+
+        /// <summary>A driver tied on points with the given finishing positions, one event each.</summary>
+        private static SeriesResultViewModel TiedDriver(params long[] finalPositions)
+        {
+            SeriesResultViewModel driver = new SeriesResultViewModel(new SeriesResult { IsActive = true, PointsEventsTotalAfterAdjustments = 100 }, null, null, null, null);
+            foreach (long finalPosition in finalPositions)
+            {
+                Result(driver, new Event { EndDateTime = new DateTime(2026, 5, 2) }, finalPosition);
+            }
+            driver.CalculateInMemoryTotals();
+            return driver;
+        }
+
+        [Fact]
+        public void ManufacturerWithTenWinsOutranksOneWithTwoWhenTheLargestPositionIsNinth()
+        {
+            RaceClass raceClass = new RaceClass { LID = 3 };
+            SeriesManufacturerResultViewModel Maker(params long[] finalPositions)
+            {
+                SeriesManufacturerResultViewModel maker = new SeriesManufacturerResultViewModel(null, null);
+                SeriesResultViewModel driver = TiedDriver(finalPositions);
+                maker.SeriesManufacturerEventResultViewModels = driver.SeriesEventResultViewModels.Select(x => new SeriesManufacturerEventResultViewModel(maker, x, raceClass, "1", "#000000", "#FFFFFF", null)).ToList();
+                maker.CalculateInMemoryTotals();
+                maker.CalculateTieBreakers(9, new List<RaceClass> { raceClass });
+                return maker;
+            }
+            SeriesManufacturerResultViewModel tenWins = Maker(1, 1, 1, 1, 1, 1, 1, 1, 1, 1), twoWins = Maker(1, 1, 9);
+
+            Assert.Same(tenWins, new[] { twoWins, tenWins }.OrderByDescending(x => x.PositionCountList).First());
+        }
+    }
 }
