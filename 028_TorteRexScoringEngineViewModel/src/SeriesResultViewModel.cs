@@ -558,7 +558,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 case NumberOfDropsType.PerTrack:
                     // The same keep-or-drop rule is applied separately for each track. The keep
                     // count comes from that track's events in eventsToUseForCalculatingDrops,
-                    // minus the adjusted numberOfDrops.
+                    // minus the drops and that track's no-drop results.
                     var distinctEvents = SeriesEventResultViewModels
                         .Select(x => x.TrackLID)
                         .Distinct()
@@ -575,7 +575,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         for (var index = 0; index < innerOrderedSeriesEventResultViewModels.Count; index++)
                         {
                             if (((innerOrderedSeriesEventResultViewModels.Count - 1) >= index)
-                                && (index >= (innerEventsToUseForCalculatingDrops.Count - numberOfDrops)))
+                                && (index >= (innerEventsToUseForCalculatingDrops.Count - (numberOfDrops - noDropSeriesEventResultViewModels.Count + noDropSeriesEventResultViewModels.Count(x => x.TrackLID == trackLID)))))
                             {
                                 innerOrderedSeriesEventResultViewModels[index].SetIsDropped(true);
                             }
@@ -845,7 +845,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 return 0;
             }
 
-            return _finishingPositionTotals.Where(x => x.Key != long.MaxValue && x.Key != int.MaxValue).Max(x => x.Key);
+            return _finishingPositionTotals.Where(x => x.Key != long.MaxValue && x.Key != int.MaxValue).Select(x => x.Key).DefaultIfEmpty(0L).Max();
         }
 
         /// <summary>
@@ -861,11 +861,11 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             var countText = "[";
 
-            // Each position's count is zero-padded to the number of digits in the largest
-            // position, so every driver's string has the same fixed-width slots. For example, with
-            // a largest position of 12 the width is 2, and counts of 3 wins, 0 seconds and 1 third
-            // start "030001...". With largestPositionFinish of 0 the string is empty.
-            var zeroLength = largestPositionFinish.ToString().Length;
+            // Each position's count is zero-padded to the number of digits in long.MaxValue, so
+            // every driver's string has the same fixed-width slots whatever the counts. For
+            // example, counts of 3 wins and 0 seconds start "...03...00". With
+            // largestPositionFinish of 0 the string is empty.
+            var zeroLength = long.MaxValue.ToString().Length;
 
             for (var index = 1;
                  index <= (largestPositionFinish);

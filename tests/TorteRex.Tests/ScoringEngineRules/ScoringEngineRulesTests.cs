@@ -322,5 +322,41 @@ namespace TorteRex.Tests.ScoringEngineRules
 
             Assert.Same(tenWins, new[] { twoWins, tenWins }.OrderByDescending(x => x.PositionCountList).First());
         }
+
+        [Fact]
+        public void PerTrackDropsCountOnlyThatTracksNoDropResults()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            Event noDrop = this.CreateEventWithDrivers(raceClass).Item1;
+            Event first = this.CreateEventWithDrivers(raceClass).Item1;
+            Event second = this.CreateEventWithDrivers(raceClass).Item1;
+            second.TrackLID = first.TrackLID;
+            this.DataManager.UpdateEvent(second);
+            SeriesResultViewModel driver = new SeriesResultViewModel(new SeriesResult(), null, raceClass, null, null);
+            Result(driver, noDrop, 1, 30);
+            SeriesEventResultViewModel kept = Result(driver, first, 1, 30), dropped = Result(driver, second, 5, 12);
+            List<SeriesEventViewModel> seriesEvents = new[] { noDrop, first, second }.Select(x => new SeriesEventViewModel(new SeriesEvent { EventLID = x.LID, IsDropAllowed = x != noDrop })).ToList();
+
+            driver.SetDrops(seriesEvents, 1, NumberOfDropsType.PerTrack, false);
+
+            Assert.False(kept.IsDropped);
+            Assert.True(dropped.IsDropped);
+        }
+
+        [Fact]
+        public void DriverWithTenWinsOutranksOneWithTwoWhenTheLargestPositionIsNinth()
+        {
+            SeriesResultViewModel tenWins = TiedDriver(1, 1, 1, 1, 1, 1, 1, 1, 1, 1), twoWins = TiedDriver(1, 1, 9);
+
+            SeriesHelper.RankSeriesResultViewModels(new List<SeriesResultViewModel> { twoWins, tenWins }, SeriesTieBreakerRule.One);
+
+            Assert.Equal(1, tenWins.Position);
+        }
+
+        [Fact]
+        public void LargestPositionIsZeroWhenOnlyPlaceholderPositionsCount()
+        {
+            Assert.Equal(0, TiedDriver(long.MaxValue).GetLargestPositionFinish());
+        }
     }
 }
