@@ -130,9 +130,10 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
 
             ScoringEngineGlobal.DataManager.DeleteTransponderRentalsAll();
-            // Only the local list is cleared and nothing is synced afterwards, unlike add and
-            // delete.
+            // The local list is cleared and then synced, as with add and delete.
             _transponderRentalViewModels.Clear();
+
+            this.SyncTransponderRentals();
         }
 
         #endregion
