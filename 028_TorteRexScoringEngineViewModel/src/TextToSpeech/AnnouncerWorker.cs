@@ -206,7 +206,8 @@ namespace TorteRex.ScoringEngine.ViewModel.TextToSpeech
 
             if (!_isEnabled || this._speechSynthesizers is null || this._speechSynthesizers.Count == 0)
             {
-                this.ClearQueue();
+                if (!_isEnabled)
+                    this.ClearQueue();
                 return;
             }
 
@@ -333,7 +334,7 @@ namespace TorteRex.ScoringEngine.ViewModel.TextToSpeech
         /// </summary>
         private void ClearQueue()
         {
-            while (this._announcerQueue!.TryDequeue(out _));
+            while (this._announcerQueue?.TryDequeue(out _) == true);
         }
 
         /// <summary>
