@@ -1872,7 +1872,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                     if (newPracticeLapViewModel?.IsBreakout ?? false)
                     {
                         NotifyPropertyChanged("Overall");
-                        // A breakout lap restarts the progress bar from zero.
+                    }
+
+                    // Every lap, breakout or not, restarts the progress bar from zero.
+                    if (newPracticeLapViewModel != null)
+                    {
                         _progressBarTime = TimeSpan.Zero;
                     }
 

@@ -826,9 +826,9 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             if (passingRecordViewModel.IsLapCounter)
             {
-                // A breakout lap restarts the progress bar from zero. Other laps leave the
-                // accumulated time as it is.
-                if ((raceLapViewModel?.IsBreakout ?? false))
+                // Every lap, breakout or not, restarts the progress bar from zero. A pass that
+                // makes no lap leaves the accumulated time as it is.
+                if (raceLapViewModel != null)
                 {
                     _progressBarTime = TimeSpan.Zero;
                 }
