@@ -588,8 +588,8 @@ namespace TorteRex.ScoringEngine.ViewModel.ViewModels.Driver
             // These lists come from the shared DriverClassesViewModel, so every registration row
             // uses the same instances. Call this again after those lists are replaced, or the
             // selections will refer to entries from the old lists.
-            _globalManufacturers = _driverClassesViewModel.GlobalManufacturers;
-            _globalChassisManufacturers = _driverClassesViewModel.GlobalChassisManufacturers;
+            GlobalManufacturers = _driverClassesViewModel.GlobalManufacturers;
+            GlobalChassisManufacturers = _driverClassesViewModel.GlobalChassisManufacturers;
 
             // A null GlobalManufacturerID never equals an entry's ID, so a registration with no
             // manufacturer always falls through to the first entry below.
