@@ -344,9 +344,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Weather
             {
                 if (sender.LocationStatus == PositionStatus.Ready)
                 {
-                    var geoPosition = await _geolocator.GetGeopositionAsync();
-                    _currentLocationLatitude = geoPosition?.Coordinate?.Latitude;
-                    _currentLocationLongitude = geoPosition?.Coordinate?.Longitude;
+                    try
+                    {
+                        var geoPosition = await _geolocator.GetGeopositionAsync();
+                        _currentLocationLatitude = geoPosition?.Coordinate?.Latitude;
+                        _currentLocationLongitude = geoPosition?.Coordinate?.Longitude;
+                    }
+                    catch { }
                 }
             }
         }
