@@ -554,6 +554,8 @@ namespace TorteRex.TimingEngine.ViewModels
             CompletedLaps = 0;
             CompletedTime = 0;
             FastestLap = null;
+            SecondFastestLap = null;
+            ThirdFastestLap = null;
             AverageLap = null;
             Top5Average = null;
             Top10Average = null;

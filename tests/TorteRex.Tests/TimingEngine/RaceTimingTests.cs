@@ -229,5 +229,15 @@ namespace TorteRex.Tests.TimingEngine
             Assert.Equal(2, session.CompletedLaps);
             Assert.Equal(9.5m, session.FastestLap);
         }
+
+        [Fact]
+        public void Practice_ClearResetsTheFastestLaps()
+        {
+            var session = new PracticeSessionViewModel { FastestLap = 9.5m, SecondFastestLap = 10.0m, ThirdFastestLap = 10.5m };
+
+            session.Clear();
+
+            Assert.Equal(new decimal?[] { null, null, null }, new[] { session.FastestLap, session.SecondFastestLap, session.ThirdFastestLap });
+        }
     }
 }
