@@ -185,7 +185,7 @@ namespace TorteRex.Decoder.GPS
         {
             try
             {
-                if (_decoderManager.MYLAPSX2LinkServer?.ServerStatus != ServerStatus.Running)
+                if (_decoderManager.MYLAPSX2LinkServer?.ServerStatus == ServerStatus.Running)
                 {
                     long? gpsUTCTimeInMicroseconds = _decoderManager.MYLAPSX2LinkServer.GetUTCTime();
 

@@ -75,6 +75,26 @@ namespace TorteRex.Tests.DecodersServer
         }
 
         [Fact]
+        public void GPSDecoderTimeRequestIsAnsweredByTheRunningLinkServer()
+        {
+            using var server = new LinkServerStandIn("scoring", "secret");
+            var linkServer = new MYLAPSX2LinkServer() { IPAddress = "127.0.0.1", Username = "scoring", Password = "secret" };
+            var gpsDecoder = new GPSDecoder(null) { GPSTimelineLID = 3 };
+            using var run = new ServerDecoderRun();
+            long? time = null;
+            run.Manager.TimeReceived += (sender, e) => time = ((TorteRex.Decoder.Objects.EventArguments.TimeArguments)e).MicrosecondsUTC;
+            run.Manager.LoadMYLAPSX2LinkServer(linkServer);
+            run.Manager.StartMYLAPSX2LinkServer();
+            run.LoadDecoder(gpsDecoder);
+            Assert.True(ServerDecoderRun.WaitUntil(() => linkServer.ServerStatus == ServerStatus.Running));
+
+            gpsDecoder.RequestTime();
+
+            Assert.True(ServerDecoderRun.WaitUntil(() => time.HasValue));
+            Assert.InRange(time.Value, ServerDecoderRun.MicrosecondsUTC(DateTime.UtcNow) - 5_000_000, ServerDecoderRun.MicrosecondsUTC(DateTime.UtcNow));
+        }
+
+        [Fact]
         public void TrackDirectorGPSPositionsReachTheManager()
         {
             using var device = new TrackDirectorStandIn(TrackDirectorStandIn.Port);
