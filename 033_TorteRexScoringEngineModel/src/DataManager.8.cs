@@ -489,6 +489,7 @@ namespace TorteRex.ScoringEngine.Model
                 // an empty result.
                 results = db.RaceSplitSettings.AsNoTracking()
                         .Where(raceSplitSettings => raceLIDList.Contains(raceSplitSettings.RaceLID))
+                        .OrderBy(raceSplitSettings => raceSplitSettings.SectorNumber)
                         .ToList();
             }
             return results;
