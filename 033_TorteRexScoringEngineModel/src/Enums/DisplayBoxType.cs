@@ -1,7 +1,7 @@
 namespace TorteRex.ScoringEngine.Model.Enums
 {
     /// <summary>
-    /// Sector4 and Top2Consecutive both equal 19, and Sector10 and Sector11 both equal 25, so those
+    /// Sector10 and Sector11 both equal 25, so those
     /// members cannot be told apart once stored or parsed.
     /// </summary>
     public enum DisplayBoxType : long
@@ -12,7 +12,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Top5Average = 4,
         Top10Average = 5,
         Top15Average = 6,
-        Top2Consecutive = 19,
+        Top2Consecutive = 36,
         Top3Consecutive = 7,
         StandardDeviation = 8,
         ConsistencyPercent = 9,

@@ -130,6 +130,20 @@ namespace TorteRex.Tests.Model
         }
 
         [Fact]
+        public void PracticeDisplayBoxesReadBackAsChosen()
+        {
+            DataManager dataManager = this.CreateDatabaseAsLaunchWindowDoes();
+            PracticeSetting practiceSetting = dataManager.GetPracticeSetting();
+            practiceSetting.DisplayBox1Type = DisplayBoxType.Sector4;
+            practiceSetting.DisplayBox2Type = DisplayBoxType.Top2Consecutive;
+            dataManager.UpdatePracticeSetting(practiceSetting);
+
+            PracticeSetting stored = dataManager.GetPracticeSetting();
+            Assert.Equal(new[] { "Sector4", "Top2Consecutive" }, new[] { stored.DisplayBox1Type.ToString(), stored.DisplayBox2Type.ToString() });
+            dataManager.ClearSqliteConnectionPool();
+        }
+
+        [Fact]
         public void TemplateSchemaIsTheModelsCreateScript()
         {
             string schemaPath = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "033_TorteRexScoringEngineModel", "Database", "Schema.sql");
