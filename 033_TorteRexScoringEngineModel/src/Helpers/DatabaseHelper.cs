@@ -90,8 +90,8 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
 
             // Every failure, from creating the directory through seeding settings, is reduced to
-            // false with no detail. A failure after the copy leaves the file on disk, so the next
-            // call returns true early and skips the settings.
+            // false with no detail. A failure after the copy removes the new file where it can, so
+            // the next call creates and seeds it again.
             try
             {
                 if (!Directory.Exists(directoryName))
@@ -125,22 +125,38 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception)
             {
+                try
+                {
+                    if (File.Exists(Path.Combine(directoryName, databaseFileName)))
+                    {
+                        File.Delete(Path.Combine(directoryName, databaseFileName));
+                    }
+                }
+                catch (Exception)
+                {
+                }
+
                 return false;
             }
         }
 
         /// <summary>
         /// Builds its own data manager for the file and clears the connection pool when seeding
-        /// ends, so no connection stays open on the file. If seeding throws, the pool is not
-        /// cleared.
+        /// ends, also when seeding throws, so no connection stays open on the file.
         /// </summary>
         public static void EnsureSettingsCreated(String directoryName, String databaseFileName, SoftwareEdition softwareEdition, Boolean isChildDatabase, DriverDisplayType driverDisplayType)
         {
             DataManager dataManager = new DataManager(directoryName, databaseFileName);
-            DatabaseHelper.EnsureSettingsCreated(dataManager, softwareEdition, isChildDatabase, driverDisplayType);
-            // Clearing the SQLite connection pool releases pooled handles to the new file, so
-            // callers can move, copy or reopen it straight away.
-            dataManager.ClearSqliteConnectionPool();
+            try
+            {
+                DatabaseHelper.EnsureSettingsCreated(dataManager, softwareEdition, isChildDatabase, driverDisplayType);
+            }
+            finally
+            {
+                // Clearing the SQLite connection pool releases pooled handles to the new file, so
+                // callers can move, copy or reopen it straight away.
+                dataManager.ClearSqliteConnectionPool();
+            }
         }
 
         /// <summary>
@@ -325,9 +341,8 @@ namespace TorteRex.ScoringEngine.Model.Helpers
 
             if (dataManager.GetTimingColumnSetting() == null)
             {
-                // This switch has no default and leaves out RC, so for RC or any unlisted edition
-                // no timing column setting is created, and GetTimingColumnSetting stays null after
-                // seeding.
+                // RC and any unlisted edition share the lap-based column defaults; only the drag
+                // editions use their own layout.
                 switch (softwareEdition)
                 {
                     case SoftwareEdition.DRONE:
@@ -335,6 +350,8 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     case SoftwareEdition.FIM:
                     case SoftwareEdition.KART:
                     case SoftwareEdition.MOTO:
+                    case SoftwareEdition.RC:
+                    default:
                         {
                             // The arguments follow a pattern of a visibility flag followed by an
                             // order index, from 0 up to 92. Any new column must keep this position

@@ -53,6 +53,15 @@ namespace TorteRex.RaceVision.Model.Helpers
             }
             catch
             {
+                // A copy that fails part way leaves no incomplete file for the next call to accept.
+                try
+                {
+                    File.Delete(Path.Combine(directoryName, databaseFileName));
+                }
+                catch
+                {
+                }
+
                 return false;
             }
         }

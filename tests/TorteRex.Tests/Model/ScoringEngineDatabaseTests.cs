@@ -130,6 +130,14 @@ namespace TorteRex.Tests.Model
         }
 
         [Fact]
+        public void NewRCDatabaseHasTimingColumnSettings()
+        {
+            DataManager dataManager = this.CreateDatabaseAsLaunchWindowDoes();
+            Assert.NotNull(dataManager.GetTimingColumnSetting());
+            dataManager.ClearSqliteConnectionPool();
+        }
+
+        [Fact]
         public void PracticeDisplayBoxesReadBackAsChosen()
         {
             DataManager dataManager = this.CreateDatabaseAsLaunchWindowDoes();
