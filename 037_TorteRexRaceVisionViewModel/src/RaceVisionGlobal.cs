@@ -4241,11 +4241,12 @@ namespace TorteRex.RaceVision.ViewModel
             _clientWorker?.Logout();
             _clientWorker?.Shutdown();
 
-            // Only the in-memory copy is cleared; UpdateServiceSetting is not called here. A later
-            // write of the service setting before exit would save the empty password.
+            // The password is cleared and the service setting is written back, so the stored
+            // password does not remain in the database after exit.
             if (_isRememberPassword == false)
             {
                 _serviceSetting.Password = String.Empty;
+                _dataManager.UpdateServiceSetting(_serviceSetting);
             }
 
             // The SQLite pool is cleared so pooled connections do not keep the database file open

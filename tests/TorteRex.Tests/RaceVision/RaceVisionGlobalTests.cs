@@ -71,6 +71,28 @@ namespace TorteRex.Tests.RaceVision
         }
 
         [Fact]
+        public void ClosingWithRememberPasswordOffClearsTheStoredPassword()
+        {
+            string executablePath = NewTempFolder();
+            try
+            {
+                CallPrivate("LoadDatabase", executablePath, "RaceVision.db");
+                RaceVisionGlobal.Password = "secret";
+                RaceVisionGlobal.IsRememberPassword = false;
+
+                RaceVisionGlobal.CloseApplication();
+
+                DataManager dataManager = new DataManager(Path.Combine(executablePath, "Database"), "RaceVision.db");
+                Assert.Equal(string.Empty, dataManager.GetServiceSetting().Password);
+                dataManager.ClearSqliteConnectionPool();
+            }
+            finally
+            {
+                Directory.Delete(executablePath, true);
+            }
+        }
+
+        [Fact]
         public void ClientWorkerLogsInToTheServiceAndReceivesTheLiveState()
         {
             TimeSpan timeout = TimeSpan.FromSeconds(15);
