@@ -3530,6 +3530,7 @@ namespace TorteRex.RaceVision.ViewModel
         {
             // The names here must match the property names exactly. A misspelled name raises a
             // notification no binding listens for, and nothing reports the mismatch.
+            NotifyPropertyChanged("RaceVisionMode");
             NotifyPropertyChanged("StartInFullScreenMode");
             NotifyPropertyChanged("LogoPicture");
             NotifyPropertyChanged("LogoPosition");
@@ -3537,6 +3538,7 @@ namespace TorteRex.RaceVision.ViewModel
             NotifyPropertyChanged("LogoBackgroundColor");
             NotifyPropertyChanged("PrimaryForegroundColor");
             NotifyPropertyChanged("PrimaryBackgroundColor");
+            NotifyPropertyChanged("LiveContentBackgroundColor");
             NotifyPropertyChanged("GeneralDisplayZoom");
             NotifyPropertyChanged("TransPaceVisible");
             NotifyPropertyChanged("DriverPictureVisible");
@@ -3553,6 +3555,14 @@ namespace TorteRex.RaceVision.ViewModel
             NotifyPropertyChanged("Sector2Visible");
             NotifyPropertyChanged("Sector3Visible");
             NotifyPropertyChanged("Sector4Visible");
+            for (int i = 5; i <= 20; i++)
+            {
+                NotifyPropertyChanged("Sector" + i + "Visible");
+            }
+            for (int i = 1; i <= 20; i++)
+            {
+                NotifyPropertyChanged("Segment" + i + "Visible");
+            }
             NotifyPropertyChanged("JokerLaneVisible");
             NotifyPropertyChanged("PitTimeVisible");
             NotifyPropertyChanged("PitLastVisible");
@@ -3582,6 +3592,7 @@ namespace TorteRex.RaceVision.ViewModel
             NotifyPropertyChanged("ChaseGroupingsFirstColor");
             NotifyPropertyChanged("ChaseGroupingsSecondSeconds");
             NotifyPropertyChanged("ChaseGroupingsSecondColor");
+            NotifyPropertyChanged("ColorIdle");
             NotifyPropertyChanged("ColorNotCheckedIn");
             NotifyPropertyChanged("ColorLapCrossed");
             NotifyPropertyChanged("ColorInvalidLap");
@@ -3605,6 +3616,28 @@ namespace TorteRex.RaceVision.ViewModel
             NotifyPropertyChanged("RaceShowNextRaceTicker");
             NotifyPropertyChanged("RaceNextRaceTickerLoopSeconds");
             NotifyPropertyChanged("RaceDisplayZoom");
+            NotifyPropertyChanged("DisplayTimeoutSeconds");
+            NotifyPropertyChanged("PitTimingDisplayZoom");
+            for (int i = 1; i <= 20; i++)
+            {
+                NotifyPropertyChanged("Sector" + i + "OrderNumber");
+                NotifyPropertyChanged("Segment" + i + "OrderNumber");
+            }
+            foreach (string name in new[] {
+                "PositionOrderNumber", "TransPaceOrderNumber", "CarNumberOrderNumber",
+                "PermanentCarNumberOrderNumber", "DriverPictureOrderNumber", "ManufacturerOrderNumber",
+                "ChassisManufacturerOrderNumber", "CountryFlagOrderNumber", "GroupingsOrderNumber",
+                "DriverNameOrderNumber", "LapsOrderNumber", "LapTimeOrderNumber", "SpeedOrderNumber",
+                "RaceLineOrderNumber", "JokerLaneOrderNumber", "PitTimeOrderNumber", "PitLastOrderNumber",
+                "PaceOrderNumber", "BehindLeadOrderNumber", "BehindNextOrderNumber", "TimeOrderNumber",
+                "ClockUpOrderNumber", "ClockDownOrderNumber", "AverageOrderNumber", "FastOrderNumber",
+                "Top2ConsecutiveOrderNumber", "Top3ConsecutiveOrderNumber", "LiveEQPOrderNumber",
+                "StartEQPOrderNumber", "TransponderInfoOrderNumber", "Top5AverageOrderNumber",
+                "Top10AverageOrderNumber", "Top15AverageOrderNumber", "HoleShotTimeOrderNumber",
+                "SectorOrderNumberOrderNumber", "SplitOrderNumberOrderNumber" })
+            {
+                NotifyPropertyChanged(name);
+            }
         }
 
         #region Commands

@@ -93,6 +93,32 @@ namespace TorteRex.Tests.RaceVision
         }
 
         [Fact]
+        public void ResetSettingsRefreshesTheSettingsScreen()
+        {
+            string executablePath = NewTempFolder();
+            try
+            {
+                CallPrivate("LoadDatabase", executablePath, "RaceVision.db");
+                SettingsViewModel settingsViewModel = new SettingsViewModel();
+                settingsViewModel.ColorIdle = "#FF000000";
+                settingsViewModel.Sector5Visible = !settingsViewModel.Sector5Visible;
+                List<string> changedNames = new List<string>();
+                settingsViewModel.PropertyChanged += (sender, e) => changedNames.Add(e.PropertyName);
+
+                settingsViewModel.ResetSettingsCommand.Execute(null);
+                settingsViewModel.NavigateAway();
+
+                Assert.Contains("ColorIdle", changedNames);
+                Assert.Contains("Sector5Visible", changedNames);
+                Assert.Contains("RaceVisionMode", changedNames);
+            }
+            finally
+            {
+                Directory.Delete(executablePath, true);
+            }
+        }
+
+        [Fact]
         public void ClientWorkerLogsInToTheServiceAndReceivesTheLiveState()
         {
             TimeSpan timeout = TimeSpan.FromSeconds(15);
