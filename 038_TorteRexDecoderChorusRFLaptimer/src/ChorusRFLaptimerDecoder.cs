@@ -313,8 +313,8 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 				this._tcpClientNetworkStream = tcpClientNetworkStream = this._tcpClient.GetStream();
 				try
 				{
-					this._tcpClientNetworkStream.ReadTimeout = 2000;
-					this._tcpClientNetworkStream.WriteTimeout = 2000;
+					this._tcpClientNetworkStream.ReadTimeout = READSYNC_TIMEOUT;
+					this._tcpClientNetworkStream.WriteTimeout = WRITESYNC_TIMEOUT;
 					this.SendEnumerateNodesCommand();
 					this._message = new System.Collections.Generic.List<byte>();
 					byte[] array = new byte[8192];
