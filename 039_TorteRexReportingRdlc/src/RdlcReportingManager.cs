@@ -398,23 +398,36 @@ namespace TorteRex.Reporting.Rdlc
                     DeleteFilesStartingWithFileNameEndingWithFileNameExtension(exportDirectory, exportFileName, fileExtension);
                     ExecuteWithRetry(() =>
                     {
-                        localReport.Render(format,
-                        deviceInfo,
-                        (name, fileNameExtension, encoding, mimeType, willSeek) =>
+                        var pageStreams = new List<Stream>();
+                        try
                         {
-                            // The renderer asks for one stream per page; the part after the last
-                            // underscore in its stream name is kept as the page suffix. For
-                            // example a stream name ending in "_3" gives "Results_3.png" for file
-                            // name "Results".
-                            string[] fileBits = name.Split('_');
-                            // Split always returns at least one element, so the empty-suffix
-                            // branch is never taken; a name without an underscore becomes "_" plus
-                            // the whole name.
-                            string fileEnding = fileBits.Length == 0 ? string.Empty : "_" + fileBits[fileBits.Length - 1];
+                            localReport.Render(format,
+                            deviceInfo,
+                            (name, fileNameExtension, encoding, mimeType, willSeek) =>
+                            {
+                                // The renderer asks for one stream per page; the part after the last
+                                // underscore in its stream name is kept as the page suffix. For
+                                // example a stream name ending in "_3" gives "Results_3.png" for file
+                                // name "Results".
+                                string[] fileBits = name.Split('_');
+                                // Split always returns at least one element, so the empty-suffix
+                                // branch is never taken; a name without an underscore becomes "_" plus
+                                // the whole name.
+                                string fileEnding = fileBits.Length == 0 ? string.Empty : "_" + fileBits[fileBits.Length - 1];
 
-                            return new FileStream(Path.Combine(exportDirectory, exportFileName + $"{fileEnding}.{fileExtension}"), FileMode.Create);
-                        },
-                        out _);
+                                var pageFile = new FileStream(Path.Combine(exportDirectory, exportFileName + $"{fileEnding}.{fileExtension}"), FileMode.Create);
+                                pageStreams.Add(pageFile);
+                                return pageFile;
+                            },
+                            out _);
+                        }
+                        finally
+                        {
+                            foreach (Stream stream in pageStreams)
+                            {
+                                stream.Dispose();
+                            }
+                        }
                     }, context);
                 }
                 else
