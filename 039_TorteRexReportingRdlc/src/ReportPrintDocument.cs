@@ -69,7 +69,13 @@ namespace TorteRex.Reporting.Rdlc
 
             using (Metafile metaFile = new(recordStream))
             {
-                e.Graphics.DrawImage(metaFile, e.PageBounds);
+                // Graphics origin is the printable area, so shift back by the hard margins.
+                var adjustedRect = new System.Drawing.Rectangle(
+                    e.PageBounds.Left - (int)e.PageSettings.HardMarginX,
+                    e.PageBounds.Top - (int)e.PageSettings.HardMarginY,
+                    e.PageBounds.Width,
+                    e.PageBounds.Height);
+                e.Graphics.DrawImage(metaFile, adjustedRect);
             }
             // Printing stops after the last rendered page, so a 3-page report prints exactly 3
             // pages.
