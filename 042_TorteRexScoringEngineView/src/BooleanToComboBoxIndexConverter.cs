@@ -20,9 +20,9 @@ namespace TorteRex.ScoringEngine.View
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The value coming back must be a string; a boxed int index would throw at the cast.
+            // The value coming back may be a string or a boxed int index.
             // Anything other than "1" becomes false.
-            return ((string)value) switch
+            return value?.ToString() switch
             {
                 "0" => false,
                 "1" => true,
