@@ -26,6 +26,8 @@ namespace TorteRex.ScoringEngine.View
 
         public void NavigateTo(object viewNavigationOptions)
         {
+            _driverViewModel.DriverNameSearchScrollUpChange -= _driverViewModel_DriverNameSearchScrollUpChange;
+            _driverViewModel.DriverNameSearchScrollUpChange += _driverViewModel_DriverNameSearchScrollUpChange;
             _driverViewModel.NavigateTo(viewNavigationOptions);
         }
 

@@ -27,13 +27,14 @@ namespace TorteRex.ScoringEngine.View
             _scheduleViewModel = new ScheduleViewModel();
             DataContext = _scheduleViewModel;
 
-            // The subscription is removed in NavigateAway, which leaves it unsubscribed if the
-            // same instance is shown again.
+            // The subscription is removed in NavigateAway and added again in NavigateTo.
             _scheduleViewModel.BracketExportToPNGRequest += _scheduleViewModel_BracketExportToPNGRequest;
         }
 
         public void NavigateTo(object viewNavigationOptions)
         {
+            _scheduleViewModel.BracketExportToPNGRequest -= _scheduleViewModel_BracketExportToPNGRequest;
+            _scheduleViewModel.BracketExportToPNGRequest += _scheduleViewModel_BracketExportToPNGRequest;
             _scheduleViewModel.NavigateTo(viewNavigationOptions);
         }
 
