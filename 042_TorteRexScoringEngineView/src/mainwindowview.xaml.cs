@@ -74,6 +74,7 @@ namespace TorteRex.ScoringEngine.View
         private ReportView _reportView;
         private IScoringEngineView _currentPage;
         private bool _mouseOverTitleBar = false;
+        private bool _isClosing = false;
         private MainWindowViewModel _mainWindowViewModel;
 
         public MainWindowView()
@@ -307,9 +308,14 @@ namespace TorteRex.ScoringEngine.View
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Closing is always cancelled here, so the window never closes on its own.
+            // Closing is cancelled here unless CloseTorteRex has already begun shutting down, so
+            // the window never closes on its own.
             // CloseTorteRex decides whether to shut down, and it ends the program through
             // Application.Current.Shutdown instead of letting this window close.
+            if (this._isClosing)
+            {
+                return;
+            }
             e.Cancel = true;
             this.CloseTorteRex();
         }
@@ -474,18 +480,30 @@ namespace TorteRex.ScoringEngine.View
         {
             if (this._practiceView is not null)
             {
+                if (object.ReferenceEquals(this._currentPage, this._practiceView))
+                {
+                    this._currentPage = null;
+                }
                 this._practiceView.Close();
                 this._practiceView = null;
                 ScoringEngineGlobal.AttachPracticeViewModel(null);
             }
             if (this._raceView is not null)
             {
+                if (object.ReferenceEquals(this._currentPage, this._raceView))
+                {
+                    this._currentPage = null;
+                }
                 this._raceView.Close();
                 this._raceView = null;
                 ScoringEngineGlobal.AttachRaceViewModel(null);
             }
             if (this._gpsView is not null)
             {
+                if (object.ReferenceEquals(this._currentPage, this._gpsView))
+                {
+                    this._currentPage = null;
+                }
                 this._gpsView.Close();
                 this._gpsView = null;
                 ScoringEngineGlobal.AttachGPSViewModel(null);
@@ -494,8 +512,8 @@ namespace TorteRex.ScoringEngine.View
 
         private void ScoringEngineGlobal_AfterTrackChange(object sender, EventArgs e)
         {
-            // Only the practice and race views are rebuilt after a track change. The GPS view
-            // stays null until the GPSView getter next creates and attaches it.
+            // The practice and race views are rebuilt after a track change, and a new GPS view is
+            // created through the GPSView getter and placed back in the hidden frame.
             if (this._practiceView is null)
             {
                 this._practiceView = new PracticeView();
@@ -506,6 +524,7 @@ namespace TorteRex.ScoringEngine.View
                 this._raceView = new RaceView();
                 ScoringEngineGlobal.AttachRaceViewModel(this._raceView.RaceViewModel);
             }
+            this.HiddenFrame.Navigate(this.GPSView);
         }
 
         /// <summary>
@@ -516,6 +535,10 @@ namespace TorteRex.ScoringEngine.View
         {
             if (this._raceView is not null)
             {
+                if (object.ReferenceEquals(this._currentPage, this._raceView))
+                {
+                    this._currentPage = null;
+                }
                 this._raceView.Close();
                 this._raceView = null;
                 ScoringEngineGlobal.AttachRaceViewModel(null);
@@ -626,8 +649,9 @@ namespace TorteRex.ScoringEngine.View
                 this._reportView.Close();
                 this._reportView = null;
             }
-            // Shutdown ends the application without closing this window through Closing, which
-            // would otherwise be cancelled again by Window_Closing.
+            // Shutdown closes this window through Closing. The flag set here lets Window_Closing
+            // pass that close without running this logic again.
+            this._isClosing = true;
             Application.Current.Shutdown();
         }
 
