@@ -882,6 +882,7 @@ namespace TorteRex.Decoder.Mock
             // time, not to the moment StartRace was called.
             if (_isNextReqeustTimeReplayStart == true)
                 {
+                _isNextReqeustTimeReplayStart = false;
                 // Without IsReplayingPassingRecordsOnStart, the offset and start time are still
                 // computed, but _isReplayRunning stays false, so the timer never replays anything.
                 if (IsReplayingPassingRecordsOnStart == true)
@@ -992,6 +993,7 @@ namespace TorteRex.Decoder.Mock
         }
         public void StopRace()
         {
+            _isNextReqeustTimeReplayStart = false;
             _isReplayRunning = false;
             _replayMicrosecondsUTCOffset = 0;
             _lastReplayMicrosecondsUTC = null;
