@@ -293,6 +293,8 @@ namespace TorteRex.CalneVo.Win32
                     if (!_isActive)
                         break;
 
+                    _receivedBatchEvent.Reset();
+
                     // discontinue the loop on next
                     if (!_isActive)
                         break;
@@ -385,6 +387,8 @@ namespace TorteRex.CalneVo.Win32
                         _isErrorReturned = false;
                     }
 
+                    _receivedBatchCompletedEvent.Reset();
+
                     // discontinue the loop on next
                     if (!_isActive)
                         break;
@@ -393,8 +397,8 @@ namespace TorteRex.CalneVo.Win32
                     Task.Run(() => OnBatchComplete(calneVoBatchResponseItems)); // Don't block
 
                     // This also waits without a timeout. A BatchComplete handler must call
-                    // SignalBatchCompleteProcessingDone, or a settings change or Shutdown must set
-                    // the event, before the loop continues.
+                    // SignalBatchCompleteProcessingDone, or Shutdown must set the event, before
+                    // the loop continues.
                     _receivedBatchCompletedEvent.WaitOne();
 
                     // discontinue the loop on next
@@ -905,6 +909,8 @@ namespace TorteRex.CalneVo.Win32
                 // status, raise SyncStatusChanged and return an empty string, which the parse step
                 // then turns into a null result.
                 HttpWebResponse responseError = (HttpWebResponse)eWebException.Response;
+                if (responseError != null)
+                    responseError.Dispose();
 
                 _errorMessage = string.Format(@"{0}  Contact CalneVo for assistance.", eWebException.Message);
                 _calneVoStatus = CalneVoStatus.Error;

@@ -102,5 +102,66 @@ namespace TorteRex.Tests.Cloud
                 await loop.WaitAsync(TimeSpan.FromSeconds(20));
             }
         }
+
+        [Fact]
+        public async Task BatchSync_RestartedWorkerDoesNotSendThePreviousBatchAgain()
+        {
+            using CalneVoStandIn server = new CalneVoStandIn();
+            server.Start();
+            server.Chapters["key-7"] = (7, "Seven Hills FPV");
+            CalneVoWorker worker = new CalneVoWorker { CalneVoAPIURI = server.BaseAddress };
+            worker.APIKey = "key-7";
+
+            // The host has one slot to send; every later request finds nothing left.
+            int requestCount = 0;
+            worker.RequestBatch += (sender, e) => Task.Run(async () =>
+            {
+                await Task.Delay(100);
+                List<CalneVoBatchRequestItem> items = Interlocked.Increment(ref requestCount) > 1 ? new List<CalneVoBatchRequestItem>() : new List<CalneVoBatchRequestItem>
+                {
+                    new CalneVoBatchRequestItem
+                    {
+                        LID = 31,
+                        CalneVoSyncType = CalneVoSyncType.AssignSlotAndScore,
+                        parameters = new Dictionary<string, string> { { "id", "2" }, { "cycle", "1" }, { "heat", "3" }, { "slot", "4" } },
+                        data = new AssignSlotRequest { data = new AssignSlotRequestData { pilotId = 900, totalLaps = 5, totalTime = 95.5 } },
+                    },
+                };
+                worker.SupplyBatch(items.Count, items);
+            });
+            SemaphoreSlim completed = new SemaphoreSlim(0);
+            worker.BatchComplete += (sender, e) =>
+            {
+                worker.SignalBatchCompleteProcessingDone();
+                completed.Release();
+            };
+            SemaphoreSlim offReported = new SemaphoreSlim(0);
+            worker.SyncStatusChanged += (sender, e) =>
+            {
+                if (worker.CalneVoStatus == CalneVoStatus.Off)
+                    offReported.Release();
+            };
+            Task loop = Task.Factory.StartNew(worker.Start, TaskCreationOptions.LongRunning);
+            // Syncing is turned on while the worker runs; the slot is published, then the worker
+            // pauses before its next request.
+            Assert.True(await offReported.WaitAsync(TimeSpan.FromSeconds(20)));
+            worker.IsOn = true;
+            Assert.True(await completed.WaitAsync(TimeSpan.FromSeconds(20)));
+
+            // As StopBackgroundThreads and StartBackgroundThreads do with the same worker.
+            worker.Shutdown();
+            await loop.WaitAsync(TimeSpan.FromSeconds(20));
+            loop = Task.Factory.StartNew(worker.Start, TaskCreationOptions.LongRunning);
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref requestCount) > 1 && worker.CalneVoStatus == CalneVoStatus.Idle, TimeSpan.FromSeconds(20)));
+                Assert.Single(server.AssignedSlots);
+            }
+            finally
+            {
+                worker.Shutdown();
+                await loop.WaitAsync(TimeSpan.FromSeconds(20));
+            }
+        }
     }
 }
