@@ -376,7 +376,14 @@ namespace TorteRex.Decoder.Vostok
 					else
 					{
 						//Auto disconnect
-						_serialPort.Close();
+						if (_connectionType == Objects.Enums.DecoderConnectionType.Ethernet)
+						{
+							CloseEthernetConnection();
+						}
+						else
+						{
+							_serialPort.Close();
+						}
 						_decoderManager.OnErrorOccurred("Vostok Protocol Error", "The hardware you are connected to does not seem compatible with the protocol selected.  Please check your settings and try again.");
 						return;
 					}

@@ -428,9 +428,16 @@ namespace TorteRex.Decoder.ILap
                 // for the rest of this connection.
                 if (!_firstCRCCheckPassed && !ValidateILapCRC(byteline))
                 {
-                    // Closes the serial port even on an Ethernet link, where _serialPort may not
-                    // be set; the catch below then reports a parse error.
-                    _serialPort.Close();
+                    // Closes the link in use, serial or Ethernet, so the read loop ends and Start
+                    // reconnects.
+                    if (_connectionType == DecoderConnectionType.Ethernet)
+                    {
+                        CloseEthernetConnection();
+                    }
+                    else
+                    {
+                        _serialPort.Close();
+                    }
                     _decoderManager.OnErrorOccurred("Enhanced Protocol Error", "The hardware you are connected to does not seem compatible with the protocol selected.  Please check your settings and try again.");
                     return;
                 }
