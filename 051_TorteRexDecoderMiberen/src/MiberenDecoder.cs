@@ -31,8 +31,8 @@ namespace TorteRex.Decoder.Miberen
         const int WRITESYNC_TIMEOUT = 20000;
 
         /// <summary>
-        /// This is the Unix-epoch millisecond count at 2000-01-01. It is added straight into
-        /// microsecond values, so it is not scaled by 1000.
+        /// This is the Unix-epoch millisecond count at 2000-01-01. It is scaled by 1000 where it
+        /// is added to microsecond values.
         /// </summary>
         const long EPOCH_MILLSECONDS_TO_JAN1ST_2000 = 946684800000;
         const int IDECSOR1 = 0xB6;
@@ -338,10 +338,13 @@ namespace TorteRex.Decoder.Miberen
                 // prefix.
                 if (!_isBuildingMessage)
                 {
-                    // A first start byte is added even when a prefix is already held. The check
-                    // that follows then fails unless the bytes line up.
-                    if (
-                        b == IDECSOR1 ||
+                    // A first start byte always restarts the prefix, even when a prefix is
+                    // already held.
+                    if (b == IDECSOR1)
+                    {
+                        _message = new List<byte>() { b };
+                    }
+                    else if (
                         (b == IDECSOR2 && _message.Count == 1 && _message[0] == IDECSOR1) ||
                         (b == IDECSOR3 && _message.Count == 2 && _message[0] == IDECSOR1 && _message[1] == IDECSOR2))
                     {
@@ -557,7 +560,7 @@ namespace TorteRex.Decoder.Miberen
 
             // Noise acts as a 1/65536 fraction of a second. For example, decoderTime 10 and noise
             // 32768 give 10,000,000 + 500,000 µs, plus the epoch constant.
-            long microsecondsUTC1ST2000 = decoderTime * 1000000 + noise * 1000000 / 65536 + EPOCH_MILLSECONDS_TO_JAN1ST_2000;
+            long microsecondsUTC1ST2000 = decoderTime * 1000000 + noise * 1000000 / 65536 + EPOCH_MILLSECONDS_TO_JAN1ST_2000 * 1000;
 
             var bg4 = new[] { bg1[24], bg1[25], bg1[26], bg1[27], bg1[28], bg1[29], bg1[30], bg1[31] };
             BitArray lmv = new BitArray(bg4);
@@ -624,7 +627,7 @@ namespace TorteRex.Decoder.Miberen
         {
             // Milliseconds since 2000 are turned into microseconds, then the epoch constant is
             // added.
-            return (long)(dateTime.Subtract(new DateTime(2000, 1, 1)).TotalMilliseconds) * 1000 + EPOCH_MILLSECONDS_TO_JAN1ST_2000;
+            return (long)(dateTime.Subtract(new DateTime(2000, 1, 1)).TotalMilliseconds) * 1000 + EPOCH_MILLSECONDS_TO_JAN1ST_2000 * 1000;
         }
         /// <summary>
         /// This sends the same status command as RequestTime, so each ping also brings back a

@@ -48,9 +48,34 @@ namespace TorteRex.Tests.DecodersBinary
             Assert.Equal(new long?[] { 11, 12 }, passings.Select(x => x.PassingNumber));
             Assert.Equal(new decimal?[] { 10, 10 }, passings.Select(x => x.Voltage));
             long secondsSince2000 = (long)(WholeSecond(first) - new DateTime(2000, 1, 1)).TotalSeconds;
-            Assert.Equal(secondsSince2000 * 1_000_000 + 500_000 + EPOCH_MILLSECONDS_TO_JAN1ST_2000, passings[0].DecoderMicroseconds);
+            Assert.Equal(secondsSince2000 * 1_000_000 + 500_000 + EPOCH_MILLSECONDS_TO_JAN1ST_2000 * 1000, passings[0].DecoderMicroseconds);
             Assert.Equal(1_250_000, passings[1].MicrosecondsUTC - passings[0].MicrosecondsUTC);
             Assert.InRange(passings[0].MicrosecondsUTC, TimeHelper.MicrosecondsUTCNow - 5_000_000, TimeHelper.MicrosecondsUTCNow + 5_000_000);
+        }
+
+        [Fact]
+        public void A_stray_start_byte_before_a_crossing_report_does_not_lose_it()
+        {
+            using StrayByteDevice device = new StrayByteDevice();
+            MiberenDecoder decoder = CreateDecoder();
+            using ManagerProbe probe = new ManagerProbe(decoder);
+            ManagerProbe.WaitFor(() => decoder.IsUTCAdjustmentCompleted, "the status report");
+
+            device.SendStrayStartByte();
+            device.SendCrossing(3001, WholeSecond(device.DeviceClock), 1, 0, 0);
+            Assert.Equal(3001, probe.WaitForPassings(1)[0].TransponderNumber);
+        }
+
+        private sealed class StrayByteDevice : MiberenDevice
+        {
+            public StrayByteDevice() : base(TimeSpan.Zero)
+            {
+            }
+
+            public void SendStrayStartByte()
+            {
+                this.Send(new byte[] { 0xB6 });
+            }
         }
 
         [Fact]
