@@ -127,10 +127,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             {
                 try
                 {
-                    if (File.Exists(Path.Combine(directoryName, databaseFileName)))
-                    {
-                        File.Delete(Path.Combine(directoryName, databaseFileName));
-                    }
+                    File.Delete(Path.Combine(directoryName, databaseFileName));
                 }
                 catch (Exception)
                 {
