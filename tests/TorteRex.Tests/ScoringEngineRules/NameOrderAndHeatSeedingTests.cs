@@ -11,7 +11,7 @@ namespace TorteRex.Tests.ScoringEngineRules
 {
     /// <summary>
     /// A driver's name as the screens and reports write it, under each name order the settings
-    /// store (the first commit's 1-9; a new database holds NicknameOtherwiseFirstLast).
+    /// store (values 1-9; a new database holds NicknameOtherwiseFirstLast).
     /// </summary>
     [Collection("ScoringEngineGlobal")]
     public sealed class DriverNameOrderTests : ScoringEngineDatabaseFixture
@@ -48,7 +48,7 @@ namespace TorteRex.Tests.ScoringEngineRules
 
     /// <summary>
     /// A heat round seeded as the schedule screen previews it (prior results, one combined
-    /// field), by the first commit's heat seeding types.
+    /// field), by the heat seeding types it offers.
     /// </summary>
     [Collection("ScoringEngineGlobal")]
     public sealed class HeatSeedingTests : ScoringEngineDatabaseFixture
