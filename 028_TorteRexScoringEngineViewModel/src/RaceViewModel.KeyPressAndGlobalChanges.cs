@@ -32,10 +32,10 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         KeyEventArgs keyEventArgs = (KeyEventArgs)e;
         // Holds the car number picked by a Ctrl or Shift plus digit combination. It stays null
         // when no digit combination applies, and then no lap is added, deleted or adjusted.
-        long? MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = null;
+        long? selectedCarNumber = null;
         // The time is read once, at the key press, so any manual lap carries the moment the key
         // went down and not a later point in this handler.
-        long MICROSECONDS_UTC = TimeHelper.MicrosecondsUTCNow;
+        long keyPressMicrosecondsUTC = TimeHelper.MicrosecondsUTCNow;
         // Only the round and race navigation sets Handled. The flag and race commands below leave
         // the key event unhandled.
         if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
@@ -153,8 +153,8 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
         // These values are read after the Ctrl block and may be forced true below by the one-key
         // settings. The F8 checks further down use the possibly forced values.
-        bool IS_LEFT_CTRL_ARROW_DOWN = Keyboard.IsKeyDown(Key.LeftCtrl);
-        bool IS_RIGHT_CTRL_ARROW_DOWN = Keyboard.IsKeyDown(Key.RightCtrl);
+        bool isLeftCtrlDown = Keyboard.IsKeyDown(Key.LeftCtrl);
+        bool isRightCtrlDown = Keyboard.IsKeyDown(Key.RightCtrl);
         switch (keyEventArgs.Key)
         {
             // Number-row mapping: left Ctrl gives cars 1 to 10, left Ctrl with left Shift gives 11
@@ -165,22 +165,22 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                     // When one-key manual numbers are allowed and the screen is visible, a bare
                     // digit acts as left Ctrl plus that digit, so 5 alone gives car 5, and Shift+5
                     // gives car 15.
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 1;
+                        selectedCarNumber = 1;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 11;
+                        selectedCarNumber = 11;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 21;
+                        selectedCarNumber = 21;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 31;
+                        selectedCarNumber = 31;
                     }
                     break;
                 }
@@ -190,320 +190,320 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                 {
                     // The one-key setting for the numeric pad is separate from the one for the
                     // number row.
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 1;
+                        selectedCarNumber = 1;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 11;
+                        selectedCarNumber = 11;
                     }
                     break;
                 }
             case Key.D2:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 2;
+                        selectedCarNumber = 2;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 12;
+                        selectedCarNumber = 12;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 22;
+                        selectedCarNumber = 22;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 32;
+                        selectedCarNumber = 32;
                     }
                     break;
                 }
             case Key.NumPad2:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 2;
+                        selectedCarNumber = 2;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 12;
+                        selectedCarNumber = 12;
                     }
                     break;
                 }
             case Key.D3:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 3;
+                        selectedCarNumber = 3;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 13;
+                        selectedCarNumber = 13;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 23;
+                        selectedCarNumber = 23;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 33;
+                        selectedCarNumber = 33;
                     }
                     break;
                 }
             case Key.NumPad3:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 3;
+                        selectedCarNumber = 3;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 13;
+                        selectedCarNumber = 13;
                     }
                     break;
                 }
             case Key.D4:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 4;
+                        selectedCarNumber = 4;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 14;
+                        selectedCarNumber = 14;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 24;
+                        selectedCarNumber = 24;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 34;
+                        selectedCarNumber = 34;
                     }
                     break;
                 }
             case Key.NumPad4:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 4;
+                        selectedCarNumber = 4;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 14;
+                        selectedCarNumber = 14;
                     }
                     break;
                 }
             case Key.D5:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 5;
+                        selectedCarNumber = 5;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 15;
+                        selectedCarNumber = 15;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 25;
+                        selectedCarNumber = 25;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 35;
+                        selectedCarNumber = 35;
                     }
                     break;
                 }
             case Key.NumPad5:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 5;
+                        selectedCarNumber = 5;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 15;
+                        selectedCarNumber = 15;
                     }
                     break;
                 }
             case Key.D6:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 6;
+                        selectedCarNumber = 6;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 16;
+                        selectedCarNumber = 16;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 26;
+                        selectedCarNumber = 26;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 36;
+                        selectedCarNumber = 36;
                     }
                     break;
                 }
             case Key.NumPad6:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 6;
+                        selectedCarNumber = 6;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 16;
+                        selectedCarNumber = 16;
                     }
                     break;
                 }
             case Key.D7:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 7;
+                        selectedCarNumber = 7;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 17;
+                        selectedCarNumber = 17;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 27;
+                        selectedCarNumber = 27;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 37;
+                        selectedCarNumber = 37;
                     }
                     break;
                 }
             case Key.NumPad7:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 7;
+                        selectedCarNumber = 7;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 17;
+                        selectedCarNumber = 17;
                     }
                     break;
                 }
             case Key.D8:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 8;
+                        selectedCarNumber = 8;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 18;
+                        selectedCarNumber = 18;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 28;
+                        selectedCarNumber = 28;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 38;
+                        selectedCarNumber = 38;
                     }
                     break;
                 }
             case Key.NumPad8:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 8;
+                        selectedCarNumber = 8;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 18;
+                        selectedCarNumber = 18;
                     }
                     break;
                 }
             case Key.D9:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 9;
+                        selectedCarNumber = 9;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 19;
+                        selectedCarNumber = 19;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 29;
+                        selectedCarNumber = 29;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 39;
+                        selectedCarNumber = 39;
                     }
                     break;
                 }
             case Key.NumPad9:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 9;
+                        selectedCarNumber = 9;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 19;
+                        selectedCarNumber = 19;
                     }
                     break;
                 }
             case Key.D0:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.LeftShift))
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumbersAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown && !Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 10;
+                        selectedCarNumber = 10;
                     }
-                    else if (IS_LEFT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.LeftShift))
+                    else if (isLeftCtrlDown && Keyboard.IsKeyDown(Key.LeftShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 20;
+                        selectedCarNumber = 20;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && !Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && !Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 30;
+                        selectedCarNumber = 30;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN && Keyboard.IsKeyDown(Key.RightShift))
+                    else if (isRightCtrlDown && Keyboard.IsKeyDown(Key.RightShift))
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 40;
+                        selectedCarNumber = 40;
                     }
                     break;
                 }
             case Key.NumPad0:
                 {
-                    IS_LEFT_CTRL_ARROW_DOWN = IS_LEFT_CTRL_ARROW_DOWN || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
-                    if (IS_LEFT_CTRL_ARROW_DOWN)
+                    isLeftCtrlDown = isLeftCtrlDown || ScoringEngineGlobal.IsOneKeyManualNumPadAllowedOnRaceScreen && IsVisible;
+                    if (isLeftCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 10;
+                        selectedCarNumber = 10;
                     }
-                    else if (IS_RIGHT_CTRL_ARROW_DOWN)
+                    else if (isRightCtrlDown)
                     {
-                        MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT = 20;
+                        selectedCarNumber = 20;
                     }
                     break;
                 }
@@ -522,7 +522,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         }
         // The Ctrl flags here may have been forced true by the one-key settings for a digit key,
         // not only by a held Ctrl.
-        if (Keyboard.IsKeyDown(Key.F8) && (IS_LEFT_CTRL_ARROW_DOWN || IS_RIGHT_CTRL_ARROW_DOWN))
+        if (Keyboard.IsKeyDown(Key.F8) && (isLeftCtrlDown || isRightCtrlDown))
         {
             ScoringEngineGlobal.DeviceCenterManager?.RaceLightModule?.SetStatus(2);
         }
@@ -536,42 +536,42 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
 
         // With a car number chosen, holding D deletes that car's last lap, holding A adds a
         // one-lap adjustment, and otherwise a manual lap is recorded at the press time.
-        if (MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT != null)
+        if (selectedCarNumber != null)
         {
             if (Keyboard.IsKeyDown(Key.D))
             {
                 // Only the first entry with this car number is used. If no entry has it, the
                 // delete or adjust does nothing.
-                RaceEntryLiveViewModel theModel = (from x in _raceEntryLiveViewModels
-                                                   where x.CarNumber == MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT
+                RaceEntryLiveViewModel carRaceEntryLiveViewModel = (from x in _raceEntryLiveViewModels
+                                                   where x.CarNumber == selectedCarNumber
                                                    select x).FirstOrDefault();
-                if (theModel != null)
+                if (carRaceEntryLiveViewModel != null)
                 {
-                    theModel.DeleteLastLap();
+                    carRaceEntryLiveViewModel.DeleteLastLap();
                 }
             }
             else if (Keyboard.IsKeyDown(Key.A))
             {
-                RaceEntryLiveViewModel theModel = (from x in _raceEntryLiveViewModels
-                                                   where x.CarNumber == MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT
+                RaceEntryLiveViewModel carRaceEntryLiveViewModel = (from x in _raceEntryLiveViewModels
+                                                   where x.CarNumber == selectedCarNumber
                                                    select x).FirstOrDefault();
-                if (theModel != null)
+                if (carRaceEntryLiveViewModel != null)
                 {
-                    theModel.AddRaceAdjustment(AdjustmentType.LapAdjustment, AdjustmentFieldType.LapCount, 1, 0m, string.Empty);
+                    carRaceEntryLiveViewModel.AddRaceAdjustment(AdjustmentType.LapAdjustment, AdjustmentFieldType.LapCount, 1, 0m, string.Empty);
                 }
             }
             else
             {
                 // A manual lap is passed on even if no live entry matches the car number. Handling
                 // of unknown numbers is left to AddManualLap.
-                AddManualLap((MANUAL_NUMBER_OR_DELETE_LAP_OR_ADD_LAP_ADJUSTMENT.Value), MICROSECONDS_UTC, true, false, false);
+                AddManualLap(selectedCarNumber.Value, keyPressMicrosecondsUTC, true, false, false);
             }
         }
         // F10 records a lap with no car number, and F11 does the same with its last flag set. Both
         // mark the key handled and play the lap sound when that sound is enabled.
         if (Keyboard.IsKeyDown(Key.F10))
         {
-            AddManualLap(null, MICROSECONDS_UTC, true, false, false);
+            AddManualLap(null, keyPressMicrosecondsUTC, true, false, false);
             keyEventArgs.Handled = true;
             if (ScoringEngineGlobal.RaceSoundsLapCrossed)
             {
@@ -580,7 +580,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         }
         if (Keyboard.IsKeyDown(Key.F11))
         {
-            AddManualLap(null, MICROSECONDS_UTC, true, false, true);
+            AddManualLap(null, keyPressMicrosecondsUTC, true, false, true);
             keyEventArgs.Handled = true;
             if (ScoringEngineGlobal.RaceSoundsLapCrossed)
             {
