@@ -518,7 +518,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         // Shift+F8 sets status 0 even with Ctrl held or a staggered start waiting.
         if (RaceState == RaceState.StaggeredStartAwaitingAllToPassLoop && Keyboard.IsKeyDown(Key.F8))
         {
-            ScoringEngineGlobal.DeviceCenterManager?.RaceLightModule?.SetStatus(1);
+            ScoringEngineGlobal.DeviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Green);
         }
         // The Ctrl flags here may have been forced true by the one-key settings for a digit key,
         // not only by a held Ctrl.
@@ -530,7 +530,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         {
             if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
             {
-                ScoringEngineGlobal.DeviceCenterManager?.RaceLightModule?.SetStatus(0);
+                ScoringEngineGlobal.DeviceCenterManager?.RaceLightModule?.SetStatus((int)TorteRex.DeviceCenter.Objects.Enums.RaceLightStatus.Off);
             }
         }
 
