@@ -244,9 +244,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
         }
 
         // The cast truncates SortLaps from long to int.
-        int highestLapCount = (int)_raceEntryLiveViewModels.Max(x => x.SortLaps);
-
-        return highestLapCount;
+        return (int)_raceEntryLiveViewModels.Max(x => x.SortLaps);
     }
 
     /// <summary>
