@@ -111,12 +111,12 @@ public partial class RaceViewModel
       case SortingType.ClassStackingDetail:
         // In class mode, rows are grouped by class order number and then by position within each
         // class; otherwise they follow overall position alone.
-        sortedRaceEntryLiveViewModels = raceClassSortingType1 == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>((IEnumerable<RaceEntryLiveViewModel>) this._raceEntryLiveViewModels, (Func<RaceEntryLiveViewModel, long>) (x => x.EventRaceClassSettingsOrderNumber)), (Func<RaceEntryLiveViewModel, long>) (x => x.Position))) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>((IEnumerable<RaceEntryLiveViewModel>) this._raceEntryLiveViewModels, (Func<RaceEntryLiveViewModel, long>) (x => x.Position)));
+        sortedRaceEntryLiveViewModels = raceClassSortingType1 == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.EventRaceClassSettingsOrderNumber), x => x.Position)) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.Position));
         break;
       case SortingType.PositionDescClassAsc:
         // This sorting type orders by OrderNumber rather than Position, grouped by class when
         // class sorting is active.
-        sortedRaceEntryLiveViewModels = raceClassSortingType1 == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>((IEnumerable<RaceEntryLiveViewModel>) this._raceEntryLiveViewModels, (Func<RaceEntryLiveViewModel, long>) (x => x.EventRaceClassSettingsOrderNumber)), (Func<RaceEntryLiveViewModel, long>) (x => x.OrderNumber))) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>((IEnumerable<RaceEntryLiveViewModel>) this._raceEntryLiveViewModels, (Func<RaceEntryLiveViewModel, long>) (x => x.OrderNumber)));
+        sortedRaceEntryLiveViewModels = raceClassSortingType1 == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.EventRaceClassSettingsOrderNumber), x => x.OrderNumber)) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.OrderNumber));
         break;
     }
     if (forceUIThread)
@@ -132,14 +132,14 @@ public partial class RaceViewModel
           if (this._raceEntryLiveViewModels.IndexOf(sortedRaceEntryLiveViewModels[index]) != index)
             this._raceEntryLiveViewModels.Move(this._raceEntryLiveViewModels.IndexOf(sortedRaceEntryLiveViewModels[index]), index);
         }
-        RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>((Func<RaceEntryLiveViewModel, bool>) (x =>
+        RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>(x =>
         {
           long? num = x.Driver?.LID;
           long? nullable = raceLapsToolDriverLid;
           // This matches lifted nullable equality: two nulls count as equal, so with no driver
           // remembered a row whose driver LID is null can be picked again.
           return num.GetValueOrDefault() == nullable.GetValueOrDefault() && num.HasValue == nullable.HasValue;
-        })).FirstOrDefault<RaceEntryLiveViewModel>();
+        }).FirstOrDefault<RaceEntryLiveViewModel>();
         // If the remembered driver has no row left, the selection becomes null.
         this.SelectedRaceLapsRaceEntryLiveViewModel = entryLiveViewModel;
       }));
@@ -151,12 +151,12 @@ public partial class RaceViewModel
         if (this._raceEntryLiveViewModels.IndexOf(sortedRaceEntryLiveViewModels[index]) != index)
           this._raceEntryLiveViewModels.Move(this._raceEntryLiveViewModels.IndexOf(sortedRaceEntryLiveViewModels[index]), index);
       }
-      RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>((Func<RaceEntryLiveViewModel, bool>) (x =>
+      RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>(x =>
       {
         long? num = x.Driver?.LID;
         long? nullable = raceLapsToolDriverLid;
         return num.GetValueOrDefault() == nullable.GetValueOrDefault() && num.HasValue == nullable.HasValue;
-      })).FirstOrDefault<RaceEntryLiveViewModel>();
+      }).FirstOrDefault<RaceEntryLiveViewModel>();
       this.SelectedRaceLapsRaceEntryLiveViewModel = entryLiveViewModel;
     }
   }
@@ -168,9 +168,9 @@ public partial class RaceViewModel
   private void AssignStackingPositions(ObservableCollection<RaceEntryLiveViewModel> raceEntryLiveViewModels)
   {
     int num = 1;
-    foreach (RaceEntryLiveViewModel entryLiveViewModel in ((IEnumerable<RaceEntryLiveViewModel>) raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>()).OrderBy<RaceEntryLiveViewModel, long>((Func<RaceEntryLiveViewModel, long>) (x => x.Position)))
+    foreach (RaceEntryLiveViewModel entryLiveViewModel in raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long>(x => x.Position))
     {
-      entryLiveViewModel.StackingPosition = (long) num;
+      entryLiveViewModel.StackingPosition = num;
       ++num;
     }
   }
@@ -190,7 +190,7 @@ public partial class RaceViewModel
   private void AssignChaseGroupings(ObservableCollection<RaceEntryLiveViewModel> raceEntryLiveViewModels)
   {
     // Groupings are set in position order, so each entry is handled after every entry ahead of it.
-    foreach (RaceEntryLiveViewModel raceEntryLiveViewModel in ((IEnumerable<RaceEntryLiveViewModel>) raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>()).OrderBy<RaceEntryLiveViewModel, long>((Func<RaceEntryLiveViewModel, long>) (x => x.Position)))
+    foreach (RaceEntryLiveViewModel raceEntryLiveViewModel in raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long>(x => x.Position))
       raceEntryLiveViewModel.SetChaseGroupings();
   }
 
@@ -209,7 +209,7 @@ public partial class RaceViewModel
       return;
     // Only the entry in position 1 decides the scene; if no entry holds position 1 yet, nothing
     // happens.
-    RaceEntryLiveViewModel firstPlaceRaceEntryLiveViewModel = raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>((Func<RaceEntryLiveViewModel, bool>) (x => x.Position == 1L)).FirstOrDefault<RaceEntryLiveViewModel>();
+    RaceEntryLiveViewModel firstPlaceRaceEntryLiveViewModel = raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>(x => x.Position == 1L).FirstOrDefault<RaceEntryLiveViewModel>();
     if (firstPlaceRaceEntryLiveViewModel == null)
       return;
     // A failure while setting focus flags is swallowed so it cannot stop the trigger file from
@@ -217,7 +217,7 @@ public partial class RaceViewModel
     try
     {
       firstPlaceRaceEntryLiveViewModel.IsCameraFocus = true;
-      foreach (RaceEntryLiveViewModel entryLiveViewModel in raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>((Func<RaceEntryLiveViewModel, bool>) (x => x.RaceEntryLID != firstPlaceRaceEntryLiveViewModel.RaceEntryLID)))
+      foreach (RaceEntryLiveViewModel entryLiveViewModel in raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>(x => x.RaceEntryLID != firstPlaceRaceEntryLiveViewModel.RaceEntryLID))
         entryLiveViewModel.IsCameraFocus = false;
     }
     catch
@@ -242,17 +242,17 @@ public partial class RaceViewModel
             {
               // Overlapping ranges can each match; all of them write in turn, and the last match
               // in list order is the scene left in the file.
-              if ((Decimal) current.FromPercent <= firstPlaceRaceEntryLiveViewModel.ProgressBarPercentage * 100M && firstPlaceRaceEntryLiveViewModel.ProgressBarPercentage * 100M <= (Decimal) current.ToPercent)
+              if (current.FromPercent <= firstPlaceRaceEntryLiveViewModel.ProgressBarPercentage * 100M && firstPlaceRaceEntryLiveViewModel.ProgressBarPercentage * 100M <= current.ToPercent)
                 this.UpdateCamerasTriggerFile(this.TriggerFileFolder, current.CameraName);
             }
-            else if ((Decimal) current.FromPercent <= firstPlaceRaceEntryLiveViewModel.ProgressBarPercentage * 100M)
+            else if (current.FromPercent <= firstPlaceRaceEntryLiveViewModel.ProgressBarPercentage * 100M)
               this.UpdateCamerasTriggerFile(this.TriggerFileFolder, current.CameraName);
           }
           break;
         case CameraSwitchTriggerType.Sector:
           // The first setting whose sector equals the leader's current sector wins; if none
           // matches, the scene is left unchanged.
-          RaceCameraSwitchSettingViewModel switchSettingViewModel = this._raceCameraSwitchSettingViewModels.Where<RaceCameraSwitchSettingViewModel>((Func<RaceCameraSwitchSettingViewModel, bool>) (x => x.SectorNumber == firstPlaceRaceEntryLiveViewModel.CurrentSectorNumber)).FirstOrDefault<RaceCameraSwitchSettingViewModel>();
+          RaceCameraSwitchSettingViewModel switchSettingViewModel = this._raceCameraSwitchSettingViewModels.Where<RaceCameraSwitchSettingViewModel>(x => x.SectorNumber == firstPlaceRaceEntryLiveViewModel.CurrentSectorNumber).FirstOrDefault<RaceCameraSwitchSettingViewModel>();
           if (switchSettingViewModel == null)
             break;
           this.UpdateCamerasTriggerFile(this.TriggerFileFolder, switchSettingViewModel.CameraName);
@@ -449,7 +449,7 @@ public partial class RaceViewModel
         DateTime localTime = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(microsecondsUtc.Value);
         raceViewModel1._broadcastLastDateTimeSent = localTime;
         if (allowAutoStartOfBroadcasting && ScoringEngineGlobal.BroadcastIsAutoStart && !ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
-          Task.Run((Action) (() => LiveDataHelper.StartLiveData(false)));
+          Task.Run(() => LiveDataHelper.StartLiveData(false));
         if (allowAutoStartOfBroadcasting && ScoringEngineGlobal.AlvedorBroadcastIsAutoStart)
         {
           bool? isBroadcasting = ScoringEngineGlobal.AlvedorBroadcastWorker?.IsBroadcasting;
@@ -457,7 +457,7 @@ public partial class RaceViewModel
           // The second broadcaster is started only when its worker exists and is not already
           // broadcasting; a null worker is skipped.
           if (isBroadcasting.GetValueOrDefault() == flag & isBroadcasting.HasValue)
-            Task.Run((Action) (() => AlvedorLiveDataHelper.StartLiveData(false)));
+            Task.Run(() => AlvedorLiveDataHelper.StartLiveData(false));
         }
         this.StartRaceRVAPublish();
         this.GenerateStaggeredStartCalloutTask();
