@@ -97,7 +97,6 @@ public partial class RaceViewModel
     {
       raceClassSortingType = this.FinishRaceClassSortingType;
     }
-    RaceClassSortingType raceClassSortingType1 = raceClassSortingType;
     // A sorting type not listed here leaves the sorted list empty, so the loops below move nothing
     // and the current order stays.
     switch (this.SortingType)
@@ -111,12 +110,12 @@ public partial class RaceViewModel
       case SortingType.ClassStackingDetail:
         // In class mode, rows are grouped by class order number and then by position within each
         // class; otherwise they follow overall position alone.
-        sortedRaceEntryLiveViewModels = raceClassSortingType1 == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.EventRaceClassSettingsOrderNumber), x => x.Position)) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.Position));
+        sortedRaceEntryLiveViewModels = raceClassSortingType == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.EventRaceClassSettingsOrderNumber), x => x.Position)) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.Position));
         break;
       case SortingType.PositionDescClassAsc:
         // This sorting type orders by OrderNumber rather than Position, grouped by class when
         // class sorting is active.
-        sortedRaceEntryLiveViewModels = raceClassSortingType1 == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.EventRaceClassSettingsOrderNumber), x => x.OrderNumber)) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.OrderNumber));
+        sortedRaceEntryLiveViewModels = raceClassSortingType == RaceClassSortingType.Class ? Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.ThenBy<RaceEntryLiveViewModel, long>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.EventRaceClassSettingsOrderNumber), x => x.OrderNumber)) : Enumerable.ToList<RaceEntryLiveViewModel>(Enumerable.OrderBy<RaceEntryLiveViewModel, long>(this._raceEntryLiveViewModels, x => x.OrderNumber));
         break;
     }
     if (forceUIThread)
@@ -134,11 +133,9 @@ public partial class RaceViewModel
         }
         RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>(x =>
         {
-          long? num = x.Driver?.LID;
-          long? nullable = raceLapsToolDriverLid;
-          // This matches lifted nullable equality: two nulls count as equal, so with no driver
+          // This is lifted nullable equality: two nulls count as equal, so with no driver
           // remembered a row whose driver LID is null can be picked again.
-          return num.GetValueOrDefault() == nullable.GetValueOrDefault() && num.HasValue == nullable.HasValue;
+          return x.Driver?.LID == raceLapsToolDriverLid;
         }).FirstOrDefault<RaceEntryLiveViewModel>();
         // If the remembered driver has no row left, the selection becomes null.
         this.SelectedRaceLapsRaceEntryLiveViewModel = entryLiveViewModel;
@@ -153,9 +150,7 @@ public partial class RaceViewModel
       }
       RaceEntryLiveViewModel entryLiveViewModel = this._raceEntryLiveViewModels.Where<RaceEntryLiveViewModel>(x =>
       {
-        long? num = x.Driver?.LID;
-        long? nullable = raceLapsToolDriverLid;
-        return num.GetValueOrDefault() == nullable.GetValueOrDefault() && num.HasValue == nullable.HasValue;
+        return x.Driver?.LID == raceLapsToolDriverLid;
       }).FirstOrDefault<RaceEntryLiveViewModel>();
       this.SelectedRaceLapsRaceEntryLiveViewModel = entryLiveViewModel;
     }
@@ -167,11 +162,11 @@ public partial class RaceViewModel
   /// </summary>
   private void AssignStackingPositions(ObservableCollection<RaceEntryLiveViewModel> raceEntryLiveViewModels)
   {
-    int num = 1;
+    int stackingPosition = 1;
     foreach (RaceEntryLiveViewModel entryLiveViewModel in raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long>(x => x.Position))
     {
-      entryLiveViewModel.StackingPosition = num;
-      ++num;
+      entryLiveViewModel.StackingPosition = stackingPosition;
+      ++stackingPosition;
     }
   }
 
@@ -353,17 +348,14 @@ public partial class RaceViewModel
             // timeout no time is set and the local clock is used below.
             if (this._decoderTimeReceivedForStartRaceEvent.WaitOne(RaceViewModel.RACE_TIMEOUT_SECONDS))
             {
-              long? receivedMicrosecondsUtc = this._decoderTimeReceivedMicrosecondsUTC;
-              this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC = receivedMicrosecondsUtc;
+              this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC = this._decoderTimeReceivedMicrosecondsUTC;
             }
           }
           // If the start time is still unset, the local clock is used, so a non-child start always
           // has a value.
           if (!this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.HasValue)
           {
-            RaceSelectionRaceViewModel selectionRaceViewModel = this._currentRaceSelectionRaceViewModel;
-            long? nullable = new long?(TimeHelper.MicrosecondsUTCNow);
-            selectionRaceViewModel.StartMicrosecondsUTC = nullable;
+            this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC = TimeHelper.MicrosecondsUTCNow;
           }
         }
         else
@@ -438,25 +430,18 @@ public partial class RaceViewModel
         }
         this.UpdateDragRaceResultVisibility();
         this.ShowTimeUntilStartIfAvailable();
-        RaceViewModel raceViewModel = this;
         microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
         // Both broadcast timestamps start at the race start time, so the next broadcast intervals
         // are measured from the start.
-        DateTime dateTime = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(microsecondsUtc.Value);
-        raceViewModel._broadcastLastSecondUpdateSent = dateTime;
-        RaceViewModel raceViewModel1 = this;
-        microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
-        DateTime localTime = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(microsecondsUtc.Value);
-        raceViewModel1._broadcastLastDateTimeSent = localTime;
+        this._broadcastLastSecondUpdateSent = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(microsecondsUtc.Value);
+        this._broadcastLastDateTimeSent = TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(microsecondsUtc.Value);
         if (allowAutoStartOfBroadcasting && ScoringEngineGlobal.BroadcastIsAutoStart && !ScoringEngineGlobal.BroadcastWorker.IsBroadcasting)
           Task.Run(() => LiveDataHelper.StartLiveData(false));
         if (allowAutoStartOfBroadcasting && ScoringEngineGlobal.AlvedorBroadcastIsAutoStart)
         {
-          bool? isBroadcasting = ScoringEngineGlobal.AlvedorBroadcastWorker?.IsBroadcasting;
-          bool flag = false;
           // The second broadcaster is started only when its worker exists and is not already
           // broadcasting; a null worker is skipped.
-          if (isBroadcasting.GetValueOrDefault() == flag & isBroadcasting.HasValue)
+          if (ScoringEngineGlobal.AlvedorBroadcastWorker?.IsBroadcasting == false)
             Task.Run(() => AlvedorLiveDataHelper.StartLiveData(false));
         }
         this.StartRaceRVAPublish();
