@@ -48,7 +48,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             // The index is assigned in the order the old settings are returned and starts at 1.
             // For example, three active classes get 1, 2 and 3. The old event's own index values
             // are not carried over.
-            long newEventRacClaslettingIndex = 1;
+            long newEventRaceClassSettingOrderNumber = 1;
             // Only classes whose race class is active in the old event are copied. If none are
             // active, the new event gets no class settings and nothing else happens.
             foreach (EventRaceClassSetting oldEventRaceClassSetting in oldEventRaceClassSettings)
@@ -59,7 +59,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 EventRaceClassSetting newEventRaceClassSetting = ScoringEngineGlobal.DataManager.CreateEventRaceClassSetting(
                         newEvent.LID,
                         oldEventRaceClassSetting.RaceClassLID,
-                        newEventRacClaslettingIndex,
+                        newEventRaceClassSettingOrderNumber,
                         oldEventRaceClassSetting.CountdownAudioType,
                         oldEventRaceClassSetting.CountdownTicks,
                         oldEventRaceClassSetting.CountdownTickDelaySeconds,
@@ -222,7 +222,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         null);
                 // The index is advanced right after each create, so numbering stays continuous
                 // regardless of how many main or split rows a class has.
-                newEventRacClaslettingIndex++;
+                newEventRaceClassSettingOrderNumber++;
                 // Each class uses one context for its main and split rows, and SaveChanges below
                 // writes them together. The class setting itself is created before this context
                 // exists, outside it.
