@@ -136,9 +136,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // own.
                         foreach (var distinctClassName in rows.Select(x => x.ClassName).Distinct().ToList())
                         {
-                            var cLocal = new GenericClassImport();
-                            cLocal.Name = distinctClassName;
-                            classes.Add(cLocal);
+                            var classImport = new GenericClassImport();
+                            classImport.Name = distinctClassName;
+                            classes.Add(classImport);
                         }
 
                         // Loop through the imported classes and see if they exist in TorteRex by the name they will have
@@ -300,9 +300,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             }
 
                             // the more complicated set
-                            var gc = classes.Where(x => x.Name == row.ClassName).First();
-                            newRecord.RaceClassName = gc.Name; // would use RaceClass.DisplayName here if we knew the event that the import was coming into
-                            newRecord.RaceClassLID = gc.RaceClassLID;
+                            var classImport = classes.Where(x => x.Name == row.ClassName).First();
+                            newRecord.RaceClassName = classImport.Name; // would use RaceClass.DisplayName here if we knew the event that the import was coming into
+                            newRecord.RaceClassLID = classImport.RaceClassLID;
 
                             newRecord.IsPaid = row.IsPaid;
 

@@ -542,7 +542,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                                         .ThenBy(x => x.CompletedTime)
                                         .ToList();
 
-                                    Race? race0 = this._races.Where(x => x.LID == raceEntriesForSorting[0].RaceLID).FirstOrDefault();
+                                    Race? bestEntryRace = this._races.Where(x => x.LID == raceEntriesForSorting[0].RaceLID).FirstOrDefault();
 
                                     this._sortTieBreakerIsDisqualified = raceEntriesForSorting[0].IsDisqualified;
                                     this._sortTieBreakerIsDidNotStart = raceEntriesForSorting[0].IsDidNotStart;
@@ -557,7 +557,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                                         this._sortTieBreakerIsDidNotStart,
                                         this._sortTieBreakerIsFalseStart,
                                         this._sortTieBreakerIsDidNotFinish,
-                                        race0?.MainNumber.ToString() ?? null, true);
+                                        bestEntryRace?.MainNumber.ToString() ?? null, true);
 
                                     if (raceEntriesForSorting.Count == 1)
                                     {
@@ -816,13 +816,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                                         raceTypeSorting = RaceClassSortingType.FinalPositionInClass;
                                     }
 
-                                    RaceEntry? raceEntry3 = raceEntriesForSorting.Where(x => x.RaceLID == positionTripleMainRace?.LID).FirstOrDefault();
-                                    if (raceEntry3 != null)
+                                    RaceEntry? tripleMainRaceEntry = raceEntriesForSorting.Where(x => x.RaceLID == positionTripleMainRace?.LID).FirstOrDefault();
+                                    if (tripleMainRaceEntry != null)
                                     {
                                         // The position in main 3 is taken in class or overall to
                                         // match that sorting. If the position is missing, it stays
                                         // MaxValue so it sorts last.
-                                        this._sortPositionInTripleMain = raceTypeSorting == RaceClassSortingType.FinalPositionInClass ? raceEntry3.FinalPositionInClass ?? long.MaxValue : raceEntry3.FinalPositionOverall ?? long.MaxValue;
+                                        this._sortPositionInTripleMain = raceTypeSorting == RaceClassSortingType.FinalPositionInClass ? tripleMainRaceEntry.FinalPositionInClass ?? long.MaxValue : tripleMainRaceEntry.FinalPositionOverall ?? long.MaxValue;
                                     }
                                     break;
                             }
