@@ -820,14 +820,14 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // Qualifying
                 if (_roundType == RoundType.Practice || _roundType == RoundType.PracticeWith20CondensedByYearsExperience || _roundType == RoundType.Qualifying) {
                     if (EventSeedingViewModelsRaceClassFiltered != null) {
-                        return (long)EventSeedingViewModelsRaceClassFiltered.Count;
+                        return EventSeedingViewModelsRaceClassFiltered.Count;
                     }
                     return 0;
                 }
                 
                 // Racing
                 if (EventSeedingViewModelsRaceClassFiltered != null) {
-                    return (long)EventSeedingViewModelsRaceClassFiltered.Count;
+                    return EventSeedingViewModelsRaceClassFiltered.Count;
                 }
                 return 0;
             }

@@ -307,7 +307,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             var nextLosersRaceOrderNumber2 = 0L;
 
             //This is the last round of the winners bracket
-            var lastWinnersBracketRoundOrderNumber = (long)(Math.Ceiling(Math.Log2((long)bracketNumberOfInitialRaces))) + 1;
+            var lastWinnersBracketRoundOrderNumber = (long)(Math.Ceiling(Math.Log2(bracketNumberOfInitialRaces))) + 1;
 
             if (bracketType == BracketType.DoubleElimination)
             {
@@ -316,7 +316,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             //This is the last round of the entire winners to loser bracket.
-            var lastEntireBracketRoundOrderNumber = (long)(Math.Ceiling(Math.Log2((long)bracketNumberOfInitialRaces))) * 2;
+            var lastEntireBracketRoundOrderNumber = (long)(Math.Ceiling(Math.Log2(bracketNumberOfInitialRaces))) * 2;
 
             if (bracketRoundType == BracketRoundType.Winners)
             {
