@@ -169,8 +169,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         List<string> currentLine = new List<string>();
                         foreach (string headerName in headerRow)
                         {
-                            var test = csv.GetField<string>(headerName);
-                            currentLine.Add(test);
+                            currentLine.Add(csv.GetField<string>(headerName));
                         }
 
                         // Later checks index this array with positions taken from columnList.
