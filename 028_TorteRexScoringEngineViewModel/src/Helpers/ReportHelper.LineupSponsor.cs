@@ -297,7 +297,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         var driverProfile = driverProfiles.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
                         if (isDriverCountryFlagsAndAbbreviations && driverProfile != null)
                         {
-                            if (driverProfile.CountryID != null) { country = countries.Where(x => x.ID == (long)driverProfile.CountryID).FirstOrDefault(); }
+                            if (driverProfile.CountryID != null) { country = countries.Where(x => x.ID == driverProfile.CountryID).FirstOrDefault(); }
                         }
                         lineupSponsorList.DriverName = DisplayHelper.DriverNameDisplay(driver, country, registrationNumber);
                         lineupSponsorList.Hometown = eventRegistration == null ? driverProfile.Hometown : eventRegistration.Hometown;
