@@ -235,9 +235,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                 // The registration number is passed for the name display only when the event uses
                 // registration numbers; otherwise null.
-                string rfid = null;
+                string registrationNumber = null;
                 if (eventInfo.IsUsingRegistrationNumbers)
-                    rfid = eventRegistration.RegistrationNumber;
+                    registrationNumber = eventRegistration.RegistrationNumber;
 
                 string carNumber = string.Empty;
                 // Blank permanent numbers display through the NA helper; when the event does not
@@ -250,7 +250,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                 // Top qualifier status is handed to the name display here; rows are not filtered
                 // by it.
-                finalResult.DriverName = DisplayHelper.DriverNameFirstLast(driver, country, rfid, eventRegistration.FrameNumber, finalResultForEvent.IsTopQualifier);
+                finalResult.DriverName = DisplayHelper.DriverNameFirstLast(driver, country, registrationNumber, eventRegistration.FrameNumber, finalResultForEvent.IsTopQualifier);
                 finalResult.CarNumber = carNumber;
                 finalResult.CarNumberImage = ImageHelper.CarNumberImageForReport(carNumber, primaryColor, secondaryColor);
 

@@ -105,7 +105,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 string raceClassDisplay = DisplayHelper.RaceClassDisplay(round, raceClass, race);
 
                 //Race Length
-                long raceLengt = 0;
+                long raceLength = 0;
                 // If the class has no setting row, or the round type is not one handled below, the
                 // length prints as an empty string.
                 string raceLengthDisplay = string.Empty;
@@ -116,88 +116,88 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     {
                         if (eventRaceClassSetting.PracticeLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                         {
-                            raceLengt = eventRaceClassSetting.PracticeLengthSeconds;
+                            raceLength = eventRaceClassSetting.PracticeLengthSeconds;
                         }
                         else if (eventRaceClassSetting.PracticeLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                         {
-                            raceLengt = eventRaceClassSetting.PracticeLengthLaps;
+                            raceLength = eventRaceClassSetting.PracticeLengthLaps;
                         }
                         else if (eventRaceClassSetting.PracticeLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                         {
                             // Time of day races have no fixed length, so 0 is passed and the
                             // display helper works from the length type alone.
-                            raceLengt = 0;
+                            raceLength = 0;
                         }
 
-                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLengt, eventRaceClassSetting.PracticeLengthType);
+                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLength, eventRaceClassSetting.PracticeLengthType);
                     }
                     else if (round.Type == RoundType.Seeding)
                     {
                         if (eventRaceClassSetting.SeedingLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                         {
-                            raceLengt = eventRaceClassSetting.SeedingLengthSeconds;
+                            raceLength = eventRaceClassSetting.SeedingLengthSeconds;
                         }
                         else if (eventRaceClassSetting.SeedingLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                         {
-                            raceLengt = eventRaceClassSetting.SeedingLengthLaps;
+                            raceLength = eventRaceClassSetting.SeedingLengthLaps;
                         }
                         else if (eventRaceClassSetting.SeedingLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                         {
-                            raceLengt = 0;
+                            raceLength = 0;
                         }
 
-                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLengt, eventRaceClassSetting.SeedingLengthType);
+                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLength, eventRaceClassSetting.SeedingLengthType);
                     }
                     else if (round.Type == RoundType.Qualifying)
                     {
                         if (eventRaceClassSetting.QualifyingLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                         {
-                            raceLengt = eventRaceClassSetting.QualifyingLengthSeconds;
+                            raceLength = eventRaceClassSetting.QualifyingLengthSeconds;
                         }
                         else if (eventRaceClassSetting.QualifyingLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                         {
-                            raceLengt = eventRaceClassSetting.QualifyingLengthLaps;
+                            raceLength = eventRaceClassSetting.QualifyingLengthLaps;
                         }
                         else if (eventRaceClassSetting.QualifyingLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                         {
-                            raceLengt = 0;
+                            raceLength = 0;
                         }
 
-                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLengt, eventRaceClassSetting.QualifyingLengthType);
+                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLength, eventRaceClassSetting.QualifyingLengthType);
                     }
                     else if (round.Type == RoundType.SuperPole)
                     {
                         if (eventRaceClassSetting.SuperPoleLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                         {
-                            raceLengt = eventRaceClassSetting.SuperPoleLengthSeconds;
+                            raceLength = eventRaceClassSetting.SuperPoleLengthSeconds;
                         }
                         else if (eventRaceClassSetting.SuperPoleLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                         {
-                            raceLengt = eventRaceClassSetting.SuperPoleLengthLaps;
+                            raceLength = eventRaceClassSetting.SuperPoleLengthLaps;
                         }
                         else if (eventRaceClassSetting.SuperPoleLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                         {
-                            raceLengt = 0;
+                            raceLength = 0;
                         }
 
-                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLengt, eventRaceClassSetting.SuperPoleLengthType);
+                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLength, eventRaceClassSetting.SuperPoleLengthType);
                     }
                     else if (round.Type == RoundType.LastChanceQualifier)
                     {
                         if (eventRaceClassSetting.LastChanceQualifierLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                         {
-                            raceLengt = eventRaceClassSetting.LastChanceQualifierLengthSeconds;
+                            raceLength = eventRaceClassSetting.LastChanceQualifierLengthSeconds;
                         }
                         else if (eventRaceClassSetting.LastChanceQualifierLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                         {
-                            raceLengt = eventRaceClassSetting.LastChanceQualifierLengthLaps;
+                            raceLength = eventRaceClassSetting.LastChanceQualifierLengthLaps;
                         }
                         else if (eventRaceClassSetting.LastChanceQualifierLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                         {
-                            raceLengt = 0;
+                            raceLength = 0;
                         }
 
-                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLengt, eventRaceClassSetting.LastChanceQualifierLengthType);
+                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLength, eventRaceClassSetting.LastChanceQualifierLengthType);
                     }
                     else if (round.Type == RoundType.Main)
                     {
@@ -219,34 +219,34 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         {
                             if (eventRaceClassSetting.MainLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                             {
-                                raceLengt = eventRaceClassMainSetting.MainLengthSeconds;
+                                raceLength = eventRaceClassMainSetting.MainLengthSeconds;
                             }
                             else if (eventRaceClassSetting.MainLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                             {
-                                raceLengt = eventRaceClassMainSetting.MainLengthLaps;
+                                raceLength = eventRaceClassMainSetting.MainLengthLaps;
                             }
                             else if (eventRaceClassSetting.MainLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                             {
-                                raceLengt = 0;
+                                raceLength = 0;
                             }
                         }
                         else
                         {
                             if (eventRaceClassSetting.MainLengthType == TorteRex.TimingEngine.Enums.LengthType.Time)
                             {
-                                raceLengt = eventRaceClassSetting.MainDefaultMainLengthSeconds;
+                                raceLength = eventRaceClassSetting.MainDefaultMainLengthSeconds;
                             }
                             else if (eventRaceClassSetting.MainLengthType == TorteRex.TimingEngine.Enums.LengthType.Laps)
                             {
-                                raceLengt = eventRaceClassSetting.MainDefaultMainLengthLaps;
+                                raceLength = eventRaceClassSetting.MainDefaultMainLengthLaps;
                             }
                             else if (eventRaceClassSetting.MainLengthType == TorteRex.TimingEngine.Enums.LengthType.TimeOfDay)
                             {
-                                raceLengt = 0;
+                                raceLength = 0;
                             }
                         }
 
-                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLengt, eventRaceClassSetting.MainLengthType);
+                        raceLengthDisplay = DisplayHelper.RaceLengthDisplay(raceLength, eventRaceClassSetting.MainLengthType);
                     }
                 }
 

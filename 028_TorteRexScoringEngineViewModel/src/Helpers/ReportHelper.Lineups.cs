@@ -57,7 +57,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             List<long> driverLIDs = eventRegistrations.Select(x => x.DriverLID).ToList();
             List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
             List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
-            List<Country> countrys = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
+            List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
             List<EventRaceClassSetting> eventRaceClassSettings = ScoringEngineGlobal.DataManager.GetEventRaceClassSettingsByEventLIDByOrderNumber(eventLID);
             List<EventRaceClassMainSetting> eventRaceClassMainSettings = ScoringEngineGlobal.DataManager.GetEventRaceClassMainSettingsByEventLID(eventLID);
             List<EventFPVFrequency> eventFPVFrequencys = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLID(eventLID);
@@ -428,7 +428,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         DriverProfile? driverProfile = driverProfiles.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
                         if (driverProfile != null && driverProfile.CountryID != null)
                         {
-                            country = countrys.Where(x => x.ID == driverProfile.CountryID).FirstOrDefault();
+                            country = countries.Where(x => x.ID == driverProfile.CountryID).FirstOrDefault();
                         }
                     }
 

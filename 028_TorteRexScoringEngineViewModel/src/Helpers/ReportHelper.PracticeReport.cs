@@ -51,7 +51,7 @@ public static partial class ReportHelper
             practiceListItem.Transponder = DisplayHelper.DriverTransponderOrVideoFrequencyDisplay(practiceSession.TransponderNumber, practiceSession.CarID, practiceSession.VideoFrequency);
 
             Driver driver = null;
-            RaceClass DriverRaceClass = null;
+            RaceClass driverRaceClass = null;
 
             if (practiceSession.DriverLID != null && practiceSession.RaceClassLID != null)
             {
@@ -59,7 +59,7 @@ public static partial class ReportHelper
                     .Where(x => x.LID == practiceSession.DriverLID)
                     .FirstOrDefault();
 
-                DriverRaceClass = raceClasses
+                driverRaceClass = raceClasses
                     .Where(x => x.LID == practiceSession.RaceClassLID)
                     .FirstOrDefault();
             }
@@ -81,7 +81,7 @@ public static partial class ReportHelper
                         .Where(x => x.LID == driverRaceClassTransponder.DriverLID)
                         .SingleOrDefault();
 
-                    DriverRaceClass = raceClasses
+                    driverRaceClass = raceClasses
                         .Where(x => x.LID == driverRaceClassTransponder.RaceClassLID)
                         .SingleOrDefault();
                 }
@@ -89,13 +89,13 @@ public static partial class ReportHelper
 
             // With a class filter, sessions whose class could not be resolved are left out.
             // Without a filter they are kept and shown as "N/A".
-            if (raceClassLID == null || (DriverRaceClass != null && DriverRaceClass.LID == raceClassLID))
+            if (raceClassLID == null || (driverRaceClass != null && driverRaceClass.LID == raceClassLID))
             {
                 practiceListItem.DriverLID = driver?.LID;
                 practiceListItem.DriverName = DisplayHelper.DriverNameDisplay(driver);
-                practiceListItem.RaceClassLID = DriverRaceClass?.LID;
-                practiceListItem.RaceClassColorImage = ImageHelper.RaceClassColorImageForReport(DriverRaceClass?.Color);
-                practiceListItem.RaceClassName = DriverRaceClass == null ? "N/A" : DriverRaceClass.Name;
+                practiceListItem.RaceClassLID = driverRaceClass?.LID;
+                practiceListItem.RaceClassColorImage = ImageHelper.RaceClassColorImageForReport(driverRaceClass?.Color);
+                practiceListItem.RaceClassName = driverRaceClass == null ? "N/A" : driverRaceClass.Name;
                 practiceListItem.FastestLap = DisplayHelper.ToSecondsString(practiceSession.FastestLap, 3, "N/A");
                 // Sessions with no value sort as Decimal.MaxValue, so they come after every timed
                 // session in ascending order instead of being dropped.

@@ -18,10 +18,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// </summary>
         public static ReportData GetPracticeSessionRangeData(long trackLID, DateTime startPCDateTime, DateTime endPCDateTime, bool isDriverCountryFlagsAndAbbreviations)
         {
-            ReportData retuData = new ReportData();
+            ReportData reportData = new ReportData();
 
-            List<PracticeResultList> retuList = new List<PracticeResultList>();
-            List<PracticeResultLapList> retuListLaps = new List<PracticeResultLapList>();
+            List<PracticeResultList> practiceResultLists = new List<PracticeResultList>();
+            List<PracticeResultLapList> practiceResultLapLists = new List<PracticeResultLapList>();
 
             List<PracticeSession> practiceSessionList = ScoringEngineGlobal.DataManager.GetPracticeSessionsByEndMicrosecondsUTCRange(trackLID, startPCDateTime.ConvertDateTimeLocalToMicrosecondsUTC(), endPCDateTime.ConvertDateTimeLocalToMicrosecondsUTC());
 
@@ -93,7 +93,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 practiceResultList.StandardDeviation = practiceSession.StandardDeviation == null ? string.Empty : string.Format("{0:0.00}", practiceSession.StandardDeviation);
                 practiceResultList.ConsistencyPercent = practiceSession.ConsistencyPercent == null ? string.Empty : string.Format("{0:F1}%", (double)practiceSession.ConsistencyPercent.Value);
 
-                retuList.Add(practiceResultList);
+                practiceResultLists.Add(practiceResultList);
             }
 
             // Laps for all sessions come back in one list ordered by lap number, so laps from
@@ -141,31 +141,31 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     practiceResultLapList.LapTime += string.Format(" [{0}]", sectorTimeConcatenated);
                 }
 
-                retuListLaps.Add(practiceResultLapList);
+                practiceResultLapLists.Add(practiceResultLapList);
             }
 
-            retuData.ReportFileName = "PracticeSessionRangeReport.rdlc";
-            retuData.IsLandscape = false;
+            reportData.ReportFileName = "PracticeSessionRangeReport.rdlc";
+            reportData.IsLandscape = false;
 
-            retuData.ReportDataSources = new Dictionary<string, object>
+            reportData.ReportDataSources = new Dictionary<string, object>
             {
-                { "PracticeResultListDataSet", retuList }
+                { "PracticeResultListDataSet", practiceResultLists }
             };
 
             // The master report lists sessions, and the subreport receives both the session and
             // lap datasets so it can render one session's laps per row. These dataset names must
             // match those declared in the RDLC files.
-            retuData.SubreportName = "PracticeSessionReport";
-            retuData.SubreportFileName = "PracticeSessionReport.rdlc";
-            retuData.SubreportDataSources = new Dictionary<string, object>
+            reportData.SubreportName = "PracticeSessionReport";
+            reportData.SubreportFileName = "PracticeSessionReport.rdlc";
+            reportData.SubreportDataSources = new Dictionary<string, object>
             {
-                { "PracticeResultListDataSet", retuList },
-                { "PracticeResultLapListDataSet", retuListLaps }
+                { "PracticeResultListDataSet", practiceResultLists },
+                { "PracticeResultLapListDataSet", practiceResultLapLists }
             };
 
             // The range bounds are printed with the default DateTime format, not
             // ScoringEngineGlobal.DateTimeFormatString.
-            retuData.Parameters = new Dictionary<string, string>
+            reportData.Parameters = new Dictionary<string, string>
             {
                 { "PracticeSessionsStartDateTime", startPCDateTime.ToString() },
                 { "PracticeSessionsEndDateTime", endPCDateTime.ToString() },
@@ -183,13 +183,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             // Runs after Parameters is assigned so the global entries are added to this dictionary
             // rather than being replaced.
-            PopulateGlobalParameters(retuData);
+            PopulateGlobalParameters(reportData);
 
             // Example: a range from 1 March 2024 08:00:00 to 18:30:00 gives
             // "PracticeSessionRange-20240301080000-20240301183000".
-            retuData.ExportFileName = string.Format("PracticeSessionRange-{0}-{1}", startPCDateTime.ToString("yyyyMMddHHmmss"), endPCDateTime.ToString("yyyyMMddHHmmss"));
+            reportData.ExportFileName = string.Format("PracticeSessionRange-{0}-{1}", startPCDateTime.ToString("yyyyMMddHHmmss"), endPCDateTime.ToString("yyyyMMddHHmmss"));
 
-            return retuData;
+            return reportData;
         }
 
         /// <summary>
@@ -198,10 +198,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// </summary>
         public static ReportData GetPracticeSessionReportData(long practiceSessionLID, bool isDriverCountryFlagsAndAbbreviations)
         {
-            ReportData retuData = new ReportData();
+            ReportData reportData = new ReportData();
 
-            List<PracticeResultList> retuList = new List<PracticeResultList>();
-            List<PracticeResultLapList> retuListLaps = new List<PracticeResultLapList>();
+            List<PracticeResultList> practiceResultLists = new List<PracticeResultList>();
+            List<PracticeResultLapList> practiceResultLapLists = new List<PracticeResultLapList>();
 
             // The result is dereferenced without a null check, so practiceSessionLID must refer to
             // an existing session.
@@ -249,7 +249,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             practiceResultList.StandardDeviation = practiceSession.StandardDeviation == null ? string.Empty : string.Format("{0:0.00}", practiceSession.StandardDeviation);
             practiceResultList.ConsistencyPercent = practiceSession.ConsistencyPercent == null ? string.Empty : string.Format("{0:F1}%", (double)practiceSession.ConsistencyPercent.Value);
 
-            retuList.Add(practiceResultList);
+            practiceResultLists.Add(practiceResultList);
 
             // Laps are sorted by lap number so rows print in driving order.
             List<PracticeLap> practiceLapList = ScoringEngineGlobal.DataManager.GetPracticeLapsByPracticeSessionLID(practiceSession.LID).OrderBy(x => x.LapNumber).ToList();
@@ -288,34 +288,34 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     practiceResultLapList.LapTime += string.Format(" [{0}]", sectorTimeConcatenated);
                 }
 
-                retuListLaps.Add(practiceResultLapList);
+                practiceResultLapLists.Add(practiceResultLapList);
             }
 
-            retuData.ReportFileName = "PracticeSessionReport.rdlc";
-            retuData.IsLandscape = false;
+            reportData.ReportFileName = "PracticeSessionReport.rdlc";
+            reportData.IsLandscape = false;
 
-            retuData.ReportDataSources = new Dictionary<string, object>
+            reportData.ReportDataSources = new Dictionary<string, object>
             {
-                { "PracticeResultListDataSet", retuList },
-                { "PracticeResultLapListDataSet", retuListLaps }
+                { "PracticeResultListDataSet", practiceResultLists },
+                { "PracticeResultLapListDataSet", practiceResultLapLists }
             };
 
             // This report has no subreport, but an empty dictionary is assigned rather than null.
-            retuData.SubreportDataSources = new Dictionary<string, object>();
+            reportData.SubreportDataSources = new Dictionary<string, object>();
 
-            retuData.Parameters = new Dictionary<string, string>
+            reportData.Parameters = new Dictionary<string, string>
             {
                 { "PracticeSessionLID", practiceSessionLID.ToString() },
                 { "TotalLaps", practiceSession.CompletedLaps.ToString() }
             };
 
-            PopulateGlobalParameters(retuData);
+            PopulateGlobalParameters(reportData);
 
             // The export file name uses the session's local start time. Example: a session
             // starting 1 March 2024 at 08:00:00 gives "PracticeSession-20240301080000".
-            retuData.ExportFileName = string.Format("PracticeSession-{0}", practiceSession.StartMicrosecondsUTC.ConvertMicrosecondsUTCToDateTimeLocal().ToString("yyyyMMddHHmmss"));
+            reportData.ExportFileName = string.Format("PracticeSession-{0}", practiceSession.StartMicrosecondsUTC.ConvertMicrosecondsUTCToDateTimeLocal().ToString("yyyyMMddHHmmss"));
 
-            return retuData;
+            return reportData;
         }
     }
 }

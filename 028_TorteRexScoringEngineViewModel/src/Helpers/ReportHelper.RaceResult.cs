@@ -34,13 +34,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         {
             ReportData reportData = new();
 
-            Race Race = ScoringEngineGlobal.DataManager.GetRace(raceLID);
-            RaceClass RaceClass = ScoringEngineGlobal.DataManager.GetRaceClass(Race.RaceClassLID);
-            Round Round = ScoringEngineGlobal.DataManager.GetRound(Race.RoundLID);
+            Race race = ScoringEngineGlobal.DataManager.GetRace(raceLID);
+            RaceClass raceClass = ScoringEngineGlobal.DataManager.GetRaceClass(race.RaceClassLID);
+            Round round = ScoringEngineGlobal.DataManager.GetRound(race.RoundLID);
 
-            // Reuse the round results report narrowed to this race by passing Race.LID, with the
+            // Reuse the round results report narrowed to this race by passing race.LID, with the
             // summary generate type and ordering by number fixed instead of taken from the caller.
-            reportData = GetRoundResultReportData(ScoringEngineGlobal.DataManager.GetEvent(Round.EventLID).LID, Round.LID, Race.LID, isRaceResultSplitPerClass, raceResultColumn1StatisticType, raceResultColumn2StatisticType, raceResultColumn3StatisticType, raceResultColumn4StatisticType, MainRoundResultGenerateType.Summary, RoundResultOrderType.Number, isDriverCountryFlagsAndAbbreviations, isPaceAfterEachLapInRaceResults, isTQListInRaceResults, isLapsInRaceResults, isSectorsInRaceResults, tqListInRaceResultsCount, isTQIndicatorVisible, isHSIndicatorVisible);
+            reportData = GetRoundResultReportData(ScoringEngineGlobal.DataManager.GetEvent(round.EventLID).LID, round.LID, race.LID, isRaceResultSplitPerClass, raceResultColumn1StatisticType, raceResultColumn2StatisticType, raceResultColumn3StatisticType, raceResultColumn4StatisticType, MainRoundResultGenerateType.Summary, RoundResultOrderType.Number, isDriverCountryFlagsAndAbbreviations, isPaceAfterEachLapInRaceResults, isTQListInRaceResults, isLapsInRaceResults, isSectorsInRaceResults, tqListInRaceResultsCount, isTQIndicatorVisible, isHSIndicatorVisible);
             // A null from the round report is passed straight back, so callers must handle a null
             // result.
             if (reportData == null)
@@ -49,11 +49,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // Drop the title set by the round report before adding this one, so only one Title
             // entry remains.
             reportData.Parameters.Remove("Title");
-            reportData.Parameters.Add("Title", DisplayHelper.RoundResultTitle(ScoringEngineGlobal.SoftwareEdition, Round));
+            reportData.Parameters.Add("Title", DisplayHelper.RoundResultTitle(ScoringEngineGlobal.SoftwareEdition, round));
             // File name pattern is round display, "Race" plus order number (e.g. order 3 gives
             // "-Race3-"), then race name and race details. Only a null race name falls back to the
             // class name; an empty name does not.
-            reportData.ExportFileName = $@"{DisplayHelper.RoundLetterTypeOrderNumberDisplay(Round)}-Race{Race.OrderNumber.ToString()}-{FileHelper.MakeStringValidForFileName(Race.Name ?? RaceClass.Name)}-{FileHelper.MakeStringValidForFileName(DisplayHelper.RaceInformationDisplay(Race, true))}";
+            reportData.ExportFileName = $@"{DisplayHelper.RoundLetterTypeOrderNumberDisplay(round)}-Race{race.OrderNumber.ToString()}-{FileHelper.MakeStringValidForFileName(race.Name ?? raceClass.Name)}-{FileHelper.MakeStringValidForFileName(DisplayHelper.RaceInformationDisplay(race, true))}";
 
             return reportData;
         }

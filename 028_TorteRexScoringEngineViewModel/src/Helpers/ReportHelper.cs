@@ -291,7 +291,7 @@ public static partial class ReportHelper
                 if (race.StartMicrosecondsUTC == null)
                     continue;
 
-                RaceResultRecordList rrrl = new()
+                RaceResultRecordList raceResultRecord = new()
                 {
                     RaceClassOrderNumber = raceClassRank,
                     RaceClassColorImage = ImageHelper.RaceClassColorImageForReport(raceClass.Color),
@@ -304,47 +304,47 @@ public static partial class ReportHelper
                 switch (topRaceEntryTimesSortType)
                 {
                     case TopRaceEntryTimesSortType.OneLap:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.FastestLap, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.FastestLap, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.Top2Consecutive:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.Top2Consecutive, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.Top2Consecutive, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.Top3Consecutive:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.Top3Consecutive, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.Top3Consecutive, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.Time:
                         // The completed-laps result goes through RaceResult instead of TimeResult
                         // because it shows laps together with time.
-                        rrrl.Result = DisplayHelper.RaceResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.CompletedLaps, raceEntryInRaceClass.CompletedTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish, null, true);
+                        raceResultRecord.Result = DisplayHelper.RaceResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.CompletedLaps, raceEntryInRaceClass.CompletedTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish, null, true);
                         break;
                     case TopRaceEntryTimesSortType.HoleShotTime:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.HoleShotTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.HoleShotTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.AverageLap:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.AverageLap, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.AverageLap, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.Top5Average:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.Top5Average, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.Top5Average, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.ReactionTime:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.ReactionTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.ReactionTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.SixtyFootTime:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.SixtyFootTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.SixtyFootTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.MidElapsedTime:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.MidElapsedTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.MidElapsedTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                     case TopRaceEntryTimesSortType.Time2:
-                        rrrl.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.FinalElapsedTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
+                        raceResultRecord.Result = DisplayHelper.TimeResult(raceEntryInRaceClass.IsDisqualified, raceEntryInRaceClass.FinalElapsedTime, raceEntryInRaceClass.IsDidNotStart, raceEntryInRaceClass.IsFalseStart, raceEntryInRaceClass.IsDidNotFinish);
                         break;
                 }
 
                 // The stored UTC start is converted back to local time so the printed date matches
                 // the local range shown in the header.
-                rrrl.PCDateTime = DisplayHelper.DateDisplay(TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(race.StartMicrosecondsUTC.Value));
+                raceResultRecord.PCDateTime = DisplayHelper.DateDisplay(TimeHelper.ConvertMicrosecondsUTCToDateTimeLocal(race.StartMicrosecondsUTC.Value));
 
-                raceResultRecordList.Add(rrrl);
+                raceResultRecordList.Add(raceResultRecord);
 
                 vehicleRank++;
             }
