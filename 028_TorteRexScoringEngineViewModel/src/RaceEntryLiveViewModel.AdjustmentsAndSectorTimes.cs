@@ -216,7 +216,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
 
       _isInvalidLapAddedAnnouncementTriggered = false;
       _isValidLapAddedAnnouncementTriggered = false;
-      _isFinshedAnnouncementTriggered = false;
+      _isFinishedAnnouncementTriggered = false;
 
       _isDriverStaggeredStartBegin = false;
    }
@@ -258,7 +258,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
 
       _isInvalidLapAddedAnnouncementTriggered = false;
       _isValidLapAddedAnnouncementTriggered = false;
-      _isFinshedAnnouncementTriggered = false;
+      _isFinishedAnnouncementTriggered = false;
 
       Clear();
 

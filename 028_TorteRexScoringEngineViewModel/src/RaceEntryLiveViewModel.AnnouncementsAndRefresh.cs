@@ -159,10 +159,10 @@ namespace TorteRex.ScoringEngine.ViewModel
                     toSpeak.Append(DisplayHelper.AddOrdinal(Position));
                 }
 
-                // The finish announcement is guarded by _isFinshedAnnouncementTriggered. It is set
+                // The finish announcement is guarded by _isFinishedAnnouncementTriggered. It is set
                 // below and never cleared in this method, so each entry is announced as finished
                 // only once.
-                if (ScoringEngineGlobal.IsRaceDriverAnnouncedOnFinish && IsComplete && !_isFinshedAnnouncementTriggered)
+                if (ScoringEngineGlobal.IsRaceDriverAnnouncedOnFinish && IsComplete && !_isFinishedAnnouncementTriggered)
                 {
                     if (ScoringEngineGlobal.RaceDriverAnnouncedOnFinishTypeID == (int)RaceDriverAnnouncedOnFinishType.DriverName)
                     {
@@ -216,7 +216,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                     }
                     // The flag is set even when no result phrase was added, so the finish is not
                     // repeated on later laps.
-                    _isFinshedAnnouncementTriggered = true;
+                    _isFinishedAnnouncementTriggered = true;
                 }
 
                 if (toSpeak.Length > 0)

@@ -263,12 +263,12 @@ namespace TorteRex.ScoringEngine.ViewModel {
 
             // The check-in is added to the race timeline with this entry's number, colours and
             // driver details.
-            var raceTorteRexlineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type),
+            var raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type),
                 passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter,
                 Number, PrimaryColor, SecondaryColor, passingRecordViewModel.ManualNumber,
                 passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber,
                 true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter);
-            _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTorteRexlineRecordLiveViewModel);
+            _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
             // Telemetry values are only overwritten when present, so a passing without them keeps
             // the last known readings.

@@ -490,7 +490,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             _isSoundsAnnouncementQueueTriggered = false;
             _isInvalidLapAddedAnnouncementTriggered = false;
             _isValidLapAddedAnnouncementTriggered = false;
-            _isFinshedAnnouncementTriggered = false;
+            _isFinishedAnnouncementTriggered = false;
             _isDriverStaggeredStartBegin = false;
             _isDriverTransponderCheckedIn = false;
             _chaseTopGroup = null;

@@ -93,7 +93,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         private bool _isSoundsAnnouncementQueueTriggered;
         private bool _isInvalidLapAddedAnnouncementTriggered;
         private bool _isValidLapAddedAnnouncementTriggered;
-        private bool _isFinshedAnnouncementTriggered;
+        private bool _isFinishedAnnouncementTriggered;
 
         private RaceEntry _lastDragRaceEntry;
         private long? _staggeredStartMicrosecondsUTCChange;
