@@ -94,9 +94,9 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             if (_practiceSessionLiveViewModels != null)
             {
-                foreach (PracticeSessionLiveViewModel drvm in _practiceSessionLiveViewModels.ToArray())
+                foreach (PracticeSessionLiveViewModel psvm in _practiceSessionLiveViewModels.ToArray())
                 {
-                    drvm.RefreshLeftDetailMargin();
+                    psvm.RefreshLeftDetailMargin();
                 }
             }
         }
@@ -351,29 +351,29 @@ namespace TorteRex.ScoringEngine.ViewModel
             if (_practiceSessionLiveViewModels == null) return driverData;
             if (_practiceSessionLiveViewModels.Count == 0) return driverData;
 
-            foreach (PracticeSessionLiveViewModel drvm in _practiceSessionLiveViewModels.ToArray())
+            foreach (PracticeSessionLiveViewModel psvm in _practiceSessionLiveViewModels.ToArray())
             {
-                if (!drvm.IsPrivate)
+                if (!psvm.IsPrivate)
                 {
                     // The position key uses the list index plus one, so it follows the current
                     // sort order ("p1" is first). Private sessions leave their slot at the
                     // helper's initial value but still take up an index.
-                    int position = _practiceSessionLiveViewModels.IndexOf(drvm) + 1;
+                    int position = _practiceSessionLiveViewModels.IndexOf(psvm) + 1;
                     string driverDetailKey = string.Format("p{0}", position);
-                    driverData[driverDetailKey] = LiveDataHelper.ConvertDriverDataDetailToStringPipeDelimited(drvm.GetDriverDataDetail(position));
+                    driverData[driverDetailKey] = LiveDataHelper.ConvertDriverDataDetailToStringPipeDelimited(psvm.GetDriverDataDetail(position));
                 }
             }
 
             if (PlanTypeHelper.IsBroadcastLapsAllowed())
             {
-                foreach (PracticeSessionLiveViewModel drvm in _practiceSessionLiveViewModels.ToArray())
+                foreach (PracticeSessionLiveViewModel psvm in _practiceSessionLiveViewModels.ToArray())
                 {
-                    if (!drvm.IsPrivate)
+                    if (!psvm.IsPrivate)
                     {
                         // Lap history is keyed by car number, as in "n{Number}l", and only when
                         // the plan allows lap broadcasting.
-                        string broadcastLapKey = string.Format("n{0}l", drvm.Number);
-                        driverData[broadcastLapKey] = LiveDataHelper.ConvertPracticeLapLiveViewModelsToStringPipeDelimited(drvm.PracticeLapLiveViewModels);
+                        string broadcastLapKey = string.Format("n{0}l", psvm.Number);
+                        driverData[broadcastLapKey] = LiveDataHelper.ConvertPracticeLapLiveViewModelsToStringPipeDelimited(psvm.PracticeLapLiveViewModels);
                     }
                 }
             }
@@ -495,7 +495,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         {
                             DecoderHelper.SaveRecordsToDatabase();
 
-                            using (ScoringEngineDbContext sedbc = ScoringEngineGlobal.DataManager.CreateScoringEngineDBContext())
+                            using (ScoringEngineDbContext dbContext = ScoringEngineGlobal.DataManager.CreateScoringEngineDBContext())
                             {
                                 foreach (PracticeSessionLiveViewModel psvm in _practiceSessionLiveViewModels.ToArray())
                                 {
@@ -503,11 +503,11 @@ namespace TorteRex.ScoringEngine.ViewModel
                                     {
                                         CheckEditSessionForSessionClosing(psvm);
 
-                                        psvm.PracticeSessionFinish(sedbc);
+                                        psvm.PracticeSessionFinish(dbContext);
                                     }
                                 }
 
-                                sedbc.SaveChanges();
+                                dbContext.SaveChanges();
                             }
                         }
 
