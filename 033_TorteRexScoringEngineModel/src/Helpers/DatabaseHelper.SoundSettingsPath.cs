@@ -15,58 +15,58 @@ public static partial class DatabaseHelper
         // Accumulates whether any of the paths changed, so the settings are written at most once
         // and not at all when every path still resolves.
         bool updateDatabase = false;
-        bool update2 = false;
+        bool pathChanged = false;
 
-        sound.PracticeSoundsControlledPracticeStartFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsControlledPracticeStartFilePath, out update2);
-        // Each call resets update2, so the result has to be folded in right after the call;
+        sound.PracticeSoundsControlledPracticeStartFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsControlledPracticeStartFilePath, out pathChanged);
+        // Each call resets pathChanged, so the result has to be folded in right after the call;
         // reading it only at the end would reflect just the last path.
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.PracticeSoundsControlledPracticeFinishFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsControlledPracticeFinishFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.PracticeSoundsLapCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsLapCrossedFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.PracticeSoundsInvalidLapFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsInvalidLapFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.PracticeSoundsJokerLaneCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsJokerLaneCrossedFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.PracticeSoundsGPSSpeedDisqualifyFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsGPSSpeedDisqualifyFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsStartOfTheRaceFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsStartOfTheRaceFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsCountdownToStartFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsCountdownToStartFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsLapCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsLapCrossedFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsLapCrossedAsLeaderFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsLapCrossedAsLeaderFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsLapCrossedAsLeaderWithTQFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsLapCrossedAsLeaderWithTQFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsPhotocellDetectedFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsPhotocellDetectedFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsUnknownTransponderFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsUnknownTransponderFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsInvalidLapFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsInvalidLapFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsJokerLaneCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsJokerLaneCrossedFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsGPSSpeedDisqualifyFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsGPSSpeedDisqualifyFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsGreenFlagFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsGreenFlagFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsYellowFlagFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsYellowFlagFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsRedFlagFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsRedFlagFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.RaceSoundsEndOfTheRaceFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsEndOfTheRaceFilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.PracticeSoundsControlledPracticeFinishFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsControlledPracticeFinishFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.PracticeSoundsLapCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsLapCrossedFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.PracticeSoundsInvalidLapFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsInvalidLapFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.PracticeSoundsJokerLaneCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsJokerLaneCrossedFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.PracticeSoundsGPSSpeedDisqualifyFilePath = FixSoundSettingsProgramFilesPath(sound.PracticeSoundsGPSSpeedDisqualifyFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsStartOfTheRaceFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsStartOfTheRaceFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsCountdownToStartFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsCountdownToStartFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsLapCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsLapCrossedFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsLapCrossedAsLeaderFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsLapCrossedAsLeaderFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsLapCrossedAsLeaderWithTQFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsLapCrossedAsLeaderWithTQFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsPhotocellDetectedFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsPhotocellDetectedFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsUnknownTransponderFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsUnknownTransponderFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsInvalidLapFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsInvalidLapFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsJokerLaneCrossedFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsJokerLaneCrossedFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsGPSSpeedDisqualifyFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsGPSSpeedDisqualifyFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsGreenFlagFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsGreenFlagFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsYellowFlagFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsYellowFlagFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsRedFlagFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsRedFlagFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.RaceSoundsEndOfTheRaceFilePath = FixSoundSettingsProgramFilesPath(sound.RaceSoundsEndOfTheRaceFilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
         // Every file path property of the sound settings must appear in this list; a property left
         // out is never redirected.
-        sound.CustomSounds1FilePath = FixSoundSettingsProgramFilesPath(sound.CustomSounds1FilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.CustomSounds2FilePath = FixSoundSettingsProgramFilesPath(sound.CustomSounds2FilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
-        sound.CustomSounds3FilePath = FixSoundSettingsProgramFilesPath(sound.CustomSounds3FilePath, out update2);
-        updateDatabase = (update2) ? true : updateDatabase;
+        sound.CustomSounds1FilePath = FixSoundSettingsProgramFilesPath(sound.CustomSounds1FilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.CustomSounds2FilePath = FixSoundSettingsProgramFilesPath(sound.CustomSounds2FilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
+        sound.CustomSounds3FilePath = FixSoundSettingsProgramFilesPath(sound.CustomSounds3FilePath, out pathChanged);
+        updateDatabase = (pathChanged) ? true : updateDatabase;
 
         if (updateDatabase)
         {

@@ -492,13 +492,13 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                 Boolean useCountdownSound = !(softwareEdition == SoftwareEdition.SCALEDRAG);
                 String startSoundLocation = Path.Combine(Environment.CurrentDirectory, "Sounds", "StartOfTheRace.wav");
                 String cueSoundLocation = Path.Combine(Environment.CurrentDirectory, "Sounds", "LapCrossed.wav");
-                String cueSoundLocation2 = Path.Combine(Environment.CurrentDirectory, "Sounds", "LapCrossedAsLeader.wav");
+                String leaderCueSoundLocation = Path.Combine(Environment.CurrentDirectory, "Sounds", "LapCrossedAsLeader.wav");
                 String finishSoundLocation = Path.Combine(Environment.CurrentDirectory, "Sounds", "EndOfTheRace.wav");
 
                 // Several sound paths are reused across arguments, with the exclamation, cue and
                 // start sounds each passed for more than one event, so editing one local changes
                 // every event that shares it.
-                dataManager.CreateSoundSetting(true, 100, 0, false, startSoundLocation, false, finishSoundLocation, false, cueSoundLocation, false, exclamationSoundLocation, false, jokerSoundLocation, false, exclamationSoundLocation, true, countdownSoundLocationNotScaled, useCountdownSound, startSoundLocation, false, cueSoundLocation, false, cueSoundLocation2, false, cueSoundLocation2, false, 1, cueSoundLocation, false, cueSoundLocation, true, cueSoundLocation, false, exclamationSoundLocation, false, jokerSoundLocation, false, exclamationSoundLocation, true, startSoundLocation, false, null, false, null, true, finishSoundLocation, false, null, false, null, false, null, null);
+                dataManager.CreateSoundSetting(true, 100, 0, false, startSoundLocation, false, finishSoundLocation, false, cueSoundLocation, false, exclamationSoundLocation, false, jokerSoundLocation, false, exclamationSoundLocation, true, countdownSoundLocationNotScaled, useCountdownSound, startSoundLocation, false, cueSoundLocation, false, leaderCueSoundLocation, false, leaderCueSoundLocation, false, 1, cueSoundLocation, false, cueSoundLocation, true, cueSoundLocation, false, exclamationSoundLocation, false, jokerSoundLocation, false, exclamationSoundLocation, true, startSoundLocation, false, null, false, null, true, finishSoundLocation, false, null, false, null, false, null, null);
             }
         }
     }
