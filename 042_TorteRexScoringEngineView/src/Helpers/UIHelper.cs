@@ -57,9 +57,9 @@ namespace TorteRex.ScoringEngine.View.Helpers
             {
                 // The logical parent is preferred. The visual parent covers template parts, which
                 // have no logical parent.
-                var fep = frameworkElement.Parent ?? VisualTreeHelper.GetParent(child);
-                if (fep != null)
-                    return fep;
+                var parent = frameworkElement.Parent ?? VisualTreeHelper.GetParent(child);
+                if (parent != null)
+                    return parent;
             }
 
             // if it's not a ContentElement/FrameworkElement, rely on VisualTreeHelper

@@ -63,16 +63,16 @@ namespace TorteRex.ScoringEngine.View.UserControls
 		private void SelectedEventClassInEventViewModel_Drop(object sender,
 															 DragEventArgs e)
 		{
-			EventClassInEventViewModel? eventClassInEventViewModel1 = (sender as Grid)?.DataContext as EventClassInEventViewModel;
-			EventClassInEventViewModel? eventClassInEventViewModel2 =
+			EventClassInEventViewModel? targetEventClassInEventViewModel = (sender as Grid)?.DataContext as EventClassInEventViewModel;
+			EventClassInEventViewModel? droppedEventClassInEventViewModel =
             (EventClassInEventViewModel?)e.Data.GetData(typeof(EventClassInEventViewModel));
-			if (eventClassInEventViewModel1 is not null)
+			if (targetEventClassInEventViewModel is not null)
 			{
-				if (eventClassInEventViewModel2 is not null)
+				if (droppedEventClassInEventViewModel is not null)
 				{
 					// The dropped class itself may be the target, so the view model method must
 					// cope with dropping an item onto itself.
-					eventClassInEventViewModel1.DragDropClassInEventViewModelOverClassInEventViewModel(eventClassInEventViewModel2);
+					targetEventClassInEventViewModel.DragDropClassInEventViewModelOverClassInEventViewModel(droppedEventClassInEventViewModel);
 				}
 				else
 				{
@@ -80,7 +80,7 @@ namespace TorteRex.ScoringEngine.View.UserControls
                     (EventClassAvailableViewModel?)e.Data.GetData(typeof(EventClassAvailableViewModel));
 					if (eventClassAvailableViewModel is not null)
 					{
-						eventClassInEventViewModel1.DragDropClassAvailableViewModelOverClassInEventViewModel(eventClassAvailableViewModel);
+						targetEventClassInEventViewModel.DragDropClassAvailableViewModelOverClassInEventViewModel(eventClassAvailableViewModel);
 					}
 				}
 			}

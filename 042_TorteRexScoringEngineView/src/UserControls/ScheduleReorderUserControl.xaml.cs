@@ -41,14 +41,14 @@ namespace TorteRex.ScoringEngine.View.UserControls
         {
             FrameworkElement target = sender as Grid;
             // The grid's DataContext is the race dropped onto.
-            var sender2 = (ScheduleRaceViewModel)target.DataContext;
+            var targetRace = (ScheduleRaceViewModel)target.DataContext;
             if (target != null)
             {
                 // GetData yields null for data that is not a ScheduleRaceViewModel, so foreign
                 // drops are ignored.
                 ScheduleRaceViewModel droppedRace = (ScheduleRaceViewModel)e.Data.GetData(typeof(ScheduleRaceViewModel));
                 if (droppedRace != null)
-                    sender2.AddRaceWithinRaceList(droppedRace);
+                    targetRace.AddRaceWithinRaceList(droppedRace);
             }
         }
     }

@@ -50,11 +50,11 @@ public partial class UnknownDecoderPassingRecordUserControl : System.Windows.Con
 
       // A drag starts once the stylus moves at least the system minimum distance on either axis.
       // The non-short-circuit | evaluates both comparisons.
-      double num1 = System.Math.Abs(e.GetPosition(this).X - this._downStylusPoint.Value.X);
-      double num2 = SystemParameters.MinimumHorizontalDragDistance;
-      double num3 = System.Math.Abs(e.GetPosition(this).Y - this._downStylusPoint.Value.Y);
-      double num4 = SystemParameters.MinimumVerticalDragDistance;
-      if (num1 >= num2 | num3 >= num4) {
+      double horizontalDistance = System.Math.Abs(e.GetPosition(this).X - this._downStylusPoint.Value.X);
+      double minimumHorizontalDistance = SystemParameters.MinimumHorizontalDragDistance;
+      double verticalDistance = System.Math.Abs(e.GetPosition(this).Y - this._downStylusPoint.Value.Y);
+      double minimumVerticalDistance = SystemParameters.MinimumVerticalDragDistance;
+      if (horizontalDistance >= minimumHorizontalDistance | verticalDistance >= minimumVerticalDistance) {
          DragDrop.DoDragDrop(this, this.DataContext, DragDropEffects.Move);
       }
     }
