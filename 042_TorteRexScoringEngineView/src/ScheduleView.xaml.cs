@@ -106,14 +106,14 @@ namespace TorteRex.ScoringEngine.View
         private void DriversOut_Drop(object sender, DragEventArgs e)
         {
             // Retrieve the drop Stack Panel and its Data Context
-            FrameworkElement? dropStackPanel = (FrameworkElement)(sender as StackPanel);
-            ScheduleViewModel dateContext = (ScheduleViewModel)dropStackPanel.DataContext;
+            FrameworkElement? dropStackPanel = sender as StackPanel;
+            ScheduleViewModel scheduleViewModel = (ScheduleViewModel)dropStackPanel.DataContext;
             if (dropStackPanel is not null)
             {
                 // Get the Drop Driver View Model
                 ScheduleRaceEntryViewModel? dragDropScheduleRaceEntryViewModel = e.Data.GetData(typeof(ScheduleRaceEntryViewModel)) as ScheduleRaceEntryViewModel;
                 if (dragDropScheduleRaceEntryViewModel is not null)
-                    dateContext.MoveRaceEntryToUnseededDriverList(dragDropScheduleRaceEntryViewModel, true);
+                    scheduleViewModel.MoveRaceEntryToUnseededDriverList(dragDropScheduleRaceEntryViewModel, true);
             }
         }
 
