@@ -13,7 +13,7 @@ namespace TorteRex.ScoringEngine.View
         /// </summary>
         public PracticeViewModel PracticeViewModel => _practiceViewModel;
 
-        /// <summary> This is the civar object to the underlying Practice View Model </summary>
+        /// <summary> The underlying Practice View Model </summary>
         private readonly PracticeViewModel _practiceViewModel;
 
         /// <summary> Creates a new instance of Practice View </summary>  
