@@ -146,12 +146,12 @@ namespace TorteRex.SharedResources
                 int read = 0;
                 while (read < stream.Length)
                     read += stream.Read(byteArray, read, Convert.ToInt32(stream.Length) - read);
-                var manuLogo = new FenteToLogo
+                var fenteToLogo = new FenteToLogo
                 {
                     Name = resourceName.Substring(resourceNamespace.Length + 1, resourceName.Length - (resourceNamespace.Length + 5)),
                     ImageBytes = byteArray
                 };
-                _fenteToLogos.Add(manuLogo);
+                _fenteToLogos.Add(fenteToLogo);
             }
         }
         private static void LoadTorteRexProductLogos()
