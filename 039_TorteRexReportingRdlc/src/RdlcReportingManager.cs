@@ -16,7 +16,7 @@ namespace TorteRex.Reporting.Rdlc
 {
     public static class RdlcReportingManager
     {
-        private const int MAX_RENDER_ATTEMPS = 3;
+        private const int MAX_RENDER_ATTEMPTS = 3;
         private static readonly SemaphoreSlim _reportRenderLock = new SemaphoreSlim(1, 1);
         private static readonly ConditionalWeakTable<ReportViewer, StrongBox<SubreportProcessingEventHandler>> _subreportHandlers = new ConditionalWeakTable<ReportViewer, StrongBox<SubreportProcessingEventHandler>>();
         private static readonly TimeSpan _retryBaseDelay = TimeSpan.FromMilliseconds(200); // delay = _retryBaseDelay * attempt #
@@ -480,7 +480,7 @@ namespace TorteRex.Reporting.Rdlc
             _reportRenderLock.Wait();
             try
             {
-                for (int attempt = 1; attempt <= MAX_RENDER_ATTEMPS; attempt++)
+                for (int attempt = 1; attempt <= MAX_RENDER_ATTEMPTS; attempt++)
                 {
                     try
                     {
@@ -493,7 +493,7 @@ namespace TorteRex.Reporting.Rdlc
 					    // up the remaining attempts.
 					    throw new ReportRuntimeChangedException(Path.GetDirectoryName(typeof(object).Assembly.Location));
 				    }
-                    catch (LocalProcessingException) when (attempt < MAX_RENDER_ATTEMPS)
+                    catch (LocalProcessingException) when (attempt < MAX_RENDER_ATTEMPTS)
                     {
                         // Wait a bit before trying again to ensure the exclusive lock is released
                         Thread.Sleep(TimeSpan.FromMilliseconds(_retryBaseDelay.TotalMilliseconds * attempt));
