@@ -161,7 +161,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         ));
             }
 
-            long finalPositionOverrallDictatingTie = 1;
+            long finalPositionOverallDictatingTie = 1;
             foreach (EventSeedingViewModel eventSeedingViewModel in eventSeedingViewModels)
             {
                 if (eventSeedingViewModel.RaceEntries != null)
@@ -172,9 +172,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // entries, starting at 1; an entry with no final position counts as 1. For
                         // example, if the worst finish across all entries is 14th, the value
                         // passed to every tie-break calculation is 14.
-                        if (finalPositionOverrallDictatingTie < eventSeedingViewModel.RaceEntries.Max(x => x.FinalPositionOverall.HasValue ? x.FinalPositionOverall.Value : 1))
+                        if (finalPositionOverallDictatingTie < eventSeedingViewModel.RaceEntries.Max(x => x.FinalPositionOverall.HasValue ? x.FinalPositionOverall.Value : 1))
                         {
-                            finalPositionOverrallDictatingTie = eventSeedingViewModel.RaceEntries.Max(x => x.FinalPositionOverall.HasValue ? x.FinalPositionOverall.Value : 1);
+                            finalPositionOverallDictatingTie = eventSeedingViewModel.RaceEntries.Max(x => x.FinalPositionOverall.HasValue ? x.FinalPositionOverall.Value : 1);
                         }
                     }
                 }
@@ -213,7 +213,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     rounds,
                     races,
                     raceEntries,
-                    finalPositionOverrallDictatingTie);
+                    finalPositionOverallDictatingTie);
             }
 
             return eventSeedingViewModels;

@@ -62,7 +62,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // Loop through eventRegistrationEntities and contruct an EventSeedingViewModel for each EventRegistration.
             foreach (var eventRegistration in eventRegistrationEntities)
             {
-                // Retrieve the driver entity related to the aktual EventRegistration.
+                // Retrieve the driver entity related to the current EventRegistration.
                 var driver = driverEntities.Where(x => x.LID == eventRegistration.DriverLID).First();
                 
                 // Retrieve the raceClass entity related to the actual EventRegistration.
@@ -74,22 +74,22 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // registration. If several profiles share this driver LID, only the first one in
                 // the returned list is used, so the country depends on the order the data manager
                 // returns the profiles.
-                var aktualDriverProfile = driverProfileEntities.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
+                var driverProfile = driverProfileEntities.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
                 // The profile lookup uses FirstOrDefault, so a missing profile shows up here as
                 // null. Checking it first keeps the CountryID read below from throwing a
                 // NullReferenceException.
-                if (aktualDriverProfile != null)
+                if (driverProfile != null)
                 {
                     // CountryID is nullable, and reading .Value on a null CountryID would throw
                     // InvalidOperationException. A profile without a country therefore leaves
                     // country as null.
-                    if (aktualDriverProfile.CountryID != null)
+                    if (driverProfile.CountryID != null)
                     {
                         // This uses FirstOrDefault instead of First, so a CountryID that matches
                         // no row in the full country list gives a null country instead of an
                         // exception. The country list is loaded once before the loop, so each
                         // registration only needs an in-memory search.
-                        country = allCountries.Where(x => x.ID == aktualDriverProfile.CountryID.Value).FirstOrDefault();
+                        country = allCountries.Where(x => x.ID == driverProfile.CountryID.Value).FirstOrDefault();
                     }
                 }
 
@@ -187,7 +187,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // Loop through eventRegistrationEntities and contruct an EventSeedingViewModel for each EventRegistration.
             foreach (var eventRegistration in eventRegistrationEntities)
             {
-                // Retrieve the driver entity related to the aktual EventRegistration.
+                // Retrieve the driver entity related to the current EventRegistration.
                 var driver = driverEntities.Where(x => x.LID == eventRegistration.DriverLID).First();
                 
                 // Retrieve the raceClass entity related to the actual EventRegistration.
@@ -199,22 +199,22 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // registration. If several profiles share this driver LID, only the first one in
                 // the returned list is used, so the country depends on the order the data manager
                 // returns the profiles.
-                var aktualDriverProfile = driverProfileEntities.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
+                var driverProfile = driverProfileEntities.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
                 // The profile lookup uses FirstOrDefault, so a missing profile shows up here as
                 // null. Checking it first keeps the CountryID read below from throwing a
                 // NullReferenceException.
-                if (aktualDriverProfile != null)
+                if (driverProfile != null)
                 {
                     // CountryID is nullable, and reading .Value on a null CountryID would throw
                     // InvalidOperationException. A profile without a country therefore leaves
                     // country as null.
-                    if (aktualDriverProfile.CountryID != null)
+                    if (driverProfile.CountryID != null)
                     {
                         // This uses FirstOrDefault instead of First, so a CountryID that matches
                         // no row in the full country list gives a null country instead of an
                         // exception. The country list is loaded once before the loop, so each
                         // registration only needs an in-memory search.
-                        country = allCountries.Where(x => x.ID == aktualDriverProfile.CountryID.Value).FirstOrDefault();
+                        country = allCountries.Where(x => x.ID == driverProfile.CountryID.Value).FirstOrDefault();
                     }
                 }
 
@@ -312,7 +312,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // Loop through eventRegistrationEntities and contruct an EventSeedingViewModel for each EventRegistration.
             foreach (var eventRegistration in eventRegistrationEntities)
             {
-                // Retrieve the driver entity related to the aktual EventRegistration.
+                // Retrieve the driver entity related to the current EventRegistration.
                 var driver = driverEntities.Where(x => x.LID == eventRegistration.DriverLID).First();
                 
                 // Retrieve the raceClass entity related to the actual EventRegistration.
@@ -324,22 +324,22 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // registration. If several profiles share this driver LID, only the first one in
                 // the returned list is used, so the country depends on the order the data manager
                 // returns the profiles.
-                var aktualDriverProfile = driverProfileEntities.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
+                var driverProfile = driverProfileEntities.Where(x => x.DriverLID == driver.LID).FirstOrDefault();
                 // The profile lookup uses FirstOrDefault, so a missing profile shows up here as
                 // null. Checking it first keeps the CountryID read below from throwing a
                 // NullReferenceException.
-                if (aktualDriverProfile != null)
+                if (driverProfile != null)
                 {
                     // CountryID is nullable, and reading .Value on a null CountryID would throw
                     // InvalidOperationException. A profile without a country therefore leaves
                     // country as null.
-                    if (aktualDriverProfile.CountryID != null)
+                    if (driverProfile.CountryID != null)
                     {
                         // This uses FirstOrDefault instead of First, so a CountryID that matches
                         // no row in the full country list gives a null country instead of an
                         // exception. The country list is loaded once before the loop, so each
                         // registration only needs an in-memory search.
-                        country = allCountries.Where(x => x.ID == aktualDriverProfile.CountryID.Value).FirstOrDefault();
+                        country = allCountries.Where(x => x.ID == driverProfile.CountryID.Value).FirstOrDefault();
                     }
                 }
 

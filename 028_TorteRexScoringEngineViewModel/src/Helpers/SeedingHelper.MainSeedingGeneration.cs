@@ -72,8 +72,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
 
-            List<Round> qualifingRounds = ScoringEngineGlobal.DataManager.GetRoundsActiveForEventByRoundTypeByOrderNumber(dbEvent.LID, RoundType.QualifyingSession);
-            List<Race> qualifyingSessions = ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDListByOrderNumber(qualifingRounds.Select(x => x.LID).ToList());
+            List<Round> qualifyingRounds = ScoringEngineGlobal.DataManager.GetRoundsActiveForEventByRoundTypeByOrderNumber(dbEvent.LID, RoundType.QualifyingSession);
+            List<Race> qualifyingSessions = ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDListByOrderNumber(qualifyingRounds.Select(x => x.LID).ToList());
             List<RaceEntry> qualifyingRaceEntries = ScoringEngineGlobal.DataManager.GetRaceEntriesByRaceLIDListByOrderNumber(qualifyingSessions.Select(x => x.LID).ToList());
 
             foreach (EventRegistration eventRegistration in eventRegistrations)
@@ -168,13 +168,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 // IsLate is a nullable flag, so null counts as not late and stays in the front
                 // group.
-                List<EventSeedingViewModel> eventSeedingViewModelsWithoutCaring = eventSeedingViewModelsForDNF.Where(x => x.EventRegistration.IsLate != true).ToList();
+                List<EventSeedingViewModel> eventSeedingViewModelsOnTime = eventSeedingViewModelsForDNF.Where(x => x.EventRegistration.IsLate != true).ToList();
                 List<EventSeedingViewModel> eventSeedingViewModelsSortedLate = eventSeedingViewModelsForDNF.Where(x => x.EventRegistration.IsLate == true).ToList();
 
-                ShuffleList(eventSeedingViewModelsWithoutCaring);
+                ShuffleList(eventSeedingViewModelsOnTime);
                 ShuffleList(eventSeedingViewModelsSortedLate);
 
-                eventSeedingViewModelsToRemoveOut.AddRange(eventSeedingViewModelsWithoutCaring);
+                eventSeedingViewModelsToRemoveOut.AddRange(eventSeedingViewModelsOnTime);
                 eventSeedingViewModelsToRemoveOut.AddRange(eventSeedingViewModelsSortedLate);
             }
             else

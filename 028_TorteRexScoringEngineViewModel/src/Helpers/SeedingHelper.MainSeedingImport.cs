@@ -84,7 +84,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // taken to be already in finishing order.
                 List<EventSeedingViewModel> eventSeedingViewModelsForSuperPoleInRaceClassTask = eventSeedingViewModelsForSuperPoleInRaceClass.Take(topLCQPositionsCount).ToList();
 
-                int inserLCQResultsAtPosition = insertLCQResultsAtPosition;
+                int nextLCQInsertPosition = insertLCQResultsAtPosition;
                 foreach (EventSeedingViewModel eventSeedingViewModelFromSuperPoleInRaceClass in eventSeedingViewModelsForSuperPoleInRaceClassTask)
                 {
                     // LCQ rows are matched to main seeding rows by registration LID, not by
@@ -107,7 +107,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // one place. Example: insert at 3, entry was at 7, so the entries now at
                     // indexes 2..5 (positions 3..6) go to 4..7. The removal has already happened,
                     // so those indexes name the entries that followed the slot.
-                    for (int i = (inserLCQResultsAtPosition - 1); i < (positionFromMainSeedingList - 1); i++)
+                    for (int i = (nextLCQInsertPosition - 1); i < (positionFromMainSeedingList - 1); i++)
                     {
                         // The guard stops an index past the end when the old SortPosition is
                         // larger than the shortened list, as can happen once earlier moves have
@@ -118,7 +118,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         }
                     }
 
-                    eventSeedingViewModelFromMainSeeding.SortPosition = inserLCQResultsAtPosition;
+                    eventSeedingViewModelFromMainSeeding.SortPosition = nextLCQInsertPosition;
                     // The LCQ result and its tie-breaker replace the main seeding result text.
                     // TieBreakerDisplay is then cleared, because the tie-breaker is already inside
                     // the brackets.
@@ -128,14 +128,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                     // Insert uses a zero-based index, so the one-based position 3 goes in at index
                     // 2, after the old copy was removed above.
-                    eventSeedingViewModelsForRaceClass.Insert(inserLCQResultsAtPosition - 1, eventSeedingViewModelFromMainSeeding);
+                    eventSeedingViewModelsForRaceClass.Insert(nextLCQInsertPosition - 1, eventSeedingViewModelFromMainSeeding);
                     // Later LCQ winners go in the slots right after, so the second LCQ row lands
                     // at insert position + 1, the third at + 2, and so on, in the LCQ list's
                     // order.
-                    inserLCQResultsAtPosition++;
+                    nextLCQInsertPosition++;
                     // The loop stops once the next slot would lie past the end of the class list.
                     // Further LCQ winners are then left at their main seeding positions.
-                    if (eventSeedingViewModelsForRaceClass.Count < inserLCQResultsAtPosition)
+                    if (eventSeedingViewModelsForRaceClass.Count < nextLCQInsertPosition)
                     {
                         break;
                     }

@@ -40,18 +40,18 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             
             // These are registration LIDs, passed to a lookup keyed by registration LID; the
             // driver LIDs for the per-driver lookups come from the drivers it returns.
-            List<long> driverLIDs = eventRegistrations.Select(x => x.LID).ToList();
+            List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();
 
-            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(driverLIDs);
+            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
 
             // Profiles, car details and memberships are keyed by driver, so they are fetched with
             // these IDs, once each, before the loop.
-            List<long> driverLIDs2 = drivers.Select(x => x.LID).ToList();
+            List<long> driverLIDs = drivers.Select(x => x.LID).ToList();
 
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
-            List<ModelDriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs2);
-            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs2);
-            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs2);
+            List<ModelDriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
+            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
+            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
             // All countries are loaded once, so the loop resolves nationality in memory instead of
             // one query per registration.
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
@@ -144,16 +144,16 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             List<EventRegistration> eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID, raceClassLIDs!);
 
-            List<long> driverLIDs = eventRegistrations.Select(x => x.LID).ToList();
+            List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();
 
-            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(driverLIDs);
+            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
 
-            List<long> driverLIDs2 = drivers.Select(x => x.LID).ToList();
+            List<long> driverLIDs = drivers.Select(x => x.LID).ToList();
 
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
-            List<ModelDriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs2);
-            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs2);
-            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs2);
+            List<ModelDriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
+            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
+            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
 
             foreach (EventRegistration eventRegistration in eventRegistrations)
@@ -227,16 +227,16 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             List<EventRegistration> eventRegistrations = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID, raceClassLIDs!);
 
-            List<long> driverLIDs = eventRegistrations.Select(x => x.LID).ToList();
+            List<long> eventRegistrationLIDs = eventRegistrations.Select(x => x.LID).ToList();
 
-            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(driverLIDs);
+            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
 
-            List<long> driverLIDs2 = drivers.Select(x => x.LID).ToList();
+            List<long> driverLIDs = drivers.Select(x => x.LID).ToList();
 
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
-            List<ModelDriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs2);
-            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs2);
-            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs2);
+            List<ModelDriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
+            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
+            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
 
             foreach (EventRegistration eventRegistration in eventRegistrations)

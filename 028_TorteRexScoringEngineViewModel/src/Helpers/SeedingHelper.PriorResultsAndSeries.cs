@@ -33,16 +33,16 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // These are registration LIDs, not driver LIDs. The driver lookup below is keyed by
             // registration, and driver.LID is matched against eventRegistration.DriverLID
             // afterwards.
-            List<long> driverLIDs = [.. eventRegistrationsOfSeries.Select(x => x.LID)];
-            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(driverLIDs);
+            List<long> eventRegistrationLIDs = [.. eventRegistrationsOfSeries.Select(x => x.LID)];
+            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
             // Profiles, car information and memberships are fetched by the LIDs of the drivers
             // actually found, not by the registration LIDs.
-            List<long> driversLIDs = [.. drivers.Select(x => x.LID)];
+            List<long> driverLIDs = [.. drivers.Select(x => x.LID)];
 
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
-            List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driversLIDs);
-            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driversLIDs);
-            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driversLIDs);
+            List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
+            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
+            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
 
             foreach (EventRegistration eventRegistration in eventRegistrationsOfSeries)
@@ -124,14 +124,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             seriesResultViewModels = [.. seriesResultViewModels.Where(x => x.IsActive)];
             List<EventRegistration> eventRegistrationsOfSeries = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID, raceClassLIDs);
 
-            List<long> driverLIDs = [.. eventRegistrationsOfSeries.Select(x => x.LID)];
-            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(driverLIDs);
-            List<long> driversLIDs = [.. drivers.Select(x => x.LID)];
+            List<long> eventRegistrationLIDs = [.. eventRegistrationsOfSeries.Select(x => x.LID)];
+            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
+            List<long> driverLIDs = [.. drivers.Select(x => x.LID)];
 
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
-            List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driversLIDs);
-            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driversLIDs);
-            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driversLIDs);
+            List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
+            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
+            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
 
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
 
@@ -195,14 +195,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             List<EventRegistration> eventRegistrationsOfSeries = ScoringEngineGlobal.DataManager.GetEventRegistrationsIsRegisteredForEventFilterRaceClasses(eventLID, raceClassLIDs);
 
-            List<long> driverLIDs = [.. eventRegistrationsOfSeries.Select(x => x.LID)];
-            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(driverLIDs);
-            List<long> driversLIDs = [.. drivers.Select(x => x.LID)];
+            List<long> eventRegistrationLIDs = [.. eventRegistrationsOfSeries.Select(x => x.LID)];
+            List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(eventRegistrationLIDs);
+            List<long> driverLIDs = [.. drivers.Select(x => x.LID)];
 
             List<RaceClass> raceClasses = ScoringEngineGlobal.DataManager.GetRaceClassesByRaceClassLIDList(raceClassLIDs);
-            List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driversLIDs);
-            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driversLIDs);
-            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driversLIDs);
+            List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(driverLIDs);
+            List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByDriverLIDList(driverLIDs);
+            List<DriverMembership> driverMemberships = ScoringEngineGlobal.DataManager.GetDriverMembershipsByDriverLIDList(driverLIDs);
 
             List<Country> countries = ScoringEngineGlobal.DataManager.GetCountriesOrderedByName();
 

@@ -68,19 +68,19 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // == Shuffle Driver list
             Random r = new(Guid.NewGuid().GetHashCode());
 
-            int lenth = driverList.Count;
+            int unshuffledCount = driverList.Count;
             // An empty list or a single entry is left as it is.
-            while (lenth > 1)
+            while (unshuffledCount > 1)
             {
-                lenth--;
+                unshuffledCount--;
 
                 // Fisher-Yates step: the swap partner is picked from the not-yet-fixed prefix,
                 // including the current slot itself, so every ordering is equally likely.
-                int index = r.Next(lenth + 1);
+                int index = r.Next(unshuffledCount + 1);
 
                 T randomElement = driverList[index];
-                driverList[index] = driverList[lenth];
-                driverList[lenth] = randomElement;
+                driverList[index] = driverList[unshuffledCount];
+                driverList[unshuffledCount] = randomElement;
             }
         }
 
@@ -96,26 +96,26 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (driverEastRegionLimitCount != null || driverWestRegionLimitCount != null)
             {
                 //mixingTogether - east and west region
-                List<EventSeedingViewModel> temp = [];
+                List<EventSeedingViewModel> regionEventSeedingViewModels = [];
                 if (driverWestRegionLimitCount != null)
                 {
-                    var eventSeedingViewModels2 = eventSeedingViewModels.Where(x => x.Region == Model.Enums.Region.West).ToList();
-                    eventSeedingViewModels2 = TakeDriverLimit(eventSeedingViewModels2, seedStartingFromPosition, driverWestRegionLimitCount);
+                    var westEventSeedingViewModels = eventSeedingViewModels.Where(x => x.Region == Model.Enums.Region.West).ToList();
+                    westEventSeedingViewModels = TakeDriverLimit(westEventSeedingViewModels, seedStartingFromPosition, driverWestRegionLimitCount);
 
-                    temp.AddRange(eventSeedingViewModels2);
+                    regionEventSeedingViewModels.AddRange(westEventSeedingViewModels);
                 }
 
                 if (driverEastRegionLimitCount != null)
                 {
-                    var eventSeedingViewModels2 = eventSeedingViewModels.Where(x => x.Region == Model.Enums.Region.East).ToList();
-                    eventSeedingViewModels2 = TakeDriverLimit(eventSeedingViewModels2, seedStartingFromPosition, driverEastRegionLimitCount);
+                    var eastEventSeedingViewModels = eventSeedingViewModels.Where(x => x.Region == Model.Enums.Region.East).ToList();
+                    eastEventSeedingViewModels = TakeDriverLimit(eastEventSeedingViewModels, seedStartingFromPosition, driverEastRegionLimitCount);
 
-                    temp.AddRange(eventSeedingViewModels2);
+                    regionEventSeedingViewModels.AddRange(eastEventSeedingViewModels);
                 }
 
                 // The regional selection replaces the input, so the class or combined limit below
                 // counts positions within West first, then East.
-                eventSeedingViewModels = temp;
+                eventSeedingViewModels = regionEventSeedingViewModels;
             }
 
             // Only a combined race that mixes classes together applies one limit across all
@@ -131,10 +131,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             {
                 foreach (var raceClassLID in eventSeedingViewModels.Select(x => x.EventRegistration.RaceClassLID).Distinct().ToList())
                 {
-                    var eventSeedingViewModels2 = eventSeedingViewModels.Where(x => x.EventRegistration.RaceClassLID == raceClassLID).ToList();
-                    eventSeedingViewModels2 = TakeDriverLimit(eventSeedingViewModels2, seedStartingFromPosition, driverLimitCount);
+                    var classEventSeedingViewModels = eventSeedingViewModels.Where(x => x.EventRegistration.RaceClassLID == raceClassLID).ToList();
+                    classEventSeedingViewModels = TakeDriverLimit(classEventSeedingViewModels, seedStartingFromPosition, driverLimitCount);
 
-                    finalEventSeedingViewModels.AddRange(eventSeedingViewModels2);
+                    finalEventSeedingViewModels.AddRange(classEventSeedingViewModels);
                 }
             }
 
