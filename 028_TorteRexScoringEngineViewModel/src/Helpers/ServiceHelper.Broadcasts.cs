@@ -132,7 +132,7 @@ public static partial class ServiceHelper
             return;
         }
         
-        MessageResponse liveSMessageResponse = new MessageResponse
+        MessageResponse messageResponse = new MessageResponse
         {
             IsOK = true,
             Error = string.Empty,
@@ -140,7 +140,7 @@ public static partial class ServiceHelper
             TimeoutSeconds = timeoutSeconds
         };
         
-        ScoringEngineGlobal.DeviceCenterManager.ServiceModule?.BroadcastMessageResponse(liveSMessageResponse);
+        ScoringEngineGlobal.DeviceCenterManager.ServiceModule?.BroadcastMessageResponse(messageResponse);
     }
     
     /// <summary>

@@ -48,7 +48,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // rentals, rounds and races are not loaded for the other events in the date range.
             List<Event> modelEventsToScan = events.Where(x => modelEventRegistrations.Select(y => y.EventLID).Contains(x.LID)).ToList();
 
-            List<EventFPVFrequency> modelEventFPVFrequencys = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLIDList(modelEventsToScan.Select(x => x.LID).ToList());
+            List<EventFPVFrequency> modelEventFPVFrequencies = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLIDList(modelEventsToScan.Select(x => x.LID).ToList());
 
             List<DriverRaceClassTransponder> modelDriverRaceClassTransponders = ScoringEngineGlobal.DataManager.GetDriverRaceClassTranspondersPrimaryByEventRegistrationLIDList(modelEventRegistrations.Select(x => x.LID).ToList());
 
@@ -93,9 +93,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 if (modelRace == null || !modelRace.IsComplete)
                     continue;
 
-                RaceClass? modelRaceClass1 = modelRaceClasses.Where(x => x.LID == modelRace.RaceClassLID).FirstOrDefault();
+                RaceClass? modelRaceRaceClass = modelRaceClasses.Where(x => x.LID == modelRace.RaceClassLID).FirstOrDefault();
 
-                if (modelRaceClass1 == null)
+                if (modelRaceRaceClass == null)
                     continue;
 
                 Round? modelRound = modelRoundsToScan.Where(x => x.LID == modelRace.RoundLID).FirstOrDefault();
@@ -108,7 +108,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 if (modelEvent == null)
                     continue;
 
-                List<EventFPVFrequency> modelEventFPVFrequenciesToReturn = modelEventFPVFrequencys.Where(x => x.EventLID == modelEvent.LID).ToList();
+                List<EventFPVFrequency> modelEventFPVFrequenciesToReturn = modelEventFPVFrequencies.Where(x => x.EventLID == modelEvent.LID).ToList();
 
                 // Transponders are matched on driver, registered class and type. If several match,
                 // the first in list order wins, and a missing one is passed on as null.
@@ -122,7 +122,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
                 EventDriverRaceClassTransponderRental? modelEventDriverRaceClassTransponderRentalSecondary = modelEventDriverRaceClassTransponderRentals.Where(x => x.DriverLID == modelEventRegistration.DriverLID && x.RaceClassLID == modelEventRegistration.RaceClassLID && x.Type == TransponderType.Secondary && x.InUse).FirstOrDefault();
 
-                TorteRex.DeviceCenter.Objects.Methods.RaceEntry? raceEntry = ConvertModelRaceEntryToServiceRaceEntry(modelRaceEntry, modelEvent, modelRound, modelRace, modelRaceClass1, driver, modelRaceClass, country, modelDriverRaceClassCarInformation, modelEventRegistration, modelEventFPVFrequenciesToReturn, modelDriverRaceClassTransponderPrimary, modelEventDriverRaceClassTransponderRentalPrimary, modelDriverRaceClassTransponderSecondary, modelEventDriverRaceClassTransponderRentalSecondary);
+                TorteRex.DeviceCenter.Objects.Methods.RaceEntry? raceEntry = ConvertModelRaceEntryToServiceRaceEntry(modelRaceEntry, modelEvent, modelRound, modelRace, modelRaceRaceClass, driver, modelRaceClass, country, modelDriverRaceClassCarInformation, modelEventRegistration, modelEventFPVFrequenciesToReturn, modelDriverRaceClassTransponderPrimary, modelEventDriverRaceClassTransponderRentalPrimary, modelDriverRaceClassTransponderSecondary, modelEventDriverRaceClassTransponderRentalSecondary);
 
                 if (raceEntry == null)
                     continue;
