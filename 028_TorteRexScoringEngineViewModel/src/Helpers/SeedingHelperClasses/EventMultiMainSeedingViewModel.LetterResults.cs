@@ -1000,10 +1000,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                                 _sortTotalPoints = _sortTotalPoints + (decimal)raceEntryMultiMainSorters[0].Points!;
 
 
-                                Race? racerrrr = mainRaces.Where(x => x.LID == raceEntryMultiMainSorters[1].RaceLID).FirstOrDefault();
-                                if (racerrrr != null && racerrrr.MainNumber != null && (racerrrr.MainNumber == 1 || racerrrr.MainNumber == 2 || racerrrr.MainNumber == 3))
+                                Race? raceOther = mainRaces.Where(x => x.LID == raceEntryMultiMainSorters[1].RaceLID).FirstOrDefault();
+                                if (raceOther != null && raceOther.MainNumber != null && (raceOther.MainNumber == 1 || raceOther.MainNumber == 2 || raceOther.MainNumber == 3))
                                 {
-                                    switch (racerrrr.MainNumber)
+                                    switch (raceOther.MainNumber)
                                     {
                                         case 1:
                                             _isSingleFinishUsed = true;

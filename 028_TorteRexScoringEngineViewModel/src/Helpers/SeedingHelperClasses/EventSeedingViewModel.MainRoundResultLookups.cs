@@ -72,13 +72,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
         {
             // The result starts at 1 and only ever rises, so it ends as the highest position
             // worked out across all races in the round.
-            long leaderBallanceFinals = 1;
+            long result = 1;
 
             List<Race> racesForRound = allRaces.Where(x => x.RoundLID == roundLID).ToList();
 
             if (racesForRound == null)
             {
-                return leaderBallanceFinals;
+                return result;
             }
 
             foreach (Race raceForRound in racesForRound)
@@ -101,9 +101,9 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                         if (raceEntries[raceEntries.Count - 1].CompletedLaps == 0
                             && raceEntries[raceEntries.Count - 1].CompletedTime == 0)
                         {
-                            if (leaderBallanceFinals < raceEntries[raceEntries.Count - 1].FinalPositionOverall)
+                            if (result < raceEntries[raceEntries.Count - 1].FinalPositionOverall)
                             {
-                                leaderBallanceFinals = (long)raceEntries[raceEntries.Count - 1].FinalPositionOverall;
+                                result = (long)raceEntries[raceEntries.Count - 1].FinalPositionOverall;
                             }
                         }
                         else
@@ -111,16 +111,16 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                             // When the last place did complete laps or time, the pilot who did not
                             // race goes one position behind it. For example, a last place of 6
                             // with laps gives 7.
-                            if (leaderBallanceFinals < raceEntries[raceEntries.Count - 1].FinalPositionOverall + 1)
+                            if (result < raceEntries[raceEntries.Count - 1].FinalPositionOverall + 1)
                             {
-                                leaderBallanceFinals = (long)raceEntries[raceEntries.Count - 1].FinalPositionOverall + 1;
+                                result = (long)raceEntries[raceEntries.Count - 1].FinalPositionOverall + 1;
                             }
                         } 
                     }
                 }
             }
 
-            return leaderBallanceFinals;
+            return result;
         }
         #endregion
     }
