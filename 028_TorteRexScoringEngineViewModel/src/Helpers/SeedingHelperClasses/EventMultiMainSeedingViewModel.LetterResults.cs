@@ -410,7 +410,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                                 _sortTieBreakerIsDidNotFinish = raceEntryMultiMainSorters[0].IsDidNotFinish;
                                 // Under this rule the tie-breaker uses the second main's finish,
                                 // laps and time.
-                                _sortTieBreakerBestPosition = (decimal)_sortDoubleFinish;
+                                _sortTieBreakerBestPosition = _sortDoubleFinish;
                                 _sortTieBreakerLaps = _sortDoubleLaps;
                                 _sortTieBreakerTime = _sortDoubleTime;
                                 _result = _sortTotalPoints.ToString();

@@ -23,7 +23,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 		// descending sorts without a second query. Example: points 3,7,5 descending give keys
 		// -3,-7,-5, so the order is 7,5,3.
 		List<EventMainSeedingRoundResultViewModel> list = (from x in _eventMainSeedingRoundResultViewModels.Where((EventMainSeedingRoundResultViewModel x) => !x.IsBestRound)
-			orderby x.Points * (decimal)incrementMultiplier
+			orderby x.Points * incrementMultiplier
 			select x).ToList();
 		if (list.Count > 0)
 		{
@@ -131,7 +131,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 		}
 		int incrementMultiplier = ((sortType == SortType.Ascending) ? 1 : (-1));
 		List<EventMainSeedingRoundResultViewModel> list = (from x in _eventMainSeedingRoundResultViewModels.Where((EventMainSeedingRoundResultViewModel x) => !x.IsBestRound)
-			orderby x.Points * (decimal)incrementMultiplier
+			orderby x.Points * incrementMultiplier
 			select x).ToList();
 		if (list.Count > 0)
 		{
@@ -191,7 +191,7 @@ public partial class EventSeedingViewModel : ViewModelBase
 		// The best rounds are ordered first by points using the same sign trick, then by the
 		// race-result order, so list[0] and list[1] are the two best rounds by points.
 		List<EventMainSeedingRoundResultViewModel> list = (from x in _eventMainSeedingRoundResultViewModels.Where((EventMainSeedingRoundResultViewModel x) => x.IsBestRound)
-			orderby x.Points * (decimal)incrementMultiplier, x.IsDisqualified, x.CompletedLaps descending, x.CompletedTime
+			orderby x.Points * incrementMultiplier, x.IsDisqualified, x.CompletedLaps descending, x.CompletedTime
 			select x).ToList();
 		// With exactly one best round, that round alone is tie-breaker 1.
 		if (list.Count == 1)
