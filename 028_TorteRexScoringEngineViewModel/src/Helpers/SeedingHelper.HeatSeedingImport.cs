@@ -100,7 +100,7 @@ public static partial class SeedingHelper
         //order and set groupings by race class
         returnEventSeedingRecords = SeedingHelper.RankOrderedEventSeedingViewModelsByRaceClass(classRaceCreationType, classRaceCreationGroupingType, returnEventSeedingRecords);
 
-        //ensure seeding has enough driver for propogation based on drivr limiits given
+        //ensure seeding has enough drivers for propagation based on the driver limits given
         returnEventSeedingRecords = SeedingHelper.TakeDriverLimitsPerClass(classRaceCreationType, classRaceCreationGroupingType, returnEventSeedingRecords, seedStartingFromPosition, driverWestRegionLimitCount, driverEastRegionLimitCount, driverLimitCount);
 
         return returnEventSeedingRecords;

@@ -209,7 +209,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 _sortBestPointsInRounds = long.MaxValue * incrementMultiplier;
                 _bestPointsInRoundsBreakdown = string.Empty;
 
-                // get all raceentries for the rounds, substituting a raceEntry without points if the racentry isn't found
+                // get all raceentries for the rounds, substituting a raceEntry without points if the raceEntry isn't found
                 List<RaceEntry> raceEntriesForAllRounds = new List<RaceEntry>();
                 // Every race of every round gets an entry. A race the competitor did not run gets
                 // an empty RaceEntry with null points, so that it counts as a missing result.
@@ -233,7 +233,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
                 }
 
                 List<RaceEntry> raceEntriesForBestRounds = raceEntriesForAllRounds
-                        .OrderBy(x => (x.Points.HasValue) ? x.Points.Value * incrementMultiplier : long.MaxValue) // the order of the following is reveresed x.Points * incrementMultiplier, etc.
+                        .OrderBy(x => (x.Points.HasValue) ? x.Points.Value * incrementMultiplier : long.MaxValue) // the order of the following is reversed x.Points * incrementMultiplier, etc.
                         .ThenByDescending(x => x.CompletedLaps)
                         .ThenBy(x => x.CompletedTime)
                         .Take((int)bestRoundsCount)

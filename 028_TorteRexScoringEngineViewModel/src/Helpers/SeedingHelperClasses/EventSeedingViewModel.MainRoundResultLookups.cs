@@ -10,7 +10,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
         #region MainSeeding
 
         /// <summary>
-        /// Helper method to try to find a RaceEntry for a Round for calculting the Main Seeding positions
+        /// Helper method to try to find a RaceEntry for a Round for calculating the Main Seeding positions
         /// </summary>
         /// <param name="roundLID">The LID of the round</param>
         /// <param name="allRaces">List of all races</param>
@@ -33,7 +33,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
         }
 
         /// <summary>
-        /// Helper method to try to find a RaceEntry for a Round for calculting the Main Seeding positions. Used to find the RaceEntry of the winner in the race, as only the winner have a %P
+        /// Helper method to try to find a RaceEntry for a Round for calculating the Main Seeding positions. Used to find the RaceEntry of the winner in the race, as only the winner have a %P
         /// </summary>
         /// <param name="roundLID">The LID of the round</param>
         /// <param name="allRaces">List of all Races</param>
