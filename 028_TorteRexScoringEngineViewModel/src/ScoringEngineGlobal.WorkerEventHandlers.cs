@@ -25,7 +25,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _cloudWorker_RequestBatch(object sender, EventArgs e)
         {
-            var _ = sender;
             var requestBatchEventArgs = (Cloud.Objects.EventArguments.RequestCloudBatchEventArgs)e;
             long cloudSyncsLeft = 0;
             List<Cloud.Objects.Methods.CloudBatchRequestItem> cloudBatchRequestItems = new();
@@ -57,7 +56,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _cloudWorker_BatchComplete(object sender, EventArgs e)
         {
-            var _ = sender;
             var cloudBatchCompleteEventArgs = (Cloud.Objects.EventArguments.CloudBatchCompleteEventArgs)e;
             Task.Run(() =>
             {
@@ -82,7 +80,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _cloudWorker_LogUpdate(object sender, EventArgs e)
         {
-            var _ = sender;
             if (!_logCloudOutput) return;
             var cloudWorkerLogUpdateEventArgs = (Cloud.Objects.EventArguments.CloudWorkerLogUpdateEventArgs)e;
 
@@ -96,8 +93,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _clientWorkerAutoReconnectTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            var _ = sender;
-            var __ = e;
             // The setting is checked on every tick, so turning auto-reconnect off takes effect
             // without stopping the timer.
             if (_deviceCenterSetting.ServiceClientIsChildAutoReconnect)
@@ -119,8 +114,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _clientWorker_Connected(object sender, EventArgs e)
         {
-            var _ = sender;
-            var __ = e;
             if (_deviceCenterSetting.ServiceClientIsChildAutoReconnect && !_clientWorker!.IsLoggedIn)
             {
                 _clientWorker!.LoginForChild(_userName, _password, DateTime.Now);
@@ -129,7 +122,6 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         private static void _clientWorker_LoginResponse(object sender, EventArgs e)
         {
-            var _ = sender;
             var loginResponseEventArgs = (ClientResponseEventArgs<LoginResponse>)e;
             // Only an accepted login stops the timer. A rejected login leaves it running, so later
             // ticks retry the login.
@@ -141,8 +133,6 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         private static void _clientWorker_Disconnected(object sender, EventArgs e)
         {
-            var _ = sender;
-            var __ = e;
             // Restarts the timer only when auto-reconnect is on and the timer is stopped, so
             // repeated disconnects never restart a running timer.
             if (_deviceCenterSetting.ServiceClientIsChildAutoReconnect && !_clientWorkerAutoReconnectTimer!.Enabled)
@@ -156,7 +146,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _deviceCenterManager_LoggingRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             if (!_isDeviceCenterModulesLoggingEnabled) return;
             var deviceCenterLoggingEventArgs = (DeviceCenterLoggingEventArgs)e;
             switch (deviceCenterLoggingEventArgs.ModuleName)
@@ -174,7 +163,6 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         private static void _deviceCenterManager_ErrorOccurred(object sender, EventArgs e)
         {
-            var _ = sender;
             var deviceCenterErrorEventArgs = (DeviceCenterErrorEventArgs)e;
             // Errors are logged without checking the modules logging flag, so they are always
             // written.
@@ -187,80 +175,67 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _serviceModuleWorker_DriverOnlineRegistrationRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendDriverOnlineRegistrationResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverOnlineRegistrationUpdateRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendDriverOnlineRegistrationUpdateResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverRaceClassTransponderAddRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendDriverRaceClassTransponderAddResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverRaceClassTranspondersByEventRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendDriverRaceClassTranspondersByEventResponse(e);
         }
 
         private static void _serviceModuleWorker_DriverRaceClassTransponderRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendDriverRaceClassTransponderResponse(e);
         }
 
         private static void _serviceModuleWorker_EventRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendEventResponse(e);
         }
 
         private static void _serviceModuleWorker_EventByDriverRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendEventByDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_EventByDateRangeDriverRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendEventByDateRangeDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_EventDriverRaceClassTransponderRentalAddRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendEventDriverRaceClassTransponderRentalAddResponse(e);
         }
 
         private static void _serviceModuleWorker_EventDriverRaceClassTransponderRentalsRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             // The helper called here has no Send prefix, unlike the other handlers.
             ServiceHelper.EventDriverRaceClassTransponderRentalsResponse(e);
         }
 
         private static void _serviceModuleWorker_FinalResultsReportPDFRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendFinalResultsReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_LiveEventStateRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLiveEventStateResponse(e);
         }
 
         private static void _serviceModuleWorker_LeaderboardReportPDFRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLeaderboardReportPDFResponse(e);
         }
 
@@ -280,139 +255,116 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         private static void _serviceModuleWorker_LiveSettingRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLiveSettingResponse(e);
         }
 
         private static void _serviceModuleWorker_LineupReportPDFRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLineupReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByAmericanMotorcyclistAssociationNumberRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLocalDriverByAmericanMotorcyclistAssociationNumberResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByEventRaceClassNameRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLocalDriverByEventRaceClassNameResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByEventRaceClassPermanentCarNumberRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLocalDriverByEventRaceClassPermanentCarNumberResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByNameRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLocalDriverByNameResponse(e);
         }
 
         private static void _serviceModuleWorker_LocalDriverByTransponderRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendLocalDriverByTransponderResponse(e);
         }
 
         private static void _serviceModuleWorker_OnlineRegistrationSyncChangesRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendOnlineRegistrationSyncChangesResponse(e);
         }
 
         private static void _serviceModuleWorker_PracticeLapRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendPracticeLapResponse(e);
         }
 
         private static void _serviceModuleWorker_PracticeSessionReportPDFRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendPracticeSessionReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_PracticeSessionRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendPracticeSessionResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceByRoundDriverRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceByRoundDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceByRoundRaceOrderNumberRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceByRoundRaceOrderNumberResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceClassesByEventRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceClassesByEventResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByRacePriorRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceEntryByRacePriorResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByRaceRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceEntryByRaceResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByDriverEventRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceEntryByDriverEventResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceEntryByDriverRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceEntryByDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceLapByRaceResultRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceLapByRaceResultResponse(e);
         }
 
         private static void _serviceModuleWorker_RaceResultReportPDFRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRaceResultReportPDFResponse(e);
         }
 
         private static void _serviceModuleWorker_RoundByEventDriverRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendRoundByEventDriverResponse(e);
         }
 
         private static void _serviceModuleWorker_TransponderRentalRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendTransponderRentalResponse(e);
         }
 
         private static void _serviceModuleWorker_WorkstationIDRequest(object sender, EventArgs e)
         {
-            var _ = sender;
             ServiceHelper.SendWorkstationIDResponse(e);
         }
 
@@ -422,7 +374,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _calneVoWorker_RequestBatch(object sender, EventArgs e)
         {
-            var _ = sender;
             var requestCalneVoBatchEventArgs = (CalneVo.Objects.EventArguments.RequestCalneVoBatchEventArgs)e;
             long calneVoSyncsLeft = 0;
             List<CalneVo.Objects.Methods.CalneVoBatch.CalneVoBatchRequestItem> calneVoBatchRequestItems = new();
@@ -448,7 +399,6 @@ namespace TorteRex.ScoringEngine.ViewModel
         /// </summary>
         private static void _calneVoWorker_BatchComplete(object sender, EventArgs e)
         {
-            var _ = sender;
             Task.Run(() =>
             {
                 try
