@@ -82,7 +82,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // 3, 4, 5, 1, 2. Order numbers that have no race are skipped.
             if (startWithRaceOrderNumber != 1)
             {
-                List<Race> tempRounds = [];
+                List<Race> rotatedRaces = [];
                 // Max is evaluated again on each pass, but it does not change because races is
                 // only replaced after both loops.
                 for (long raceOrderNumber = startWithRaceOrderNumber; raceOrderNumber <= races.Max(x => x.OrderNumber); raceOrderNumber++)
@@ -90,7 +90,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     Race? race = races.Where(x => x.OrderNumber == raceOrderNumber).FirstOrDefault();
                     if (race != null)
                     {
-                        tempRounds.Add(race);
+                        rotatedRaces.Add(race);
                     }
                 }
 
@@ -99,11 +99,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     Race? race = races.Where(x => x.OrderNumber == raceOrderNumber).FirstOrDefault();
                     if (race != null)
                     {
-                        tempRounds.Add(race);
+                        rotatedRaces.Add(race);
                     }
                 }
 
-                races = tempRounds;
+                races = rotatedRaces;
             }
 
             List<EventTimeTableDetailedItem> existingEventTimeTableItemsToRoll = ScoringEngineGlobal.DataManager.GetEventTimeTableDetailedItemsByEventTimeTableLIDStartDateOrderByOrderNumber(eventTimeTableLID, insertAtStartDateTime.Date, insertAtStartDateTime.Date.AddDays(1).AddMinutes(-1));

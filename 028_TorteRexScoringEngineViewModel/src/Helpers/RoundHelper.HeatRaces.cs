@@ -53,16 +53,16 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 List<Race> racesForRaceClass = new List<Race>();
 
                 // Get the registrations by events by order number
-                List<EventRegistration> eventRegistrationsForRaceClass = eventSeedingViewModels.Select(SelectEventSeedingViewModel => SelectEventSeedingViewModel.EventRegistration).ToList().Where(WhereRaceClassLIDIsRaceClassL => WhereRaceClassLIDIsRaceClassL.RaceClassLID == eventRaceClassSetting.RaceClassLID).ToList();
+                List<EventRegistration> eventRegistrationsForRaceClass = eventSeedingViewModels.Select(x => x.EventRegistration).ToList().Where(x => x.RaceClassLID == eventRaceClassSetting.RaceClassLID).ToList();
                 if (classRaceCreationType == ClassRaceCreationType.SingleRaceWithCombinedClasses)
                 {
                     // In combined mode every registration is seeded into the combined races,
                     // whatever its own class.
-                    eventRegistrationsForRaceClass = eventSeedingViewModels.Select(SelectEventSeedingViewModel => SelectEventSeedingViewModel.EventRegistration).ToList();
+                    eventRegistrationsForRaceClass = eventSeedingViewModels.Select(x => x.EventRegistration).ToList();
                 }
 
                 // Alias seeding race view models
-                List<SeedingRaceViewModel> aliasSeedingRaceViewModels = seedingRaceViewModels.Where(WhereRaceClassLIDIsRaceClassL => WhereRaceClassLIDIsRaceClassL.RaceClassLID == eventRaceClassSetting.RaceClassLID).ToList();
+                List<SeedingRaceViewModel> aliasSeedingRaceViewModels = seedingRaceViewModels.Where(x => x.RaceClassLID == eventRaceClassSetting.RaceClassLID).ToList();
                 // The list is reversed so its index order matches the heat numbering used below.
                 // Index i here is the same index used for racesForRaceClass and the grouped lists.
                 aliasSeedingRaceViewModels.Reverse();
@@ -289,7 +289,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         // position below is 1-based in seed order within the race.
                         long groupedCarNumberCount = eventRegistrationsForRace.Count;
                         // Sort the heat #'s so that the top racer by seed number will be at the top of the heat
-                        EventSeedingViewModel eventSeedingViewModel = eventSeedingViewModels.Where(WhereSeedingRaceViewModelEventRegistrationEqualsEventRegistrationL => WhereSeedingRaceViewModelEventRegistrationEqualsEventRegistrationL.EventRegistration == eventRegistration).FirstOrDefault();
+                        EventSeedingViewModel eventSeedingViewModel = eventSeedingViewModels.Where(x => x.EventRegistration == eventRegistration).FirstOrDefault();
                         long? candidateSortPosition = eventSeedingViewModel?.SortPosition;
                         string displaySeedResult = RenderSeedResultDisplay(roundType, heatSeedingType, eventSeedingViewModel);
                         // A seed result that renders as nothing also clears the sort position, so
@@ -303,7 +303,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         long carNumberForHeatRace = AssignCarNumber(keepSameCarNumbers, lastRoundRaceEntriesActive, eventRegistrationsForRaceClass[0].LID, eventRegistrationsForRace);
                         groupedEventRegistrationsByRace[eventRegPtr].Add(carNumberForHeatRace);
                         // We need the last round race entry to "pass" along the frequency (if not null)
-                        RaceEntry lastRoundRaceEntry = lastRoundRaceEntriesActive.Where(WhereRaceEntryPilotLIDEqualsEventRegistrationL => WhereRaceEntryPilotLIDEqualsEventRegistrationL.EventRegistrationLID == eventRegistration.LID).FirstOrDefault();
+                        RaceEntry lastRoundRaceEntry = lastRoundRaceEntriesActive.Where(x => x.EventRegistrationLID == eventRegistration.LID).FirstOrDefault();
                         // The previous round's entry for the same pilot is looked up by registration,
                         // so it can be null for a new pilot.
                         EventFPVFrequency eventFPVFrequencyForHeatRace = AssignEventFPVFrequency(keepSameEventFPVFrequencies, lastRoundRaceEntry, eventFPVFrequenciesForRace, eventFPVFrequencies);
