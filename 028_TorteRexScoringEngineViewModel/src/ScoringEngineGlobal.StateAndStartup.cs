@@ -610,7 +610,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             // from seconds, so 10 becomes 10000. Either interval at zero or below throws an
             // ArgumentException.
             _heartbeatTimer = new Timer();
-            _heartbeatTimer.Interval = (long)_generalSetting.HeartbeatTimerIntervalMilliseconds;
+            _heartbeatTimer.Interval = _generalSetting.HeartbeatTimerIntervalMilliseconds;
             _heartbeatTimer.Elapsed += _heartbeatTimer_Elapsed;
 
             _saveRecordsTimer = new Timer();

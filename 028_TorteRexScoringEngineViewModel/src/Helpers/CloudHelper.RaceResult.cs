@@ -329,7 +329,7 @@ public static partial class CloudHelper
                                     numSectors = Math.Max(numSectors, raceSector.SectorNumber);
                                     var raceSectors = new RaceResultDriverLapSector();
                                     raceSectors.sector_num = raceSector.SectorNumber;
-                                    raceSectors.sector_time = (decimal)raceSector.SectorTimeSeconds;
+                                    raceSectors.sector_time = raceSector.SectorTimeSeconds;
                                     raceSectors.pc_date_time =
                                         TimeHelper.ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(
                                             raceSector.MicrosecondsUTC);
@@ -344,7 +344,7 @@ public static partial class CloudHelper
                                     numSegments = Math.Max(numSegments, raceSegment.SegmentNumber);
                                     var raceSegments = new RaceResultDriverLapSegment();
                                     raceSegments.segment_num = raceSegment.SegmentNumber;
-                                    raceSegments.segment_time = (decimal)raceSegment.SegmentTimeSeconds;
+                                    raceSegments.segment_time = raceSegment.SegmentTimeSeconds;
                                     raceSegments.pc_date_time =
                                         TimeHelper.ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(
                                             raceSegment.MicrosecondsUTC);
@@ -377,7 +377,7 @@ public static partial class CloudHelper
                                     numSectors = Math.Max(numSectors, raceSector.SectorNumber);
                                     var raceSectors = new RaceResultDriverLapSector();
                                     raceSectors.sector_num = raceSector.SectorNumber;
-                                    raceSectors.sector_time = (decimal)raceSector.SectorTimeSeconds;
+                                    raceSectors.sector_time = raceSector.SectorTimeSeconds;
                                     raceSectors.pc_date_time =
                                         TimeHelper.ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(
                                             raceSector.MicrosecondsUTC);
@@ -390,7 +390,7 @@ public static partial class CloudHelper
                                     numSegments = Math.Max(numSegments, raceSegment.SegmentNumber);
                                     var raceSegments = new RaceResultDriverLapSegment();
                                     raceSegments.segment_num = raceSegment.SegmentNumber;
-                                    raceSegments.segment_time = (decimal)raceSegment.SegmentTimeSeconds;
+                                    raceSegments.segment_time = raceSegment.SegmentTimeSeconds;
                                     raceSegments.pc_date_time =
                                         TimeHelper.ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(
                                             raceSegment.MicrosecondsUTC);
@@ -433,7 +433,7 @@ public static partial class CloudHelper
                                     numSectors = Math.Max(numSectors, raceSector.SectorNumber);
                                     var raceSectors = new RaceResultDriverLapSector();
                                     raceSectors.sector_num = raceSector.SectorNumber;
-                                    raceSectors.sector_time = (decimal)raceSector.SectorTimeSeconds;
+                                    raceSectors.sector_time = raceSector.SectorTimeSeconds;
                                     raceSectors.pc_date_time =
                                         TimeHelper.ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(
                                             raceSector.MicrosecondsUTC);
@@ -446,7 +446,7 @@ public static partial class CloudHelper
                                     numSegments = Math.Max(numSegments, raceSegment.SegmentNumber);
                                     var raceSegments = new RaceResultDriverLapSegment();
                                     raceSegments.segment_num = raceSegment.SegmentNumber;
-                                    raceSegments.segment_time = (decimal)raceSegment.SegmentTimeSeconds;
+                                    raceSegments.segment_time = raceSegment.SegmentTimeSeconds;
                                     raceSegments.pc_date_time =
                                         TimeHelper.ConvertMicrosecondsUTCToDateTimeLocalNoUTCOffset(
                                             raceSegment.MicrosecondsUTC);

@@ -67,11 +67,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // Index i here is the same index used for racesForRaceClass and the grouped lists.
                 aliasSeedingRaceViewModels.Reverse();
 
-                long totalRaceCount = (int)aliasSeedingRaceViewModels.Count;
+                long totalRaceCount = aliasSeedingRaceViewModels.Count;
                 // This is captured once per class, before this class's races are added. Order
                 // numbers therefore continue after all earlier races in the round, including
                 // earlier classes.
-                long numberOfRacesCreatedCount = (int)allRacesForRound.Count;
+                long numberOfRacesCreatedCount = allRacesForRound.Count;
                 using (ScoringEngineDbContext context = ScoringEngineGlobal.DataManager.CreateScoringEngineDBContext())
                 {
                     for (long i = 0; i < totalRaceCount; i++)
