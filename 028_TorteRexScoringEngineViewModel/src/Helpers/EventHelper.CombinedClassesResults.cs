@@ -273,17 +273,17 @@ public static partial class EventHelper
 
                         if (result.RaceClassBestLaps.ContainsKey(uniqueRaceClassLIDForDriver))
                         {
-                            long check1 = result.RaceClassBestLaps[uniqueRaceClassLIDForDriver];
-                            decimal check2 = result.RaceClassBestTimes[uniqueRaceClassLIDForDriver];
+                            long classBestLaps = result.RaceClassBestLaps[uniqueRaceClassLIDForDriver];
+                            decimal classBestTime = result.RaceClassBestTimes[uniqueRaceClassLIDForDriver];
 
                             // A class's best round is the one with the most laps, with the shorter
                             // time deciding between equal laps.
-                            if (uniqueResult.Laps > check1)
+                            if (uniqueResult.Laps > classBestLaps)
                             {
                                 result.RaceClassBestLaps[uniqueRaceClassLIDForDriver] = uniqueResult.Laps;
                                 result.RaceClassBestTimes[uniqueRaceClassLIDForDriver] = uniqueResult.Time;
                             }
-                            else if (uniqueResult.Laps == check1 && uniqueResult.Time < check2)
+                            else if (uniqueResult.Laps == classBestLaps && uniqueResult.Time < classBestTime)
                             {
                                 result.RaceClassBestLaps[uniqueRaceClassLIDForDriver] = uniqueResult.Laps;
                                 result.RaceClassBestTimes[uniqueRaceClassLIDForDriver] = uniqueResult.Time;
