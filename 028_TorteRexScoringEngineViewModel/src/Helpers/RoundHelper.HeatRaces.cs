@@ -16,8 +16,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             HeatGroupingType heatGroupingType, bool isUsingHeatGrouping, int heatGroupingCount, bool keepSameCarNumbers, bool keepSameEventFPVFrequencies)
         {
             List<Race> allRacesForRound = new List<Race>();
-            List<Race> racesForRoundL = ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDByOrderNumber(roundLID);
-            allRacesForRound.AddRange(racesForRoundL);
+            allRacesForRound.AddRange(ScoringEngineGlobal.DataManager.GetRacesActiveByRoundLIDByOrderNumber(roundLID));
 
             if (eventSeedingViewModels == null)
             {
