@@ -9,7 +9,7 @@ using Xunit;
 namespace TorteRex.Tests.DeviceCenterModules
 {
     /// <summary>
-    /// Starts modules as 028 ScoringEngineGlobal.14 does: LoadModule into a new DeviceCenterManager,
+    /// Starts modules as 028 ScoringEngineGlobal.BackgroundThreads does: LoadModule into a new DeviceCenterManager,
     /// the manager's Start on a LongRunning task, then StartModules; Dispose shuts it all down.
     /// </summary>
     internal sealed class DeviceCenterHost : IDisposable

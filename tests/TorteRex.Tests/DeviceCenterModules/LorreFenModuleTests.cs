@@ -12,7 +12,7 @@ namespace TorteRex.Tests.DeviceCenterModules
     public class LorreFenModuleTests
     {
         /// <summary>
-        /// The race screen hands over the race and its drivers (RaceViewModel.39); on its next
+        /// The race screen hands over the race and its drivers (RaceViewModel.DeviceCenterLorreFen); on its next
         /// refresh the module writes them as one JSON document to the local file, or pushes it
         /// through the cloud worker (to the cloud API stand-in).
         /// </summary>

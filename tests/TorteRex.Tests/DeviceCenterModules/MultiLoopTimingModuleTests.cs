@@ -15,7 +15,7 @@ namespace TorteRex.Tests.DeviceCenterModules
         }
 
         /// <summary>
-        /// The race screen hands on entries, run and track (RaceViewModel.38), the heartbeat
+        /// The race screen hands on entries, run and track (RaceViewModel.MultiLoopAndRMonitor), the heartbeat
         /// properties and a completed lap under yellow (RaceViewModel.DeviceCenterLiveBroadcast);
         /// a timing client reads the records, the repeated ones on their one-second timers.
         /// </summary>

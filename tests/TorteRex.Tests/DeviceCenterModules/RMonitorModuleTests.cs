@@ -11,7 +11,7 @@ namespace TorteRex.Tests.DeviceCenterModules
     {
         /// <summary>
         /// A scoreboard connects; the manager asks for a refresh and the race screen answers it as
-        /// RaceViewModel.38/.44 do (competitors, run, class, track, race and practice standings), sets the heartbeat
+        /// RaceViewModel.MultiLoopAndRMonitor/.WorkerRequestsAndValidation do (competitors, run, class, track, race and practice standings), sets the heartbeat
         /// properties of a lap race under yellow and hands on a passing.
         /// </summary>
         [Fact]

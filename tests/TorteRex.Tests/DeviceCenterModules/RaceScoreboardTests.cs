@@ -13,7 +13,7 @@ using Xunit;
 namespace TorteRex.Tests.DeviceCenterModules
 {
     /// <summary>
-    /// The race screen (028 RaceViewModel) answers a scoreboard's refresh as RaceViewModel.19
+    /// The race screen (028 RaceViewModel) answers a scoreboard's refresh as RaceViewModel.Initialization
     /// subscribes it: its entries' fastest laps, kept in decimal seconds, reach RMonitor's $H.
     /// The screen is made without its constructor (which builds a WPF CollectionViewSource), and
     /// so is its entry; only the fields the refresh reads are set.
@@ -56,7 +56,7 @@ namespace TorteRex.Tests.DeviceCenterModules
         }
 
         /// <summary>
-        /// The race screen's delete-last-lap (RaceEntryLiveViewModel.7) marks the entry's last
+        /// The race screen's delete-last-lap (RaceEntryLiveViewModel.PassingRecords) marks the entry's last
         /// valid lap invalid, an ordinary lap as well as any other.
         /// </summary>
         [Fact]

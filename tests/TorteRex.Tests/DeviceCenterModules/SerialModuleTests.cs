@@ -8,8 +8,8 @@ namespace TorteRex.Tests.DeviceCenterModules
     public class SerialModuleTests
     {
         /// <summary>
-        /// On connect the lights get a reset and the start/finish timings (ScoringEngineGlobal.14's
-        /// settings); Ctrl+F8 on the race screen (RaceViewModel.42) sets status 2 after the delay.
+        /// On connect the lights get a reset and the start/finish timings (ScoringEngineGlobal.BackgroundThreads's
+        /// settings); Ctrl+F8 on the race screen (RaceViewModel.KeyPressAndGlobalChanges) sets status 2 after the delay.
         /// </summary>
         [Fact]
         public void RaceLightsGetTheirTimingsAndTheStatus()
@@ -58,7 +58,7 @@ namespace TorteRex.Tests.DeviceCenterModules
         }
 
         /// <summary>
-        /// The race screen's update (RaceViewModel.38): round 2, heat 3, 4:05 elapsed, the top
+        /// The race screen's update (RaceViewModel.MultiLoopAndRMonitor): round 2, heat 3, 4:05 elapsed, the top
         /// cars, the leader's laps and who improved.
         /// </summary>
         [Fact]

@@ -23,7 +23,7 @@ public class RdlcReportingManagerTests
     }
 
     /// <summary>
-    /// The round results report as ReportHelper.17 builds it (its race number images need WPF, so the rows are made
+    /// The round results report as ReportHelper.RoundResult builds it (its race number images need WPF, so the rows are made
     /// here): two races in the main report, every race's entries in the one list the RaceResultReport subreport gets,
     /// each tied to its race by RaceLID and DriverRaceClassLID; the parameters the builder and PopulateGlobalParameters set.
     /// </summary>
