@@ -345,11 +345,10 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 // quote or comma characters inside values.
                 record.Append(AddStringQuotes(_flagStatus));
 
-                //The generated_record is added to the toSendRecords; the worker thread (ProcessQueu) transmits the record
-                byte[] generated_record = GenerateRecord("F", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                //The record is added to _recordQueue; the worker thread (ProcessQueue) transmits it
+                _recordQueue.Enqueue(GenerateRecord("F", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueue) to process the toSendReocrds ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -380,10 +379,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(RMONITOR_SEP);
                 record.Append(classNumber.ToString());
 
-                byte[] generated_record = GenerateRecord("A", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("A", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrds ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -418,10 +416,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(RMONITOR_SEP);
                 record.Append(AddStringQuotes(additionalData));
                 
-                byte[] generated_record = GenerateRecord("COMP", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("COMP", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrds ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -443,8 +440,7 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(AddStringQuotes(description));
 
                 //Queue record. Release the processing thread to process the record.
-                byte[] generated_record = GenerateRecord("B", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("B", record.ToString()));
                 _waitForRecordAutoResetEvent.Set();
             }
             catch (Exception ex)
@@ -467,8 +463,7 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(RMONITOR_SEP);
                 record.Append(AddStringQuotes(description));
 
-                byte[] generated_record = GenerateRecord("C", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("C", record.ToString()));
                 _waitForRecordAutoResetEvent.Set();
             }
             catch (Exception ex)
@@ -490,8 +485,7 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(RMONITOR_SEP);
                 record.Append(AddStringQuotes(value));
 
-                byte[] generated_record = GenerateRecord("E", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("E", record.ToString()));
                 _waitForRecordAutoResetEvent.Set();
             }
             catch (Exception ex)
@@ -519,10 +513,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 // "00:01:23.456".
                 record.Append(AddStringQuotes(totalTime.ToString("hh\\:mm\\:ss\\.fff")));
 
-                byte[] generated_record = GenerateRecord("G", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("G", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrd ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -547,10 +540,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(RMONITOR_SEP);
                 record.Append(AddStringQuotes(bestLapTime.ToString("hh\\:mm\\:ss\\.fff")));
 
-                byte[] generated_record = GenerateRecord("H", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("H", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrd ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -573,10 +565,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 // GenerateRecord encodes as ASCII, so any non-ASCII character becomes '?'.
                 record.Append(AddStringQuotes(date.ToString("dd MMM yy")));
 
-                byte[] generated_record = GenerateRecord("I", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("I", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrds ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -599,10 +590,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(RMONITOR_SEP);
                 record.Append(AddStringQuotes(totalTime.ToString("hh\\:mm\\:ss\\.fff")));
 
-                byte[] generated_record = GenerateRecord("J", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("J", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrds ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -630,10 +620,9 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
                 record.Append(AddStringQuotes(correction.ToString("hh\\:mm\\:ss\\.fff")));
 
 
-                byte[] generated_record = GenerateRecord("COR", record.ToString());
-                _recordQueue.Enqueue(generated_record);
+                _recordQueue.Enqueue(GenerateRecord("COR", record.ToString()));
 
-                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (aka ProcessQueu) to process the toSendReocrds ...
+                _waitForRecordAutoResetEvent.Set();  //Release the waiting thread (ProcessQueue) to send the queued records
             }
             catch (Exception ex)
             {
@@ -848,8 +837,7 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
             fullRecord.Append(RMONITOR_EOR2);
             // The ASCII encoder replaces every character above 0x7F with '?', so accented names
             // are not sent as they were given.
-            byte[] generatedRecord = Encoding.ASCII.GetBytes(fullRecord.ToString()).ToArray();
-            return generatedRecord;
+            return Encoding.ASCII.GetBytes(fullRecord.ToString());
         }
 
         private void _timer_Elapsed(object sender, ElapsedEventArgs e)
