@@ -669,8 +669,8 @@ namespace TorteRex.Decoder.ImmersionLapRF
         {
             // The switch command is plain ASCII followed by the platform newline, not a framed
             // message.
-            var test = System.Text.Encoding.ASCII.GetBytes("Upp" + System.Environment.NewLine);
-            this.SendBytesToDecoder(test.ToList());
+            var switchCommand = System.Text.Encoding.ASCII.GetBytes("Upp" + System.Environment.NewLine);
+            this.SendBytesToDecoder(switchCommand.ToList());
         }
 
         /// <summary>
@@ -785,19 +785,19 @@ namespace TorteRex.Decoder.ImmersionLapRF
         {
             List<byte> noESCbyteline = new List<byte>();
 
-            bool isESCFlaggde = false;
+            bool isEscapeFlagged = false;
             foreach (var item in byteline.ToList())
             {
                 if (item == ImmersionRCLapRFESC)
                 {
-                    isESCFlaggde = true;
+                    isEscapeFlagged = true;
                 }
                 else
                 {
-                    if (isESCFlaggde)
+                    if (isEscapeFlagged)
                     {
                         noESCbyteline.Add((byte)(item - ImmersionRCLapRFESCx));
-                        isESCFlaggde = false;
+                        isEscapeFlagged = false;
                     }
                     else
                     {
