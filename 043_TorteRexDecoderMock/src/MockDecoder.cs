@@ -97,7 +97,7 @@ namespace TorteRex.Decoder.Mock
         private long _replayRaceStartMicrosecondsUTC;
         private ObservableCollection<PassingRecordViewModel> _replayPassingRecordViewModels;
         private bool _isReplayRunning;
-        private bool _isNextReqeustTimeReplayStart;
+        private bool _isNextRequestTimeReplayStart;
         private long _replayMicrosecondsUTCOffset;
         private long? _lastReplayMicrosecondsUTC;
 
@@ -826,7 +826,7 @@ namespace TorteRex.Decoder.Mock
             // loaded. It then simply finds no records.
             _replayPassingRecordViewModels = new ObservableCollection<PassingRecordViewModel>();
             _isReplayRunning = false;
-            _isNextReqeustTimeReplayStart = false;
+            _isNextRequestTimeReplayStart = false;
             // Null means no replay window is set. The timer skips replay until StartPractice or
             // RequestTime sets it.
             _lastReplayMicrosecondsUTC = null;
@@ -880,9 +880,9 @@ namespace TorteRex.Decoder.Mock
             // After StartRace with replay enabled, the next time request is what starts replay.
             // The race start is therefore anchored to the moment the timing software asks for the
             // time, not to the moment StartRace was called.
-            if (_isNextReqeustTimeReplayStart == true)
+            if (_isNextRequestTimeReplayStart == true)
                 {
-                _isNextReqeustTimeReplayStart = false;
+                _isNextRequestTimeReplayStart = false;
                 // Without IsReplayingPassingRecordsOnStart, the offset and start time are still
                 // computed, but _isReplayRunning stays false, so the timer never replays anything.
                 if (IsReplayingPassingRecordsOnStart == true)
@@ -988,12 +988,12 @@ namespace TorteRex.Decoder.Mock
             // not here.
             if (IsReplayingPassingRecordsOnStart == true)
                 {
-                _isNextReqeustTimeReplayStart = true;
+                _isNextRequestTimeReplayStart = true;
                 };
         }
         public void StopRace()
         {
-            _isNextReqeustTimeReplayStart = false;
+            _isNextRequestTimeReplayStart = false;
             _isReplayRunning = false;
             _replayMicrosecondsUTCOffset = 0;
             _lastReplayMicrosecondsUTC = null;
