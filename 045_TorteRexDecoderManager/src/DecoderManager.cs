@@ -782,15 +782,15 @@ namespace TorteRex.Decoder.Manager
 
         public List<IChorusRFLaptimerDecoder> GetIChorusRFLaptimerDecoders()
         {
-            var mylapsChorusRFLaptimerDecoders = new List<IChorusRFLaptimerDecoder>();
+            var chorusRFLaptimerDecoders = new List<IChorusRFLaptimerDecoder>();
             foreach (var iDecoder in this._decoders.ToArray())
             {
                 if (iDecoder is IChorusRFLaptimerDecoder iChorusRFLaptimerDecoder)
                 {
-                    mylapsChorusRFLaptimerDecoders.Add(iChorusRFLaptimerDecoder);
+                    chorusRFLaptimerDecoders.Add(iChorusRFLaptimerDecoder);
                 }
             }
-            return mylapsChorusRFLaptimerDecoders;
+            return chorusRFLaptimerDecoders;
         }
         private void SetIChorusRFLaptimerDecodersToTimingModeOn()
         {
