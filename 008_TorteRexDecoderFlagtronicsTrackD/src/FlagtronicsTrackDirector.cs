@@ -761,7 +761,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
         {
             // Little-endian 16-bit byte count. An index error on a short frame is caught by the
             // parser and reported.
-            long numberOfBytesToParse = (long)((byteline[1] << 8) | byteline[0]);
+            long numberOfBytesToParse = (byteline[1] << 8) | byteline[0];
             RemoveBytes(byteline, 2);
 
             // Fourteen header bytes are followed by 16-byte records (4 id, 4 lat, 4 lon, 1 speed,
@@ -796,7 +796,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
 
             for (int x = 0; x < numberOfRecords; x++)
             {
-                var tid03 = (long)((byteline[3] << 24) | byteline[2] << 16 | byteline[1] << 8 | byteline[0]);
+                var transponderNumber = (long)((byteline[3] << 24) | byteline[2] << 16 | byteline[1] << 8 | byteline[0]);
                 RemoveBytes(byteline, 4);
 
                 // Each coordinate is a 4-byte float read in host byte order after copying the list
@@ -809,7 +809,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
                 //Numeric unsigned Values
                 var spd = (decimal)byteline[0] / 4;  //speed * 4 (track miles per hour)
                 RemoveBytes(byteline, 1);
-                var convertedSpeed = SpeedHelper.ConvertMilesPerHourToMeasurementUnitsPerHour((decimal)spd, TimingEngine.Enums.MeasurementUnitType.Metric);
+                var convertedSpeed = SpeedHelper.ConvertMilesPerHourToMeasurementUnitsPerHour(spd, TimingEngine.Enums.MeasurementUnitType.Metric);
 
                 //Numeric unsigned Values
                 var hdg = byteline[0]; //heading * 2 (heading in 1/2 degree units; scale to degrees range 0-180)
@@ -828,7 +828,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
                 record.DecoderMicroseconds = decoderMicroseconds;
                 record.DecoderMicrosecondsUTCAdjustment = _decoderMicrosecondsUTCAdjustment;
                 record.MicrosecondsUTC = decoderMicroseconds + _decoderMicrosecondsUTCAdjustment;
-                record.TransponderNumber = tid03;
+                record.TransponderNumber = transponderNumber;
                 record.Latitude = latitude;
                 record.Longitude = longitude;
                 record.AccuracyInMeters = 0;
