@@ -522,8 +522,7 @@ namespace TorteRex.Decoder.Miberen
             {
                 // OR-combined like the length field. A value with no enum member still casts, and
                 // the switch ignores it.
-                int rt = (int)byteline[0] | (int)byteline[1];
-                idecResponseType = (IDECResponseType)rt;
+                idecResponseType = (IDECResponseType)(byteline[0] | byteline[1]);
                 return true;
             }
             catch
@@ -550,22 +549,22 @@ namespace TorteRex.Decoder.Miberen
 
             // Payload bytes 16–19 as bits. The low 16 bits become noise and the top 8 bits become
             // the quality value.
-            int[] f = new int[1];
-            BitArray bg1 = new BitArray(new byte[] { byteline[16], byteline[17], byteline[18], byteline[19] });
-            var bg2 = new[] { bg1[0], bg1[1], bg1[2], bg1[3], bg1[4], bg1[5], bg1[6], bg1[7], bg1[8], bg1[9], bg1[10], bg1[11], bg1[12], bg1[13], bg1[14], bg1[15] };
-            BitArray bg = new BitArray(bg2);
-            bg.CopyTo(f, 0);
-            long noise = f[0];
+            int[] bitsAsInt = new int[1];
+            BitArray payloadBits = new BitArray(new byte[] { byteline[16], byteline[17], byteline[18], byteline[19] });
+            var noiseBitValues = new[] { payloadBits[0], payloadBits[1], payloadBits[2], payloadBits[3], payloadBits[4], payloadBits[5], payloadBits[6], payloadBits[7], payloadBits[8], payloadBits[9], payloadBits[10], payloadBits[11], payloadBits[12], payloadBits[13], payloadBits[14], payloadBits[15] };
+            BitArray noiseBits = new BitArray(noiseBitValues);
+            noiseBits.CopyTo(bitsAsInt, 0);
+            long noise = bitsAsInt[0];
 
 
             // Noise acts as a 1/65536 fraction of a second. For example, decoderTime 10 and noise
             // 32768 give 10,000,000 + 500,000 µs, plus the epoch constant.
             long microsecondsUTC1ST2000 = decoderTime * 1000000 + noise * 1000000 / 65536 + EPOCH_MILLSECONDS_TO_JAN1ST_2000 * 1000;
 
-            var bg4 = new[] { bg1[24], bg1[25], bg1[26], bg1[27], bg1[28], bg1[29], bg1[30], bg1[31] };
-            BitArray lmv = new BitArray(bg4);
-            lmv.CopyTo(f, 0);
-            UInt32 rollingBytes = (UInt32)f[0];
+            var qualityBitValues = new[] { payloadBits[24], payloadBits[25], payloadBits[26], payloadBits[27], payloadBits[28], payloadBits[29], payloadBits[30], payloadBits[31] };
+            BitArray qualityBits = new BitArray(qualityBitValues);
+            qualityBits.CopyTo(bitsAsInt, 0);
+            UInt32 rollingBytes = (UInt32)bitsAsInt[0];
 
             // Integer division runs before the decimal cast, so an odd count rounds down. A count
             // of 7 gives 3.
