@@ -306,7 +306,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55822);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.GPS);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x21;
             serialMessage.Add((byte)targetField);
@@ -343,7 +343,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55810);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.RFSettings);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x01;
             serialMessage.Add((byte)targetField);
@@ -392,7 +392,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((UInt16)55815);
+            var packetDestination = BitConverter.GetBytes((UInt16)ImmersionRCLapRFTypeOfRecord.Settings);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x22;
             serialMessage.Add((byte)targetField);
@@ -1326,7 +1326,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55812);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.StateControl);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x020;
             serialMessage.Add((byte)targetField);
@@ -1349,7 +1349,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55812);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.StateControl);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x020;
             serialMessage.Add((byte)targetField);
@@ -1372,7 +1372,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55815);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.Settings);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x25;
             serialMessage.Add((byte)targetField);
@@ -1395,7 +1395,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55812);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.StateControl);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x020;
             serialMessage.Add((byte)targetField);
@@ -1418,7 +1418,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55812);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.StateControl);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x020;
             serialMessage.Add((byte)targetField);
@@ -1441,7 +1441,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55810);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.RFSettings);
             serialMessage.AddRange(packetDestination);
             // Asks for all eight pilot slots in one frame, one pilot-ID field each: 8 × 3 bytes +
             // 8 framing bytes = length 32.
@@ -1470,7 +1470,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55816);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.Descriptor);
             serialMessage.AddRange(packetDestination);
             serialMessage.Add(ImmersionRCLapRFEOR);
             var length = BitConverter.GetBytes((ushort)serialMessage.Count());
@@ -1489,7 +1489,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55820);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.GetSetTime);
             serialMessage.AddRange(packetDestination);
             var targetField = 0x02;
             serialMessage.Add((byte)targetField);
@@ -1511,7 +1511,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
-            var packetDestination = BitConverter.GetBytes((ushort)55822);
+            var packetDestination = BitConverter.GetBytes((ushort)ImmersionRCLapRFTypeOfRecord.GPS);
             serialMessage.AddRange(packetDestination);
             // Each field is sent with a length of 0, which asks the device for its value instead
             // of setting it.
