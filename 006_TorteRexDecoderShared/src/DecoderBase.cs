@@ -1968,8 +1968,7 @@ namespace TorteRex.Decoder.Shared
         protected string ParseObjectToJSON(object jsonObject)
         {
             var serializerSettings = new JsonSerializerSettings();
-            string outString = JsonConvert.SerializeObject(jsonObject, Newtonsoft.Json.Formatting.None, serializerSettings);
-            return outString;
+            return JsonConvert.SerializeObject(jsonObject, Newtonsoft.Json.Formatting.None, serializerSettings);
         }
 
         /// <summary>
@@ -1981,8 +1980,7 @@ namespace TorteRex.Decoder.Shared
             try
             {
                 var serializerSettings = new JsonSerializerSettings();
-                var outObject = JsonConvert.DeserializeObject<T>(jsonString, serializerSettings);
-                return outObject;
+                return JsonConvert.DeserializeObject<T>(jsonString, serializerSettings);
             }
             catch (Exception exception)
             {
