@@ -387,7 +387,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
 
             try
             {
-                BuildFlagtonicsMessage(data);
+                BuildFlagtronicsMessage(data);
             }
             catch
             {
@@ -469,7 +469,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
 
             try
             {
-                BuildFlagtonicsMessage(data);
+                BuildFlagtronicsMessage(data);
             }
             catch
             {
@@ -514,7 +514,7 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
         /// The frame state persists across calls, so a frame split over two reads is joined into
         /// one. Bytes seen before a start marker are skipped.
         /// </summary>
-        private void BuildFlagtonicsMessage(byte[] data)
+        private void BuildFlagtronicsMessage(byte[] data)
         {
             foreach (var f in data)
             {

@@ -461,7 +461,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
                 // The RF settings, descriptor and GPS requests go out before the read loop starts.
                 // Their replies are read by the loop below.
                 LoadSettingsOrLoadFromDecoder();
-                SendImmersionRCLapRFGetDecriptorCommand();
+                SendImmersionRCLapRFGetDescriptorCommand();
                 SendImmersionRCLapRFGetGPSCommand();
                 _isBuildingMessage = false;
                 _message = new List<byte>();
@@ -528,7 +528,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
                         _tcpClientNetworkStream.WriteTimeout = WRITESYNC_TIMEOUT;
 
                         LoadSettingsOrLoadFromDecoder();
-                        SendImmersionRCLapRFGetDecriptorCommand();
+                        SendImmersionRCLapRFGetDescriptorCommand();
 
                         // GPS state is reset and pushed to the UI before it is asked for again, so
                         // stale values from an earlier session are not shown.
@@ -1465,7 +1465,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
             this.SendBytesToDecoder(serialMessage);
         }
 
-        private void SendImmersionRCLapRFGetDecriptorCommand()
+        private void SendImmersionRCLapRFGetDescriptorCommand()
         {
             var serialMessage = new List<byte> { ImmersionRCLapRFSOR };
             serialMessage.AddRange(new List<byte> { 0x00, 0x00 });
@@ -1570,7 +1570,7 @@ namespace TorteRex.Decoder.ImmersionLapRF
         private void _iBluetoothLEAbility_Connected(object sender, EventArgs e)
         {
             LoadSettingsOrLoadFromDecoder();
-            SendImmersionRCLapRFGetDecriptorCommand();
+            SendImmersionRCLapRFGetDescriptorCommand();
             SendImmersionRCLapRFGetGPSCommand();
         }
 
