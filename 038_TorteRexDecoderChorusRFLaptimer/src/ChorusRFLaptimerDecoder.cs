@@ -114,7 +114,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			this._isStarted = true;
 			this._statusTimer = new System.Timers.Timer();
 			this._statusTimer.Elapsed += new System.Timers.ElapsedEventHandler(this._statusTimer_Elapsed);
-			this._statusTimer.Interval = 5000.0;
+			this._statusTimer.Interval = STATUS_CHECK;
 			this._statusTimer.Start();
 			while (this._isActive)
 			{
@@ -226,7 +226,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*H1\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void StartSerialUSB()
 		{
@@ -244,15 +244,15 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			this._serialPort.Handshake = System.IO.Ports.Handshake.None;
 			// The 2-second timeouts apply while opening. Once the port is open they are raised to
 			// 10 seconds for the long-running read loop.
-			this._serialPort.ReadTimeout = 2000;
-			this._serialPort.WriteTimeout = 2000;
+			this._serialPort.ReadTimeout = CONNECT_READSYNC_TIMEOUT;
+			this._serialPort.WriteTimeout = CONNECT_WRITESYNC_TIMEOUT;
 			this._isUTCAdjustmentCompleted = false;
 			this._message = new System.Collections.Generic.List<byte>();
 			try
 			{
 				this._serialPort.Open();
-				this._serialPort.ReadTimeout = 10000;
-				this._serialPort.WriteTimeout = 10000;
+				this._serialPort.ReadTimeout = READSYNC_TIMEOUT;
+				this._serialPort.WriteTimeout = WRITESYNC_TIMEOUT;
 				// Enumeration is requested first. The node setup queries are sent only when its
 				// reply arrives.
 				this.SendEnumerateNodesCommand();
@@ -305,7 +305,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 				this._tcpClient = new System.Net.Sockets.TcpClient();
 				// Connect attempts give up after 2 seconds. The outer finally still closes the
 				// connection and reports Disconnected.
-				if (!this._tcpClient.ConnectAsync(this._ipAddress, 9000).Wait(2000))
+				if (!this._tcpClient.ConnectAsync(this._ipAddress, PORT_NUMBER).Wait(CONNECT_READSYNC_TIMEOUT))
 				{
 					return;
 				}
@@ -364,7 +364,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// with band "E" gives "RAB3".
 			string s = string.Format("R{0}B{1}\n", nodeNumber.ToString("X"), num.ToString("X"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		public void SendChannelCommand(sbyte nodeNumber, int channel)
 		{
@@ -375,7 +375,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			channel--;
 			string s = string.Format("R{0}C{1}\n", nodeNumber.ToString("X"), channel.ToString("X"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		public void SendFrequencyCommand(sbyte nodeNumber, int frequency)
 		{
@@ -384,7 +384,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// The frequency is sent as 4 hex digits. For example 5800 gives "R0F16A8".
 			string s = string.Format("R{0}F{1}\n", nodeNumber.ToString("X"), frequency.ToString("X4"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		public void SendThresholdCommand(sbyte nodeNumber, int threshold)
 		{
@@ -392,7 +392,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}T{1}\n", nodeNumber.ToString("X"), threshold.ToString("X4"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		/// <summary>
 		/// Bytes are collected across reads until a newline (10), so a line split between two reads
@@ -769,7 +769,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "N0\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetCurrentRSSIToAllNodes()
 		{
@@ -777,7 +777,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*r\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetCurrentTimeCommand(int nodeID)
 		{
@@ -787,7 +787,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// 9.
 			string s = string.Format("R{0}t\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetCurrentTimeCommandToAllNodes()
 		{
@@ -795,7 +795,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*t\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetBulkDeviceStateCommandToAllNodes()
 		{
@@ -803,7 +803,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*a\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetImplementedAPIToAllNodes()
 		{
@@ -811,7 +811,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*#\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetLiPoVoltageToAllNodes()
 		{
@@ -819,7 +819,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*v\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetConfiguredStateCommandToAllNodes()
 		{
@@ -827,7 +827,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = "R*y\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetRaceModeCommand(int nodeID, int raceModeID)
 		{
@@ -835,7 +835,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}R{1}\n", nodeID, raceModeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetRaceModeToAllNodes(int raceModeID)
 		{
@@ -843,7 +843,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R*R{0}\n", raceModeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 			// Starting the race (mode 2) anchors the UTC adjustment to decoder time 0 the first
 			// time only. It then emits a time record at 0 so lap times line up with that start.
 			if (raceModeID == 2)
@@ -862,7 +862,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}B\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetChannelCommand(int nodeID)
 		{
@@ -870,7 +870,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}C\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetFrequencyCommand(int nodeID)
 		{
@@ -878,7 +878,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}F\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetThresholdCommand(int nodeID)
 		{
@@ -886,7 +886,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}T\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetEnableDisableSoundsCommand(int nodeID, bool isOn)
 		{
@@ -894,7 +894,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}S{1}\n", nodeID, isOn ? "1" : "0");
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetEnableDisableSoundsToAllNodes(bool isOn)
 		{
@@ -902,7 +902,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R*S{0}\n", isOn ? "1" : "0");
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetMinimalLapTimeCommand(int nodeID, sbyte minimalLapTime)
 		{
@@ -911,7 +911,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// The minimal lap time is sent as two hex digits. For example 0 gives "M00".
 			string s = string.Format("R{0}M{1}\n", nodeID, minimalLapTime.ToString("X2"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetTimeAdjustmentValueCommand(int nodeID, long timeAdjustmentValue)
 		{
@@ -919,7 +919,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}J{1}\n", nodeID, timeAdjustmentValue.ToString("X8"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetWaitMinLapForFirstLapCommand(int nodeID, bool wait)
 		{
@@ -929,7 +929,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// plus "0".
 			string s = string.Format("R{0}1{1}\n", nodeID, wait ? "1" : "0");
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetRSSIMonitoringIntervalCommandToAllNodes(int milliseconds)
 		{
@@ -937,7 +937,7 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R*I{0}\n", milliseconds.ToString("X4"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
-			base.SendBytesToDecoder(list, 10);
+			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		/// <summary>
 		/// Band IDs 6 and 7 both map to "Co". Unknown IDs give an empty band, which
