@@ -223,7 +223,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SetupThresholdsForNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*H1\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -358,7 +357,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SendBandCommand(sbyte nodeNumber, string band)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			int num = this.ConvertBandToBandID(band);
 			// The node number and band ID are written in hex without padding. For example node 10
 			// with band "E" gives "RAB3".
@@ -369,7 +367,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SendChannelCommand(sbyte nodeNumber, int channel)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			// The node expects a zero-based channel, so channel 1 is sent as "C0".
 			// ParseChorusRFLaptimerChannel adds the one back.
 			channel--;
@@ -380,7 +377,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SendFrequencyCommand(sbyte nodeNumber, int frequency)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			// The frequency is sent as 4 hex digits. For example 5800 gives "R0F16A8".
 			string s = string.Format("R{0}F{1}\n", nodeNumber.ToString("X"), frequency.ToString("X4"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
@@ -389,7 +385,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SendThresholdCommand(sbyte nodeNumber, int threshold)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}T{1}\n", nodeNumber.ToString("X"), threshold.ToString("X4"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -766,7 +761,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendEnumerateNodesCommand()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "N0\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -774,7 +768,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetCurrentRSSIToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*r\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -782,7 +775,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetCurrentTimeCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			// Decimal formatting is used here, so it matches the hex form only for node IDs 0 to
 			// 9.
 			string s = string.Format("R{0}t\n", nodeID);
@@ -792,7 +784,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetCurrentTimeCommandToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*t\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -800,7 +791,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetBulkDeviceStateCommandToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*a\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -808,7 +798,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetImplementedAPIToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*#\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -816,7 +805,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetLiPoVoltageToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*v\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -824,7 +812,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetConfiguredStateCommandToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = "R*y\n";
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -832,7 +819,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetRaceModeCommand(int nodeID, int raceModeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}R{1}\n", nodeID, raceModeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -840,7 +826,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetRaceModeToAllNodes(int raceModeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R*R{0}\n", raceModeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -859,7 +844,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetBandCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}B\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -867,7 +851,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetChannelCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}C\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -875,7 +858,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetFrequencyCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}F\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -883,7 +865,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetThresholdCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}T\n", nodeID);
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -891,7 +872,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetEnableDisableSoundsCommand(int nodeID, bool isOn)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}S{1}\n", nodeID, isOn ? "1" : "0");
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -899,7 +879,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetEnableDisableSoundsToAllNodes(bool isOn)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R*S{0}\n", isOn ? "1" : "0");
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -907,7 +886,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetMinimalLapTimeCommand(int nodeID, sbyte minimalLapTime)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			// The minimal lap time is sent as two hex digits. For example 0 gives "M00".
 			string s = string.Format("R{0}M{1}\n", nodeID, minimalLapTime.ToString("X2"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
@@ -916,7 +894,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetTimeAdjustmentValueCommand(int nodeID, long timeAdjustmentValue)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R{0}J{1}\n", nodeID, timeAdjustmentValue.ToString("X8"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
@@ -924,7 +901,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetWaitMinLapForFirstLapCommand(int nodeID, bool wait)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			// The command letter here is the digit '1' followed by the flag, for example "R01"
 			// plus "0".
 			string s = string.Format("R{0}1{1}\n", nodeID, wait ? "1" : "0");
@@ -934,7 +910,6 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendSetRSSIMonitoringIntervalCommandToAllNodes(int milliseconds)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			list = new System.Collections.Generic.List<byte>();
 			string s = string.Format("R*I{0}\n", milliseconds.ToString("X4"));
 			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
