@@ -294,15 +294,15 @@ public class RIDEModuleWorker : IRIDEModule, IModule, INotifyPropertyChanged
         _serialPort.DataBits = 8;
         _serialPort.StopBits = StopBits.One; 
         _serialPort.Handshake = Handshake.None;
-        _serialPort.ReadTimeout = (int)LIGHT_SERVER_CONNECT_TIMEOUT;
-        _serialPort.WriteTimeout = (int)LIGHT_SERVER_WRITE_TIMEOUT; 
+        _serialPort.ReadTimeout = LIGHT_SERVER_CONNECT_TIMEOUT;
+        _serialPort.WriteTimeout = LIGHT_SERVER_WRITE_TIMEOUT; 
 
         try
         {
             _serialPort.Open();
             _iDeviceCenterManager.OnStatusChanged();
 
-            _serialPort.WriteTimeout = (int)LIGHT_SERVER_WRITE_TIMEOUT; 
+            _serialPort.WriteTimeout = LIGHT_SERVER_WRITE_TIMEOUT; 
 
             // Replays the last stored frame after reconnecting so the display does not stay blank
             // until the next update.
