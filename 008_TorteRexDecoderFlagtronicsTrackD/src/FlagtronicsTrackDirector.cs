@@ -288,8 +288,8 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
             var gpsDecoders = _decoderManager.GetDecodersOfType<IGPSDecoder>();
             foreach (var gpsDecoder in gpsDecoders)
             {
-                var lookupDecoder = gpsDecoderLIDs.Where(x => x == gpsDecoder.GPSTimelineLID).Any();
-                if (lookupDecoder && ServerStatus == ServerStatus.ServerOnline)
+                var isInLookupList = gpsDecoderLIDs.Where(x => x == gpsDecoder.GPSTimelineLID).Any();
+                if (isInLookupList && ServerStatus == ServerStatus.ServerOnline)
                 {
                     gpsDecoder.ReceiveMicrosecondsUTCAdjustmentAndServerConnection(_decoderMicrosecondsUTCAdjustment);
                 }
@@ -559,10 +559,8 @@ namespace TorteRex.Decoder.FlagtronicsTrackDirector
             try
             {
                 //Validate the incoming protocol has the correct body, to prevent the rest of the code from running if in error.
-                bool validateSOREOR = ValidateFlagtronicsProtocolForSOREOR(byteline);
-                if (!validateSOREOR) return;
-                bool validateLRC = ValidateFlagtronicsProtocolLRC(byteline);
-                if (!validateLRC) return;
+                if (!ValidateFlagtronicsProtocolForSOREOR(byteline)) return;
+                if (!ValidateFlagtronicsProtocolLRC(byteline)) return;
 
                 //We have validated the byteline is in approriate state, so remove what we no longer need.
                 RemoveFlagtronicsProtocolSORLRCEOR(byteline);
