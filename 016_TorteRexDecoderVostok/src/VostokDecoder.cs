@@ -242,7 +242,7 @@ namespace TorteRex.Decoder.Vostok
 				try
 				{
 					_tcpClient = new TcpClient();
-					bool hadConnection = _tcpClient.ConnectAsync(_ipAddress, port).Wait(1000 * 2);
+					bool hadConnection = _tcpClient.ConnectAsync(_ipAddress, port).Wait(CONNECT_READSYNC_TIMEOUT);
 					if (!hadConnection) return;
 
 					// The stream is also stored in the field because the send helpers and
