@@ -590,8 +590,7 @@ namespace TorteRex.Decoder.Miberen
         {
             // The first 18 payload bytes are read as the ASCII firmware version. The text from
             // byte 28 on holds the date.
-            string version = System.Text.Encoding.ASCII.GetString(byteline.ToArray(), 0, 18);
-            FirmwareVersion = version;
+            FirmwareVersion = System.Text.Encoding.ASCII.GetString(byteline.ToArray(), 0, 18);
             string timestamp = System.Text.Encoding.ASCII.GetString(byteline.ToArray(), 28, byteline.Count - 28);
 
             // Parses from index 10 up to 6 characters past the first ", ". It throws if the text
