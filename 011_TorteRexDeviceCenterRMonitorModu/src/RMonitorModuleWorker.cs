@@ -769,7 +769,7 @@ namespace TorteRex.DeviceCenter.RMonitor.Module
             }
         }
 
-        //Write data from ToSendRecords to Scoreboards.
+        //Write data from _recordQueue to Scoreboards.
         private void ProcessQueue()
         {
             //If module is not active: Module is in a process of shutting down. No more messages allowed.

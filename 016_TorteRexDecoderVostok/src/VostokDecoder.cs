@@ -216,7 +216,7 @@ namespace TorteRex.Decoder.Vostok
 
 		private void SerialDataReceived(byte[] data, int bytesToRead)
 		{
-			//Put the dataBuffer into an array of just the data (remove the extra blank data)
+			//Keep only the bytes read (remove the extra blank data)
 			data = data.Take(bytesToRead).ToArray();
 
 			try
@@ -286,7 +286,7 @@ namespace TorteRex.Decoder.Vostok
 
 		private void EthernetDataReceived(byte[] data, int bytesToRead)
 		{
-			//Put the dataBuffer into an array of just the data (remove the extra blank data)
+			//Keep only the bytes read (remove the extra blank data)
 			data = data.Take(bytesToRead).ToArray();
 
 			try

@@ -476,7 +476,7 @@ namespace TorteRex.Decoder.TBSEventTracker
 
             try
             {
-                // disable the setting change available flag so no more calls to UpdateFrequency and UpdateOptions are allowed
+                // disable the setting change available flag so no more calls to UpdateFrequencies and UpdateOptions are allowed
                 _isSettingChangeAvailable = false;
 
                 // capture current time
@@ -570,7 +570,7 @@ namespace TorteRex.Decoder.TBSEventTracker
 
             try
             {
-                // disable the setting change available flag so no more calls to UpdateFrequency and UpdateOptions are allowed
+                // disable the setting change available flag so no more calls to UpdateFrequencies and UpdateOptions are allowed
                 _isSettingChangeAvailable = false;
 
                 // capture current time
