@@ -223,8 +223,8 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SetupThresholdsForNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*H1\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*H1\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void StartSerialUSB()
@@ -256,19 +256,19 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 				// reply arrives.
 				this.SendEnumerateNodesCommand();
 				this._message = new System.Collections.Generic.List<byte>();
-				byte[] array = new byte[8192];
-				int num;
+				byte[] buffer = new byte[8192];
+				int bytesRead;
 				do
 				{
 					// A read timeout throws out of the loop. The finally block then closes the
 					// port and reports Disconnected, and Start reconnects.
-					num = this._serialPort.BaseStream.Read(array, 0, array.Length);
-					if (num > 0)
+					bytesRead = this._serialPort.BaseStream.Read(buffer, 0, buffer.Length);
+					if (bytesRead > 0)
 					{
-						this.SerialDataReceived(array, num);
+						this.SerialDataReceived(buffer, bytesRead);
 					}
 				}
-				while (num > 0 && this._isActive);
+				while (bytesRead > 0 && this._isActive);
 			}
 			finally
 			{
@@ -316,14 +316,14 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 					this._tcpClientNetworkStream.WriteTimeout = WRITESYNC_TIMEOUT;
 					this.SendEnumerateNodesCommand();
 					this._message = new System.Collections.Generic.List<byte>();
-					byte[] array = new byte[8192];
+					byte[] buffer = new byte[8192];
 					int bytesToRead;
 					do
 					{
-						bytesToRead = this._tcpClientNetworkStream.Read(array, 0, array.Length);
+						bytesToRead = this._tcpClientNetworkStream.Read(buffer, 0, buffer.Length);
 						if (bytesToRead > 0)
 						{
-							this.EthernetDataReceived(array, bytesToRead);
+							this.EthernetDataReceived(buffer, bytesToRead);
 						}
 					}
 					while (bytesToRead > 0 && this._isActive);
@@ -357,11 +357,11 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		public void SendBandCommand(sbyte nodeNumber, string band)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			int num = this.ConvertBandToBandID(band);
+			int bandID = this.ConvertBandToBandID(band);
 			// The node number and band ID are written in hex without padding. For example node 10
 			// with band "E" gives "RAB3".
-			string s = string.Format("R{0}B{1}\n", nodeNumber.ToString("X"), num.ToString("X"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}B{1}\n", nodeNumber.ToString("X"), bandID.ToString("X"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		public void SendChannelCommand(sbyte nodeNumber, int channel)
@@ -370,23 +370,23 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// The node expects a zero-based channel, so channel 1 is sent as "C0".
 			// ParseChorusRFLaptimerChannel adds the one back.
 			channel--;
-			string s = string.Format("R{0}C{1}\n", nodeNumber.ToString("X"), channel.ToString("X"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}C{1}\n", nodeNumber.ToString("X"), channel.ToString("X"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		public void SendFrequencyCommand(sbyte nodeNumber, int frequency)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
 			// The frequency is sent as 4 hex digits. For example 5800 gives "R0F16A8".
-			string s = string.Format("R{0}F{1}\n", nodeNumber.ToString("X"), frequency.ToString("X4"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}F{1}\n", nodeNumber.ToString("X"), frequency.ToString("X4"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		public void SendThresholdCommand(sbyte nodeNumber, int threshold)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}T{1}\n", nodeNumber.ToString("X"), threshold.ToString("X4"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}T{1}\n", nodeNumber.ToString("X"), threshold.ToString("X4"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		/// <summary>
@@ -544,8 +544,8 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// notification. It also means that a repeated enumeration drops any node state
 			// received earlier.
 			this.Nodes = new System.Collections.ObjectModel.ObservableCollection<TorteRex.Decoder.Objects.Interfaces.IChorusRFLaptimerNode>();
-			int num = System.Convert.ToInt32(nodeBatchString);
-			for (int i = 0; i < num; i++)
+			int nodeCount = System.Convert.ToInt32(nodeBatchString);
+			for (int i = 0; i < nodeCount; i++)
 			{
 				TorteRex.Decoder.ChorusRFLaptimer.Protocol.ChorusRFLaptimerNode chorusRFLaptimerNode = new TorteRex.Decoder.ChorusRFLaptimer.Protocol.ChorusRFLaptimerNode(this, i);
 				this.Nodes.Add(chorusRFLaptimerNode);
@@ -627,15 +627,15 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			// frequency and threshold. Otherwise, the values known in memory are pushed to it, or
 			// failing that the values from the loaded settings, or failing that the node is
 			// queried.
-			bool flag = isConfiguredString == "1" ? true : false;
-			if (flag)
+			bool isConfigured = isConfiguredString == "1" ? true : false;
+			if (isConfigured)
 			{
 				this.SendGetBandCommand(node.ID);
 				this.SendGetChannelCommand(node.ID);
 				this.SendGetFrequencyCommand(node.ID);
 				this.SendGetThresholdCommand(node.ID);
 			}
-			else if (!flag)
+			else if (!isConfigured)
 			{
 				// A non-empty Band is taken as the sign that this node already holds values from
 				// an earlier session.
@@ -761,15 +761,15 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendEnumerateNodesCommand()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "N0\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "N0\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetCurrentRSSIToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*r\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*r\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetCurrentTimeCommand(int nodeID)
@@ -777,57 +777,57 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
 			// Decimal formatting is used here, so it matches the hex form only for node IDs 0 to
 			// 9.
-			string s = string.Format("R{0}t\n", nodeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}t\n", nodeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetCurrentTimeCommandToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*t\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*t\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetBulkDeviceStateCommandToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*a\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*a\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetImplementedAPIToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*#\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*#\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetLiPoVoltageToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*v\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*v\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetConfiguredStateCommandToAllNodes()
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = "R*y\n";
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = "R*y\n";
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetRaceModeCommand(int nodeID, int raceModeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}R{1}\n", nodeID, raceModeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}R{1}\n", nodeID, raceModeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetRaceModeToAllNodes(int raceModeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R*R{0}\n", raceModeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R*R{0}\n", raceModeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 			// Starting the race (mode 2) anchors the UTC adjustment to decoder time 0 the first
 			// time only. It then emits a time record at 0 so lap times line up with that start.
@@ -844,58 +844,58 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 		private void SendGetBandCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}B\n", nodeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}B\n", nodeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetChannelCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}C\n", nodeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}C\n", nodeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetFrequencyCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}F\n", nodeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}F\n", nodeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendGetThresholdCommand(int nodeID)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}T\n", nodeID);
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}T\n", nodeID);
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetEnableDisableSoundsCommand(int nodeID, bool isOn)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}S{1}\n", nodeID, isOn ? "1" : "0");
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}S{1}\n", nodeID, isOn ? "1" : "0");
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetEnableDisableSoundsToAllNodes(bool isOn)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R*S{0}\n", isOn ? "1" : "0");
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R*S{0}\n", isOn ? "1" : "0");
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetMinimalLapTimeCommand(int nodeID, sbyte minimalLapTime)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
 			// The minimal lap time is sent as two hex digits. For example 0 gives "M00".
-			string s = string.Format("R{0}M{1}\n", nodeID, minimalLapTime.ToString("X2"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}M{1}\n", nodeID, minimalLapTime.ToString("X2"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetTimeAdjustmentValueCommand(int nodeID, long timeAdjustmentValue)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R{0}J{1}\n", nodeID, timeAdjustmentValue.ToString("X8"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}J{1}\n", nodeID, timeAdjustmentValue.ToString("X8"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetWaitMinLapForFirstLapCommand(int nodeID, bool wait)
@@ -903,15 +903,15 @@ namespace TorteRex.Decoder.ChorusRFLaptimer
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
 			// The command letter here is the digit '1' followed by the flag, for example "R01"
 			// plus "0".
-			string s = string.Format("R{0}1{1}\n", nodeID, wait ? "1" : "0");
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R{0}1{1}\n", nodeID, wait ? "1" : "0");
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		private void SendSetRSSIMonitoringIntervalCommandToAllNodes(int milliseconds)
 		{
 			System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>();
-			string s = string.Format("R*I{0}\n", milliseconds.ToString("X4"));
-			list.AddRange(System.Text.Encoding.ASCII.GetBytes(s));
+			string command = string.Format("R*I{0}\n", milliseconds.ToString("X4"));
+			list.AddRange(System.Text.Encoding.ASCII.GetBytes(command));
 			base.SendBytesToDecoder(list, MILLISECONDS_TIMEOUT);
 		}
 		/// <summary>
