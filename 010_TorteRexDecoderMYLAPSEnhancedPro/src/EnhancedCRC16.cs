@@ -10,19 +10,19 @@ public class EnhancedCRC16
     {
         for (ushort i = 0; i < 256; i++)
         {
-            ushort cur;
-            ushort tmp = (ushort)(i << 8);
+            ushort bit;
+            ushort entry = (ushort)(i << 8);
 
-            for (cur = 0; cur < 8; cur++)
+            for (bit = 0; bit < 8; bit++)
             {
-                ushort a = (ushort)(tmp << 1);
+                ushort shifted = (ushort)(entry << 1);
                 // The top bit is tested before the shift drops it, so the polynomial is applied
                 // when it falls out.
-                ushort b = Convert.ToBoolean(tmp & 0x8000) ? (ushort)0x1021 : (ushort)0;
-                tmp = (ushort)(a ^ b);
+                ushort polynomialTerm = Convert.ToBoolean(entry & 0x8000) ? (ushort)0x1021 : (ushort)0;
+                entry = (ushort)(shifted ^ polynomialTerm);
             }
 
-            CRC16Table[i] = tmp;
+            CRC16Table[i] = entry;
         }
     }
 
