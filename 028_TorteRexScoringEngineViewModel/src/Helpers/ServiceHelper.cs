@@ -28,8 +28,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (ScoringEngineGlobal.SelectedEvent.OnlineRegistrationEventID == null)
                 return;
 
-            var ea = (ServerRequestEventArgs<DriverOnlineRegistrationRequest>)e as ServerRequestEventArgs<DriverOnlineRegistrationRequest>;
-            var request = ea.Request as DriverOnlineRegistrationRequest;
+            var ea = (ServerRequestEventArgs<DriverOnlineRegistrationRequest>)e;
+            var request = ea.Request;
 
             var driver = ScoringEngineGlobal.DataManager.GetDriver(request.DriverLID);
             if (driver == null)
@@ -137,8 +137,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (ScoringEngineGlobal.SelectedEvent.OnlineRegistrationEventID == null)
                 return;
 
-            var ea = (ServerRequestEventArgs<DriverOnlineRegistrationUpdateRequest>)e as ServerRequestEventArgs<DriverOnlineRegistrationUpdateRequest>;
-            var request = ea.Request as DriverOnlineRegistrationUpdateRequest;
+            var ea = (ServerRequestEventArgs<DriverOnlineRegistrationUpdateRequest>)e;
+            var request = ea.Request;
 
             var driver = ScoringEngineGlobal.DataManager.GetDriver(request.DriverLID);
             if (driver == null)
