@@ -378,30 +378,30 @@ namespace TorteRex.ScoringEngine.ViewModel
 				// Per-class counts overlap rather than partition. A class with 5 entries might
 				// show 3 pre-registered, 4 registered, 1 late and 2 paid, since one entry can
 				// carry several flags.
-				eventRegistrationsEntrySummaryViewModel.RaceClassEntries = (long)eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID).Count();
-				eventRegistrationsEntrySummaryViewModel.IsPreRegistrationCount = (long)eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsPreRegistered == true).Count();
-				eventRegistrationsEntrySummaryViewModel.IsRegistrationCount = (long)eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsRegistered == true).Count();
-				eventRegistrationsEntrySummaryViewModel.IsLateCount = (long)eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsLate == true).Count();
-				eventRegistrationsEntrySummaryViewModel.IsPaidCount = (long)eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsPaid == true).Count();
+				eventRegistrationsEntrySummaryViewModel.RaceClassEntries = eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID).Count();
+				eventRegistrationsEntrySummaryViewModel.IsPreRegistrationCount = eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsPreRegistered == true).Count();
+				eventRegistrationsEntrySummaryViewModel.IsRegistrationCount = eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsRegistered == true).Count();
+				eventRegistrationsEntrySummaryViewModel.IsLateCount = eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsLate == true).Count();
+				eventRegistrationsEntrySummaryViewModel.IsPaidCount = eventRegistrations.Where(x => x.RaceClassLID == raceClass.LID && x.IsPaid == true).Count();
 				eventRegistrationsEntrySummaryViewModels.Add(eventRegistrationsEntrySummaryViewModel);
 			}
-			this.TotalEntriesPreRegistered = (long)eventRegistrations.Where(x => x.IsPreRegistered == true).Count();
-			this.TotalEntriesRegistered = (long)eventRegistrations.Where(x => x.IsRegistered == true).Count();
+			this.TotalEntriesPreRegistered = eventRegistrations.Where(x => x.IsPreRegistered == true).Count();
+			this.TotalEntriesRegistered = eventRegistrations.Where(x => x.IsRegistered == true).Count();
 			// Unique driver totals collapse by DriverLID. A driver registered in two classes adds
 			// 2 to TotalEntriesRegistered but only 1 here.
-			this.TotalUniqueDriversRegistered = (long)eventRegistrations.Where(x => x.IsRegistered == true).Select(x => x.DriverLID).Distinct().Count();
-			this.TotalUniqueDriversPreRegistered = (long)eventRegistrations.Where(x => x.IsPreRegistered == true).Select(x => x.DriverLID).Distinct().Count();
+			this.TotalUniqueDriversRegistered = eventRegistrations.Where(x => x.IsRegistered == true).Select(x => x.DriverLID).Distinct().Count();
+			this.TotalUniqueDriversPreRegistered = eventRegistrations.Where(x => x.IsPreRegistered == true).Select(x => x.DriverLID).Distinct().Count();
 			// Transponder totals come from the view models, not the raw registrations, because
 			// only the view models carry TransponderDisplay; an entry counts as missing when that
 			// text is null or empty.
 			this.IsTotalNoTransponderCountVisible = this.EventRegistrations.Where(x => string.IsNullOrEmpty(x.TransponderDisplay)).Any();
-			this.TotalNoTransponderCount = (long)this.EventRegistrations.Where(x => string.IsNullOrEmpty(x.TransponderDisplay)).Count();
+			this.TotalNoTransponderCount = this.EventRegistrations.Where(x => string.IsNullOrEmpty(x.TransponderDisplay)).Count();
 			// When the GPS add-on is unavailable, the GPS count is forced to hidden and zero, so a
 			// stale value from a previous event never shows.
 			if (ScoringEngineGlobal.IsGPSAddOnAvailable)
 			{
 				this.IsTotalNoGPSTransponderCountVisible = this.EventRegistrations.Where(x => string.IsNullOrEmpty(x.GPSTransponderDisplay)).Any();
-				this.TotalNoGPSTransponderCount = (long)this.EventRegistrations.Where(x => string.IsNullOrEmpty(x.GPSTransponderDisplay)).Count();
+				this.TotalNoGPSTransponderCount = this.EventRegistrations.Where(x => string.IsNullOrEmpty(x.GPSTransponderDisplay)).Count();
 			}
 			else
 			{

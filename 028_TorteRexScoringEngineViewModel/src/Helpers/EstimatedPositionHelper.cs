@@ -124,7 +124,7 @@ public static class EstimatedPositionHelper
                             // Example: with rounds numbered 1 to 5 and round 2 selected, rounds 5,
                             // 4, 3 and 2 are kept, so the selected round is included.
                             var amountOfRoundsToAdd = rounds.Count(x => x.TypeOrderNumber >= upToRound.TypeOrderNumber);
-                            roundsFiltered = rounds.OrderByDescending(x => x.TypeOrderNumber).Take((int)amountOfRoundsToAdd).ToList();
+                            roundsFiltered = rounds.OrderByDescending(x => x.TypeOrderNumber).Take(amountOfRoundsToAdd).ToList();
                         }
                         else
                         {
