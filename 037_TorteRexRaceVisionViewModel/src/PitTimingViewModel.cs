@@ -1137,7 +1137,7 @@ namespace TorteRex.RaceVision.ViewModel
 
         private void ClientWorker_LoginResponse(object sender, EventArgs e)
         {
-            LoginResponse loginResponse = (((ClientResponseEventArgs<LoginResponse>)e).Response as LoginResponse);
+            LoginResponse loginResponse = ((ClientResponseEventArgs<LoginResponse>)e).Response;
             // After an accepted login the full state is requested again, so the screen recovers
             // after a reconnect without waiting for server pushes.
             if (loginResponse.IsLoginAccepted)
@@ -1148,37 +1148,37 @@ namespace TorteRex.RaceVision.ViewModel
 
         private void ClientWorker_LivePracticeSessionResponse(object sender, EventArgs e)
         {
-            LivePracticeSessionResponse livePracticeSessionResponse = (((ClientResponseEventArgs<LivePracticeSessionResponse>)e).Response as LivePracticeSessionResponse);
+            LivePracticeSessionResponse livePracticeSessionResponse = ((ClientResponseEventArgs<LivePracticeSessionResponse>)e).Response;
             UpdateLivePracticeSession(livePracticeSessionResponse);
         }
 
         private void ClientWorker_LivePracticeStateResponse(object sender, EventArgs e)
         {
-            LivePracticeStateResponse livePracticeStateResponse = (((ClientResponseEventArgs<LivePracticeStateResponse>)e).Response as LivePracticeStateResponse);
+            LivePracticeStateResponse livePracticeStateResponse = ((ClientResponseEventArgs<LivePracticeStateResponse>)e).Response;
             UpdateLivePracticeState(livePracticeStateResponse);
         }
 
         private void ClientWorker_LivePracticeTimeSyncResponse(object sender, EventArgs e)
         {
-            LivePracticeTimeSyncResponse livePracticeTimeSyncResponse = (((ClientResponseEventArgs<LivePracticeTimeSyncResponse>)e).Response as LivePracticeTimeSyncResponse);
+            LivePracticeTimeSyncResponse livePracticeTimeSyncResponse = ((ClientResponseEventArgs<LivePracticeTimeSyncResponse>)e).Response;
             UpdateLivePracticeTimeSync(livePracticeTimeSyncResponse);
         }
 
         private void ClientWorker_LiveRaceStateResponse(object sender, EventArgs e)
         {
-            LiveRaceStateResponse liveRaceStateResponse = (((ClientResponseEventArgs<LiveRaceStateResponse>)e).Response as LiveRaceStateResponse);
+            LiveRaceStateResponse liveRaceStateResponse = ((ClientResponseEventArgs<LiveRaceStateResponse>)e).Response;
             UpdateLiveRaceState(liveRaceStateResponse);
         }
 
         private void ClientWorker_LiveRaceEntryResponse(object sender, EventArgs e)
         {
-            LiveRaceEntryResponse liveRaceEntryResponse = (((ClientResponseEventArgs<LiveRaceEntryResponse>)e).Response as LiveRaceEntryResponse);
+            LiveRaceEntryResponse liveRaceEntryResponse = ((ClientResponseEventArgs<LiveRaceEntryResponse>)e).Response;
             UpdateLiveRaceEntry(liveRaceEntryResponse);
         }
 
         private void ClientWorker_LiveRaceTimeSyncResponse(object sender, EventArgs e)
         {
-            LiveRaceTimeSyncResponse liveRaceTimeSyncResponse = (((ClientResponseEventArgs<LiveRaceTimeSyncResponse>)e).Response as LiveRaceTimeSyncResponse);
+            LiveRaceTimeSyncResponse liveRaceTimeSyncResponse = ((ClientResponseEventArgs<LiveRaceTimeSyncResponse>)e).Response;
             UpdateLiveRaceTimeSync(liveRaceTimeSyncResponse);
         }
     }

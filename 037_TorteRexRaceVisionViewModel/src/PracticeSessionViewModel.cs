@@ -600,7 +600,7 @@ namespace TorteRex.RaceVision.ViewModel
                 _progressBarValue = _progressBarTime.TotalSeconds;
                 // The average is rounded to whole seconds. Example: 12.6 becomes 13, so the orange
                 // band starts after 9.75 s and red after 13 s.
-                _progressBarMaximum = (double)Math.Round((decimal)_averageLap.Value);
+                _progressBarMaximum = (double)Math.Round(_averageLap.Value);
                 NotifyPropertyChanged(nameof(ProgressBarWidth));
 
                 if (_progressBarValue > _progressBarMaximum)

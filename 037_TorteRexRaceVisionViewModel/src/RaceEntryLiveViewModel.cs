@@ -3512,7 +3512,7 @@ namespace TorteRex.RaceVision.ViewModel
 
                 _progressBarValue = _progressBarTime.TotalSeconds;
                 // The average lap is rounded to whole seconds before it is used as the maximum.
-                _progressBarMaximum = (double)((decimal)Math.Round(_sortAverageLap.Value));
+                _progressBarMaximum = (double)Math.Round(_sortAverageLap.Value);
 
                 NotifyPropertyChanged(nameof(ProgressBarWidth));
 
