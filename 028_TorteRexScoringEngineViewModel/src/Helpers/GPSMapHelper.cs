@@ -138,8 +138,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // string.Format is given the invariant culture for the doubles, as in the generated
             // script.
             var command = string.Format(CultureInfo.InvariantCulture, "setCenterMap({0}, {1});", latitude, longitude);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         public async static Task<GPSMapHelperResult> ZoomInMapAsync(WebView2CompositionControl webView2CompositionControl)
@@ -150,8 +149,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("zoomInMap();");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> ZoomOutMapAsync(WebView2CompositionControl webView2CompositionControl)
         {
@@ -161,8 +159,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("zoomOutMap();");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> ClearMapAsync(WebView2CompositionControl webView2CompositionControl)
         {
@@ -172,8 +169,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("clearMap();");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> SetMapObjectsClickEnabledAsync(WebView2CompositionControl webView2CompositionControl, bool isEnabled)
         {
@@ -185,8 +181,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // The value is written out as a literal because bool.ToString gives "True" and
             // "False", which are not valid JavaScript.
             var command = string.Format("setMapObjectsClickEnabled({0});", isEnabled ? "true" : "false");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> AddUpdateGPSCourseAsync(WebView2CompositionControl webView2CompositionControl, long lid, List<ScoringEngine.Model.TrackGPSObjectPoint> trackGPSObjectPoints, string color, double thickness, double opacity)
         {
@@ -200,8 +195,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // quotes and is not escaped. The colour converter's output is therefore trusted to
             // contain no quote characters.
             var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSCourse({0}, {1}, '{2}', {3}, {4});", lid, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> RemoveGPSCourseAsync(WebView2CompositionControl webView2CompositionControl, long lid)
         {
@@ -211,8 +205,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("removeGPSCourse({0});", lid);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         public async static Task<GPSMapHelperResult> AddUpdateGPSTimelineAsync(WebView2CompositionControl webView2CompositionControl, long id, List<ScoringEngine.Model.TrackGPSObjectPoint> trackGPSObjectPoints, string color, double thickness, double opacity)
@@ -224,8 +217,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             var json = ConvertTrackGPSObjectPointsToJSON(trackGPSObjectPoints);
             var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSTimeline({0}, {1}, '{2}', {3}, {4});", id, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> RemoveGPSTimelineAsync(WebView2CompositionControl webView2CompositionControl, long lid)
         {
@@ -235,8 +227,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("removeGPSTimeline({0});", lid);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         public async static Task<GPSMapHelperResult> AddUpdateGPSDeviceAsync(WebView2CompositionControl webView2CompositionControl, long id, double latitude, double longitude, bool isVisible)
@@ -247,8 +238,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSDevice({0}, {1}, {2}, {3});", id, latitude, longitude, isVisible ? "true" : "false");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> RemoveGPSDeviceAsync(WebView2CompositionControl webView2CompositionControl, long lid)
         {
@@ -258,8 +248,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("removeGPSDevice({0});", lid);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         public async static Task<GPSMapHelperResult> AddUpdateGPSFenceAsync(WebView2CompositionControl webView2CompositionControl, long lid, List<ScoringEngine.Model.TrackGPSObjectPoint> trackGPSObjectPoints, string color, double thickness, double opacity)
@@ -271,8 +260,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 
             var json = ConvertTrackGPSObjectPointsToJSON(trackGPSObjectPoints);
             var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSFence({0}, {1}, '{2}', {3}, {4});", lid, json, ColorHelper.ConvertFromXAMLToWebWithHash(color), thickness, opacity);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> RemoveGPSFenceAsync(WebView2CompositionControl webView2CompositionControl, long lid)
         {
@@ -282,8 +270,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("removeGPSFence({0});", lid);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         public async static Task<GPSMapHelperResult> AddUpdateGPSObjectAsync(WebView2CompositionControl webView2CompositionControl, long? transponderNumber, double latitude, double longitude, string name, string color, double opacity, bool isVisible)
@@ -296,8 +283,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // A null transponderNumber formats as an empty string, which leaves an empty first
             // argument in the call.
             var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSObject({0}, {1}, {2}, '{3}', '{4}', {5}, {6});", transponderNumber, latitude, longitude, HttpUtility.JavaScriptStringEncode(name), ColorHelper.ConvertFromXAMLToWebWithHash(color), opacity, isVisible ? "true" : "false");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> RemoveGPSObjectAsync(WebView2CompositionControl webView2CompositionControl, long? transponderNumber)
         {
@@ -307,8 +293,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("removeGPSObject({0});", transponderNumber);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         public async static Task<GPSMapHelperResult> AddUpdateGPSVehicleAsync(WebView2CompositionControl webView2CompositionControl, long transponderNumber, double latitude, double longitude, string permanentNumber, string primaryColor, string secondaryColor, bool isVisible)
@@ -322,8 +307,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // only when the converter returns null; an empty string still passes through
             // unchanged.
             var command = string.Format(CultureInfo.InvariantCulture, "addUpdateGPSVehicle({0}, {1}, {2}, '{3}', '{4}', '{5}', {6});", transponderNumber, latitude, longitude, HttpUtility.JavaScriptStringEncode(permanentNumber ?? "?"), ColorHelper.ConvertFromXAMLToWebWithHash(primaryColor) ?? "#000000", ColorHelper.ConvertFromXAMLToWebWithHash(secondaryColor) ?? "#FFFFFF", isVisible ? "true" : "false");
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
         public async static Task<GPSMapHelperResult> RemoveGPSVehicleAsync(WebView2CompositionControl webView2CompositionControl, long transponderNumber)
         {
@@ -333,8 +317,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             }
 
             var command = string.Format("removeGPSVehicle({0});", transponderNumber);
-            var result = await ExecuteScriptAsync(webView2CompositionControl, command);
-            return result;
+            return await ExecuteScriptAsync(webView2CompositionControl, command);
         }
 
         /// <summary>
