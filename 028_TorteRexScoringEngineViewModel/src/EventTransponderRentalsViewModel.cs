@@ -482,8 +482,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             get
             {
-                string error = string.Empty;
-                return error;
+                return string.Empty;
             }
         }
 

@@ -66,8 +66,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 byte[] imageBytes = m.ToArray();
 
                 // Convert byte[] to Base64 String
-                string base64String = Convert.ToBase64String(imageBytes);
-                return base64String;
+                return Convert.ToBase64String(imageBytes);
             }
         }
         /// <summary>
@@ -94,8 +93,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 {
                     // Only the last six characters are kept, which drops a leading alpha pair:
                     // "#FF00FF00" becomes "#00FF00".
-                    var value = "#" + color.Substring(color.Length - 6, 6);
-                    return value;
+                    return "#" + color.Substring(color.Length - 6, 6);
                 }
             }
         }
@@ -119,8 +117,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 {
                     // Same trimming as the hash variant but without the '#', so "FF0000FF" becomes
                     // "0000FF".
-                    var value = color.Substring(color.Length - 6, 6);
-                    return value;
+                    return color.Substring(color.Length - 6, 6);
                 }
             }
         }

@@ -140,8 +140,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         {
             // Reduces to (-360, 360) before the float cast, keeping the sign of the input.
             degrees = degrees % 360;
-            float toret = (float)(Math.PI / 180 * degrees);
-            return toret;
+            return (float)(Math.PI / 180 * degrees);
         }
 
         public static List<Vector2D> CreateCircle(double latitude, double longitude, double radius) { 

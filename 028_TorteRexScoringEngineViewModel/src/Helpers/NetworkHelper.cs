@@ -41,8 +41,7 @@ public static class NetworkHelper
             using var httpClient = new HttpClient();
             // Skips the Expect: 100-continue handshake on the request.
             httpClient.DefaultRequestHeaders.ExpectContinue = false;
-            string ip = await httpClient.GetStringAsync("https://api.ipify.org");
-            return ip;
+            return await httpClient.GetStringAsync("https://api.ipify.org");
         }
         catch
         {
