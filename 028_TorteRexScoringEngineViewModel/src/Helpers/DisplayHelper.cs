@@ -752,12 +752,11 @@ public static class DisplayHelper
     public static TimeSpan RoundDownTimeSpan(TimeSpan timeSpanInput, int precisionDigits)
     {
         //10 000 000 ticks = 1 second
-        var flooreConstant = (int)Math.Pow(10, 7 - precisionDigits);
+        var ticksPerStep = (int)Math.Pow(10, 7 - precisionDigits);
         // The remainder drops the ticks below the precision. For example, 1.23456 s at 3 digits
         // becomes 1.234 s. C# % keeps the sign of the dividend, so a negative span moves toward
         // zero.
-        TimeSpan timeSpan = new TimeSpan(timeSpanInput.Ticks - (timeSpanInput.Ticks % flooreConstant));
-        return timeSpan;
+        return new TimeSpan(timeSpanInput.Ticks - (timeSpanInput.Ticks % ticksPerStep));
     }
 
     /// <summary>
@@ -766,13 +765,12 @@ public static class DisplayHelper
     public static TimeSpan RoundUpTimeSpan(TimeSpan timeSpanInput, int precisionDigits)
     {
         //10 000 000 ticks = 1 second
-        var flooreConstant = (int)Math.Pow(10, 7 - precisionDigits);
+        var ticksPerStep = (int)Math.Pow(10, 7 - precisionDigits);
         // Divides in double and takes the ceiling, so any leftover tick lifts the value to the
         // next unit. For example, 1.2341 s at 3 digits becomes 1.235 s, while an exact 1.234 s
         // stays the same.
-        var ticksRoundedUp = (Int64)Math.Ceiling(1.0 * timeSpanInput.Ticks / flooreConstant) * flooreConstant;
-        TimeSpan timeSpan = new TimeSpan(ticksRoundedUp);
-        return timeSpan;
+        var ticksRoundedUp = (Int64)Math.Ceiling(1.0 * timeSpanInput.Ticks / ticksPerStep) * ticksPerStep;
+        return new TimeSpan(ticksRoundedUp);
     }
 
     /// <summary>
