@@ -197,9 +197,8 @@ public static class DisplayHelper
     /// </summary>
     public static TimeSpan RoundDownTimeSpan(TimeSpan timeSpanInput, int precisionDigits = 0)
     {
-        var nanosecondRatio = (int)Math.Pow(10, 7 - precisionDigits);
-        var output = new TimeSpan(timeSpanInput.Ticks - timeSpanInput.Ticks % nanosecondRatio);
-        return output;
+        var ticksPerStep = (int)Math.Pow(10, 7 - precisionDigits);
+        return new TimeSpan(timeSpanInput.Ticks - timeSpanInput.Ticks % ticksPerStep);
     }
 
     /// <summary>
@@ -208,9 +207,8 @@ public static class DisplayHelper
     /// </summary>
     public static TimeSpan RoundUpTimeSpan(TimeSpan timeSpanInput, int precisionDigits = 0)
     {
-        var nanosecondRatio = (int)Math.Pow(10, 7 - precisionDigits);
-        var output = new TimeSpan((long)Math.Ceiling(1.0 * timeSpanInput.Ticks / nanosecondRatio) * nanosecondRatio);
-        return output;
+        var ticksPerStep = (int)Math.Pow(10, 7 - precisionDigits);
+        return new TimeSpan((long)Math.Ceiling(1.0 * timeSpanInput.Ticks / ticksPerStep) * ticksPerStep);
     }
 
     /// <summary>

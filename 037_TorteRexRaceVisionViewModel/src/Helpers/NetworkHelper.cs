@@ -51,8 +51,7 @@ public static class NetworkHelper
             // Takes the text after the first colon, drops the one character after it and stops at
             // the next '<'. Any failure, including a reply of another shape, gives an empty
             // string.
-            var output = request.ResponseBody.Split(':')[1].Substring(1).Split('<')[0];
-            return output;
+            return request.ResponseBody.Split(':')[1].Substring(1).Split('<')[0];
         }
         catch
         {
