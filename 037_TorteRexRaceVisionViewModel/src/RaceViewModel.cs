@@ -941,9 +941,7 @@ namespace TorteRex.RaceVision.ViewModel
                 {
                     // Order numbers 1 to COLUMN_LEFT_SIDE_COUNT (8) belong to the fixed left-side
                     // columns. Right-side columns only accept positions after them. A rejected
-                    // value is dropped silently and raises no notification. Other setters write
-                    // the same rule as the literal 8, so the constant and the literal must change
-                    // together.
+                    // value is dropped silently and raises no notification.
                     if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.DriverNameOrderNumber = value;
@@ -2384,8 +2382,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.JokerLaneOrderNumber != value)
                 {
-                    // The literal 8 here plays the same role as COLUMN_LEFT_SIDE_COUNT.
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.JokerLaneOrderNumber = value;
                         NotifyPropertyChanged("JokerLaneOrderNumber");
@@ -2413,7 +2410,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.PitTimeOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.PitTimeOrderNumber = value;
                         NotifyPropertyChanged("PitTimeOrderNumber");
@@ -2441,7 +2438,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.PitLastOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.PitLastOrderNumber = value;
                         NotifyPropertyChanged("PitLastOrderNumber");
@@ -2464,7 +2461,7 @@ namespace TorteRex.RaceVision.ViewModel
         }
 
         /// <summary>
-        /// Like the other right-side order setters, values of 8 or less are ignored without a
+        /// Like the other right-side order setters, values of COLUMN_LEFT_SIDE_COUNT or less are ignored without a
         /// notification. The bound control keeps showing the rejected value until the next refresh.
         /// </summary>
         public long PaceOrderNumber
@@ -2477,7 +2474,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.PaceOrderNumber != value)
                 {
-                    if (value <= 8)
+                    if (value <= COLUMN_LEFT_SIDE_COUNT)
                     {
                         return;
                     }
@@ -2510,7 +2507,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.BehindLeadOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.BehindLeadOrderNumber = value;
                         NotifyPropertyChanged("BehindLeadOrderNumber");
@@ -2541,7 +2538,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.BehindNextOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.BehindNextOrderNumber = value;
                         NotifyPropertyChanged("BehindNextOrderNumber");
@@ -2572,7 +2569,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.TimeOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.TimeOrderNumber = value;
                         NotifyPropertyChanged("TimeOrderNumber");
@@ -2603,7 +2600,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.ClockUpOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.ClockUpOrderNumber = value;
                         NotifyPropertyChanged("ClockUpOrderNumber");
@@ -2634,7 +2631,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.ClockDownOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.ClockDownOrderNumber = value;
                         NotifyPropertyChanged("ClockDownOrderNumber");
@@ -2665,7 +2662,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.AverageOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.AverageOrderNumber = value;
                         NotifyPropertyChanged("AverageOrderNumber");
@@ -2696,7 +2693,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.FastOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.FastOrderNumber = value;
                         NotifyPropertyChanged("FastOrderNumber");
@@ -2727,7 +2724,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.Top2ConsecutiveOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.Top2ConsecutiveOrderNumber = value;
                         NotifyPropertyChanged("Top2ConsecutiveOrderNumber");
@@ -2758,7 +2755,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.Top3ConsecutiveOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.Top3ConsecutiveOrderNumber = value;
                         NotifyPropertyChanged("Top3ConsecutiveOrderNumber");
@@ -2816,7 +2813,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.LiveEQPOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.LiveEQPOrderNumber = value;
                         NotifyPropertyChanged("LiveEQPOrderNumber");
@@ -2873,7 +2870,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.StartEQPOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.StartEQPOrderNumber = value;
                         NotifyPropertyChanged("StartEQPOrderNumber");
@@ -2904,7 +2901,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.TransponderInfoOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.TransponderInfoOrderNumber = value;
                         NotifyPropertyChanged("TransponderInfoOrderNumber");
@@ -2935,7 +2932,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.Top5AverageOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.Top5AverageOrderNumber = value;
                         NotifyPropertyChanged("Top5AverageOrderNumber");
@@ -2966,7 +2963,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.Top10AverageOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.Top10AverageOrderNumber = value;
                         NotifyPropertyChanged("Top10AverageOrderNumber");
@@ -2997,7 +2994,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.Top15AverageOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.Top15AverageOrderNumber = value;
                         NotifyPropertyChanged("Top15AverageOrderNumber");
@@ -3028,7 +3025,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.HoleShotTimeOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.HoleShotTimeOrderNumber = value;
                         NotifyPropertyChanged("HoleShotTimeOrderNumber");
@@ -3059,7 +3056,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.SectorOrderNumberOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.SectorOrderNumberOrderNumber = value;
                         NotifyPropertyChanged("SectorOrderNumberOrderNumber");
@@ -3090,7 +3087,7 @@ namespace TorteRex.RaceVision.ViewModel
             {
                 if (RaceVisionGlobal.SplitOrderNumberOrderNumber != value)
                 {
-                    if (value > 8)
+                    if (value > COLUMN_LEFT_SIDE_COUNT)
                     {
                         RaceVisionGlobal.SplitOrderNumberOrderNumber = value;
                         NotifyPropertyChanged("SplitOrderNumberOrderNumber");
