@@ -618,17 +618,17 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         private ObservableCollection<TrackSearchResultViewModel> ConvertTracksToTrackSearchResultViewModels(List<Track> tracks)
         {
-            ObservableCollection<TrackSearchResultViewModel> temp = new ObservableCollection<TrackSearchResultViewModel>();
+            ObservableCollection<TrackSearchResultViewModel> trackSearchResultViewModels = new ObservableCollection<TrackSearchResultViewModel>();
 
             // A null or empty track list yields an empty collection without querying events.
             if (tracks == null)
             {
-                return temp;
+                return trackSearchResultViewModels;
             }
 
             if (tracks.Count == 0)
             {
-                return temp;
+                return trackSearchResultViewModels;
             }
 
             // Active events are fetched once for the whole list. Each row then counts those whose
@@ -640,10 +640,10 @@ namespace TorteRex.ScoringEngine.ViewModel
                 TrackSearchResultViewModel trackSearchResultViewModel = new TrackSearchResultViewModel(this, track);
                 trackSearchResultViewModel.IsSelected = track.LID == ScoringEngineGlobal.SelectedTrack?.LID;
                 trackSearchResultViewModel.EventsCount = events.Where(x => x.TrackLID == track.LID).Count();
-                temp.Add(trackSearchResultViewModel);
+                trackSearchResultViewModels.Add(trackSearchResultViewModel);
             }
 
-            return temp;
+            return trackSearchResultViewModels;
         }
 
         private void ViewTrackDetails()
