@@ -14,9 +14,9 @@ namespace TorteRex.InstallerTools
 
             foreach (var processName in args)
             {
-                var application = Process.GetProcessesByName(processName);
+                var runningProcesses = Process.GetProcessesByName(processName);
 
-                if (application.Length > 0)
+                if (runningProcesses.Length > 0)
                 {
                     // An invisible, topmost owner form makes the message box appear above other
                     // windows; a parentless box can open behind the installer.
