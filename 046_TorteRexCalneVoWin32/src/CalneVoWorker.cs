@@ -957,9 +957,7 @@ namespace TorteRex.CalneVo.Win32
                 // Add the converter specfic to calnevo
                 JsonCalneVoConverter jsonCalneVoConverter = new JsonCalneVoConverter();
 
-                var deserializedJSONString = JsonConvert.DeserializeObject<T>(jsonString, jsonCalneVoConverter);
-
-                return deserializedJSONString;
+                return JsonConvert.DeserializeObject<T>(jsonString, jsonCalneVoConverter);
             }
             catch (Exception e)
             {
