@@ -89,7 +89,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         private string _personalBest;
 
         //Announcement
-        private bool _isFinshedAnnouncementTriggered;
+        private bool _isFinishedAnnouncementTriggered;
 
 
 
@@ -1932,7 +1932,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 }
 
                 // The finish announcement is spoken once per session.
-                if (ScoringEngineGlobal.IsPracticeDriverAnnouncedOnFinish && IsComplete && !_isFinshedAnnouncementTriggered)
+                if (ScoringEngineGlobal.IsPracticeDriverAnnouncedOnFinish && IsComplete && !_isFinishedAnnouncementTriggered)
                 {
                     if (ScoringEngineGlobal.PracticeDriverAnnouncedOnFinishTypeID == 1)
                     {
@@ -1950,7 +1950,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                             $" {DisplayHelper.VehicleTypeDisplay(false, false)} {number} done ");
                     }
 
-                    _isFinshedAnnouncementTriggered = true;
+                    _isFinishedAnnouncementTriggered = true;
                 }
 
                 if (passingRecordViewModel.SectorOrderNumberBefore != passingRecordViewModel.SectorOrderNumberAfter)
@@ -2150,7 +2150,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             _lastTick = DateTime.Now;
 
             //Announcement
-            _isFinshedAnnouncementTriggered = false;
+            _isFinishedAnnouncementTriggered = false;
 
             //Progress Bar
             _progressBarValue = 0;

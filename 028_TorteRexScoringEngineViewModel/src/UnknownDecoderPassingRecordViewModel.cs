@@ -1491,7 +1491,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             // Moving the entry from another race in this round can delete its result there.
             // Declining stops the add after the registration has already been saved.
-            if (!VerfiedOKToMoveAndRemoveResultsInRound(eventRegistration))
+            if (!VerifiedOKToMoveAndRemoveResultsInRound(eventRegistration))
                 return;
 
             // The new car number is one above the highest in the race, or 1 for an empty race. For
@@ -1709,7 +1709,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             return eventRegistration;
         }
 
-        private bool VerfiedOKToMoveAndRemoveResultsInRound(EventRegistration eventRegistration)
+        private bool VerifiedOKToMoveAndRemoveResultsInRound(EventRegistration eventRegistration)
         {
             if (eventRegistration == null)
                 return true;
