@@ -268,7 +268,7 @@ namespace TorteRex.ScoringEngine.ViewModel {
                 Number, PrimaryColor, SecondaryColor, passingRecordViewModel.ManualNumber,
                 passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber,
                 true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter);
-            _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+            _raceViewModel.AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
             // Telemetry values are only overwritten when present, so a passing without them keeps
             // the last known readings.

@@ -31,7 +31,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
         if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TorteRex.TimingEngine.Enums.TimelineRecordType.ProjectedLap).Any() && CompletedLaps != 0)
         {
             RaceTimelineRecordLiveViewModel raceTimelineRecordViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, CompletedLaps + 1, passingRecordViewModel.MicrosecondsUTC - 1);
-            _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordViewModel);
+            _raceViewModel.AddRaceTimelineRecordLiveViewModel(raceTimelineRecordViewModel);
         }
 
         // The timeline record is added before the timing engine runs, so the engine sees this
@@ -41,7 +41,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
             new RaceTimelineRecordLiveViewModel(_raceViewModel, TimelineHelper.ConvertLapTypeToTimelineRecordType(passingRecordViewModel.Type), passingRecordViewModel.MicrosecondsUTC, passingRecordViewModel.IsStartTrigger, passingRecordViewModel.IsLapCounter, Number, PrimaryColor, SecondaryColor, 
                 passingRecordViewModel.ManualNumber, passingRecordViewModel.TransponderType, passingRecordViewModel.TransponderNumber, passingRecordViewModel.CarID, passingRecordViewModel.VideoFrequency, passingRecordViewModel.LaneNumber,
                                                 true, DriverName, RaceClassColor, RaceClassName, passingRecordViewModel.DecoderOrderNumber, passingRecordViewModel.SectorOrderNumberAfter, CompletedLaps);
-        _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+        _raceViewModel.AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
         // Each of these four guards tests SignalStrength, so hits, voltage and temperature are
         // only copied when a signal strength accompanies the passing.
@@ -271,7 +271,7 @@ public partial class RaceEntryLiveViewModel : RaceEntryViewModel, IDataErrorInfo
             if (PlanTypeHelper.IsRaceTimelineLapChangeShown() && !_raceViewModel.RaceTimelineRecordLiveViewModels.Where(x => x.TimelineRecordType == TorteRex.TimingEngine.Enums.TimelineRecordType.ProjectedLap).Any() && CompletedLaps != 0)
             {
                 RaceTimelineRecordLiveViewModel raceTimelineRecordViewModel = new RaceTimelineRecordLiveViewModel(_raceViewModel, CompletedLaps + 1, passingRecordViewModel.MicrosecondsUTC - 1);
-                _raceViewModel.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordViewModel);
+                _raceViewModel.AddRaceTimelineRecordLiveViewModel(raceTimelineRecordViewModel);
             }
 
             // The passing's timeline record is updated with the lap count after processing, while

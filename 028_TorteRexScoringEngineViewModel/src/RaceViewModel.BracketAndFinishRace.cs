@@ -280,7 +280,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
                     #region Publish State
 
-                    AddRaceTorteRexlineRecordLiveViewModel(new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.Race, _currentRaceSelectionRaceViewModel.EndMicrosecondsUTC!.Value, true, true, null, null, null, null, null, null, null, null, null, false, "Race Finish"));
+                    AddRaceTimelineRecordLiveViewModel(new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.Race, _currentRaceSelectionRaceViewModel.EndMicrosecondsUTC!.Value, true, true, null, null, null, null, null, null, null, null, null, false, "Race Finish"));
 
                     // A bumpable race waits for the operator to pick who moves on; the race only
                     // reaches RaceFinished once bump-ups are done.

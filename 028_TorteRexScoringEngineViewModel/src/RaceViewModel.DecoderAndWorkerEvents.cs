@@ -495,7 +495,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
             .CreateRaceTimelineRecord(_currentRaceSelectionRaceViewModel.RaceLID, null, arg.LightType, arg.LaneNumber, arg.MicrosecondsUTC, null), this, arg.LightType, arg.LaneNumber, arg.MicrosecondsUTC);
 
         // add new record to list
-        AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+        AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
         // exit if start time has not been set
         if (!_currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.HasValue)

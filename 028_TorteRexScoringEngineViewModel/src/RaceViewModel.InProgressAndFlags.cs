@@ -388,7 +388,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 RaceTimelineRecord raceTimelineRecord = ScoringEngineGlobal.DataManager.CreateRaceTimelineRecord(_currentRaceSelectionRaceViewModel!.RaceLID, null, lightType, laneNumber, microsecondsUTC);
 
                 RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(raceTimelineRecord, this, raceTimelineRecord.LightType!.Value, raceTimelineRecord.LaneNumber!.Value, raceTimelineRecord.MicrosecondsUTC);
-                AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+                AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
             }
 
             if (_currentRaceSelectionRaceViewModel!.StartMicrosecondsUTC == null)

@@ -151,7 +151,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(raceTimelineRecord, this, raceTimelineRecord.FlagType.Value, raceTimelineRecord.MicrosecondsUTC);
 
-            AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+            AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
             // The statistics are refreshed after the record is added so the new flag period is
             // included. Iterating over an array copy lets the entry collection change during the
@@ -175,7 +175,7 @@ namespace TorteRex.ScoringEngine.ViewModel
             RaceTimelineRecord raceTimelineRecord = ScoringEngineGlobal.DataManager.CreateRaceTimelineRecord(_currentRaceSelectionRaceViewModel.RaceLID, null, lightType, laneNumber, microsecondsUTC, null);
             RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(raceTimelineRecord, this, lightType, laneNumber, microsecondsUTC);
 
-            AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+            AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
         }
         #endregion
 

@@ -370,7 +370,7 @@ public partial class RaceViewModel
         this.StartMicrosecondsUTCChange = microsecondsUtc.Value;
         ScoringEngineGlobal.DataManager.UpdateRace(this._currentRaceSelectionRaceViewModel.Race);
         RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new RaceTimelineRecordLiveViewModel(this, TimelineRecordType.RaceStart, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true, true, displayText: "Race Start");
-        this.AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+        this.AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
         if (ScoringEngineGlobal.RaceSoundsStartOfTheRace)
           ScoringEngineGlobal.SoundPlayerWorker.PlaySound(SoundPlayerSelection.RaceSoundsStartOfTheRace);
         // Every entry is started before the sort, so positions are worked out from started

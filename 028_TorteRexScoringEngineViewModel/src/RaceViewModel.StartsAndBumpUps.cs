@@ -268,7 +268,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                                                                                       null, null, null, null, null, null, null, null, null, false,
                                                                                       "Race False Start", null, null, null, null, null);
 
-            AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+            AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
             // Stops pending staggered callouts so drivers are not called after the race is reset.
             if (_calloutStaggeredStartTask != null && !_calloutStaggeredStartTask.IsCompleted)

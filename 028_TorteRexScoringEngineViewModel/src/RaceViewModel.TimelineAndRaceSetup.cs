@@ -144,7 +144,7 @@ public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineVie
                                     // it sorts just ahead of it; a passing at 5,000,000 gives a
                                     // marker at 4,999,999 for the next lap number.
                                     RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel = new(this, completedLapNumber + 1, passingRecordViewModel.MicrosecondsUTC - 1);
-                                    AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+                                    AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
                                 }
                             }
 

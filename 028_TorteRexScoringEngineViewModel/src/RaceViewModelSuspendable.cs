@@ -23,7 +23,7 @@ namespace TorteRex.ScoringEngine.ViewModel
     public partial class RaceViewModel : ViewModelSuspendableBase, IScoringEngineViewModel, IScoringEnginePersistentViewModel, System.ComponentModel.IDataErrorInfo
     {
         // Manage Race Timeline Record
-        public void AddRaceTorteRexlineRecordLiveViewModel(RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel)
+        public void AddRaceTimelineRecordLiveViewModel(RaceTimelineRecordLiveViewModel raceTimelineRecordLiveViewModel)
         {
             // Add to the private list first
             _raceTimelineRecordLiveViewModels.Add(raceTimelineRecordLiveViewModel);
@@ -110,7 +110,7 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         /// <summary>
         /// Rebuilds the filtered view from the full list, sorted by time. The Where conditions here
-        /// must match the checks in AddRaceTorteRexlineRecordLiveViewModel, or live additions and
+        /// must match the checks in AddRaceTimelineRecordLiveViewModel, or live additions and
         /// refreshes will disagree about what is shown. In both filters, records that are neither
         /// StartTrigger nor ChannelNetwork always pass.
         /// </summary>

@@ -423,7 +423,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                         passingRecordViewModel.SectorOrderNumberAfter,
                         null);
 
-            AddRaceTorteRexlineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
+            AddRaceTimelineRecordLiveViewModel(raceTimelineRecordLiveViewModel);
 
             //Stop here if recalculating, only a decoder record should trigger an unknown driver to the Live Race view
             if (_isRecalculatingRace == true)
