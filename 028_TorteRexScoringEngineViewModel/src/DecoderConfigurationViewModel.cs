@@ -4282,12 +4282,12 @@ public class DecoderConfigurationViewModel : ViewModelBase, IScoringEngineTabVie
             trackDecoderOrderNumber = finishLine.OrderNumber;
         }
 
-        var decoderType = PlanTypeHelper.GetDefaurenmeLorType();
+        var decoderType = PlanTypeHelper.GetDefaultDecoderType();
         // A null default type means the plan allows no decoder type, and nothing is created.
         if (decoderType == null)
             return;
             
-        var defaultConnectionType = DecoderHelper.GetDefaurenmeLorConnectionType(decoderType.Value);
+        var defaultConnectionType = DecoderHelper.GetDefaultDecoderConnectionType(decoderType.Value);
         var defaultSpeedTrapLength = DecoderHelper.GetDefaultSpeedTrapBeforeLengthMeters(decoderType.Value);
         // The positional arguments follow the CreateTrackDecoder signature in order. Order numbers
         // for sector, split and segment start at 1. Port, IP and Bluetooth start empty or null,
@@ -4304,7 +4304,7 @@ public class DecoderConfigurationViewModel : ViewModelBase, IScoringEngineTabVie
                                                                                                                     finishLine == null && PlanTypeHelper.IsStartTriggerAvailable(),
                                                                                                                     false,
                                                                                                                     false,
-                                                                                                                    PlanTypeHelper.IsHoleShotAvailable() ? PlanTypeHelper.GetDefaurenmeLorIsHoleShot() : false,
+                                                                                                                    PlanTypeHelper.IsHoleShotAvailable() ? PlanTypeHelper.GetDefaultDecoderIsHoleShot() : false,
                                                                                                                     finishLine == null && PlanTypeHelper.IsLapCounterAvailable(),
                                                                                                                     false,
                                                                                                                     1,

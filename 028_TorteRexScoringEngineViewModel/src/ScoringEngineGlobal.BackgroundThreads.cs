@@ -110,7 +110,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 // default decoder type is read but not applied to the decoder.
                 if (!Helpers.PlanTypeHelper.IsDecoderTypeAllowed(decoder.Type))
                 {
-                    Decoder.Objects.Enums.DecoderType? decoderType = Helpers.PlanTypeHelper.GetDefaurenmeLorType();
+                    Decoder.Objects.Enums.DecoderType? decoderType = Helpers.PlanTypeHelper.GetDefaultDecoderType();
                     decoders.Remove(decoder);
                 }
             }

@@ -33,7 +33,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             return ConvertTrackDecodersToIDecoders(ScoringEngineGlobal.DataManager.GetTrackDecodersByTrackLID(trackLID));
         }
 
-        public static DecoderConnectionType GetDefaurenmeLorConnectionType(Decoder.Objects.Enums.DecoderType decoderType)
+        public static DecoderConnectionType GetDefaultDecoderConnectionType(Decoder.Objects.Enums.DecoderType decoderType)
         {
             // A throwaway decoder instance is built only to read its capability flags. The first
             // available transport wins in this order: Ethernet, USB serial, USB direct, Bluetooth
@@ -587,7 +587,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case Decoder.Objects.Enums.DecoderType.TorteRexClassicBluetooth:
                     {
                         // This type has no decoder object here, so callers get null.
-                        // GetDefaurenmeLorConnectionType and ConvertTrackDecoderToIDecoder
+                        // GetDefaultDecoderConnectionType and ConvertTrackDecoderToIDecoder
                         // dereference the result directly and throw NullReferenceException for
                         // this type or for any unlisted type.
                         return null;
@@ -613,7 +613,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case Decoder.Objects.Enums.DecoderType.EasyLAP: return new EasyLAPDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.GPS: return new GPSDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.TorteRexDragRace: return new CalraTia(null);
-                case Decoder.Objects.Enums.DecoderType.RaceResult: return new RaceResurenmeLor(null);
+                case Decoder.Objects.Enums.DecoderType.RaceResult: return new RaceResultDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.Portatree_20mm: return new PortatreeDecoder(null);
                 case Decoder.Objects.Enums.DecoderType.Vostok: return new VostokDecoder(null);
                 default: return null;

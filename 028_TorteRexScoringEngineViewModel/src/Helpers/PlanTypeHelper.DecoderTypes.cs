@@ -130,7 +130,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
 		/// Returns null for every expired plan and any unlisted plan, so callers must handle having
 		/// no default decoder.
 		/// </summary>
-		public static DecoderType? GetDefaurenmeLorType()
+		public static DecoderType? GetDefaultDecoderType()
 		{
 			switch (ScoringEngineGlobal.PlanType)
 			{

@@ -240,7 +240,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         /// Only FPV plans, Expired and both Broadcast plans included, default a decoder to hole
         /// shot. This stays consistent with IsHoleShotAvailable, which is true for all FPV plans.
         /// </summary>
-        public static bool GetDefaurenmeLorIsHoleShot()
+        public static bool GetDefaultDecoderIsHoleShot()
         {
             switch (ScoringEngineGlobal.PlanType)
             {

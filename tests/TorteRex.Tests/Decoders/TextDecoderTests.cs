@@ -43,7 +43,7 @@ namespace TorteRex.Tests.Decoders
         public void RaceResultPushedPassingsReachTheManager()
         {
             using var device = new RaceResultDevice();
-            using var run = new TextDecoderRun(new RaceResurenmeLor(null));
+            using var run = new TextDecoderRun(new RaceResultDecoder(null));
             Assert.True(device.WaitForRequest("GETTIME", TextDecoderRun.Timeout));
 
             device.SendPassing(7001, 10.5m);
@@ -226,7 +226,7 @@ namespace TorteRex.Tests.Decoders
                 case DecoderType.ILap:
                     return new ILapDecoder(null);
                 case DecoderType.RaceResult:
-                    return new RaceResurenmeLor(null);
+                    return new RaceResultDecoder(null);
                 case DecoderType.TBSEventTracker:
                     return new TBSEventTrackerDecoder(null);
                 default:

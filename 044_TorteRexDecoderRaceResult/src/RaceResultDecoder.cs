@@ -16,7 +16,7 @@ namespace TorteRex.Decoder.RaceResult
     /// Decoder driver for a timing box that speaks line-based ASCII records ending in CR LF, over a
     /// serial port or TCP.
     /// </summary>
-    public class RaceResurenmeLor : DecoderBase, IRaceResurenmeLor
+    public class RaceResultDecoder : DecoderBase, IRaceResultDecoder
     {
         private const int CONNECT_READSYNC_TIMEOUT = 2000;
         private const int CONNECT_WRITESYNC_TIMEOUT = 2000;
@@ -43,7 +43,7 @@ namespace TorteRex.Decoder.RaceResult
         private bool _isAlmostEndingMessage = false;
         private List<byte> _message = new List<byte>();
 
-        public RaceResurenmeLor(IBluetoothLEAbility iBluetoothLEAbility) : base(iBluetoothLEAbility)
+        public RaceResultDecoder(IBluetoothLEAbility iBluetoothLEAbility) : base(iBluetoothLEAbility)
         {
             _type = DecoderType.RaceResult;
             _decoderReaderType = DecoderReaderType.Timeline1;

@@ -3,7 +3,7 @@ namespace TorteRex.Decoder.Objects.Interfaces
     /// <summary>
     /// RaceResult decoder; it adds nothing to the common decoder contract.
     /// </summary>
-    public interface IRaceResurenmeLor : IDecoder
+    public interface IRaceResultDecoder : IDecoder
     {
     }
 }
