@@ -634,7 +634,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers.EstimatedPositionHelperClasse
                     }
 
 
-                    // A lower torterex from a disqualified run shows "DQ" rather than falling back
+                    // A lower time from a disqualified run shows "DQ" rather than falling back
                     // to the earlier round.
                     if (this._raceEntryLiveViewModel.SortTop2Consecutive < this._sortBestTop2Consecutive)
                     {
