@@ -318,8 +318,8 @@ public static partial class ImportHelper
 
                             // The new owned transponder is created as primary and linked to the
                             // row's CarID.
-                            var correctPrimaryDriverRacClassTransponder = ScoringEngineGlobal.DataManager.CreateDriverRaceClassTransponder((long)import.DriverLID, import.RaceClassLID, TransponderType.Decoder, true, (long)import.TransponderNumber, import.CarID);
-                            driverRaceClassTransponders.Add(correctPrimaryDriverRacClassTransponder);
+                            var correctPrimaryDriverRaceClassTransponder = ScoringEngineGlobal.DataManager.CreateDriverRaceClassTransponder((long)import.DriverLID, import.RaceClassLID, TransponderType.Decoder, true, (long)import.TransponderNumber, import.CarID);
+                            driverRaceClassTransponders.Add(correctPrimaryDriverRaceClassTransponder);
                         }
                     }
                 }
@@ -416,8 +416,8 @@ public static partial class ImportHelper
 
                             // The owned GPS transponder is created as primary. Primary flags on
                             // this driver's other GPS records in the class were cleared just before.
-                            var correctPrimaryDriverRacClassTransponder = ScoringEngineGlobal.DataManager.CreateDriverRaceClassTransponder((long)import.DriverLID, import.RaceClassLID, TransponderType.GPS, true, (long)import.GPSTransponderNumber, import.CarID);
-                            driverRaceClassTransponders.Add(correctPrimaryDriverRacClassTransponder);
+                            var correctPrimaryDriverRaceClassTransponder = ScoringEngineGlobal.DataManager.CreateDriverRaceClassTransponder((long)import.DriverLID, import.RaceClassLID, TransponderType.GPS, true, (long)import.GPSTransponderNumber, import.CarID);
+                            driverRaceClassTransponders.Add(correctPrimaryDriverRaceClassTransponder);
                         }
                     }
                 }

@@ -213,14 +213,14 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // group is random but the groups never mix.
             if (isLateRegistrationSortedToTheBack)
             {
-                List<EventSeedingViewModel> mainEvenSeedingViewModels = eventSeedingViewModelsDNF.Where(x => x.EventRegistration.IsLate == false).ToList();
-                List<EventSeedingViewModel> lateRegistrationEvenSeedingViewModels = eventSeedingViewModelsDNF.Where(x => x.EventRegistration.IsLate == true).ToList();
+                List<EventSeedingViewModel> mainEventSeedingViewModels = eventSeedingViewModelsDNF.Where(x => x.EventRegistration.IsLate == false).ToList();
+                List<EventSeedingViewModel> lateRegistrationEventSeedingViewModels = eventSeedingViewModelsDNF.Where(x => x.EventRegistration.IsLate == true).ToList();
 
-                ShuffleList(mainEvenSeedingViewModels);
-                ShuffleList(lateRegistrationEvenSeedingViewModels);
+                ShuffleList(mainEventSeedingViewModels);
+                ShuffleList(lateRegistrationEventSeedingViewModels);
 
-                eventSeedingViewModels.AddRange(mainEvenSeedingViewModels);
-                eventSeedingViewModels.AddRange(lateRegistrationEvenSeedingViewModels);
+                eventSeedingViewModels.AddRange(mainEventSeedingViewModels);
+                eventSeedingViewModels.AddRange(lateRegistrationEventSeedingViewModels);
             }
             else
             {

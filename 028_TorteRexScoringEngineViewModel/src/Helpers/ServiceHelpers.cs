@@ -29,8 +29,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (!IsServiceHostingConnections()) { return; }
             // The cast throws InvalidCastException if the event arguments do not carry this
             // request type.
-            ServerRequestEventArgs<RaceEntryByRacePriorRequest> evenno = (ServerRequestEventArgs<RaceEntryByRacePriorRequest>)e;
-            RaceEntryByRacePriorRequest request = evenno.Request;
+            ServerRequestEventArgs<RaceEntryByRacePriorRequest> args = (ServerRequestEventArgs<RaceEntryByRacePriorRequest>)e;
+            RaceEntryByRacePriorRequest request = args.Request;
             List<TorteRex.DeviceCenter.Objects.Methods.RaceEntry> raceEntries = new List<TorteRex.DeviceCenter.Objects.Methods.RaceEntry>();
             Race priorRace = ScoringEngineGlobal.DataManager.GetRace(request.LastRaceLID);
             Race? race = null;
@@ -63,7 +63,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // order.
                 List<RaceEntry> modelRaceEntries = ScoringEngineGlobal.DataManager.GetRaceEntriesByRaceLIDByOrderNumber(race.LID);
 
-                Event eventt = ScoringEngineGlobal.DataManager.GetEvent(round.EventLID);
+                Event modelEvent = ScoringEngineGlobal.DataManager.GetEvent(round.EventLID);
                 // Registrations, car details, transponders and drivers are each loaded once for
                 // all entries. The loop then matches them in memory, so the data manager is not
                 // queried once per entrant.
@@ -71,11 +71,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     (modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
                 List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByEventRegistrationLIDList
                     (modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
-                List<EventFPVFrequency> eventFPVFrequencies = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLID(eventt.LID);
+                List<EventFPVFrequency> eventFPVFrequencies = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLID(modelEvent.LID);
                 List<FPVFrequency> fPVFrequencies = ScoringEngineGlobal.DataManager.GetFPVFrequenciesOrderByFrequency();
                 List<DriverRaceClassTransponder> driverRaceClassTransponders = ScoringEngineGlobal.DataManager.GetDriverRaceClassTranspondersPrimaryByEventRegistrationLIDList
                     (modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
-                List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentals = ScoringEngineGlobal.DataManager.GetEventDriverRaceClassTransponderRentalsByEventLID(eventt.LID);
+                List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentals = ScoringEngineGlobal.DataManager.GetEventDriverRaceClassTransponderRentalsByEventLID(modelEvent.LID);
                 List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
                 // Profiles are looked up by driver LID, so the drivers list must be loaded first.
                 List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(drivers.Select(x => x.LID).ToList());
@@ -90,7 +90,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         Where(x => x.LID == eventRegistration.DriverLID).FirstOrDefault();
                     // This is the class of the entrant's registration, which can differ from the
                     // race's own class passed alongside it.
-                    RaceClass raceClasss = raceClasses.
+                    RaceClass eventRegistrationRaceClass = raceClasses.
                         Where(x => x.LID == eventRegistration.RaceClassLID).FirstOrDefault();
                     DriverProfile driverProfile = driverProfiles.
                         Where(x => x.DriverLID == driver.LID).FirstOrDefault();
@@ -128,7 +128,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         x.Type == TorteRex.TimingEngine.Enums.TransponderType.FPV &&
                         x.InUse).FirstOrDefault();
                     TorteRex.DeviceCenter.Objects.Methods.RaceEntry serviceRaceEntry = 
-                        ConvertModelRaceEntryToServiceRaceEntry(raceEntry, eventt, round, race, raceClass, driver, raceClasss,
+                        ConvertModelRaceEntryToServiceRaceEntry(raceEntry, modelEvent, round, race, raceClass, driver, eventRegistrationRaceClass,
                         country, driverRaceClassCarInformation, eventRegistration, eventFPVFrequencies, driverRaceClassTransponderTimer,
                         eventTransponderRentalTimer, driverRaceClassTransponderFPV, eventTransponderRentalFPV);
                     raceEntries.Add(serviceRaceEntry);
@@ -141,7 +141,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             raceEntryResponse.RaceEntries = raceEntries;
             // The null-conditional means the reply is dropped without any error when no service
             // module exists.
-            ScoringEngineGlobal.DeviceCenterManager.ServiceModule?.SendRaceEntryByRacePriorResponse(evenno.DeviceConnection, raceEntryResponse);
+            ScoringEngineGlobal.DeviceCenterManager.ServiceModule?.SendRaceEntryByRacePriorResponse(args.DeviceConnection, raceEntryResponse);
         }
 
         /// <summary>
@@ -153,8 +153,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             if (!IsServiceHostingConnections()) { return; }
             // The cast throws InvalidCastException if the event arguments do not carry this
             // request type.
-            ServerRequestEventArgs<RaceEntryByRaceRequest> evenno = (ServerRequestEventArgs<RaceEntryByRaceRequest>)e;
-            RaceEntryByRaceRequest request = evenno.Request;
+            ServerRequestEventArgs<RaceEntryByRaceRequest> args = (ServerRequestEventArgs<RaceEntryByRaceRequest>)e;
+            RaceEntryByRaceRequest request = args.Request;
             List<TorteRex.DeviceCenter.Objects.Methods.RaceEntry> raceEntries = new List<TorteRex.DeviceCenter.Objects.Methods.RaceEntry>();
             Race race = ScoringEngineGlobal.DataManager.GetRace(request.RaceLID);
             TorteRex.DeviceCenter.Objects.Methods.Race? serviceRace = null;
@@ -173,7 +173,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 // order.
                 List<RaceEntry> modelRaceEntries = ScoringEngineGlobal.DataManager.GetRaceEntriesByRaceLIDByOrderNumber(race.LID);
           
-                Event eventt = ScoringEngineGlobal.DataManager.GetEvent(round.EventLID);
+                Event modelEvent = ScoringEngineGlobal.DataManager.GetEvent(round.EventLID);
                 // Registrations, car details, transponders and drivers are each loaded once for
                 // all entries. The loop then matches them in memory, so the data manager is not
                 // queried once per entrant.
@@ -181,11 +181,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     (modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
                 List<DriverRaceClassCarInformation> driverRaceClassCarInformations = ScoringEngineGlobal.DataManager.GetDriverRaceClassCarInformationsByEventRegistrationLIDList
                     (modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
-                List<EventFPVFrequency> eventFPVFrequencies = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLID(eventt.LID);
+                List<EventFPVFrequency> eventFPVFrequencies = ScoringEngineGlobal.DataManager.GetEventFPVFrequenciesByEventLID(modelEvent.LID);
                 List<FPVFrequency> fPVFrequencies = ScoringEngineGlobal.DataManager.GetFPVFrequenciesOrderByFrequency();
                 List<DriverRaceClassTransponder> driverRaceClassTransponders = ScoringEngineGlobal.DataManager.GetDriverRaceClassTranspondersPrimaryByEventRegistrationLIDList
                     (modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
-                List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentals = ScoringEngineGlobal.DataManager.GetEventDriverRaceClassTransponderRentalsByEventLID(eventt.LID);
+                List<EventDriverRaceClassTransponderRental> eventDriverRaceClassTransponderRentals = ScoringEngineGlobal.DataManager.GetEventDriverRaceClassTransponderRentalsByEventLID(modelEvent.LID);
                 List<Driver> drivers = ScoringEngineGlobal.DataManager.GetDriversByEventRegistrationLIDList(modelRaceEntries.Select(x => x.EventRegistrationLID).ToList());
                 // Profiles are looked up by driver LID, so the drivers list must be loaded first.
                 List<DriverProfile> driverProfiles = ScoringEngineGlobal.DataManager.GetDriverProfilesByDriverLIDList(drivers.Select(x => x.LID).ToList());
@@ -200,7 +200,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         Where(x => x.LID == eventRegistration.DriverLID).FirstOrDefault();
                     // This is the class of the entrant's registration, which can differ from the
                     // race's own class passed alongside it.
-                    RaceClass raceClasss = raceClasses.
+                    RaceClass eventRegistrationRaceClass = raceClasses.
                         Where(x => x.LID == eventRegistration.RaceClassLID).FirstOrDefault();
                     DriverProfile driverProfile = driverProfiles.
                         Where(x => x.DriverLID == driver.LID).FirstOrDefault();
@@ -238,7 +238,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         x.Type == TorteRex.TimingEngine.Enums.TransponderType.FPV &&
                         x.InUse).FirstOrDefault();
                     TorteRex.DeviceCenter.Objects.Methods.RaceEntry serviceRaceEntry = 
-                        ConvertModelRaceEntryToServiceRaceEntry(raceEntry, eventt, round, race, raceClass, driver, raceClasss,
+                        ConvertModelRaceEntryToServiceRaceEntry(raceEntry, modelEvent, round, race, raceClass, driver, eventRegistrationRaceClass,
                         country, driverRaceClassCarInformation, eventRegistration, eventFPVFrequencies, driverRaceClassTransponderTimer,
                         eventTransponderRentalTimer, driverRaceClassTransponderFPV, eventTransponderRentalFPV);
                     raceEntries.Add(serviceRaceEntry);
@@ -251,7 +251,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             raceEntryResponse.RaceEntries = raceEntries;
             // The null-conditional means the reply is dropped without any error when no service
             // module exists.
-            ScoringEngineGlobal.DeviceCenterManager.ServiceModule?.SendRaceEntryByRaceResponse(evenno.DeviceConnection, raceEntryResponse);
+            ScoringEngineGlobal.DeviceCenterManager.ServiceModule?.SendRaceEntryByRaceResponse(args.DeviceConnection, raceEntryResponse);
         }
         #endregion
     }
