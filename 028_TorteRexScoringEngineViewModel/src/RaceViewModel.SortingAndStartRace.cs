@@ -44,10 +44,10 @@ public partial class RaceViewModel
     this.SortLiveDataGrid(true);
     // Overall gaps are worked out over entries taken in overall finishing order, so each entry is
     // measured against the one placed just ahead of it overall.
-    TimingEngineManager.AssignRaceEntryViewModelTimeLapDifferences(Enumerable.ToList(Enumerable.Cast<RaceEntryViewModel>(_raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long?>((Func<RaceEntryLiveViewModel, long?>) (x => x.FinalPositionOverall)))), RaceClassSortingType.Overall, !this.IsUsingFinishSorting ? this.SortingType : this.FinishSortingType, false, PlanTypeHelper.IsStaggeredStartLiveRacesSortedByPace(), this.StartType);
+    TimingEngineManager.AssignRaceEntryViewModelTimeLapDifferences(Enumerable.ToList(Enumerable.Cast<RaceEntryViewModel>(_raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long?>(x => x.FinalPositionOverall))), RaceClassSortingType.Overall, !this.IsUsingFinishSorting ? this.SortingType : this.FinishSortingType, false, PlanTypeHelper.IsStaggeredStartLiveRacesSortedByPace(), this.StartType);
     // Class gaps use the same pass with entries taken in in-class finishing order, so each gap is
     // measured against the car ahead in the same class.
-    TimingEngineManager.AssignRaceEntryViewModelTimeLapDifferences(Enumerable.ToList(Enumerable.Cast<RaceEntryViewModel>(_raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long?>((Func<RaceEntryLiveViewModel, long?>) (x => x.FinalPositionInClass)))), RaceClassSortingType.Class, !this.IsUsingFinishSorting ? this.SortingType : this.FinishSortingType, false, PlanTypeHelper.IsStaggeredStartLiveRacesSortedByPace(), this.StartType);
+    TimingEngineManager.AssignRaceEntryViewModelTimeLapDifferences(Enumerable.ToList(Enumerable.Cast<RaceEntryViewModel>(_raceEntryLiveViewModels.ToArray<RaceEntryLiveViewModel>().OrderBy<RaceEntryLiveViewModel, long?>(x => x.FinalPositionInClass))), RaceClassSortingType.Class, !this.IsUsingFinishSorting ? this.SortingType : this.FinishSortingType, false, PlanTypeHelper.IsStaggeredStartLiveRacesSortedByPace(), this.StartType);
     // Stacking positions are numbered from Position, so they must come after the sort above has
     // assigned positions.
     this.AssignStackingPositions((ObservableCollection<RaceEntryLiveViewModel>) this._raceEntryLiveViewModels);
@@ -404,28 +404,14 @@ public partial class RaceViewModel
         {
           if (PlanTypeHelper.IsFlagOptionsAvailable())
           {
-            FlagType startRaceFlagType = this.StartRaceFlagType;
-            microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
-            long startetRaceMicrosecondsUTC = microsecondsUtc.Value;
-            ScoringEngineGlobal.OnFlagTypeChange(startRaceFlagType, startetRaceMicrosecondsUTC, true);
-            FlagType startRaceFlagType1 = this.StartRaceFlagType;
-            microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
-            long startRaceMicrosecondsUTC = microsecondsUtc.Value;
-            ServiceHelper.SendChildForceFlagAddRequest(startRaceFlagType1, startRaceMicrosecondsUTC);
+            ScoringEngineGlobal.OnFlagTypeChange(this.StartRaceFlagType, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true);
+            ServiceHelper.SendChildForceFlagAddRequest(this.StartRaceFlagType, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value);
           }
-          // Light states 1 and 2 are both raised at the start time.
+          // Lanes 1 and 2 both get the start light at the start time.
           if (PlanTypeHelper.IsLightOptionsAvailable() && ScoringEngineGlobal.IsStartLightForAllLanes)
           {
-            LightType startLightType1 = ScoringEngineGlobal.StartLightType;
-            long lightStateValue1 = 1;
-            microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
-            long changedMicrosecondsUTC1 = microsecondsUtc.Value;
-            ScoringEngineGlobal.OnLightTypeChange(startLightType1, lightStateValue1, changedMicrosecondsUTC1, true);
-            LightType startLightType2 = ScoringEngineGlobal.StartLightType;
-            long lightStateValue2 = 2;
-            microsecondsUtc = this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC;
-            long changedMicrosecondsUTC2 = microsecondsUtc.Value;
-            ScoringEngineGlobal.OnLightTypeChange(startLightType2, lightStateValue2, changedMicrosecondsUTC2, true);
+            ScoringEngineGlobal.OnLightTypeChange(ScoringEngineGlobal.StartLightType, 1, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true);
+            ScoringEngineGlobal.OnLightTypeChange(ScoringEngineGlobal.StartLightType, 2, this._currentRaceSelectionRaceViewModel.StartMicrosecondsUTC.Value, true);
           }
         }
         this.UpdateDragRaceResultVisibility();
