@@ -1,6 +1,0 @@
-namespace TorteRex.ScoringEngine.ViewModel.Helpers.SeedingHelperClasses
-{
-	public partial class EventMultiMainSeedingViewModel : ViewModelBase
-	{
-	}
-}
