@@ -64,7 +64,7 @@ public static partial class BracketHelper
         }
 
         //// This can be 1 or 2 db races 
-        lastWinnersBracketMainRacesInRoundForRaceClass = mainRacesInRoundForRaceClass.Where(x => x.BracketRoundOrderNumber == lastWinnersBracketRoundOrderNumber).ToList();
+        lastWinnersBracketMainRacesInRoundForRaceClass = mainRacesInRoundForRaceClass.Where(x => x.BracketRoundType == BracketRoundType.Winners && x.BracketRoundOrderNumber == lastWinnersBracketRoundOrderNumber).ToList();
         if (lastWinnersBracketMainRacesInRoundForRaceClass.Count() == 0)
         {
             return false;

@@ -251,6 +251,34 @@ namespace TorteRex.Tests.ScoringEngineRules
     }
 
     /// <summary>
+    /// A bracket class's last main, as the race screen asks whether the round is done: only the
+    /// Winners races of the highest Winners round decide it.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class BracketLastMainCompleteTests : ScoringEngineDatabaseFixture
+    {
+        [Fact]
+        public void LosersRaceSharingTheFinalsRoundNumberDoesNotCompleteTheFinal()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            Event trackEvent = this.CreateEventWithDrivers(raceClass).Item1;
+            trackEvent.BracketLastMainResultTieBreakerRule = BracketLastMainResultTieBreakerRule.OneHeat;
+            this.DataManager.UpdateEvent(trackEvent);
+            Round round = this.DataManager.CreateRound(true, trackEvent.LID, RoundType.Main, 1, 1, true);
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                context.EventRaceClassSettings.Add(new EventRaceClassSetting { EventLID = trackEvent.LID, RaceClassLID = raceClass.LID, OrderNumber = 1, MainType = MainType.Bracket });
+                // The Losers race of round 2 is run and done; the Winners final of round 2 is not.
+                context.Races.Add(new Race { IsActive = true, IsComplete = true, RoundLID = round.LID, RaceClassLID = raceClass.LID, OrderNumber = 1, Name = "Losers", BracketRoundType = BracketRoundType.Losers, BracketRoundOrderNumber = 2 });
+                context.Races.Add(new Race { IsActive = true, IsComplete = false, RoundLID = round.LID, RaceClassLID = raceClass.LID, OrderNumber = 2, Name = "Final", BracketRoundType = BracketRoundType.Winners, BracketRoundOrderNumber = 2 });
+                context.SaveChanges();
+            }
+
+            Assert.False(BracketHelper.IsRoundRaceClassBracketLastMainComplete(round.LID, raceClass.LID));
+        }
+    }
+
+    /// <summary>
     /// The generic CSV driver import as the import screen reads a file: rows become drivers with
     /// their class; a row without a first name stops the import and nothing is taken.
     /// </summary>
