@@ -142,7 +142,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                                     return;
                                 }
 
-                                if (SortTop3Consecutive < _raceViewModel.TopQualifierDecimal)
+                                if (SortTop5Average < _raceViewModel.TopQualifierDecimal)
                                 {
                                     IsTopQualifyingRunIconVisible = true;
                                     return;
@@ -285,7 +285,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                                     return;
                                 }
 
-                                if (SortTop3Consecutive < _raceViewModel.TopQualifierDecimal)
+                                if (SortTop5Average < _raceViewModel.TopQualifierDecimal)
                                 {
                                     IsTopQualifyingRunIconVisible = true;
                                     return;

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Microsoft.Data.Sqlite;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
@@ -11,6 +12,7 @@ using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.ScoringEngine.ViewModel.Helpers.EventHelperClasses;
 using TorteRex.ScoringEngine.ViewModel.Helpers.ImportHelperClasses;
 using TorteRex.TimingEngine.Enums;
+using TorteRex.TimingEngine.ViewModels;
 using Xunit;
 using RoundType = TorteRex.ScoringEngine.Model.Enums.RoundType;
 
@@ -275,6 +277,38 @@ namespace TorteRex.Tests.ScoringEngineRules
             }
 
             Assert.False(BracketHelper.IsRoundRaceClassBracketLastMainComplete(round.LID, raceClass.LID));
+        }
+    }
+
+    /// <summary>
+    /// The race screen's on-pace icon (RaceEntryLiveViewModel against its RaceViewModel's top
+    /// qualifier), both made without their constructors (WPF) with only the fields the check reads.
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class TopQualifierPaceTests
+    {
+        private const BindingFlags PRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        [Fact]
+        public void AverageSortingComparesTheEntrysTop5AverageWithTheTopQualifiers()
+        {
+            RaceViewModel raceViewModel = (RaceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceViewModel));
+            typeof(RaceViewModel).GetField("_currentRound", PRIVATE)!.SetValue(raceViewModel, new Round { Type = RoundType.LastChanceQualifier });
+            typeof(RaceViewModel).GetField("_currentRaceSelectionRaceViewModel", PRIVATE)!.SetValue(raceViewModel, new RaceSelectionRaceViewModel(new Race { SortingType = SortingType.Average }, new RaceClass(), null));
+            typeof(RaceViewModel).GetField("_topQualifierText", PRIVATE)!.SetValue(raceViewModel, "Ada Lane 30.000");
+            typeof(RaceViewModel).GetField("_topQualifierTextRoundTypeOrderNumber", PRIVATE)!.SetValue(raceViewModel, "Q1");
+            typeof(RaceViewModel).GetField("_topQualifierDecimal", PRIVATE)!.SetValue(raceViewModel, 30.000m);
+
+            // Averaging 29.5 s a lap against a top qualifier's 30.0 s average: on pace.
+            RaceEntryLiveViewModel raceEntryLiveViewModel = (RaceEntryLiveViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceEntryLiveViewModel));
+            typeof(RaceEntryLiveViewModel).GetField("_raceViewModel", PRIVATE)!.SetValue(raceEntryLiveViewModel, raceViewModel);
+            raceEntryLiveViewModel.IsRacingStarted = true;
+            ((RaceEntryViewModel)raceEntryLiveViewModel).Top5Average = 29.500m;
+            ((RaceEntryViewModel)raceEntryLiveViewModel).Top3Consecutive = 88.500m;
+
+            typeof(RaceEntryLiveViewModel).GetMethod("ShowIfDriverIsOnTQPace", PRIVATE)!.Invoke(raceEntryLiveViewModel, null);
+
+            Assert.True(raceEntryLiveViewModel.IsTopQualifyingRunIconVisible);
         }
     }
 
