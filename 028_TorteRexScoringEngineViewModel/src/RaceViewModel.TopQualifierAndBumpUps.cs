@@ -464,9 +464,9 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         //resort the race entries into eventRaceResultOrdinal order and clear the race lineup and race lineup flyout, then refresh
         ClearRaceLineup();
-        // Reorder by descending race LID and then by event result ordinal. The extra ladder spots
+        // Reorder by position in the semi and then by descending race LID. The extra ladder spots
         // below go to the first drivers not yet flagged in this order.
-        _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(_raceEntryLiveViewModels.OrderByDescending(x => x.RaceLID).ThenBy(v => v.Position));
+        _raceEntryLiveViewModels = new ObservableCollection<RaceEntryLiveViewModel>(_raceEntryLiveViewModels.OrderBy(v => v.Position).ThenByDescending(x => x.RaceLID));
 
         // This counts the extra ladder spots still left to hand out. For example, 2 extra spots
         // flag the next two drivers not yet bumped, whichever semi they came from.
