@@ -91,12 +91,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // driver, so a driver must carry the same registration in both lists.
                     EventSeedingViewModel? eventSeedingViewModelFromMainSeeding = eventSeedingViewModelsForRaceClass.Where(x => x.EventRegistration.LID == eventSeedingViewModelFromSuperPoleInRaceClass.EventRegistration.LID).FirstOrDefault();
 
-                    // With no match, the whole class list is appended and the loop still goes on.
-                    // Later matches can then append the class list again, so the result may hold
-                    // the same entries more than once.
+                    // With no match, this LCQ row is skipped and the loop goes on; the class list
+                    // is appended once, after the loop.
                     if (eventSeedingViewModelFromMainSeeding == null)
                     {
-                        seedingViewModels.AddRange(eventSeedingViewModelsForRaceClass);
                         continue;
                     }
 

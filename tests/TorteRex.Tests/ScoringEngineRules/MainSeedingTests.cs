@@ -1,3 +1,4 @@
+using System.Reflection;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.ViewModel.Enums;
@@ -59,10 +60,10 @@ namespace TorteRex.Tests.ScoringEngineRules
             return seeded.Select(x => firstNames[this._registrations.FindIndex(r => r.LID == x.EventRegistration.LID)]);
         }
 
-        private List<EventSeedingViewModel> Seed(MainSeedingType mainSeedingType, long bestRoundsCount)
+        private List<EventSeedingViewModel> Seed(MainSeedingType mainSeedingType, long bestRoundsCount, MainSeedingTieBreakerRule mainSeedingTieBreakerRule = MainSeedingTieBreakerRule.TimeOrLaps_FasterThenMoreThenLess, long? eventLID = null)
         {
-            return SeedingHelper.GenerateEventMainSeedingViewModels(this._event.LID, ClassRaceCreationType.SingleRaceWithCombinedClasses, ClassRaceCreationGroupingType.MixingTogether,
-                new List<long> { this._raceClass.LID }, mainSeedingType, false, bestRoundsCount, null, RoundType.Race, MainSeedingTieBreakerRule.TimeOrLaps_FasterThenMoreThenLess);
+            return SeedingHelper.GenerateEventMainSeedingViewModels(eventLID ?? this._event.LID, ClassRaceCreationType.SingleRaceWithCombinedClasses, ClassRaceCreationGroupingType.MixingTogether,
+                new List<long> { this._raceClass.LID }, mainSeedingType, false, bestRoundsCount, null, RoundType.Race, mainSeedingTieBreakerRule);
         }
 
         [Fact]
@@ -95,6 +96,21 @@ namespace TorteRex.Tests.ScoringEngineRules
 
             Assert.Equal(expectedOrder, this.Names(seeded));
             Assert.All(seeded, x => Assert.False(x.SortFastestLapIsDisqualified));
+        }
+
+        [Fact]
+        public void LastChanceQualifierWinnerWithoutAMainSeedingRowLeavesTheClassListedOnce()
+        {
+            this.RunRound(0, (10, 300m, 28m, false), (11, 305m, 27m, false), (11, 299m, 26m, false));
+            List<EventSeedingViewModel> seeded = this.Seed(MainSeedingType.Results, 1);
+            // The qualifier's winner is registered in the class at another event, so no main seeding row matches it.
+            (Event otherEvent, _) = this.CreateEventWithDrivers(this._raceClass, "Dee");
+            List<EventSeedingViewModel> lastChanceQualifier = this.Seed(MainSeedingType.Results, 1, eventLID: otherEvent.LID);
+
+            List<EventSeedingViewModel> moved = (List<EventSeedingViewModel>)typeof(SeedingHelper).GetMethod("MoveSuperPoleWinnersToXPosition", BindingFlags.NonPublic | BindingFlags.Static)!
+                .Invoke(null, new object[] { seeded, lastChanceQualifier, 1, 1 })!;
+
+            Assert.Equal(new[] { "Cal", "Ben", "Ada" }, this.Names(moved));
         }
 
         [Fact]
