@@ -78,7 +78,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             return RankEventSeedingViewModelsByQualPointsBestTop3ConsecutiveUsed(eventSeedingViewModels);
                         case MainSeedingTieBreakerRule.QualificationPracticeTotalPointsTraditional:
                             return RankEventSeedingViewModelsByQualPointsTraditional(eventSeedingViewModels);
-                        case MainSeedingTieBreakerRule.QualificationRacePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total:
+                        case MainSeedingTieBreakerRule.QualificationPracticePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total:
                             return RankEventSeedingViewModelsByRacePointsCountedRoundsCombinedTime(eventSeedingViewModels);
                         default:
                             break;

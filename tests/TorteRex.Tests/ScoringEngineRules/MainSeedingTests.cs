@@ -98,6 +98,17 @@ namespace TorteRex.Tests.ScoringEngineRules
             Assert.All(seeded, x => Assert.False(x.SortFastestLapIsDisqualified));
         }
 
+        [Theory]
+        [InlineData(MainSeedingType.QualificationPracticePoints, MainSeedingTieBreakerRule.QualificationPracticePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total)]
+        public void QualificationPointsWithTheLastThreeGroupsThrowoutRuleRankTheMain(MainSeedingType mainSeedingType, MainSeedingTieBreakerRule mainSeedingTieBreakerRule)
+        {
+            // No points are scored in these heats, so the three tie on every key of the rule and share first place.
+            this.DataManager.CreateEventRoundTypePointRule(this._event.LID, RoundType.Race, SortType.Descending, SortingType.Asc, 0, false, 0, false, 0, false, 0, false, 0, 0, 0, 0, 0);
+            this.RunRound(0, (10, 300m, 28m, false), (11, 305m, 27m, false), (11, 299m, 26m, false));
+            List<EventSeedingViewModel> seeded = this.Seed(mainSeedingType, 1, mainSeedingTieBreakerRule);
+            Assert.Equal(new long[] { 1, 1, 1 }, seeded.Select(x => x.SortPosition));
+        }
+
         [Fact]
         public void LastChanceQualifierWinnerWithoutAMainSeedingRowLeavesTheClassListedOnce()
         {
