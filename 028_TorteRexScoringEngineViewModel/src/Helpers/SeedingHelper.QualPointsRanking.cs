@@ -94,7 +94,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                             return RankEventSeedingViewModelsByRacePointsMostWinsInHighestPositionSeedingTop3Consecutive(eventSeedingViewModels);
                         case MainSeedingTieBreakerRule.QualificationRacePointsMostWinsInHighestPositionSeedingTop5Average:
                             return RankEventSeedingViewModelsByRacePointsMostWinsInHighestPositionSeedingTop5Average(eventSeedingViewModels);
-                        case MainSeedingTieBreakerRule.QualificationPracticePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total:
+                        case MainSeedingTieBreakerRule.QualificationRacePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total:
                             return RankEventSeedingViewModelsByRacePointsCountedRoundsCombinedTime(eventSeedingViewModels);
                         case MainSeedingTieBreakerRule.QualificationRacePointsFastestLap:
                             return RankEventSeedingViewModelsByRacePointsFastestLap(eventSeedingViewModels);

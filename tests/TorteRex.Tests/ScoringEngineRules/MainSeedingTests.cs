@@ -100,6 +100,7 @@ namespace TorteRex.Tests.ScoringEngineRules
 
         [Theory]
         [InlineData(MainSeedingType.QualificationPracticePoints, MainSeedingTieBreakerRule.QualificationPracticePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total)]
+        [InlineData(MainSeedingType.QualificationRacePoints, MainSeedingTieBreakerRule.QualificationRacePointsBestThrowoutLastThreeGroupsTotalTimeTop3Total)]
         public void QualificationPointsWithTheLastThreeGroupsThrowoutRuleRankTheMain(MainSeedingType mainSeedingType, MainSeedingTieBreakerRule mainSeedingTieBreakerRule)
         {
             // No points are scored in these heats, so the three tie on every key of the rule and share first place.
