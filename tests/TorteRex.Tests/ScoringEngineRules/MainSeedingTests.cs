@@ -111,6 +111,16 @@ namespace TorteRex.Tests.ScoringEngineRules
         }
 
         [Fact]
+        public void MostWinsInHighestPositionTieBreakerCountsEachDriversFinishes()
+        {
+            // Ada wins both heats, Ben is second in both, Cal third.
+            this.RunRound(0, (11, 300m, 26m, false), (11, 301m, 26m, false), (11, 302m, 26m, false));
+            this.RunRound(1, (11, 300m, 26m, false), (11, 301m, 26m, false), (11, 302m, 26m, false));
+            List<EventSeedingViewModel> seeded = this.Seed(MainSeedingType.Results, 2, MainSeedingTieBreakerRule.MostWinsInHighestPosition);
+            Assert.Equal(new[] { "Ada [2,0,0]", "Ben [0,2,0]", "Cal [0,0,2]" }, this.Names(seeded).Zip(seeded, (name, x) => name + " " + x.TieBreakerDisplay).OrderBy(x => x));
+        }
+
+        [Fact]
         public void LastChanceQualifierWinnerWithoutAMainSeedingRowLeavesTheClassListedOnce()
         {
             this.RunRound(0, (10, 300m, 28m, false), (11, 305m, 27m, false), (11, 299m, 26m, false));

@@ -241,7 +241,9 @@ public partial class EventSeedingViewModel : ViewModelBase
                 CalculateMainSeedingTieBreakersBestIndividualResult();
                 break;
             case MainSeedingTieBreakerRule.MostWinsInHighestPosition:
-                CalculateMainSeedingTieBreakersNone();
+                CalculateHeatSeedingTieBreakersMostWinsInHighestPosition(
+                    highestPositionValue
+                );
                 break;
             case MainSeedingTieBreakerRule.BestSinglePointThenBestSeedingTop3Consecutive:
                 CalculateMainSeedingTieBreakersMostWinsInHighestPositionSeedingTop3Consecutive(
