@@ -658,7 +658,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                                         return driverImports;
                                     }
 
-                                    if (efraAbilityAsNumber < 0 || efraAbilityAsNumber > 10)
+                                    if (efraAbilityAsNumber < 0 || efraAbilityAsNumber > 999)
                                     {
                                         ScoringEngineGlobal.ShowErrorMessage("Analyze Generic", $"Data missing/incorrect on line {rowNumber}.{Environment.NewLine}EFRA Ability must be a number between 0 and 999 inclusive.{Environment.NewLine}Please adjust the file and try again.");
                                         return driverImports;

@@ -338,6 +338,18 @@ namespace TorteRex.Tests.ScoringEngineRules
             Assert.Equal(new[] { "Ada Lane", "Ben Mora" }, imports.Select(x => x.FirstName + " " + x.LastName).OrderBy(x => x));
             Assert.All(imports, x => Assert.Equal("2WD Buggy", x.RaceClassName));
         }
+
+        [Fact]
+        public void EFRAAbilityUpTo999IsTaken()
+        {
+            this.CreateRaceClass("2WD Buggy");
+            string path = this.WriteCsv("FirstName,LastName,ClassName,EFRAAbility", "Ada,Lane,2WD Buggy,250");
+
+            List<ImportHelperDriverImportViewModel> imports = ImportHelper.AnalyzeGenericImport(path, null, false);
+            File.Delete(path);
+
+            Assert.Equal(250, imports.Single().EFRAAbility);
+        }
     }
 
     /// <summary>
