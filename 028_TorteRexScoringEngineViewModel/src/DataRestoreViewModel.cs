@@ -208,6 +208,8 @@ namespace TorteRex.ScoringEngine.ViewModel
                         else
                         {
                             profile.CountryID = cloudDriver.country_id;
+
+                            ScoringEngineGlobal.DataManager.UpdateDriverProfile(profile);
                         }
                     }
                 }
