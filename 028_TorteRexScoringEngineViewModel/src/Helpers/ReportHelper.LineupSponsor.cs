@@ -81,7 +81,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // has no fixed length, so it is passed on as 0 along with its type.
                     if (round.Type == RoundType.PracticeRound)
                     {
-                        if (eventRaceClassSetting.PracticeLengthType == LengthType.Timed)
+                        if (eventRaceClassSetting.PracticeLengthType == LengthType.Time)
                         { raceLength = eventRaceClassSetting.PracticeLengthSeconds; }
                         else if (eventRaceClassSetting.PracticeLengthType == LengthType.Laps)
                         { raceLength = eventRaceClassSetting.PracticeLengthLaps; }
@@ -91,7 +91,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     }
                     else if (round.Type == RoundType.Seeding)
                     {
-                        if (eventRaceClassSetting.SeedingLengthType == LengthType.Timed)
+                        if (eventRaceClassSetting.SeedingLengthType == LengthType.Time)
                         { raceLength = eventRaceClassSetting.SeedingLengthSeconds; }
                         else if (eventRaceClassSetting.SeedingLengthType == LengthType.Laps)
                         { raceLength = eventRaceClassSetting.SeedingLengthLaps; }
@@ -101,7 +101,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     }
                     else if (round.Type == RoundType.Qualifying)
                     {
-                        if (eventRaceClassSetting.QualifyingLengthType == LengthType.Timed)
+                        if (eventRaceClassSetting.QualifyingLengthType == LengthType.Time)
                         { raceLength = eventRaceClassSetting.QualifyingLengthSeconds; }
                         else if (eventRaceClassSetting.QualifyingLengthType == LengthType.Laps)
                         { raceLength = eventRaceClassSetting.QualifyingLengthLaps; }
@@ -111,7 +111,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     }
                     else if (round.Type == RoundType.SuperPole)
                     {
-                        if (eventRaceClassSetting.SuperPoleLengthType == LengthType.Timed)
+                        if (eventRaceClassSetting.SuperPoleLengthType == LengthType.Time)
                         { raceLength = eventRaceClassSetting.SuperPoleLengthSeconds; }
                         else if (eventRaceClassSetting.SuperPoleLengthType == LengthType.Laps)
                         { raceLength = eventRaceClassSetting.SuperPoleLengthLaps; }
@@ -121,7 +121,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     }
                     else if (round.Type == RoundType.LastChanceQualifier)
                     {
-                        if (eventRaceClassSetting.LastChanceQualifierLengthType == LengthType.Timed)
+                        if (eventRaceClassSetting.LastChanceQualifierLengthType == LengthType.Time)
                         { raceLength = eventRaceClassSetting.LastChanceQualifierLengthSeconds; }
                         else if (eventRaceClassSetting.LastChanceQualifierLengthType == LengthType.Laps)
                         { raceLength = eventRaceClassSetting.LastChanceQualifierLengthLaps; }
@@ -142,7 +142,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         {
                             // The length type always comes from the class setting, even when the
                             // value comes from the per-main setting.
-                            if (eventRaceClassSetting.MainLengthType == LengthType.Timed)
+                            if (eventRaceClassSetting.MainLengthType == LengthType.Time)
                             { raceLength = eventRaceClassMainSetting.MainLengthSeconds; }
                             else if (eventRaceClassSetting.MainLengthType == LengthType.Laps)
                             { raceLength = eventRaceClassMainSetting.MainLengthLaps; }
@@ -151,7 +151,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                         }
                         else
                         {
-                            if (eventRaceClassSetting.MainLengthType == LengthType.Timed)
+                            if (eventRaceClassSetting.MainLengthType == LengthType.Time)
                             { raceLength = eventRaceClassSetting.MainDefaultMainLengthSeconds; }
                             else if (eventRaceClassSetting.MainLengthType == LengthType.Laps)
                             { raceLength = eventRaceClassSetting.MainDefaultMainLengthLaps; }
@@ -175,11 +175,11 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                     // same type can repeat (Qualifying 1, Qualifying 2).
                     if (round.Type == RoundType.Main)
                     {
-                        detailedItem = eventTimeTableDetailedItems.Where(x => x.RoundType == round.Type && x.RaceOrderNumber == race.OrderNumber && x.EventTimeTableItemType == EventTimeTableItemType.DefaultRaceRound).FirstOrDefault();
+                        detailedItem = eventTimeTableDetailedItems.Where(x => x.RoundType == round.Type && x.RaceOrderNumber == race.OrderNumber && x.EventTimeTableItemType == EventTimeTableItemType.Race).FirstOrDefault();
                     }
                     else
                     {
-                        detailedItem = eventTimeTableDetailedItems.Where(x => x.RoundType == round.Type && x.RoundTypeOrderNumber == round.TypeOrderNumber && x.RaceOrderNumber == race.OrderNumber && x.EventTimeTableItemType == EventTimeTableItemType.DefaultRaceRound).FirstOrDefault();
+                        detailedItem = eventTimeTableDetailedItems.Where(x => x.RoundType == round.Type && x.RoundTypeOrderNumber == round.TypeOrderNumber && x.RaceOrderNumber == race.OrderNumber && x.EventTimeTableItemType == EventTimeTableItemType.Race).FirstOrDefault();
                     }
 
                     if (detailedItem != null)
