@@ -4,7 +4,7 @@ namespace TorteRex.DeviceCenter.Objects.Enums
     {
         ServerTCPIP = 1,
         ClientTCPIP = 2,
-        ServerSerialPort = 2,
+        ServerSerialPort = 4,
         Client = 3
     }
 }
