@@ -596,15 +596,15 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(this._trackStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(this._trackStatus));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this.GetTimeDateSecondsInEpochTime().ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(this.GetTimeDateSecondsInEpochTime().ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._elapsedTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(this._elapsedTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._lapsToGo.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(this._lapsToGo.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(timeToGoField));
+                data.AddRange(Encoding.Latin1.GetBytes(timeToGoField));
 
                 string sequence = heartbeatSequenceNumber.ToString("X");
 
@@ -645,49 +645,49 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(rank.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(rank.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                 // A null competitor number is sent as a single space here. Other records send an
                 // empty field instead.
-                data.AddRange(Encoding.UTF7.GetBytes(competitorNumber ?? " "));
+                data.AddRange(Encoding.Latin1.GetBytes(competitorNumber ?? " "));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(uniqueIdentifier.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(uniqueIdentifier.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(completedLaps.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(completedLaps.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lastLapTime.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lastLapTime.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lapStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(lapStatus));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(fastestLapTime.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(fastestLapTime.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(fastestLap.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(fastestLap.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(timeBehindLeader.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(timeBehindLeader.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lapsBehindLeader.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lapsBehindLeader.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(timeBehindPreceding.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(timeBehindPreceding.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lapsBehindPreceding.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lapsBehindPreceding.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(overallRank.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(overallRank.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(overallBestLapTime.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(overallBestLapTime.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(currentStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(currentStatus));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(trackStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(trackStatus));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(pitStopCount.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(pitStopCount.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lastPittedLap.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lastPittedLap.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(startPosition.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(startPosition.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lapsLed.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lapsLed.ToString("X")));
 
                 // Result ID and lap number are joined as hex with no separator. For example,
                 // result 0x1 and lap 0x2A give "12A".
@@ -733,17 +733,17 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(competitorNumber ?? string.Empty));
+                data.AddRange(Encoding.Latin1.GetBytes(competitorNumber ?? string.Empty));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(uniqueIdentifier.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(uniqueIdentifier.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(sectionIdentifier ?? string.Empty));
+                data.AddRange(Encoding.Latin1.GetBytes(sectionIdentifier ?? string.Empty));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lastSectionTime.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lastSectionTime.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lastLap.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lastLap.ToString("X")));
 
                 string sequenceNumber = passingNumber.ToString("X");
 
@@ -786,19 +786,19 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(competitorNumber ?? string.Empty));
+                data.AddRange(Encoding.Latin1.GetBytes(competitorNumber ?? string.Empty));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(uniqueIdentifier.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(uniqueIdentifier.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(timeline ?? string.Empty));
+                data.AddRange(Encoding.Latin1.GetBytes(timeline ?? string.Empty));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(source));
+                data.AddRange(Encoding.Latin1.GetBytes(source));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(trackStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(trackStatus));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(crossingStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(crossingStatus));
 
                 string sequenceNumber = passingNumber.ToString("X");
 
@@ -832,30 +832,30 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(trackStatus));
+                data.AddRange(Encoding.Latin1.GetBytes(trackStatus));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lapNumber.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lapNumber.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedGreenTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedGreenTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedGreenLaps.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedGreenLaps.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedYellowTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedYellowTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedYellowLaps.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedYellowLaps.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedRedTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedRedTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(numberOfYellows.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(numberOfYellows.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                 // A null leader number is sent as "0".
-                data.AddRange(Encoding.UTF7.GetBytes(carNumberOfCurrentLeader ?? "0"));
+                data.AddRange(Encoding.Latin1.GetBytes(carNumberOfCurrentLeader ?? "0"));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                 // This is the number the next leader record will use, because that counter is
                 // incremented after each leader record is queued.
-                data.AddRange(Encoding.UTF7.GetBytes(this._leadChangeSequenceNumber.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(this._leadChangeSequenceNumber.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(averageRaceSpeedInMilesPerHour));
+                data.AddRange(Encoding.Latin1.GetBytes(averageRaceSpeedInMilesPerHour));
 
                 string sequenceNumber = this._flagChangeSequenceNumber.ToString("X");
 
@@ -894,15 +894,15 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(number ?? string.Empty));
+                data.AddRange(Encoding.Latin1.GetBytes(number ?? string.Empty));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(uniqueIdentifier.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(uniqueIdentifier.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(lapNumber.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(lapNumber.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(elapsedTimeMilliseconds.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(elapsedTimeMilliseconds.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._leadChangeSequenceNumber.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(this._leadChangeSequenceNumber.ToString("X")));
 
                 string sequenceNumber = this._leadChangeSequenceNumber.ToString("X");
 
@@ -1064,7 +1064,7 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                     {
                         // Incoming bytes are not acted on. The receive exists to keep the
                         // connection monitored.
-                        serverDeviceConnection.Request?.Append(Encoding.UTF7.GetString(serverDeviceConnection.Buffer, 0, bufferSize));
+                        serverDeviceConnection.Request?.Append(Encoding.Latin1.GetString(serverDeviceConnection.Buffer, 0, bufferSize));
 
                         serverDeviceConnection.Request?.Clear();
 
@@ -1129,9 +1129,9 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                         }
                     }
 
-                    // The logged text is decoded with the same UTF-7 encoding that was used to
+                    // The logged text is decoded with the same Latin-1 encoding that was used to
                     // build the record.
-                    _iDeviceCenterManager.OnLoggingRequest("Multiloop Timing", System.Text.Encoding.UTF7.GetString(record));
+                    _iDeviceCenterManager.OnLoggingRequest("Multiloop Timing", System.Text.Encoding.Latin1.GetString(record));
                 }
             }
             catch (Exception ex)
@@ -1155,13 +1155,13 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 Convert.ToByte(MULTILOOPTIMING_SOR),
             ];
 
-            buffer.AddRange(Encoding.UTF7.GetBytes(command));
+            buffer.AddRange(Encoding.Latin1.GetBytes(command));
             buffer.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-            buffer.AddRange(Encoding.UTF7.GetBytes(type));
+            buffer.AddRange(Encoding.Latin1.GetBytes(type));
             buffer.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-            buffer.AddRange(Encoding.UTF7.GetBytes(sequenceNumber));
+            buffer.AddRange(Encoding.Latin1.GetBytes(sequenceNumber));
             buffer.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-            buffer.AddRange(Encoding.UTF7.GetBytes(preamble));
+            buffer.AddRange(Encoding.Latin1.GetBytes(preamble));
             buffer.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
             buffer.AddRange(restOfTheRecord);
             buffer.Add(Convert.ToByte(MULTILOOPTIMING_EOR1));
@@ -1338,27 +1338,27 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                     }
 
                     List<byte> data = [];
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingEntry.CompetitorNumber ?? string.Empty));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingEntry.CompetitorNumber ?? string.Empty));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingEntry.UniqueIdentifier.ToString("X")));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingEntry.UniqueIdentifier.ToString("X")));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingEntry.DriverName));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingEntry.DriverName));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingEntry.StartPosition.ToString("X")));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingEntry.StartPosition.ToString("X")));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                     // The field count in hex comes before the fields, and each field gets its own
                     // leading separator. Zero fields means the count is followed directly by the
                     // closing competitor number.
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingEntry.Fields.Count().ToString("X")));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingEntry.Fields.Count().ToString("X")));
                     foreach (string field in multiLoopTimingEntry.Fields)
                     {
                         data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                        data.AddRange(Encoding.UTF7.GetBytes(field));
+                        data.AddRange(Encoding.Latin1.GetBytes(field));
                     }
 
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                     // The competitor number is sent again as the last field of the entry record.
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingEntry.CompetitorNumber ?? string.Empty));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingEntry.CompetitorNumber ?? string.Empty));
 
                     // Each entry record uses its result ID in hex as the sequence field.
                     string sequenceNumber = multiLoopTimingEntry.ResultID.ToString("X");
@@ -1407,16 +1407,16 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(this._eventName));
+                data.AddRange(Encoding.Latin1.GetBytes(this._eventName));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                 // An empty field sits between the event name and the run name.
-                data.AddRange(Encoding.UTF7.GetBytes(""));
+                data.AddRange(Encoding.Latin1.GetBytes(""));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._runName));
+                data.AddRange(Encoding.Latin1.GetBytes(this._runName));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._runType));
+                data.AddRange(Encoding.Latin1.GetBytes(this._runType));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this.GetTimeDateSecondsInEpochTime().ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(this.GetTimeDateSecondsInEpochTime().ToString("X")));
 
                 string recordType = this._runID.ToString("X");
 
@@ -1458,28 +1458,28 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(this._trackName));
+                data.AddRange(Encoding.Latin1.GetBytes(this._trackName));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._venue));
+                data.AddRange(Encoding.Latin1.GetBytes(this._venue));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                 // Track length and section count use the default, culture-dependent decimal
                 // formatting, unlike the hex fields around them.
-                data.AddRange(Encoding.UTF7.GetBytes(this._trackLength.ToString()));
+                data.AddRange(Encoding.Latin1.GetBytes(this._trackLength.ToString()));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(this._multiLoopTimingSections.Count().ToString()));
+                data.AddRange(Encoding.Latin1.GetBytes(this._multiLoopTimingSections.Count().ToString()));
 
                 //These are the sections...
                 foreach (IMultiLoopTimingSection multiLoopTimingSection in this._multiLoopTimingSections.ToArray())
                 {
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingSection.Name));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingSection.Name));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
                     // The section length is in hex, unlike the decimal section count above.
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingSection.LengthInches.ToString("X")));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingSection.LengthInches.ToString("X")));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingSection.StartLabel ?? string.Empty));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingSection.StartLabel ?? string.Empty));
                     data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                    data.AddRange(Encoding.UTF7.GetBytes(multiLoopTimingSection.EndLabel ?? string.Empty));
+                    data.AddRange(Encoding.Latin1.GetBytes(multiLoopTimingSection.EndLabel ?? string.Empty));
                 }
 
                 string recordType = this._trackID.ToString("X");
@@ -1511,11 +1511,11 @@ namespace TorteRex.DeviceCenter.MultiLoopTiming.Module
                 }
 
                 List<byte> data = [];
-                data.AddRange(Encoding.UTF7.GetBytes(VERSION_NUMBER_MAJOR.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(VERSION_NUMBER_MAJOR.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(VERSION_NUMBER_MINOR.ToString("X")));
+                data.AddRange(Encoding.Latin1.GetBytes(VERSION_NUMBER_MINOR.ToString("X")));
                 data.Add(Convert.ToByte(MULTILOOPTIMING_SEP));
-                data.AddRange(Encoding.UTF7.GetBytes(VERSION_INFORMATION));
+                data.AddRange(Encoding.Latin1.GetBytes(VERSION_INFORMATION));
 
                 // The version record's sequence field carries the major version number.
                 string recordType = VERSION_NUMBER_MAJOR.ToString("X");

@@ -37,7 +37,7 @@ namespace TorteRex.Tests.DeviceCenterModules
             IMultiLoopTimingModule multiLoop = host.Manager.MultiLoopTimingModule;
             multiLoop.UpdateEntryInformation(new List<IEntryInformation>
             {
-                new EntryInformation { ResultID = 1, CompetitorNumber = "12", UniqueIdentifier = 301, DriverName = "Ann Lee", StartPosition = 2, Fields = new List<string> { "", "Acme" } },
+                new EntryInformation { ResultID = 1, CompetitorNumber = "12", UniqueIdentifier = 301, DriverName = "Zoë Lee", StartPosition = 2, Fields = new List<string> { "", "Acme" } },
                 new EntryInformation { ResultID = 2, CompetitorNumber = "7", UniqueIdentifier = 302, DriverName = "Bo Ray", StartPosition = 1, Fields = new List<string> { "", "" } }
             });
             multiLoop.UpdateRunInformation(41, "Spring Cup", "Heat 2 Stock", "A1");
@@ -56,7 +56,7 @@ namespace TorteRex.Tests.DeviceCenterModules
             multiLoop.QueueNewLeaderInformation("12", 1, 10, 83456);
             multiLoop.QueueFlagInformation("Y", 10, 60000000, 10, 23456000, 10, 0, 1, "12", "0.0000");
 
-            Assert.NotNull(client.WaitForRecord(r => r == Record("E", "R", "1", "", "12", "12D", "Ann Lee", "2", "2", "", "Acme", "12")));
+            Assert.NotNull(client.WaitForRecord(r => r == Record("E", "R", "1", "", "12", "12D", "Zoë Lee", "2", "2", "", "Acme", "12")));
             Assert.NotNull(client.WaitForRecord(r => r == Record("E", "R", "2", "", "7", "12E", "Bo Ray", "1", "2", "", "", "7")));
             Assert.NotNull(client.WaitForRecord(r => r.StartsWith(Record("R", "R", "29", "", "Spring Cup", "", "Heat 2 Stock", "A1", ""))));
             Assert.NotNull(client.WaitForRecord(r => r == Record("T", "R", "5", "", "Oval Park", "Speedway Club", "15748", "1", "S1", "1EC2", "SF", "P1")));
