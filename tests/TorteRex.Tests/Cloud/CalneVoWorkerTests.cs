@@ -4,6 +4,7 @@ using TorteRex.CalneVo.Objects.EventArguments;
 using TorteRex.CalneVo.Objects.Methods.CalneVoBatch;
 using TorteRex.CalneVo.Objects.Methods.Race.AssignSlot;
 using TorteRex.CalneVo.Objects.Methods.Race.RaceList;
+using TorteRex.CalneVo.Objects.Methods.Race.RaceView;
 using TorteRex.CalneVo.Win32;
 using TorteRex.Stubs.CloudServers;
 using Xunit;
@@ -31,6 +32,24 @@ namespace TorteRex.Tests.Cloud
             Assert.True(response.status);
             Assert.Equal(new[] { "Spring Open", "Summer Cup" }, response.data.Select(x => x.name));
             Assert.All(response.data, x => Assert.Equal(7, x.chapterId));
+        }
+
+        [Fact]
+        public void RaceView_ReadsARaceWithNoStartDate()
+        {
+            using CalneVoStandIn server = new CalneVoStandIn();
+            server.Start();
+            server.Chapters["key-7"] = (7, "Seven Hills FPV");
+            server.AddRace(1, "Spring Open", 7, new DateTime(2026, 4, 1));
+            server.Races[1]["startDate"] = null;
+            CalneVoWorker worker = new CalneVoWorker();
+            worker.CalneVoAPIURI = server.BaseAddress;
+
+            worker.APIKey = "key-7";
+            RaceViewResponse response = worker.SendRaceViewRequest(new RaceViewRequest(), 1);
+
+            Assert.True(response.status);
+            Assert.Equal("Spring Open", response.data.name);
         }
 
         [Fact]

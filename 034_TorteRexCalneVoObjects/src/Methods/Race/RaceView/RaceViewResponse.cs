@@ -35,10 +35,9 @@ namespace TorteRex.CalneVo.Objects.Methods.Race.RaceView
         public int? parentRaceId { get; set; }
         public int? nextRaceId { get; set; }
         /// <summary>
-        /// Unlike the race list, startDate here is not nullable, so a missing value deserializes to
-        /// DateTime.MinValue.
+        /// As in the race list, startDate is nullable, so a race with no start date reads as null.
         /// </summary>
-        public System.DateTime startDate { get; set; }
+        public System.DateTime? startDate { get; set; }
         public string status { get; set; }
         public string officialStatus { get; set; }
         public string typeRestriction { get; set; }
