@@ -330,7 +330,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 1 to Version 2 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -359,7 +359,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 2 to Version 3 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -385,7 +385,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 3 to Version 4 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -411,7 +411,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 4 to Version 5 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -437,7 +437,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 5 to Version 6 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -463,7 +463,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 6 to Version 7 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -489,7 +489,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 7 to Version 8 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -515,7 +515,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 8 to Version 9 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -541,7 +541,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 9 to Version 10 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -567,7 +567,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 10 to Version 11 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -593,7 +593,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 11 to Version 12 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -619,7 +619,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 12 to Version 13 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -645,7 +645,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 13 to Version 14 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -671,7 +671,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 14 to Version 15 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -697,7 +697,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 15 to Version 16 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -723,7 +723,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 16 to Version 17 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -749,7 +749,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 17 to Version 18 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -775,7 +775,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 18 to Version 19 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -801,7 +801,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 19 to Version 20 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -827,7 +827,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 20 to Version 21 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -853,7 +853,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 21 to Version 22 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -879,7 +879,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 22 to Version 23 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -905,7 +905,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 23 to Version 24 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -931,7 +931,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 24 to Version 25 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -957,7 +957,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 25 to Version 26 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -983,7 +983,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 26 to Version 27 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1009,7 +1009,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 27 to Version 28 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1035,7 +1035,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 28 to Version 29 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1061,7 +1061,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 29 to Version 30 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1087,7 +1087,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 30 to Version 31 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1113,7 +1113,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 31 to Version 32 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1139,7 +1139,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 32 to Version 33 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1165,7 +1165,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 33 to Version 34 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1191,7 +1191,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 34 to Version 35 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1217,7 +1217,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 35 to Version 36 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1243,7 +1243,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 36 to Version 37 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1269,7 +1269,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 37 to Version 38 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1295,7 +1295,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 38 to Version 39 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1321,7 +1321,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 39 to Version 40 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1347,7 +1347,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 40 to Version 41 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;
@@ -1377,7 +1377,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                     (
                     "Upgrade Database Version 41 to Version 42 Error",
                     ex.ToString(),
-                    dataManager.DatabaseFileName
+                    databaseFileName: dataManager.DatabaseFileName
                     );
 
                 return false;

@@ -39,7 +39,7 @@ public static partial class DatabaseHelper
             // Every exception is caught here, so callers learn of a failure only through the false
             // return. Statements that ran before the throw are not undone by this method. The
             // database file name is sent with the trace so the report shows which file failed.
-            Logger.LogAndSend("Upgrade Database Version 134 to Version 135 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 134 to Version 135 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -68,7 +68,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 135 to Version 136 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 135 to Version 136 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -93,7 +93,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 136 to Version 137 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 136 to Version 137 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -150,7 +150,7 @@ public static partial class DatabaseHelper
         {
             // A failure in any phase lands here. The scripts and per-event statements that already
             // ran are not reversed by this method.
-            Logger.LogAndSend("Upgrade Database Version 137 to Version 138 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 137 to Version 138 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -177,7 +177,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 138 to Version 139 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 138 to Version 139 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -203,7 +203,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 139 to Version 140 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 139 to Version 140 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -229,7 +229,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 140 to Version 141 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 140 to Version 141 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -255,7 +255,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 141 to Version 142 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 141 to Version 142 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -281,7 +281,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 142 to Version 143 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 142 to Version 143 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -307,7 +307,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 143 to Version 144 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 143 to Version 144 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -333,7 +333,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 144 to Version 145 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 144 to Version 145 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -375,7 +375,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 145 to Version 146 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 145 to Version 146 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -401,7 +401,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 146 to Version 147 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 146 to Version 147 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -427,7 +427,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 147 to Version 148 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 147 to Version 148 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -453,7 +453,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 148 to Version 149 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 148 to Version 149 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -479,7 +479,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 149 to Version 150 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 149 to Version 150 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -505,7 +505,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 150 to Version 151 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 150 to Version 151 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -531,7 +531,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 151 to Version 152 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 151 to Version 152 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -557,7 +557,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 152 to Version 153 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 152 to Version 153 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -589,7 +589,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 153 to Version 154 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 153 to Version 154 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -614,7 +614,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 154 to Version 155 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 154 to Version 155 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -639,7 +639,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 155 to Version 156 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 155 to Version 156 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -682,7 +682,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 156 to Version 157 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 156 to Version 157 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -708,7 +708,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 157 to Version 158 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 157 to Version 158 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -734,7 +734,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 158 to Version 159 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 158 to Version 159 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -760,7 +760,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 159 to Version 160 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 159 to Version 160 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -791,7 +791,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 160 to Version 161 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 160 to Version 161 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -817,7 +817,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 161 to Version 162 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 161 to Version 162 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -843,7 +843,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 162 to Version 163 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 162 to Version 163 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -869,7 +869,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 163 to Version 164 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 163 to Version 164 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -927,7 +927,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 164 to Version 165 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 164 to Version 165 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -953,7 +953,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 165 to Version 166 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 165 to Version 166 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -979,7 +979,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 166 to Version 167 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 166 to Version 167 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1005,7 +1005,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 167 to Version 168 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 167 to Version 168 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1031,7 +1031,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 168 to Version 169 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 168 to Version 169 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1057,7 +1057,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 169 to Version 170 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 169 to Version 170 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1083,7 +1083,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 170 to Version 171 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 170 to Version 171 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1109,7 +1109,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 171 to Version 172 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 171 to Version 172 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1137,7 +1137,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 172 to Version 173 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 172 to Version 173 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }

@@ -43,7 +43,7 @@ public static partial class DatabaseHelper
         {
             // The exception is not rethrown, so the caller sees only false. The step name in the
             // message and the database file name tie the log entry to the file that failed.
-            Logger.LogAndSend("Upgrade Database Version 259 to Version 260 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 259 to Version 260 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -72,7 +72,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 260 to Version 261 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 260 to Version 261 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -96,7 +96,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 261 to Version 262 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 261 to Version 262 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -119,7 +119,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 262 to Version 263 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 262 to Version 263 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -142,7 +142,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 263 to Version 264 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 263 to Version 264 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -165,7 +165,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 264 to Version 265 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 264 to Version 265 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -188,7 +188,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 265 to Version 266 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 265 to Version 266 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -211,7 +211,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 266 to Version 267 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 266 to Version 267 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -234,7 +234,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 267 to Version 268 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 267 to Version 268 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -257,7 +257,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 268 to Version 269 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 268 to Version 269 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -280,7 +280,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 269 to Version 270 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 269 to Version 270 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -303,7 +303,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 270 to Version 271 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 270 to Version 271 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -326,7 +326,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 271 to Version 272 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 271 to Version 272 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -349,7 +349,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 272 to Version 273 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 272 to Version 273 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -394,7 +394,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 273 to Version 274 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 273 to Version 274 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -417,7 +417,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 274 to Version 275 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 274 to Version 275 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -440,7 +440,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 275 to Version 276 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 275 to Version 276 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -463,7 +463,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 276 to Version 277 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 276 to Version 277 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -486,7 +486,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 277 to Version 278 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 277 to Version 278 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -509,7 +509,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 278 to Version 279 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 278 to Version 279 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -532,7 +532,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 279 to Version 280 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 279 to Version 280 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -555,7 +555,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 280 to Version 281 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 280 to Version 281 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -578,7 +578,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 281 to Version 282 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 281 to Version 282 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -601,7 +601,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 282 to Version 283 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 282 to Version 283 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -624,7 +624,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 283 to Version 284 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 283 to Version 284 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -647,7 +647,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 284 to Version 285 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 284 to Version 285 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -670,7 +670,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 285 to Version 286 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 285 to Version 286 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -693,7 +693,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 286 to Version 287 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 286 to Version 287 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -716,7 +716,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 287 to Version 288 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 287 to Version 288 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -739,7 +739,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 288 to Version 289 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 288 to Version 289 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -762,7 +762,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 289 to Version 290 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 289 to Version 290 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -785,7 +785,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 290 to Version 291 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 290 to Version 291 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -808,7 +808,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 291 to Version 292 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 291 to Version 292 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -831,7 +831,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 292 to Version 293 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 292 to Version 293 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -854,7 +854,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 293 to Version 294 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 293 to Version 294 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -877,7 +877,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 294 to Version 295 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 294 to Version 295 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     } 
@@ -900,7 +900,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 295 to Version 296 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 295 to Version 296 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -923,7 +923,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 296 to Version 297 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 296 to Version 297 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -946,7 +946,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 297 to Version 298 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 297 to Version 298 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -969,7 +969,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 298 to Version 299 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 298 to Version 299 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -992,7 +992,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 299 to Version 300 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 299 to Version 300 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1015,7 +1015,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-                Logger.LogAndSend("Upgrade Database Version 300 to Version 301 Error", ex.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 300 to Version 301 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1038,7 +1038,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 301 to Version 302 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 301 to Version 302 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1061,7 +1061,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 302 to Version 303 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 302 to Version 303 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1084,7 +1084,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 303 to Version 304 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 303 to Version 304 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }
@@ -1107,7 +1107,7 @@ public static partial class DatabaseHelper
         }
         catch (Exception ex)
         {
-            Logger.LogAndSend("Upgrade Database Version 304 to Version 305 Error", ex.ToString(), dataManager.DatabaseFileName);
+            Logger.LogAndSend("Upgrade Database Version 304 to Version 305 Error", ex.ToString(), databaseFileName: dataManager.DatabaseFileName);
             return false;
         }
     }

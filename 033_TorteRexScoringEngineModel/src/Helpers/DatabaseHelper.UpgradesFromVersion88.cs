@@ -49,7 +49,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
                 // script or the version update. The full exception text and the database file name
                 // are passed on, and the method returns false instead of throwing. Callers must
                 // check the return value, because nothing is rethrown.
-                Logger.LogAndSend("Upgrade Database Version 88 to Version 89 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 88 to Version 89 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 // A false return says nothing about which statement failed. The log text from
                 // exception.ToString() is the only record of that.
                 return false;
@@ -76,7 +76,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 89 to Version 90 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 89 to Version 90 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -97,7 +97,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 90 to Version 91 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 90 to Version 91 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -118,7 +118,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 91 to Version 92 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 91 to Version 92 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -141,7 +141,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 92 to Version 93 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 92 to Version 93 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -162,7 +162,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 93 to Version 94 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 93 to Version 94 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -183,7 +183,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 94 to Version 95 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 94 to Version 95 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -204,7 +204,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 95 to Version 96 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 95 to Version 96 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -225,7 +225,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 96 to Version 97 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 96 to Version 97 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -246,7 +246,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 97 to Version 98 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 97 to Version 98 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -287,7 +287,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 98 to Version 99 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 98 to Version 99 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -308,7 +308,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 99 to Version 100 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 99 to Version 100 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -329,7 +329,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 100 to Version 101 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 100 to Version 101 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -350,7 +350,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 101 to Version 102 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 101 to Version 102 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -371,7 +371,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 102 to Version 103 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 102 to Version 103 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -392,7 +392,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 103 to Version 104 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 103 to Version 104 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -413,7 +413,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 104 to Version 105 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 104 to Version 105 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -434,7 +434,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 105 to Version 106 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 105 to Version 106 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -455,7 +455,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 106 to Version 107 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 106 to Version 107 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -476,7 +476,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 107 to Version 108 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 107 to Version 108 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -535,7 +535,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 108 to Version 109 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 108 to Version 109 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -556,7 +556,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 109 to Version 110 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 109 to Version 110 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -577,7 +577,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 110 to Version 111 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 110 to Version 111 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -598,7 +598,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 111 to Version 112 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 111 to Version 112 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -619,7 +619,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 112 to Version 113 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 112 to Version 113 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -640,7 +640,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 113 to Version 114 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 113 to Version 114 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -661,7 +661,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 114 to Version 115 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 114 to Version 115 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -682,7 +682,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 115 to Version 116 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 115 to Version 116 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -703,7 +703,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 116 to Version 117 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 116 to Version 117 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -724,7 +724,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 117 to Version 118 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 117 to Version 118 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -745,7 +745,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 118 to Version 119 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 118 to Version 119 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -766,7 +766,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 119 to Version 120 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 119 to Version 120 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -787,7 +787,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 120 to Version 121 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 120 to Version 121 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -808,7 +808,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 121 to Version 122 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 121 to Version 122 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -843,7 +843,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 122 to Version 123 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 122 to Version 123 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -864,7 +864,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 123 to Version 124 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 123 to Version 124 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -885,7 +885,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 124 to Version 125 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 124 to Version 125 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -906,7 +906,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 125 to Version 126 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 125 to Version 126 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -927,7 +927,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 126 to Version 127 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 126 to Version 127 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -954,7 +954,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 127 to Version 128 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 127 to Version 128 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -990,7 +990,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 128 to Version 129 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 128 to Version 129 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -1011,7 +1011,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 129 to Version 130 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 129 to Version 130 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -1032,7 +1032,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 130 to Version 131 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 130 to Version 131 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -1053,7 +1053,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 131 to Version 132 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 131 to Version 132 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -1074,7 +1074,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 132 to Version 133 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 132 to Version 133 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }
@@ -1099,7 +1099,7 @@ namespace TorteRex.ScoringEngine.Model.Helpers
             }
             catch (Exception exception)
             {
-                Logger.LogAndSend("Upgrade Database Version 133 to Version 134 Error", exception.ToString(), dataManager.DatabaseFileName);
+                Logger.LogAndSend("Upgrade Database Version 133 to Version 134 Error", exception.ToString(), databaseFileName: dataManager.DatabaseFileName);
                 return false;
             }
         }

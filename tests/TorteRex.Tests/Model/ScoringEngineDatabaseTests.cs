@@ -1,5 +1,7 @@
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using TorteRex.Logging;
+using TorteRex.Logging.EventArguments;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.Model.Enums;
 using TorteRex.ScoringEngine.Model.Helpers;
@@ -90,6 +92,35 @@ namespace TorteRex.Tests.Model
             Assert.Equal(outOfDate, dataManager.IsDatabaseVersionOutOfDate());
             Assert.Equal(newerThanSoftware, dataManager.IsDatabaseVersionNewerThanSoftware());
             dataManager.ClearSqliteConnectionPool();
+        }
+
+        [Fact]
+        public void AFailedUpgradeStepReportsItsDatabase()
+        {
+            DataManager dataManager = this.CreateDatabaseAsLaunchWindowDoes();
+            List<string> reports = new List<string>();
+            EventHandler onSend = (sender, e) =>
+            {
+                if (e is LoggerSendRequestArguments arguments && arguments.Subject == "Upgrade Database Version 88 to Version 89 Error")
+                {
+                    lock (reports)
+                    {
+                        reports.Add(arguments.Message);
+                    }
+                }
+            };
+            Logger.LoggerSendRequest += onSend;
+            try
+            {
+                // The step's script is not bundled, so the step fails and reports.
+                Assert.False(DatabaseHelper.UpgradeDatabaseVersion88ToVersion89(dataManager));
+                Assert.Contains("Database File Name: " + DATABASE_FILE_NAME, Assert.Single(reports));
+            }
+            finally
+            {
+                Logger.LoggerSendRequest -= onSend;
+                dataManager.ClearSqliteConnectionPool();
+            }
         }
 
         [Fact]
