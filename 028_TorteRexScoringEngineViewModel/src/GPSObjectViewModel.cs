@@ -384,14 +384,14 @@ namespace TorteRex.ScoringEngine.ViewModel
             if (_gpsRecordViewModels.Count == 0)
                 return;
 
-            // Draws at the newest record's position, keyed by transponder number. Removal, by
-            // contrast, uses the object's LID.
+            // Draws at the newest record's position, keyed by transponder number, the key removal
+            // uses too.
             GPSMapHelper.AddUpdateGPSObjectAsync(_gpsViewModel.LiveMap, _trackGPSObject.TransponderNumber, _gpsRecordViewModels.Last().Latitude, _gpsRecordViewModels.Last().Longitude, _trackGPSObject.Name, _trackGPSObject.Color, _trackGPSObject.Opacity, _isVisible);
         }
 
         public void RemoveFromGPSMap()
         {
-            GPSMapHelper.RemoveGPSObjectAsync(_gpsViewModel.LiveMap, _trackGPSObject.LID);
+            GPSMapHelper.RemoveGPSObjectAsync(_gpsViewModel.LiveMap, _trackGPSObject.TransponderNumber);
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             ScoringEngineGlobal.DataManager.DeleteTrackGPSObject(_trackGPSObject);
 
-            GPSMapHelper.RemoveGPSObjectAsync(_gpsViewModel.LiveMap, _trackGPSObject.LID);
+            GPSMapHelper.RemoveGPSObjectAsync(_gpsViewModel.LiveMap, _trackGPSObject.TransponderNumber);
 
             _gpsViewModel.LiveGPSObjectViewModels.Remove(this);
         }
