@@ -36,10 +36,9 @@ namespace TorteRex.ScoringEngine.ViewModel
                 return;
             }
 
-            // The new event is given the next sequence number, which is the current count plus
-            // one. It assumes the existing events are numbered 1 to n. After a removal, numbers
-            // can repeat, because removing an event does not renumber the others.
-            ScoringEngineGlobal.DataManager.CreateSeriesEvent(_selectedSeries!.LID, AddEventsSelectedEvent!.LID, SeriesEventViewModels.Count() + 1, true, _addEventsSeriesEventPointSourceType, _addEventsSeriesEventPositionsCountedType, 1, null);
+            // The new event is given the next sequence number, one past the highest in use, so it
+            // stays unique after a removal, which does not renumber the others.
+            ScoringEngineGlobal.DataManager.CreateSeriesEvent(_selectedSeries!.LID, AddEventsSelectedEvent!.LID, SeriesEventViewModels.Select(x => x.SeasonRoundNumber).DefaultIfEmpty().Max() + 1, true, _addEventsSeriesEventPointSourceType, _addEventsSeriesEventPositionsCountedType, 1, null);
 
             // Reloads the events from storage instead of adding a view model by hand, so the list
             // reflects what was saved. The standings and the selected event's series view are then

@@ -432,5 +432,28 @@ namespace TorteRex.Tests.ScoringEngineRules
         {
             Assert.Equal(0, TiedDriver(long.MaxValue).GetLargestPositionFinish());
         }
+
+        [Fact]
+        public void EventAddedAfterARemovalTakesARoundNumberNotInUse()
+        {
+            RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
+            Event kept = this.CreateEventWithDrivers(raceClass).Item1, added = this.CreateEventWithDrivers(raceClass).Item1;
+            Series series = new Series { GUID = Guid.NewGuid(), Name = "Club Cup", StartDate = new DateTime(2026, 1, 1), EndDate = new DateTime(2026, 12, 31) };
+            using (ScoringEngineDbContext context = this.DataManager.CreateScoringEngineDBContext())
+            {
+                context.Series.Add(series);
+                context.SaveChanges();
+            }
+            this.DataManager.CreateSeriesEvent(series.LID, kept.LID, 2, true, SeriesEventPointSourceType.Series, SeriesEventPositionsCountedType.Overall, 1);
+            SeriesViewModel viewModel = new SeriesViewModel();
+            viewModel.SelectedSeries = series;
+            viewModel.SeriesEventViewModels = new System.Collections.ObjectModel.ObservableCollection<SeriesEventViewModel>(SeriesHelper.LoadSeriesEventViewModels(series.LID));
+            viewModel.AddEventSelectedTrack = this.DataManager.GetTrack(added.TrackLID);
+            viewModel.AddEventsSelectedEvent = added;
+
+            viewModel.AddEventToSeriesCommand.Execute(null);
+
+            Assert.Equal(new long[] { 2, 3 }, viewModel.SeriesEventViewModels.Select(x => x.SeasonRoundNumber).OrderBy(x => x));
+        }
     }
 }
