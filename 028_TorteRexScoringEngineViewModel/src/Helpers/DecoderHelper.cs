@@ -39,12 +39,13 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // available transport wins in this order: Ethernet, USB serial, USB direct, Bluetooth
             // Smart.
             var decoder = CreateDecoder(decoderType);
-            if (decoder.IsEthernetAvailable) { return DecoderConnectionType.Ethernet; }
+            if (decoder == null) { return DecoderConnectionType.Ethernet; }
+            else if (decoder.IsEthernetAvailable) { return DecoderConnectionType.Ethernet; }
             else if (decoder.IsUSBSerialAvailable) { return DecoderConnectionType.USB; }
             else if (decoder.IsUSBDirectAvailable) { return DecoderConnectionType.USBDirect; }
             else if (decoder.IsBluetoothSmartAvailable) { return DecoderConnectionType.BluetoothSmart; }
 
-            // A type that reports no transport still defaults to Ethernet.
+            // A type that reports no transport, or has no decoder object, still defaults to Ethernet.
             return DecoderConnectionType.Ethernet;
         }
 
@@ -218,7 +219,8 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             var iDecoders = new List<IDecoder>();
             foreach (var kvp in trackDecoders)
             {
-                iDecoders.Add(ConvertTrackDecoderToIDecoder(kvp));
+                var iDecoder = ConvertTrackDecoderToIDecoder(kvp);
+                if (iDecoder != null) { iDecoders.Add(iDecoder); }
             }
             return iDecoders;
         }
@@ -226,6 +228,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
         public static IDecoder ConvertTrackDecoderToIDecoder(TrackDecoder trackDecoder)
         {
             IDecoder iDecoder = CreateDecoder(ConvertModelDecoderTypeToDecoderType(trackDecoder.Type));
+            if (iDecoder == null) { return null; }
 
             iDecoder.TrackDecoderLID = trackDecoder.LID;
             iDecoder.IsPrimary = trackDecoder.IsPrimary;
@@ -586,10 +589,10 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
                 case Decoder.Objects.Enums.DecoderType.MYLAPSTranX2:
                 case Decoder.Objects.Enums.DecoderType.TorteRexClassicBluetooth:
                     {
-                        // This type has no decoder object here, so callers get null.
-                        // GetDefaultDecoderConnectionType and ConvertTrackDecoderToIDecoder
-                        // dereference the result directly and throw NullReferenceException for
-                        // this type or for any unlisted type.
+                        // This type has no decoder object here, so callers get null, as for any
+                        // unlisted type. GetDefaultDecoderConnectionType then gives Ethernet, and
+                        // ConvertTrackDecoderToIDecoder gives null, so a stored decoder of the type
+                        // is left out of the track's decoders.
                         return null;
                     }
                 case Decoder.Objects.Enums.DecoderType.ImmersionRCLapRF:

@@ -7,6 +7,8 @@ using TorteRex.ScoringEngine.ViewModel.Helpers;
 using TorteRex.Tests.ScoringEngineRules;
 using Xunit;
 using DecoderType = TorteRex.Decoder.Objects.Enums.DecoderType;
+using TrackDecoderType = TorteRex.ScoringEngine.Model.Enums.DecoderType;
+using DecoderConnectionType = TorteRex.ScoringEngine.Model.Enums.DecoderConnectionType;
 
 namespace TorteRex.Tests.ScoringEngine
 {
@@ -49,6 +51,20 @@ namespace TorteRex.Tests.ScoringEngine
                 SetGlobal("_selectedTrack", null);
                 SetGlobal("_planType", PlanType.NotDefined);
             }
+        }
+
+        [Fact]
+        public void TrackDecodersLoadPastAStoredTypeThatHasNoDecoderObject()
+        {
+            Track track = this.DataManager.CreateTrack(true, "Home Raceway", "America/Chicago", null, new DateTime(2026, 1, 1), 400m);
+            foreach ((long orderNumber, TrackDecoderType type) in new[] { (1L, TrackDecoderType.TorteRexClassicBluetooth), (2L, TrackDecoderType.MYLAPSX2) })
+            {
+                this.DataManager.CreateTrackDecoder(track.LID, orderNumber, "Line " + orderNumber, null, type, orderNumber == 1, false, true, false, false, false, false, false, true, true, 1, 1, 1, 1, null, null, false, null, null, null, null, null, null,
+                    DecoderConnectionType.Ethernet, null, null, null, null, null, null, string.Empty, string.Empty, string.Empty, null, null, null, null, null);
+            }
+
+            Assert.Equal(DecoderType.MYLAPSX2, Assert.Single(DecoderHelper.GetIDecodersByTrackLID(track.LID)).Type);
+            Assert.Equal(DecoderConnectionType.Ethernet, DecoderHelper.GetDefaultDecoderConnectionType(DecoderType.TorteRexClassicBluetooth));
         }
 
         [Fact]
