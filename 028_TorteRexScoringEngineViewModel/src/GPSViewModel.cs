@@ -132,6 +132,8 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         public WebView2CompositionControl ReplayMap { get { return _replayMap; } }
 
+        public long ReplayMicrosecondsUTC { get { return _replayMicrosecondsUTC; } }
+
         public GPSMapMode GPSMapMode
         {
             get { return _gpsMapMode; }

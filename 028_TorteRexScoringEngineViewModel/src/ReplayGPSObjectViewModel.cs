@@ -245,9 +245,9 @@ namespace TorteRex.ScoringEngine.ViewModel
             }
             else
             {
-                // RF idle is measured against the current wall clock, not against the replay
-                // position, so the age of the last record grows in real time.
-                IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(TimeHelper.MicrosecondsUTCNow - _gpsRecordViewModels.Last().MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
+                // RF idle is measured against the replay clock, so the age of the last record
+                // grows as the replay plays.
+                IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(_gpsViewModel.ReplayMicrosecondsUTC - _gpsRecordViewModels.Last().MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
             }
         }
 

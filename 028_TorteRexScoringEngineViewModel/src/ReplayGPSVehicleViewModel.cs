@@ -256,13 +256,13 @@ namespace TorteRex.ScoringEngine.ViewModel
 
         /// <summary>
         /// With no records IsRfIdle is left at its previous value instead of being set to true; the
-        /// age is measured against the wall clock.
+        /// age is measured against the replay clock.
         /// </summary>
         public void Tick()
         {
             IsGPSIdle = _gpsMatchCount > GPS_IDLE_TIMEOUT_MATCHES;
             if (_gpsRecordViewModels.Count == 0) return;
-            IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(TimeHelper.MicrosecondsUTCNow - _gpsRecordViewModels.Last().MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
+            IsRfIdle = TimeHelper.ConvertMicrosecondsToSeconds(_gpsViewModel.ReplayMicrosecondsUTC - _gpsRecordViewModels.Last().MicrosecondsUTC) > RF_IDLE_TIMEOUT_SECONDS;
         }
 
         /// <summary>

@@ -1,9 +1,11 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using TorteRex.Decoder.Objects.Interfaces;
 using TorteRex.ScoringEngine.Model;
 using TorteRex.ScoringEngine.ViewModel;
 using TorteRex.ScoringEngine.ViewModel.Enums;
 using TorteRex.ScoringEngine.ViewModel.Helpers;
+using TorteRex.TimingEngine.ViewModels;
 using TorteRex.Tests.ScoringEngineRules;
 using Xunit;
 using DecoderType = TorteRex.Decoder.Objects.Enums.DecoderType;
@@ -65,6 +67,23 @@ namespace TorteRex.Tests.ScoringEngine
 
             Assert.Equal(DecoderType.MYLAPSX2, Assert.Single(DecoderHelper.GetIDecodersByTrackLID(track.LID)).Type);
             Assert.Equal(DecoderConnectionType.Ethernet, DecoderHelper.GetDefaultDecoderConnectionType(DecoderType.TorteRexClassicBluetooth));
+        }
+
+        [Fact]
+        public void ReplayedGPSVehicleAgesByTheReplayClock()
+        {
+            long recordMicrosecondsUTC = new DateTimeOffset(2025, 6, 1, 14, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds() * 1000;
+            // Both are made without their constructors, which draw on the WPF map.
+            GPSViewModel gpsViewModel = (GPSViewModel)RuntimeHelpers.GetUninitializedObject(typeof(GPSViewModel));
+            typeof(GPSViewModel).GetField("_replayMicrosecondsUTC", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(gpsViewModel, recordMicrosecondsUTC + 1000000);
+            ReplayGPSVehicleViewModel vehicle = (ReplayGPSVehicleViewModel)RuntimeHelpers.GetUninitializedObject(typeof(ReplayGPSVehicleViewModel));
+            typeof(ReplayGPSVehicleViewModel).GetField("_gpsViewModel", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(vehicle, gpsViewModel);
+            typeof(ReplayGPSVehicleViewModel).GetField("_gpsRecordViewModels", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(vehicle,
+                new System.Collections.ObjectModel.ObservableCollection<GPSRecordViewModel> { new GPSRecordViewModel { TransponderNumber = 7, MicrosecondsUTC = recordMicrosecondsUTC } });
+
+            vehicle.Tick();
+
+            Assert.False(vehicle.IsRfIdle);
         }
 
         [Fact]
