@@ -17,15 +17,15 @@ public static class ThreadHelper
     [SupportedOSPlatform("linux")]
     [SupportedOSPlatform("android")]
     [SupportedOSPlatform("ios")]
-    public static void StartSTAThreadTask(Action action)
+    public static Task StartSTAThreadTask(Action action)
     {
         // Off Windows the action is never run and no error is raised.
         if (!OperatingSystem.IsWindows())
-            return;
+            return Task.CompletedTask;
 
         var taskCompletionSource = new TaskCompletionSource<object?>();
-        // The completion source records success or the exception, but it is never returned or
-        // awaited, so callers cannot observe either.
+        // The completion source records success or the exception, and its task is returned, so
+        // callers can observe either.
         var thread = new Thread(() =>
         {
             try
@@ -43,5 +43,6 @@ public static class ThreadHelper
         // The apartment state must be set before Start; setting it afterwards throws.
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
+        return taskCompletionSource.Task;
     }
 }
