@@ -1567,22 +1567,22 @@ namespace TorteRex.ScoringEngine.ViewModel
             // The icon starts Off, so a state that matches no branch below leaves it Off.
             FenteToTitleBarIconStatus = TitleBarIconStatus.Off;
 
-            // The first matching branch wins. If any of the three workers reports OK, the later
-            // Disabled checks are never reached.
+            // The first matching branch wins. If any of the three workers reports OK, the icon is
+            // On and the later Disabled checks, which leave it Off, are never reached.
             if ((ScoringEngineGlobal.BroadcastWorker?.BroadcastStatus == BroadcastStatus.OK) || 
                 (ScoringEngineGlobal.CloudWorker?.CloudStatus == CloudStatus.OK) || 
                 (ScoringEngineGlobal.CalneVoWorker?.CalneVoStatus == CalneVoStatus.OK))
             {
-                FenteToTitleBarIconStatus = TitleBarIconStatus.Error;
+                FenteToTitleBarIconStatus = TitleBarIconStatus.On;
             }
             else if ((ScoringEngineGlobal.CloudWorker == null) || ScoringEngineGlobal.CloudWorker.CloudStatus == CloudStatus.Disabled || 
                 (ScoringEngineGlobal.CalneVoWorker == null) || ScoringEngineGlobal.CalneVoWorker.CalneVoStatus == CalneVoStatus.Disabled)
             {
-                FenteToTitleBarIconStatus = TitleBarIconStatus.Warning;
+                FenteToTitleBarIconStatus = TitleBarIconStatus.Off;
             }
             else if ((ScoringEngineGlobal.BroadcastWorker == null) || ScoringEngineGlobal.BroadcastWorker.BroadcastStatus == BroadcastStatus.Disabled)
             {
-                FenteToTitleBarIconStatus = TitleBarIconStatus.On;
+                FenteToTitleBarIconStatus = TitleBarIconStatus.Off;
             }
         }
 
@@ -1593,11 +1593,11 @@ namespace TorteRex.ScoringEngine.ViewModel
 
             if (ScoringEngineGlobal.AlvedorBroadcastWorker?.AlvedorBroadcastStatus == AlvedorBroadcastStatus.OK)
             {
-                AlvedorTitleBarIconStatus = TitleBarIconStatus.Error;
+                AlvedorTitleBarIconStatus = TitleBarIconStatus.On;
             }
             else if ((ScoringEngineGlobal.AlvedorBroadcastWorker == null) || ScoringEngineGlobal.AlvedorBroadcastWorker.AlvedorBroadcastStatus == AlvedorBroadcastStatus.Disabled)
             {
-                AlvedorTitleBarIconStatus = TitleBarIconStatus.On;
+                AlvedorTitleBarIconStatus = TitleBarIconStatus.Off;
             }
         }
 

@@ -87,6 +87,18 @@ namespace TorteRex.Tests.ScoringEngine
         }
 
         [Fact]
+        public void TitleBarWorkerIconsAreOffWhileNoWorkerRuns()
+        {
+            MainWindowViewModel viewModel = (MainWindowViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainWindowViewModel));
+            foreach (string methodName in new[] { "CloudBroadcastCalneVoWorkerStatusChanged", "AlvedorBroadcastStatusChanged" })
+            {
+                typeof(MainWindowViewModel).GetMethod(methodName, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(viewModel, null);
+            }
+
+            Assert.Equal((TitleBarIconStatus.Off, TitleBarIconStatus.Off), (viewModel.FenteToTitleBarIconStatus, viewModel.AlvedorTitleBarIconStatus));
+        }
+
+        [Fact]
         public void PassingHistorySearchesByATypedVideoFrequencyThatMatchesNoListItem()
         {
             foreach ((long videoFrequency, long passingNumber) in new[] { (1234L, 1L), (5800L, 2L) })
