@@ -2,6 +2,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO.IsolatedStorage;
 using System.Security;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Input;
 using System.Drawing.Imaging;
 using System.Net.NetworkInformation;
@@ -1234,7 +1236,16 @@ namespace TorteRex.ScoringEngine.ViewModel
                         }
                         if (!userStoreReader.EndOfStream)
                         {
-                            _passwordBoxView.Password = userStoreReader.ReadLine();
+                            string protectedPassword = userStoreReader.ReadLine();
+                            try
+                            {
+                                _passwordBoxView.Password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(protectedPassword), null, DataProtectionScope.CurrentUser));
+                            }
+                            catch
+                            {
+                                //A password stored in plain text before is read as it stands; the next save protects it.
+                                _passwordBoxView.Password = protectedPassword;
+                            }
                         }
                         if (!userStoreReader.EndOfStream)
                         {
@@ -2661,7 +2672,7 @@ namespace TorteRex.ScoringEngine.ViewModel
                 if (rememberUserNamePassword)
                 {
                     userStoreWriter.WriteLine(UserName);
-                    userStoreWriter.WriteLine(_passwordBoxView.Password);
+                    userStoreWriter.WriteLine(Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(_passwordBoxView.Password), null, DataProtectionScope.CurrentUser)));
                 }
                 else
                 {
