@@ -39,8 +39,7 @@ namespace TorteRex.ScoringEngine.ViewModel.Helpers
             // available transport wins in this order: Ethernet, USB serial, USB direct, Bluetooth
             // Smart.
             var decoder = CreateDecoder(decoderType);
-            if (decoder == null) { return DecoderConnectionType.Ethernet; }
-            else if (decoder.IsEthernetAvailable) { return DecoderConnectionType.Ethernet; }
+            if (decoder == null || decoder.IsEthernetAvailable) { return DecoderConnectionType.Ethernet; }
             else if (decoder.IsUSBSerialAvailable) { return DecoderConnectionType.USB; }
             else if (decoder.IsUSBDirectAvailable) { return DecoderConnectionType.USBDirect; }
             else if (decoder.IsBluetoothSmartAvailable) { return DecoderConnectionType.BluetoothSmart; }
