@@ -31,13 +31,15 @@ namespace TorteRex.ScoringEngine.ViewModel
     }
 
     /// <summary>
-    /// Copies only Points from a recalculated round result and raises no change notification.
+    /// Copies only Points from a recalculated round result and raises its change when it differs.
     /// </summary>
     public void RefreshResult(SeriesEventRoundResultViewModel seriesEventRoundResultViewModel)
     {
       if (_seriesEventRoundResult.Points != seriesEventRoundResultViewModel.Points)
       {
         _seriesEventRoundResult.Points = seriesEventRoundResultViewModel.Points;
+
+        NotifyPropertyChanged("Points");
       }
     }
 

@@ -434,6 +434,15 @@ namespace TorteRex.Tests.ScoringEngineRules
         }
 
         [Fact]
+        public void RecalculatedRoundPointsRefreshTheBoundPoints()
+        {
+            SeriesEventRoundResultViewModel loaded = new SeriesEventRoundResultViewModel(null, new SeriesEventRoundResult { Points = 10 }, null);
+
+            Assert.PropertyChanged(loaded, "Points", () => loaded.RefreshResult(new SeriesEventRoundResultViewModel(null, new SeriesEventRoundResult { Points = 12 }, null)));
+            Assert.Equal(12, loaded.Points);
+        }
+
+        [Fact]
         public void EventAddedAfterARemovalTakesARoundNumberNotInUse()
         {
             RaceClass raceClass = this.CreateRaceClass("2WD Buggy");
