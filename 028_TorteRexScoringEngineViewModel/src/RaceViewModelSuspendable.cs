@@ -150,10 +150,11 @@ namespace TorteRex.ScoringEngine.ViewModel
         {
             // Iterates over a snapshot so the updates are not affected if the list changes during
             // the loop. A record matches only when all four identifiers are equal; two nulls count
-            // as equal for nullable longs.
+            // as equal for nullable longs. A record with a manual number must also carry this one.
             foreach (var raceTimelineRecordLiveViewModel in _raceTimelineRecordLiveViewModels.ToArray())
             {
-                if (raceTimelineRecordLiveViewModel.TransponderNumber == transponderNumber
+                if ((raceTimelineRecordLiveViewModel.ManualNumber == null || raceTimelineRecordLiveViewModel.ManualNumber == manualNumber)
+                    && raceTimelineRecordLiveViewModel.TransponderNumber == transponderNumber
                     && raceTimelineRecordLiveViewModel.CarID == carID
                     && raceTimelineRecordLiveViewModel.VideoFrequency == videoFrequency
                     && raceTimelineRecordLiveViewModel.LaneNumber == laneNumber)

@@ -313,6 +313,29 @@ namespace TorteRex.Tests.ScoringEngineRules
     }
 
     /// <summary>
+    /// The race timeline before the start: refreshing an entry's records (as a drag of a passing
+    /// onto it does) relabels only that entry's manual laps, on a RaceViewModel made without its
+    /// constructor (WPF).
+    /// </summary>
+    [Collection("ScoringEngineGlobal")]
+    public sealed class RaceTimelineRefreshTests
+    {
+        [Fact]
+        public void RefreshingAManualNumberLeavesOtherManualNumbersLaps()
+        {
+            RaceViewModel raceViewModel = (RaceViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaceViewModel));
+            var lapOf3 = new RaceTimelineRecordLiveViewModel(raceViewModel, TimelineRecordType.Lap, 1_000_000, true, true, "?", manualNumber: 3);
+            var lapOf5 = new RaceTimelineRecordLiveViewModel(raceViewModel, TimelineRecordType.Lap, 2_000_000, true, true, "5", manualNumber: 5, displayText: "Bo Reed");
+            raceViewModel.RaceTimelineRecordLiveViewModels = [lapOf3, lapOf5];
+
+            raceViewModel.RefreshRaceTimelineRecordViewModels(3, null, null, null, null, "3", "Ada Lane", false);
+
+            Assert.Equal(("3", "Ada Lane"), (lapOf3.Number, lapOf3.DisplayText));
+            Assert.Equal(("5", "Bo Reed"), (lapOf5.Number, lapOf5.DisplayText));
+        }
+    }
+
+    /// <summary>
     /// The generic CSV driver import as the import screen reads a file: rows become drivers with
     /// their class; a row without a first name stops the import and nothing is taken.
     /// </summary>
