@@ -1,9 +1,5 @@
 namespace TorteRex.ScoringEngine.Model.Enums
 {
-    /// <summary>
-    /// Sector10 and Sector11 both equal 25, so those
-    /// members cannot be told apart once stored or parsed.
-    /// </summary>
     public enum DisplayBoxType : long
     {
         LastLap = 1,
@@ -32,7 +28,7 @@ namespace TorteRex.ScoringEngine.Model.Enums
         Sector8 = 23,
         Sector9 = 24,
         Sector10 = 25,
-        Sector11 = 25,
+        Sector11 = 37,
         Sector12 = 26,
         Sector13 = 27,
         Sector14 = 28,

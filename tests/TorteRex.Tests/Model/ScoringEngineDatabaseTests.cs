@@ -183,6 +183,20 @@ namespace TorteRex.Tests.Model
         }
 
         [Fact]
+        public void PracticeDisplayBoxesKeepSectorTenAndElevenApart()
+        {
+            DataManager dataManager = this.CreateDatabaseAsLaunchWindowDoes();
+            PracticeSetting practiceSetting = dataManager.GetPracticeSetting();
+            practiceSetting.DisplayBox1Type = DisplayBoxType.Sector10;
+            practiceSetting.DisplayBox2Type = DisplayBoxType.Sector11;
+            dataManager.UpdatePracticeSetting(practiceSetting);
+
+            PracticeSetting stored = dataManager.GetPracticeSetting();
+            Assert.Equal(new[] { "Sector10", "Sector11" }, new[] { stored.DisplayBox1Type.ToString(), stored.DisplayBox2Type.ToString() });
+            dataManager.ClearSqliteConnectionPool();
+        }
+
+        [Fact]
         public void TemplateSchemaIsTheModelsCreateScript()
         {
             string schemaPath = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "033_TorteRexScoringEngineModel", "Database", "Schema.sql");
