@@ -178,21 +178,21 @@ namespace TorteRex.DeviceCenter.RaceLight.Module
                 return;
             }
 
-            _serialPort = new SerialPort();
-
-            _serialPort.PortName = _serialPortName;
-            _serialPort.BaudRate = 115200;
-            _serialPort.Parity = Parity.None;
-            _serialPort.DataBits = 8;
-            _serialPort.StopBits = StopBits.One;
-            _serialPort.Handshake = Handshake.None;
-            _serialPort.DtrEnable = false;
-            _serialPort.RtsEnable = false;
-            _serialPort.ReadTimeout = CONNECT_READSYNC_TIMEOUT;
-            _serialPort.WriteTimeout = CONNECT_WRITESYNC_TIMEOUT;
-
             try
             {
+                _serialPort = new SerialPort();
+
+                _serialPort.PortName = _serialPortName;
+                _serialPort.BaudRate = 115200;
+                _serialPort.Parity = Parity.None;
+                _serialPort.DataBits = 8;
+                _serialPort.StopBits = StopBits.One;
+                _serialPort.Handshake = Handshake.None;
+                _serialPort.DtrEnable = false;
+                _serialPort.RtsEnable = false;
+                _serialPort.ReadTimeout = CONNECT_READSYNC_TIMEOUT;
+                _serialPort.WriteTimeout = CONNECT_WRITESYNC_TIMEOUT;
+
                 _serialPort.Open();
                 OnSerialPortConnectionChanged();
                 _iDeviceCenterManager.OnStatusChanged();
